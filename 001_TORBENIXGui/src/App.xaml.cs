@@ -1,0 +1,17 @@
+using System.Windows;
+using TORBENIX.Basics;
+using TORBENIX.Basics.Encryptor;
+
+
+namespace TORBENIX.Gui
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Left empty; the generated Main calls InitializeComponent after construction.
+        /// </summary>
+        public App()
+        {
+        }
+    }
+}

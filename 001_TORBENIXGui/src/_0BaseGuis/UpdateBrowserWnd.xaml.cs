@@ -1,0 +1,27 @@
+#undef DEBUG
+#undef DEBUG_NEG
+#undef DEBUG_FF
+#undef VIS_DEBUG
+#define LIVE_AUTO
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TORBENIX.Gui._0BaseGuis
+{
+    /// <summary>
+    /// Interaction logic for UpdateBrowserWnd.xaml
+    /// </summary>
+    public partial class UpdateBrowserWnd : Window
+    {
+        /// <summary>
+        /// Kept out of inlining like every constructor here; InitializeComponent must run before
+        /// the named browser element exists.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UpdateBrowserWnd()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using TORBENIX.Basics;
+using TORBENIX.GuiBasics;
+using TORBENIX.Gui._2Recordings;
+using TORBENIX.Projects;
+using TORBENIX.Services;
+using TORBENIX.Conversion;
+
+namespace TORBENIX.Gui._3Metadata
+{
+	public partial class UcMetadata : UserControl
+	{
+		private System.Windows.Threading.DispatcherTimer timer;
+		public bool doNotSave;
+		
+		public UcMetadata()
+		{
+			InitializeComponent();
+			recordingsList.selectedModelList = new TagData();
+		}
+
+		/// <summary>
+		/// Once bgWorker.I is set, the timer is stopped and dropped; otherwise the timer is
+		/// re-armed.
+		/// </summary>
+		private void UpdateRecListByTimer(object sender, EventArgs e)
+		{
+			if (bgWorker.I != null)
+			{
+				timer.Stop();											// stoper timer
+				timer = null;
+				return;
+			}
+			DoUpdateRecListByTimer();
+		}
+
+		/// <summary>
+		/// Only one timer runs, because any existing timer is stopped first. A new 45-second timer
+		/// starts only when the list has entries and timestampChanged is set.
+		/// </summary>
+		private void DoUpdateRecListByTimer()
+		{
+			if (recordingsList.getCount() == 0) return;
+			if (timer != null) timer.Stop();
+			if (mRecording.timestampChanged == false) return;
+			timer = new System.Windows.Threading.DispatcherTimer();
+			timer.Tick += new EventHandler(UpdateRecListByTimer);
+			timer.Interval = new TimeSpan(0, 0, 45);
+			timer.Start();
+		}
+
+		public void VisibilityChanged(Visibility v)
+		{
+			metadataBox.Visibility = v;
+		}
+
+		/// <summary>
+		/// Only file drops are handled. Files whose exact path is already a source are skipped.
+		/// After adding, the last source is selected, the graph's filters are freed and a
+		/// collection is forced.
+		/// </summary>
+		private void UserControl_Drop(object sender, DragEventArgs e)
+		{
+			bool state = false;
+
+			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") state = true;
+
+			if (state == false)
+				return;
+
+			DataObject mDataObject = (DataObject)e.Data;
+			var mStringCollection = mDataObject.GetFileDropList();
+			string[] files = new string[mStringCollection.Count];
+			mStringCollection.CopyTo(files, 0);
+
+			graber mGraber = new graber();
+			for (int i = 0; i < files.Length; i ++)
+			{
+				bool found = false;
+				foreach (RecordingSource mSource in selRecording.Recording.sources)
+				{
+					if (mSource.fileName == files[i]) found = true;
+				}
+				if (found) continue;
+				selRecording.Recording.addSource(mGraber.demux(files[i]));
+			}
+			selRecording.displayImg();
+			recordingsList.selectForced();
+
+			mRecording.tmdbLoadMetaData("film");
+            metadataBox.SrcFileList.SelectedIndex = selRecording.Recording.sources.Count - 1;
+
+			// Dispose of the resources (if any) associated with graph.
+			GU.DsUtils.FreeAllFilters(mGraber.mGraphBuilder);
+			GC.Collect();
+		}
+
+		private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+		{
+		}
+	}
+}

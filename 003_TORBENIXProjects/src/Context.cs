@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using System.Windows.Media.Imaging;
+using TORBENIX.Basics;
+using TORBENIX.Projects;
+
+namespace TORBENIX.Projects
+{
+    public class Context
+    {
+        private static object thisLock = new Object();
+
+        private static object lockSelectedRecording = new Object();
+        private static VideoTrackList _selectedRecordings;
+        public static VideoTrackList SelectedRecordings
+        {
+            get { lock(lockSelectedRecording) {return _selectedRecordings;} }
+            set { lock(lockSelectedRecording) {_selectedRecordings = value;} }
+        }
+
+        public static VideoTrack Recording
+        {
+            get  { 
+                if (SelectedRecordings == null) return null;
+                return SelectedRecordings.FirstOrDefault(); 
+            }
+        }
+
+        private static object lockPosition = new Object();
+        public static IndexerPos CurrentPosition
+        {
+            get { lock(lockPosition) {return FramePosition.m.Current != null ? FramePosition.m.Current.Clone() as IndexerPos : null;} }
+            set { lock(lockPosition) {FramePosition.m.Current = value.Clone() as IndexerPos;} }
+        }
+
+
+        private static object lockSnapshot = new Object();
+        private static BitmapSource _currentPositionSnapshot;
+        public static BitmapSource CurrentPositionSnapshot
+        {
+            get { lock(lockSnapshot) {return _currentPositionSnapshot;} }
+            set { lock(lockSnapshot) {_currentPositionSnapshot = value;} }
+        }
+
+        public static DiskMenus.DiskMenu Menu 
+        { 
+            get {return ProjectManager.Current.Menu;}
+        }
+
+        public static Project Project
+        {
+            get { return ProjectManager.Current; }
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using TORBENIX.Function.Properties;
+using TORBENIX.GuiBasics;
+using TORBENIX.GuiBasics.Dialogs;
+using TORBENIX.TS.Authoring.Database;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Windows.Forms;
+using TORBENIX.AppLogic;
+
+
+namespace TORBENIX.Function
+{
+	public partial class BinaryReaderOverviewForm : Form
+	{
+		private Timer _timer;
+		private IContainer components;
+		private ListBox listBox1;
+		
+		public static void ShowWindow()
+		{
+			last_window = new BinaryReaderOverviewForm();
+			last_window.Show();
+		}
+
+        public BinaryReaderOverviewForm()
+        {
+            this.InitializeComponent();
+            // "OK" is what the handler below also shows when no jobs are active.
+            this.listBox1.Items.Add("OK");
+
+            // Runs on every ExternDevices event, whatever its argument, and rebuilds the list from
+            // ActiveJobs. Always returns null.
+            LogoLightBarController.ReportFunction evt = new LogoLightBarController.ReportFunction((arg) =>
+            {
+                // The lock is held across the synchronous Invoke, so ActiveJobs cannot change
+                // while the UI thread enumerates it.
+                lock (BinaryReaderWorkerThread.ActiveJobs)
+                {
+                    listBox1.Invoke(new MethodInvoker(() =>
+                    {
+                        listBox1.Items.Clear();
+                        // An empty job list shows the "OK" placeholder instead of an empty box.
+                        if (BinaryReaderWorkerThread.ActiveJobs.Count == 0)
+                        {
+                            this.listBox1.Items.Add("OK");
+                        }
+                        else
+                        {
+                            foreach (var kvp in BinaryReaderWorkerThread.ActiveJobs)
+                            {
+                                this.listBox1.Items.Add(kvp.Key + ": " + kvp.Value);
+                            }
+                        }
+                    }));
+                }
+
+                return null;
+            });
+            ExternDevices.Event += evt;
+        }
+
+		private void _timer_Tick(object sender, EventArgs e)
+		{
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			WindowPositionKeeper.SavePosition(this);
+            
+			if (disposing && (this.components != null))
+			{
+			this.components.Dispose();
+			}
+		}
+		
+		[System.Diagnostics.DebuggerStepThrough()]
+		private void InitializeComponent()
+        {
+            this.listBox1 = new System.Windows.Forms.ListBox();
+            this.Text = "Binary Actions Overview";
+            this.SuspendLayout();
+            
+            // listBox1
+            this.listBox1.FormattingEnabled = true;
+            this.listBox1.Location = new System.Drawing.Point(13, 32);
+            this.listBox1.Name = "listBox1";
+            this.listBox1.Size = new System.Drawing.Size(220, 169);
+            this.listBox1.TabIndex = 0;
+            
+            // BinaryReaderOverviewForm
+            this.ClientSize = new System.Drawing.Size(245, 213);
+            this.Controls.Add(this.listBox1);
+            
+            this.Name = "BinaryReaderOverviewForm";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+	}
+
+}

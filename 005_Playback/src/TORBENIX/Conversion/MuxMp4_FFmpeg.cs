@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.InteropServices;  // DllImport
+using System.Collections.Generic;
+
+namespace TORBENIX.Conversion {
+	public class MuxMp4_FFmpeg
+	{
+		private String _lastLine;
+		private Int64 _bytesDone;
+		private TORBENIX.Basics.IProgress _progress;
+		private Int32 _curTitle;
+		private Int32 _maxTitle;
+
+		public MuxMp4_FFmpeg(List<string> filenames, string outputPath, TORBENIX.Basics.IProgress progress, int curTitle, int maxTitle)
+		{
+		}
+	}
+}

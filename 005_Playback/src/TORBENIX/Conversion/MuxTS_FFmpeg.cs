@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.InteropServices;  // DllImport
+using System.Collections.Generic;
+
+namespace TORBENIX.Conversion
+{
+    public class MuxTS_FFmpeg
+    {
+        private string _lastLine;
+        private long _bytesDone;
+        private TORBENIX.Basics.IProgress _progress;
+        private int _curTitle;
+        private int _maxTitle;
+
+        public MuxTS_FFmpeg(List<string> filenames, string outputPath, TORBENIX.Basics.IProgress progress, int curTitle, int maxTitle)
+        {
+        }
+    }
+}
