@@ -1,6 +1,5 @@
 using System.Windows;
 using TORBENIX.Basics;
-using TORBENIX.Basics.Encryptor;
 
 
 namespace TORBENIX.Gui

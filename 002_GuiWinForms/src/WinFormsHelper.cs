@@ -1,9 +1,7 @@
-using PvLogiciels.dotNetProtector;
-
 using System.Windows.Forms;
 using System.Windows;
 
-namespace GuiWinForms
+namespace TORBENIX.GuiWinForms
 {
     public class WinFormsHelper
     {
@@ -69,8 +67,8 @@ namespace GuiWinForms
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string SelectFolderDialog(string defaultFolder)
         {
-            // Always returns an empty string; callers must treat it as "no folder chosen".
-            return "";
+            using (var dialog = new FolderBrowserDialog { SelectedPath = defaultFolder })
+                return dialog.ShowDialog() == DialogResult.OK ? dialog.SelectedPath : "";
         } 
         #endregion
 
@@ -78,25 +76,32 @@ namespace GuiWinForms
         #region SelectFileDialog Détailed explanation
         #endregion
         /// <summary>
-        /// Always returns an empty string, whatever the arguments.
+        /// Shows the open file dialog and returns the chosen file, "" when cancelled.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string SelectFileDialog(string startFolder, string filter, string defaultExt)
         {
-                return "";
+            using (var dialog = new OpenFileDialog { InitialDirectory = startFolder, Filter = filter, DefaultExt = defaultExt })
+                return ShowFileDialog(dialog);
         } 
         #endregion
         #region REGION SaveFileDialog
         #region SaveFileDialog Détailed explanation
         #endregion
         /// <summary>
-        /// Always returns an empty string, whatever the arguments.
+        /// Shows the save file dialog and returns the chosen file, "" when cancelled.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string SaveFileDialog(string startFolder, string filter, string defaultExt)
         {
-            return "";
+            using (var dialog = new SaveFileDialog { InitialDirectory = startFolder, Filter = filter, DefaultExt = defaultExt })
+                return ShowFileDialog(dialog);
         } 
         #endregion
+
+        private static string ShowFileDialog(FileDialog dialog)
+        {
+            return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : "";
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TORBENIX.Function.Properties;
 using TORBENIX.GuiBasics;
-using TORBENIX.GuiBasics.Dialogs;
 using TORBENIX.TS.Authoring.Database;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -21,6 +20,7 @@ namespace TORBENIX.Function
 		private IContainer components;
 		private ListBox listBox1;
 		private Label label1;
+		public static BinaryReaderEventForm last_window;
 		
 		/// <summary>
 		/// Each call opens a new window and replaces last_window, which the starter uses to decide
@@ -46,12 +46,16 @@ namespace TORBENIX.Function
             this._timer.Enabled = true;
 
             WindowPositionKeeper.SetAndRestorePosition(this);
+            ExternDevices.Event += this.newEvent;
         }
 
 		private void _timer_Tick(object sender, EventArgs e)
 		{
-            this.listBox1.Items.AddRange(this._newEntry.ToArray());
-			this._newEntry.Clear();
+            lock (_lock)
+            {
+                this.listBox1.Items.AddRange(this._newEntry.ToArray());
+                this._newEntry.Clear();
+            }
 		}
 
 		/// <summary>
@@ -61,7 +65,8 @@ namespace TORBENIX.Function
 		private string newEvent(string arg)
 		{
 			if (arg == "NEW-EVENT")
-                this._newEntry.Add("new incoming message");
+                lock (_lock)
+                    this._newEntry.Add("new incoming message");
             return null;
             
         }
@@ -69,7 +74,8 @@ namespace TORBENIX.Function
 		protected override void Dispose(bool disposing)
 		{
 			WindowPositionKeeper.SavePosition(this);
-            
+			ExternDevices.Event -= this.newEvent;
+
 			// Stops the timer before the components are disposed, so no Tick reaches a disposed
 			// list box.
 			this._timer.Enabled = false;
@@ -77,6 +83,7 @@ namespace TORBENIX.Function
 			{
 			this.components.Dispose();
 			}
+			base.Dispose(disposing);
 		}
 		
 		[System.Diagnostics.DebuggerStepThrough()]

@@ -1,6 +1,5 @@
 using TORBENIX.Function.Properties;
 using TORBENIX.GuiBasics;
-using TORBENIX.GuiBasics.Dialogs;
 
 using System.Windows.Forms;
 

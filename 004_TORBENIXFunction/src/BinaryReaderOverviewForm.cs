@@ -1,7 +1,6 @@
 using System;
 using TORBENIX.Function.Properties;
 using TORBENIX.GuiBasics;
-using TORBENIX.GuiBasics.Dialogs;
 using TORBENIX.TS.Authoring.Database;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -17,6 +16,7 @@ namespace TORBENIX.Function
 		private Timer _timer;
 		private IContainer components;
 		private ListBox listBox1;
+		public static BinaryReaderOverviewForm last_window;
 		
 		public static void ShowWindow()
 		{
@@ -73,6 +73,7 @@ namespace TORBENIX.Function
 			{
 			this.components.Dispose();
 			}
+			base.Dispose(disposing);
 		}
 		
 		[System.Diagnostics.DebuggerStepThrough()]

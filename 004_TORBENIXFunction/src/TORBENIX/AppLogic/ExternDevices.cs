@@ -1,0 +1,27 @@
+using System;
+
+namespace TORBENIX.AppLogic
+{
+    /// <summary>
+    /// Reports of the program's background jobs to the windows that listen.
+    /// </summary>
+    public static class ExternDevices
+    {
+        public const string NewEvent = "NEW-EVENT";
+
+        public static event LogoLightBarController.ReportFunction Event;
+
+        public static void Report(string arg)
+        {
+            var handlers = Event;
+            if (handlers == null)
+                return;
+            foreach (LogoLightBarController.ReportFunction handler in handlers.GetInvocationList())
+            {
+                try { handler(arg); }
+                catch (ObjectDisposedException) { Event -= handler; }
+                catch (InvalidOperationException) { Event -= handler; }
+            }
+        }
+    }
+}

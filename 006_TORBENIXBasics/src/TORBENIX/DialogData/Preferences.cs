@@ -1,0 +1,68 @@
+namespace TORBENIX.DialogData
+{
+    using System;
+    using System.Configuration;
+    using System.IO;
+
+    /// <summary>
+    /// Base of the program's preference classes: each keeps its sections in the group "TORBENIX"
+    /// of the program's configuration file.
+    /// </summary>
+    public class Preferences
+    {
+        public const string MainSectionGroupName = "TORBENIX";
+
+        /// <summary>
+        /// The configuration file; by default the one beside the program.
+        /// </summary>
+        public static string ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+
+        private readonly Configuration configuration;
+        protected readonly SectionGroup mainSectionGroup;
+
+        public Preferences()
+        {
+            var map = new ExeConfigurationFileMap { ExeConfigFilename = ConfigurationFile };
+            configuration = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            var group = configuration.GetSectionGroup(MainSectionGroupName);
+            if (group == null)
+            {
+                group = new ConfigurationSectionGroup();
+                configuration.SectionGroups.Add(MainSectionGroupName, group);
+            }
+            mainSectionGroup = new SectionGroup(group);
+        }
+
+        public void Save()
+        {
+            string dir = Path.GetDirectoryName(Path.GetFullPath(ConfigurationFile));
+            Directory.CreateDirectory(dir);
+            configuration.Save(ConfigurationSaveMode.Modified);
+        }
+
+        /// <summary>
+        /// The group of sections; a section already stored in the file is kept as it was read.
+        /// </summary>
+        protected class SectionGroup
+        {
+            public SectionGroup(ConfigurationSectionGroup group) { Sections = new SectionCollection(group); }
+
+            public SectionCollection Sections { get; private set; }
+        }
+
+        protected class SectionCollection
+        {
+            private readonly ConfigurationSectionGroup group;
+
+            public SectionCollection(ConfigurationSectionGroup group) { this.group = group; }
+
+            public ConfigurationSection this[string name] { get { return group.Sections[name]; } }
+
+            public void Add(string name, ConfigurationSection section)
+            {
+                if (group.Sections[name] == null)
+                    group.Sections.Add(name, section);
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Windows.Forms;
+using TORBENIX.AppLogic;
+using TORBENIX.Function;
+using TORBENIX.TS.Authoring.Database;
+using Xunit;
+
+namespace TORBENIX.Tests.Function
+{
+    public class BinaryReaderFormsTests
+    {
+        private static ListBox List(Form form)
+        {
+            return form.Controls.OfType<ListBox>().Single();
+        }
+
+        [Fact]
+        public void StarterOpensTheEventWindowWhichListsEachReportedEventAndClosesIt()
+        {
+            BinaryReaderEventFormStarter.DebugWindow2();
+            var form = BinaryReaderEventForm.last_window;
+            Assert.True(form.Visible);
+            ExternDevices.Report("something else");
+            ExternDevices.Report(ExternDevices.NewEvent);
+            ExternDevices.Report(ExternDevices.NewEvent);
+
+            Assert.True(WinFormsPump.Until(() => List(form).Items.Count == 2, 2000));
+            Assert.Equal("new incoming message", List(form).Items[0]);
+
+            BinaryReaderEventFormStarter.DebugWindow2();
+            Assert.False(form.Visible);
+        }
+
+        [Fact]
+        public void EventWindowComesBackWhereItWasClosed()
+        {
+            BinaryReaderEventFormStarter.DebugWindow2();
+            var first = BinaryReaderEventForm.last_window;
+            first.Location = new System.Drawing.Point(120, 90);
+            BinaryReaderEventFormStarter.DebugWindow2();
+
+            BinaryReaderEventFormStarter.DebugWindow2();
+            var second = BinaryReaderEventForm.last_window;
+            Assert.NotSame(first, second);
+            Assert.Equal(new System.Drawing.Point(120, 90), second.Location);
+            second.Close();
+        }
+
+        [Fact]
+        public void OverviewShowsTheActiveJobsAfterEachEventAndOkWhenThereIsNone()
+        {
+            BinaryReaderOverviewForm.ShowWindow();
+            var form = BinaryReaderOverviewForm.last_window;
+            try
+            {
+                Assert.Equal(new object[] { "OK" }, List(form).Items.Cast<object>().ToArray());
+                lock (BinaryReaderWorkerThread.ActiveJobs)
+                    BinaryReaderWorkerThread.ActiveJobs["Cut TS"] = "running";
+                ExternDevices.Report(ExternDevices.NewEvent);
+                Assert.Equal(new object[] { "Cut TS: running" }, List(form).Items.Cast<object>().ToArray());
+
+                lock (BinaryReaderWorkerThread.ActiveJobs)
+                    BinaryReaderWorkerThread.ActiveJobs.Clear();
+                ExternDevices.Report(ExternDevices.NewEvent);
+                Assert.Equal(new object[] { "OK" }, List(form).Items.Cast<object>().ToArray());
+            }
+            finally { form.Close(); }
+        }
+    }
+}
