@@ -35,10 +35,10 @@ namespace TORBENIX.Projects
 
 
         private static object lockSnapshot = new Object();
-        private static BitmapSource _currentPositionSnapshot;
+        private static object _currentPositionSnapshot;
         public static BitmapSource CurrentPositionSnapshot
         {
-            get { lock(lockSnapshot) {return _currentPositionSnapshot;} }
+            get { lock(lockSnapshot) {return (BitmapSource)_currentPositionSnapshot;} }
             set { lock(lockSnapshot) {_currentPositionSnapshot = value;} }
         }
 

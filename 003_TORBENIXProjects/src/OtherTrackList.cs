@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 namespace TORBENIX.Projects {
+    [Serializable]
     public class OtherTrackList : List<OtherTrack>, ICloneable {
         public bool Contains(long pid) {
             return this.FirstOrDefault(p => p.PID == pid) != null;

@@ -295,7 +295,7 @@ namespace TORBENIX.Projects
 
         public void UpdateForSave()
         {
-            VideoTrackFiles = VideoTracks.Select(t => t.FileSegments[t.Index]).ToArray();
+            VideoTrackFiles = VideoTracks.Select((t, i) => string.Format(ProjectManager.TrackFilenameFormat, i)).ToArray();
             TimestampSaved = DateTime.Now.Ticks;
             #region dvd_header
             foreach (var videoTrack in VideoTracks) {
@@ -359,7 +359,11 @@ namespace TORBENIX.Projects
             catch (Exception)
             {
             }
+            ListInfo = vi;
         }
+
+        [XmlIgnore]
+        public ProjectListInfo ListInfo { get; private set; }
 
     }
 }

@@ -75,15 +75,18 @@ namespace TORBENIX.Projects {
                 if (!FixedData.AllowBackupFolders)
                 {
                     List<string> validProjectFolders = new List<string>();
-                    foreach (var p in dis) { validProjectFolders.Add(Path.GetFileName(p.FullName).ToLower()); }
-                    dis = dis.Where(d => !validProjectFolders.Contains(Path.GetFileName(d.FullName).ToLower())).ToArray();
+                    foreach (var p in dis.Where(d => File.Exists(Path.Combine(d.FullName, FilenameStart + FilenameExt)))) { validProjectFolders.Add(Path.GetFileName(p.FullName).ToLower()); }
+                    dis = dis.Where(d => validProjectFolders.Contains(Path.GetFileName(d.FullName).ToLower())).ToArray();
                 }
 
                 foreach (DirectoryInfo i in dis)
                 {
                     Project p = GetProjectBasics(i.Name);
                     if (p != null)
+                    {
+                        p.InitProjectListBaseInfos();
                         list.Add(p);
+                    }
                 }
 
                 try { CleanInvalidProjectFolderItems(list.Select(p => p.Name.ToLower()).ToList()); }
@@ -352,6 +355,8 @@ namespace TORBENIX.Projects {
 
         public static void Delete(string projectName)
         {
+            if (string.IsNullOrEmpty(projectName))
+                return;
             DirectoryInfo di = new DirectoryInfo(Path.Combine(ProjectDirectory, projectName));
 
             di.Delete(true);
@@ -522,7 +527,7 @@ namespace TORBENIX.Projects {
         private static string[] FindCorrespondingRecordingFiles(string file)
         {
             string[] f = file.Split(MetadataConst.SeparatorD);
-            if ((f[0].Length <= 4) || (f[1] == "0"))
+            if ((f.Length < 3) || (f[0].Length <= 4) || (f[1] == "0"))
             {
                 return new string[] { file };
             }
@@ -536,7 +541,7 @@ namespace TORBENIX.Projects {
                     select thisFile.FullName).ToArray<string>();
         }
 
-        private static VideoTrack CreateVideoTrack(string filename)
+        internal static VideoTrack CreateVideoTrack(string filename)
         {
             var track = new VideoTrack();
 
@@ -547,7 +552,7 @@ namespace TORBENIX.Projects {
             {
                 filename = IO.Instance.renameVCDName(filename);
             }
-            track.FileSegments = new string[] { filename };
+            track.FileSegments = FindCorrespondingRecordingFiles(filename);
             track.RecordingMetadata = new RecordingMetadata(track);
 
             if (track.RecordingMetadata.LoadedFromSourceFile)

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml.Serialization;
+using TORBENIX.Basics;
+
+namespace TORBENIX.Projects
+{
+    public static partial class ProjectManager
+    {
+        public const string FilenameStart = "Project.";
+        public const string FilenameExt = "xml";
+        public const string TrackFilenameFormat = "Track{0}.vtr";
+        public const string MenuFilenameFormat = "Menu{0}.xml";
+        public const string ScreenshotPattern = "*.png";
+
+        /// <summary>
+        /// The folder of the projects: the preferences' BaseFolder, else one in the user's
+        /// application data.
+        /// </summary>
+        public static string ProjectDirectory
+        {
+            get
+            {
+                string folder = new ProjectPreferences().BaseFolder;
+                return string.IsNullOrEmpty(folder)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TORBENIX", "Projects")
+                    : folder;
+            }
+        }
+
+        /// <summary>
+        /// Writes the current project into the folder: the project file, one file per recording
+        /// and one per disc menu.
+        /// </summary>
+        private static void SaveInternal(string dir)
+        {
+            Current.UpdateForSave();
+            Current.MenuFiles = Current.DiskMenus.Select((m, i) => string.Format(MenuFilenameFormat, i)).ToArray();
+
+            using (var stream = File.Create(Path.Combine(dir, FilenameStart + FilenameExt)))
+                new XmlSerializer(typeof(Project)).Serialize(stream, Current);
+
+            for (int i = 0; i < Current.VideoTracks.Count; i++)
+                using (var stream = File.Create(Path.Combine(dir, Current.VideoTrackFiles[i])))
+                    new BinaryFormatter().Serialize(stream, Current.VideoTracks[i]);
+
+            for (int i = 0; i < Current.DiskMenus.Count; i++)
+                using (var stream = File.Create(Path.Combine(dir, Current.MenuFiles[i])))
+                    Current.DiskMenus[i].Save(stream);
+        }
+
+        /// <summary>
+        /// The bytes of the project's folder.
+        /// </summary>
+        public static long ProjectSize(Project project)
+        {
+            var dir = new DirectoryInfo(Path.Combine(ProjectDirectory, project.Name));
+            return dir.Exists ? dir.GetFiles("*", SearchOption.AllDirectories).Sum(f => f.Length) : 0;
+        }
+
+        public static double ToMb(long bytes)
+        {
+            return Math.Round(bytes / (1024.0 * 1024.0), 2);
+        }
+
+        public static string[] GetScreenshotFiles(Project project)
+        {
+            string dir = Path.Combine(ProjectDirectory, project.Name);
+            return Directory.Exists(dir) ? Directory.GetFiles(dir, ScreenshotPattern) : new string[0];
+        }
+
+        private static VideoTrackList CreateVideoTracks(string[] fileNames)
+        {
+            return new VideoTrackList(fileNames.Select(CreateVideoTrack));
+        }
+
+        /// <summary>
+        /// Puts the audio streams of each recording in the order of their PIDs.
+        /// </summary>
+        private static void NormalizeAudioTracks(VideoTrackList tracks)
+        {
+            foreach (var track in tracks)
+                track.Tracks.AudioTracks.Sort();
+        }
+
+        /// <summary>
+        /// Adds the new recordings to the current project and selects them.
+        /// </summary>
+        private static void AddVideoTracks(VideoTrackList tracks)
+        {
+            ShowTranscodingInfo(tracks);
+            Current.VideoTracks.AddRange(tracks);
+            Context.SelectedRecordings = new VideoTrackList(tracks);
+            if (RunAnalyserQuickStep != null)
+                tracks.ForEach(t => RunAnalyserQuickStep(t));
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using TORBENIX.Basics;
+using TORBENIX.DialogData;
+
+namespace TORBENIX.Tests
+{
+    /// <summary>
+    /// A temporary configuration whose project folder is a temporary one, with a folder beside it
+    /// for recordings.
+    /// </summary>
+    public sealed class ProjectFolder : IDisposable
+    {
+        private readonly TempFolder temp = new TempFolder();
+        private readonly string configuration = Preferences.ConfigurationFile;
+
+        public ProjectFolder()
+        {
+            Preferences.ConfigurationFile = temp.File("TORBENIXGui.exe.config");
+            Projects = Directory.CreateDirectory(temp.File("projects")).FullName;
+            Recordings = Directory.CreateDirectory(temp.File("recordings")).FullName;
+            var prefs = new ProjectPreferences();
+            prefs.BaseFolder = Projects;
+            prefs.Save();
+        }
+
+        public string Projects { get; private set; }
+        public string Recordings { get; private set; }
+
+        public string Recording(string name, double seconds = 10, int aspectCode = 3)
+        {
+            string path = Path.Combine(Recordings, name);
+            TsFile.Write(path, seconds, aspectCode);
+            return path;
+        }
+
+        public void Dispose()
+        {
+            Preferences.ConfigurationFile = configuration;
+            TORBENIX.Projects.ProjectManager.Current = null;
+            temp.Dispose();
+        }
+    }
+}
