@@ -1,0 +1,82 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using TORBENIX.Player;
+using TORBENIX.Projects;
+using Xunit;
+
+namespace TORBENIX.Tests.Projects
+{
+    public class TrackEditTests
+    {
+        /// <summary>An MPEG-2 recording that ffmpeg itself makes.</summary>
+        private static string Encoded(ProjectFolder folder, string name, int seconds)
+        {
+            string path = Path.Combine(folder.Recordings, name);
+            var process = Process.Start(new ProcessStartInfo(Ffmpeg.Executable, "-hide_banner -loglevel error -y -f lavfi -i testsrc=duration="
+                + seconds + ":size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"") { UseShellExecute = false });
+            process.WaitForExit();
+            return path;
+        }
+
+        [Fact]
+        public void SplitMakesOneRecordingPerChapterAndMergeJoinsThem()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = ProjectManager.AddVideoTracks(Encoded(folder, "film.ts", 4)).Single();
+                track.Chapters.Add(new Chapter(0, 2));
+                track.Chapters.Add(new Chapter(2, 4));
+
+                var parts = ProjectManager.DoSplitRecording(track);
+
+                Assert.Equal(2, parts.Count);
+                Assert.All(parts, p => Assert.True(p.IsChapter && p.FileSize > 0));
+                Assert.Equal(3, ProjectManager.Current.VideoTracks.Count);
+                Assert.Equal(parts, Context.SelectedRecordings);
+
+                var merged = Ffmpeg.MergeTracks(parts);
+                Assert.Equal(Path.Combine(folder.Recordings, "film_01_merged.ts"), merged.FileSegments[0]);
+                Assert.InRange(merged.Duration.Seconds, 3, 4);
+            }
+        }
+
+        [Fact]
+        public void RecordingsAreSortedByPathAndMovedInTheirLists()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                string a = folder.Recording("a.ts"), b = folder.Recording("b.ts");
+                var tracks = new VideoTrackList(ProjectManager.AddVideoTracks(new[] { b, a }));
+                ProjectManager.SortRecordings(tracks);
+                Assert.Equal(new[] { a, b }, tracks.Select(t => t.FileSegments[0]));
+
+                var project = ProjectManager.Current;
+                project.MoveVideoTrackInVideoTrackList(0, Project.MoveDirection.DOWN);
+                Assert.Equal(new[] { a, b }, project.VideoTracks.Select(t => t.FileSegments[0]));
+
+                project.Recording = project.VideoTracks[0];
+                project.Recording.Tracks.AudioTracks.AddRange(new[] { new AudioTrack { Position = 0x101, Description = "de" }, new AudioTrack { Position = 0x102, Description = "en" } });
+                project.Recording.Tracks.OtherTracks.AddRange(new[] { new OtherTrack { PID = 0x200 }, new OtherTrack { PID = 0x201 } });
+                project.MoveAudioTrack(1, Project.MoveDirection.UP);
+                project.MoveOtherTrack(0, Project.MoveDirection.DOWN);
+
+                Assert.Equal(new[] { "en", "de" }, project.Recording.Tracks.AudioTracks.Select(t => t.Description));
+                Assert.Equal(0x101, project.Recording.Tracks.AudioTracks[0].Position);
+                Assert.Equal(new long[] { 0x201, 0x200 }, project.Recording.Tracks.OtherTracks.Select(t => t.PID));
+            }
+        }
+
+        [Fact]
+        public void ContextPositionIsACopy()
+        {
+            var position = new IndexerPos { Frame = 12 };
+            Context.CurrentPosition = position;
+            position.Frame = 13;
+            Assert.Equal(12, Context.CurrentPosition.Frame);
+            Assert.NotSame(Context.CurrentPosition, Context.CurrentPosition);
+        }
+    }
+}
