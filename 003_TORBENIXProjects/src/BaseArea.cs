@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Xml.Serialization;
 using TORBENIX.Basics;
+using TORBENIX.Editor;
 
 namespace TORBENIX.Projects
 {
@@ -39,5 +40,42 @@ namespace TORBENIX.Projects
 
         public double LowerLimit { get; set; }
         public double UpperLimit { get; set; }
+    }
+
+    /// <summary>
+    /// An area of a recording, Begin to End in bytes, with the part that is cut out of it
+    /// (cutted start to cutted end; the whole area unless set).
+    /// </summary>
+    [Serializable]
+    public class CutArea : BaseArea
+    {
+        public CutArea() { }
+
+        /// <summary>
+        /// The area from the first to the last frame given, taken from the file at position.
+        /// </summary>
+        public CutArea(VideoFrameIndexer indexer, long position, long beginFrame, long endFrame)
+        {
+            Position = position;
+            Begin = indexer.GetFramePosition(beginFrame);
+            End = indexer.GetFramePosition(endFrame + 1);
+        }
+
+        public long Position { get; set; }
+        public long Begin { get; set; }
+        public long End { get; set; }
+        public long CuttedStart { get; set; } = -1;
+        public long CuttedEnd { get; set; } = -1;
+        public string VideoFilename { get; set; }
+
+        public long GetCuttedStart()
+        {
+            return CuttedStart < 0 ? Begin : CuttedStart;
+        }
+
+        public long GetCuttedEnd()
+        {
+            return CuttedEnd < 0 ? End : CuttedEnd;
+        }
     }
 }

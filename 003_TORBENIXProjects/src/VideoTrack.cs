@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using TORBENIX.Basics;
+using TORBENIX.Conversion;
 
 namespace TORBENIX.Projects
 {
@@ -25,6 +26,136 @@ namespace TORBENIX.Projects
         public List<Chapter> Chapters { get; set; } = new List<Chapter>();
         public TrackList Tracks { get; set; } = new TrackList();
 
+        /// <summary>
+        /// The cut areas: the bytes from each one's cutted start to its cutted end are left out.
+        /// </summary>
+        public List<CutArea> CutAreas { get; set; } = new List<CutArea>();
+
+        #region what the functions read and write
+
+        private string _videoFilename;
+        private long _endByte;
+
+        /// <summary>
+        /// The file the functions work on: the recording, and after a cut its first output file.
+        /// </summary>
+        public string VideoFilename
+        {
+            get { return _videoFilename ?? FileSegments[Index]; }
+            set { _videoFilename = value; }
+        }
+
+        /// <summary>
+        /// The files a cut wrote, in their order (more than one when it was split).
+        /// </summary>
+        public List<string> OutputFiles { get; set; } = new List<string>();
+
+        public string VideoCutToastFilename { get; set; }
+
+        /// <summary>
+        /// The file from which a camcorder's recording is tracked: its first part.
+        /// </summary>
+        public string VideoTrackingFilename
+        {
+            get { return FileSegments[0]; }
+        }
+
+        /// <summary>
+        /// The bytes of the recording to use: from StartByte up to EndByte (the end when unset).
+        /// </summary>
+        public long StartByte { get; set; }
+
+        public long EndByte
+        {
+            get { return _endByte > 0 ? _endByte : new FileInfo(FileSegments[Index]).Length; }
+            set { _endByte = value; }
+        }
+
+        /// <summary>
+        /// The largest part a cut writes, in bytes.
+        /// </summary>
+        public long SplitMax { get; set; }
+
+        public long AdaptionFileSize { get; set; }
+        public ExportFormats ExportFormat { get; set; }
+        public int DeviceType { get; set; }
+
+        public List<long> VideoMdtErrorPids;
+        public List<long> CutPidUsed { get; set; } = new List<long>();
+        public List<long> CutPidDeleted { get; set; } = new List<long>();
+
+        public bool ReadMpegInfo { get; set; }
+        public bool ReadMpeg { get; set; }
+        public bool ReadColorSpace { get; set; }
+        public bool ReadFrameInfo { get; set; }
+        public bool ForceIFramesToZero { get; set; }
+
+        [NonSerialized]
+        private FileInfoEx _formatFile;
+        public FileInfoEx FormatFile
+        {
+            get { return _formatFile; }
+            set { _formatFile = value; }
+        }
+
+        public MpegInfoExMpeg1or2or4 FormatMpegInfos { get; set; }
+        public ColorSpace FormatColorSpace { get; set; }
+        public double FormatColorSpaceFull { get; set; }
+        public bool FormatIsFormatAllowed { get; set; }
+
+        private MpegInfoExMpeg1or2or4 _formatMainMpegInfos;
+
+        /// <summary>
+        /// The video header at the start of the recording, read when first asked for.
+        /// </summary>
+        public MpegInfoExMpeg1or2or4 FormatMainMpegInfos
+        {
+            get
+            {
+                if (_formatMainMpegInfos == null)
+                {
+                    var infos = new MpegInfoExMpeg1or2or4();
+                    infos.ReadMpegParams(FileSegments[Index], 0);
+                    _formatMainMpegInfos = infos;
+                }
+                return _formatMainMpegInfos;
+            }
+        }
+
+        public int FormatMainMpegAspectRatio
+        {
+            get { return FormatMainMpegInfos.AspectRatio; }
+        }
+
+        public double FormatMainMpegFrameRate
+        {
+            get { return FormatMainMpegInfos.FrameRate; }
+        }
+
+        /// <summary>
+        /// Ends the reading of the track's file.
+        /// </summary>
+        public void UnLock()
+        {
+            if (FormatFile != null)
+                FormatFile.Close();
+        }
+
+        /// <summary>
+        /// The device and folder the recording comes from.
+        /// </summary>
+        public DeviceHandling GetDeviceHandling()
+        {
+            return new DeviceHandling(DeviceType, Path.GetDirectoryName(FileSegments[Index]), null);
+        }
+
+        public DeviceHandling HandlingThisTrackBelongesTo()
+        {
+            return GetDeviceHandling();
+        }
+
+        #endregion
+
         public string FileExtension
         {
             get { return Path.GetExtension(FileSegments[Index]); }
@@ -40,6 +171,8 @@ namespace TORBENIX.Projects
             var track = (VideoTrack)MemberwiseClone();
             track.FileSegments = (string[])FileSegments.Clone();
             track.Chapters = new List<Chapter>(Chapters);
+            track.CutAreas = new List<CutArea>(CutAreas);
+            track.OutputFiles = new List<string>(OutputFiles);
             return track;
         }
     }

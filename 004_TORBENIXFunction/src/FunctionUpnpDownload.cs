@@ -73,5 +73,164 @@ namespace TORBENIX.Function
         /// </summary>
         private int tempDataLen;
         private long tempAbsPos;
+
+        /// <summary>
+        /// [0] the progress, [1] the URL, [2] the file to write, [3] the expected size in bytes
+        /// (a boxed long). Downloads the file and checks each transport stream packet: continuity
+        /// per PID, PES starts, and silence of the audio streams. The positions of the packets in
+        /// error are the return value.
+        /// </summary>
+        public void Start(params object[] parameter)
+        {
+            try
+            {
+                this._progessInterface = parameter[0] as IProgress;
+                this._downloadUrl = (string)parameter[1];
+                this._destFilename = (string)parameter[2];
+                this._targetSize = (long)parameter[3];
+                this._status = TorbenixProcessStatus.RUNNING;
+
+                this.TsPaketSize = 188;
+                this._pidOrginalCountineCounter = new Dictionary<long, short>();
+                this._pesErrorCheck = new Dictionary<long, PesErrorCheck>();
+                this.audioCheckSilence = new Dictionary<long, AudioCheckSilence>();
+                this.errorScan = new ErrorScan();
+                this._errorPosition = this.errorScan.Positions;
+                this.singleTpData = new byte[TsPaketSize];
+                this.buffer = new byte[bufferMaxSize];
+                this.tempBuffer = new byte[TsPaketSize];
+                this.tempDataLen = 0;
+                this.tempAbsPos = 0;
+                this.fileTpCount = 0;
+
+                this._webClient = new WebClient();
+                long done = 0;
+                using (Stream input = this._webClient.OpenRead(this._downloadUrl))
+                using (this.writer = new BinaryWriter(File.Create(this._destFilename)))
+                {
+                    int read;
+                    while (!this._canceled && (read = input.Read(this.buffer, 0, this.buffer.Length)) > 0)
+                    {
+                        this.writer.Write(this.buffer, 0, read);
+                        this.CheckData(this.buffer, read);
+                        done += read;
+                        this._process = this._targetSize > 0 ? Math.Min(1.0, (double)done / this._targetSize) : 0;
+                        if (this._progessInterface != null)
+                            this._progessInterface.Progress = this._process;
+                    }
+                }
+                this._status = this._canceled ? TorbenixProcessStatus.CANCELED : TorbenixProcessStatus.DONE;
+                this._statusMsg = "OK";
+            }
+            catch (Exception e)
+            {
+                this._status = TorbenixProcessStatus.ERROR;
+                this._statusMsg = e.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Checks the whole packets of the data; the bytes of a packet that the data ends in are
+        /// kept for the next call.
+        /// </summary>
+        private void CheckData(byte[] data, int length)
+        {
+            int pos = 0;
+            while (pos < length)
+            {
+                int take = Math.Min(TsPaketSize - tempDataLen, length - pos);
+                Array.Copy(data, pos, tempBuffer, tempDataLen, take);
+                tempDataLen += take;
+                pos += take;
+                if (tempDataLen < TsPaketSize)
+                    break;
+                Array.Copy(tempBuffer, singleTpData, TsPaketSize);
+                CheckPacket(singleTpData, tempAbsPos);
+                tempAbsPos += TsPaketSize;
+                tempDataLen = 0;
+                fileTpCount++;
+            }
+        }
+
+        private void CheckPacket(byte[] packet, long position)
+        {
+            if (packet[0] != 0x47)
+            {
+                errorScan.Add(position, -1);
+                return;
+            }
+            long pid = ((packet[1] & 0x1F) << 8) | packet[2];
+            if (pid == 0x1FFF || (packet[3] & 0x10) == 0)
+                return;
+            int payloadStart = (packet[3] & 0x20) != 0 ? Math.Min(TsPaketSize, 5 + packet[4]) : 4;
+
+            short counter = (short)(packet[3] & 0x0F);
+            short last;
+            if (_pidOrginalCountineCounter.TryGetValue(pid, out last) && counter != ((last + 1) & 0x0F))
+                errorScan.Add(position, pid);
+            _pidOrginalCountineCounter[pid] = counter;
+
+            if (pid < 0x20)
+                return;
+            PesErrorCheck pes;
+            if (!_pesErrorCheck.TryGetValue(pid, out pes))
+                _pesErrorCheck[pid] = pes = new PesErrorCheck();
+            if (!pes.Check(packet, payloadStart))
+                errorScan.Add(position, pid);
+
+            bool audioStart = (packet[1] & 0x40) != 0 && payloadStart + 3 < TsPaketSize && packet[payloadStart] == 0
+                && packet[payloadStart + 1] == 0 && packet[payloadStart + 2] == 1 && (packet[payloadStart + 3] & 0xE0) == 0xC0;
+            AudioCheckSilence silence;
+            if (audioCheckSilence.TryGetValue(pid, out silence))
+                silence.Check(packet, payloadStart);
+            else if (audioStart)
+                (audioCheckSilence[pid] = new AudioCheckSilence()).Check(packet, payloadStart);
+        }
+
+        /// <summary>
+        /// The PIDs of the audio streams that were silent throughout.
+        /// </summary>
+        public List<long> SilentAudioPids()
+        {
+            return audioCheckSilence.Where(a => a.Value.IsSilent).Select(a => a.Key).ToList();
+        }
+
+        public void Cancel()
+        {
+            this._canceled = true;
+        }
+
+        public double Progress()
+        {
+            return this._process;
+        }
+
+        public double ProgressRate()
+        {
+            return 1.0;
+        }
+
+        public TorbenixProcessStatus Status()
+        {
+            return this._status;
+        }
+
+        public string StatusMsg()
+        {
+            return this._statusMsg;
+        }
+
+        public object ReturnValue()
+        {
+            return this._errorPosition;
+        }
+
+        public void TryToPause()
+        {
+        }
+
+        public void TryToResume()
+        {
+        }
     }
 }

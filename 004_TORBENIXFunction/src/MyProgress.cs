@@ -14,5 +14,11 @@ namespace TORBENIX.Function
         public double Progress { get; set; }
         public double ExportRate { get; set; }
         public bool UserCancel { get; set; }
+        public string LinkToFolder { get; set; }
+
+        public void UpdateLinkToFolder(string folder)
+        {
+            LinkToFolder = folder;
+        }
     }
 }

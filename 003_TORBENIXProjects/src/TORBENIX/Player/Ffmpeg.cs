@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -43,17 +44,26 @@ namespace TORBENIX.Player
             var first = tracks[0];
             string target = Path.Combine(Path.GetDirectoryName(first.FileSegments[first.Index]),
                 first.FileNameWithoutExtension + "_merged" + first.FileExtension);
-            string list = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllLines(list, tracks.Select(t => "file '" + t.FileSegments[t.Index].Replace("'", "'\\''") + "'"));
-                Run(string.Format("-f concat -safe 0 -i \"{0}\" -map 0 -c copy \"{1}\"", list, target));
-            }
-            finally { File.Delete(list); }
+            Concat(tracks.Select(t => t.FileSegments[t.Index]), "", target);
             return ProjectManager.CreateVideoTrack(target);
         }
 
-        private static void Run(string arguments)
+        /// <summary>
+        /// Joins the files by stream copy into the target, with the given output options;
+        /// returns ffmpeg's last message line.
+        /// </summary>
+        public static string Concat(IEnumerable<string> files, string outputOptions, string target)
+        {
+            string list = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllLines(list, files.Select(f => "file '" + Path.GetFullPath(f).Replace("'", "'\\''") + "'"));
+                return Run(string.Format("-f concat -safe 0 -i \"{0}\" -map 0 -c copy {1} \"{2}\"", list, outputOptions, target));
+            }
+            finally { File.Delete(list); }
+        }
+
+        public static string Run(string arguments)
         {
             var info = new ProcessStartInfo(Executable, "-hide_banner -loglevel error -y " + arguments)
             {
@@ -67,6 +77,7 @@ namespace TORBENIX.Player
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                     throw new ApplicationException("ffmpeg: " + errors);
+                return errors.Trim().Split('\n').Last();
             }
         }
     }

@@ -14,6 +14,13 @@ namespace TORBENIX.Conversion
 
         public MuxTS_FFmpeg(List<string> filenames, string outputPath, TORBENIX.Basics.IProgress progress, int curTitle, int maxTitle)
         {
+            _progress = progress;
+            _curTitle = curTitle;
+            _maxTitle = maxTitle;
+            _lastLine = TORBENIX.Player.Ffmpeg.Concat(filenames, "-f mpegts", outputPath);
+            _bytesDone = new System.IO.FileInfo(outputPath).Length;
+            if (_progress != null)
+                _progress.Progress = (double)_curTitle / _maxTitle;
         }
     }
 }

@@ -9,5 +9,33 @@ namespace TORBENIX.Conversion
         /// The program's folder, with a trailing separator; set at start by the main window.
         /// </summary>
         public static string AppPath { get; set; }
+
+        /// <summary>
+        /// Where the cuts are written before they are moved to their target.
+        /// </summary>
+        public static string OutputFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TORBENIX");
+
+        /// <summary>
+        /// Largest part of a cut TS or M2TS file, in bytes.
+        /// </summary>
+        public static long SplitLimit { get; set; } = 4L * 1024 * 1024 * 1024 - 1;
+
+        /// <summary>
+        /// Largest file a FAT32 medium takes, in bytes.
+        /// </summary>
+        public static long FatLimit { get; set; } = 4L * 1024 * 1024 * 1024 - 1;
+
+        /// <summary>
+        /// Split size chosen for FAT media, in bytes; 0 when none is chosen.
+        /// </summary>
+        public static long SplitFatLimit { get; set; }
+
+        /// <summary>
+        /// Priority of the background functions, 1 (low) to 4 (high).
+        /// </summary>
+        public static int CustomSchedulerPrio { get; set; } = 1;
+
+        public static int TechnisatMaxAreaSizeInMb { get; set; } = 2048;
+        public static int TechnisatMaxAreasPerTrack { get; set; } = 64;
     }
 }
