@@ -1,0 +1,21 @@
+namespace TORBENIX.Basics
+{
+    using System.Configuration;
+
+    [global::System.Reflection.Obfuscation(Exclude=true, ApplyToMembers=true)]
+    internal class ProgramSection : ConfigurationSection
+    {
+        [ConfigurationProperty("OutputFolder", DefaultValue="")]
+        public string OutputFolder { get { return (string)this["OutputFolder"]; } set { this["OutputFolder"] = value; } }
+        [ConfigurationProperty("TempFolder", DefaultValue="")]
+        public string TempFolder { get { return (string)this["TempFolder"]; } set { this["TempFolder"] = value; } }
+        [ConfigurationProperty("AuthoringFolder", DefaultValue="")]
+        public string AuthoringFolder { get { return (string)this["AuthoringFolder"]; } set { this["AuthoringFolder"] = value; } }
+        [ConfigurationProperty("TempAuthoringFolder", DefaultValue="")]
+        public string TempAuthoringFolder { get { return (string)this["TempAuthoringFolder"]; } set { this["TempAuthoringFolder"] = value; } }
+        [ConfigurationProperty("UpdateService", DefaultValue="")]
+        public string UpdateService { get { return (string)this["UpdateService"]; } set { this["UpdateService"] = value; } }
+        [ConfigurationProperty("TermsAccepted", DefaultValue=false)]
+        public bool TermsAccepted { get { return (bool)this["TermsAccepted"]; } set { this["TermsAccepted"] = value; } }
+    }
+}
