@@ -12,5 +12,14 @@ namespace TORBENIX.Gui
         public App()
         {
         }
+
+        /// <summary>
+        /// Shows the splash screen; the main window of StartupUri closes it once it is loaded.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            new SplashScreen().Show();
+            base.OnStartup(e);
+        }
     }
 }

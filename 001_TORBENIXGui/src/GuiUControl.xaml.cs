@@ -52,9 +52,9 @@ namespace TORBENIX.Gui
 
             mainWindow.UcProjects.Visibility = (currentNav == UCNav.PRJ) ? Visibility.Visible : Visibility.Collapsed;
             mainWindow.UcRecordings.Visibility = (currentNav == UCNav.REC) ? Visibility.Visible : Visibility.Collapsed;
-            mainWindow.UcMetaData.Visibility = (currentNav == UCNav.META) ? Visibility.Visible : Visibility.Collapsed;
-            mainWindow.UcMenuMgr.Visibility = (currentNav == UCNav.MENU) ? Visibility.Visible : Visibility.Collapsed;
-            mainWindow.UcFinish.Visibility = (currentNav == UCNav.FIN) ? Visibility.Visible : Visibility.Collapsed;
+            mainWindow.UcMetadata.Visibility = (currentNav == UCNav.META) ? Visibility.Visible : Visibility.Collapsed;
+            mainWindow.ucMenus.Visibility = (currentNav == UCNav.MENU) ? Visibility.Visible : Visibility.Collapsed;
+            mainWindow.UcFinalize.Visibility = (currentNav == UCNav.FIN) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -72,9 +72,9 @@ namespace TORBENIX.Gui
             MainWindow mainWindow = Session.Instance.GetMainWindow();
 
             mainWindow.UcRecordings.Visibility = Visibility.Collapsed;
-            mainWindow.UcMetaData.Visibility = Visibility.Collapsed;
-            mainWindow.UcMenuMgr.Visibility = Visibility.Collapsed;
-            mainWindow.UcFinish.Visibility = Visibility.Collapsed;
+            mainWindow.UcMetadata.Visibility = Visibility.Collapsed;
+            mainWindow.ucMenus.Visibility = Visibility.Collapsed;
+            mainWindow.UcFinalize.Visibility = Visibility.Collapsed;
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using TORBENIX.AppLogic._0Basics._4Various;
+using TORBENIX.Basics;
 
 namespace TORBENIX.Gui._0BaseGuis
 {
@@ -34,6 +35,13 @@ namespace TORBENIX.Gui._0BaseGuis
             this.ShowInTaskbar = false;
             this.WindowStyle = WindowStyle.ToolWindow;
             this.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+
+            // The box can be ticked once the timer has run.
+            this.CB_legals.IsEnabled = false;
+            this.SuccessGrid.Visibility = System.Windows.Visibility.Visible;
+            timer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(3) };
+            timer.Tick += new EventHandler(OnTimer_Tick);
+            timer.Start();
             return;
         }
 
@@ -69,6 +77,10 @@ namespace TORBENIX.Gui._0BaseGuis
         }
         private void CB_legals_Checked(object sender, RoutedEventArgs e)
         {
+            ProgramPreferences preferences = new ProgramPreferences();
+            preferences.TermsAccepted = true;
+            preferences.Save();
+
             this.TB_hsLegalsLink.Focus();
             ownerWindow.Show();
             ownerWindow.Topmost = true;
@@ -92,7 +104,8 @@ namespace TORBENIX.Gui._0BaseGuis
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (CB_legals.IsChecked == false)
+            // Only the terms asked for at start end the program when not accepted, not the review.
+            if (CB_legals.IsChecked == false && ownerWindow != null)
             {
                 Environment.Exit(1);
             }

@@ -131,6 +131,13 @@ namespace TORBENIX.Gui._0BaseGuis
         private static LoadingWnd loadingWnd = null;
         private bool isSupportRequest = false;
 
+        /// <summary>
+        /// DESCRIPTION shows the description and its detail; INDETERMINATE_ONLY only a running bar.
+        /// </summary>
+        public enum LoadingWindowMode { DESCRIPTION, INDETERMINATE_ONLY }
+
+        private LoadingWindowMode mode = LoadingWindowMode.DESCRIPTION;
+
         #endregion
 
 
@@ -153,6 +160,24 @@ namespace TORBENIX.Gui._0BaseGuis
 
             this.WindowStyle = System.Windows.WindowStyle.None;
         }
+        public LoadingWnd()
+            : this("", "")
+        {
+        }
+
+        public LoadingWindowMode Mode
+        {
+            get { return mode; }
+            set
+            {
+                mode = value;
+                bool indeterminate = value == LoadingWindowMode.INDETERMINATE_ONLY;
+                this.PB_indeterminate.Visibility = indeterminate ? Visibility.Visible : Visibility.Collapsed;
+                this.TB_description.Visibility = indeterminate ? Visibility.Collapsed : Visibility.Visible;
+                this.TB_supportRequestLoadingStr.Visibility = this.TB_description.Visibility;
+            }
+        }
+
         public void UpdateLoadingRelatedToString (string loadingRelatedToStr)
         {
             this.TB_supportRequestLoadingStr.Text = loadingRelatedToStr;

@@ -1,8 +1,11 @@
+using System;
 using System.Data;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using DirectShowLib;
+using TORBENIX.Basics;
 
 namespace TORBENIX.Gui._0BaseGuis
 {
@@ -31,6 +34,53 @@ namespace TORBENIX.Gui._0BaseGuis
 
         public SettingsWnd()
         {
+            InitializeComponent();
+
+            AddDecoders(MediaSubType.HEVC, AddH265VideoDecoder);
+            AddDecoders(MediaSubType.H264, AddH264VideoDecoder);
+            AddDecoders(MediaSubType.Mpeg2Video, AddPalVideoDecoder);
+            AddDecoders(MediaSubType.DolbyAC3, AddAc3AudioDecoder);
+            AddDecoders(MediaSubType.MPEG1Audio, AddMpegAudioDecoder);
+            AddDecoders(MediaSubType.AAC, AddAacAudioDecoder);
+
+            ProgramPreferences preferences = new ProgramPreferences();
+            TB_outputPath.Text = outputPath = preferences.OutputFolder;
+            TB_projectPath.Text = projectPath = new ProjectPreferences().BaseFolder;
+            TB_tempPath.Text = tempPath = preferences.TempFolder;
+            TB_authPath.Text = authPath = preferences.AuthoringFolder;
+            TB_tempAuthPath.Text = tempAuthPath = preferences.TempAuthoringFolder;
+        }
+
+        /// <summary>
+        /// Lists the DirectShow filters registered for the media subtype.
+        /// </summary>
+        private static void AddDecoders(string mediaSubType, Action<string> add)
+        {
+            foreach (DsDevice filter in DsDevice.GetDecodersOf(mediaSubType))
+                add(filter.Name);
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            TC_pages.SelectedIndex = startpage == STARTPAGES.Misc ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Stores the folders in the program's configuration.
+        /// </summary>
+        private void BTN_ok_Click(object sender, RoutedEventArgs e)
+        {
+            ProgramPreferences preferences = new ProgramPreferences();
+            preferences.OutputFolder = outputPath = TB_outputPath.Text;
+            preferences.TempFolder = tempPath = TB_tempPath.Text;
+            preferences.AuthoringFolder = authPath = TB_authPath.Text;
+            preferences.TempAuthoringFolder = tempAuthPath = TB_tempAuthPath.Text;
+            preferences.Save();
+
+            ProjectPreferences projects = new ProjectPreferences();
+            projects.BaseFolder = projectPath = TB_projectPath.Text;
+            projects.Save();
+            DialogResult = true;
         }
 
         #region miscellaneous

@@ -1,0 +1,19 @@
+using System;
+using System.IO;
+
+namespace TORBENIX.AppLogic._0Basics._4Various
+{
+    /// <summary>
+    /// Places the program keeps its files in.
+    /// </summary>
+    public static class TMStorage
+    {
+        /// <summary>
+        /// Base path of a queued support request (without extension).
+        /// </summary>
+        public static string TorleraSupportFolderPath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TORBENIX", "Support", "request"); }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TORBENIX.AppLogic._0Basics._4Various
+{
+    public static class bl
+    {
+        /// <summary>
+        /// Separates a file name from its extension.
+        /// </summary>
+        public const string FileExtSep = ".";
+    }
+}

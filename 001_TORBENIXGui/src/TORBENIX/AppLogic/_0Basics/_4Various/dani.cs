@@ -1,0 +1,29 @@
+using System.Diagnostics;
+
+namespace TORBENIX.AppLogic._0Basics._4Various
+{
+    /// <summary>
+    /// Calls into the system: web pages and the sending of a queued support request.
+    /// </summary>
+    public static class dani
+    {
+        /// <summary>
+        /// Opens the page in the default browser.
+        /// </summary>
+        public static void D_Software_D_OpenUrl_T_UrlStr(string url)
+        {
+            Process.Start(url);
+        }
+
+        /// <summary>
+        /// Send threads of a queued support request; the support request's sending fills them.
+        /// </summary>
+        public static void D_Mac_SendRequestThread()
+        {
+        }
+
+        public static void W_PC_SendRequestThread()
+        {
+        }
+    }
+}
