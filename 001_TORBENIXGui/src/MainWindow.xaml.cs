@@ -131,7 +131,7 @@ namespace TORBENIX.Gui
             {
                 try
                 {
-                    TORBENIX.Services.UpdateOffer offer = UpdateService.Ask(service, version);
+                    UpdateOffer offer = UpdateService.Ask(service, version);
                     _isInternetAvailable = true;
                     if (offer != null)
                         Dispatcher.BeginInvoke((Action)(() => OfferUpdate(offer)));
@@ -143,7 +143,7 @@ namespace TORBENIX.Gui
             }) { IsBackground = true }.Start();
         }
 
-        private void OfferUpdate(TORBENIX.Services.UpdateOffer offer)
+        private void OfferUpdate(UpdateOffer offer)
         {
             string folder = new ProgramPreferences().TempFolder;
             UpdateBrowserWnd browserWnd = new UpdateBrowserWnd();

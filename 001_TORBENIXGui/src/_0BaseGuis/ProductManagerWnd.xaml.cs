@@ -159,7 +159,7 @@ namespace TORBENIX.Gui._0BaseGuis
                                     tlr.Log(exAp.ToString() + "\r\n" + exAp.StackTrace, 5);
                                     str += lg.DicGetString("unavailable");
                                 }
-                                ((MainWnd)(System.Windows.Application.Current.MainWindow)).TB_versionInformation_var.Text = str + "|";
+                                ((MainWindow)(System.Windows.Application.Current.MainWindow)).TB_versionInformation_var.Text = str + "|";
                             }
                             UHD_TesterId.Text = getUhdTesterId();
                             showPageUhd = ShowPage.DemoRequest;

@@ -8,6 +8,7 @@ using System.Windows.Shapes;
 using System.Windows.Media.Imaging;
 using TORBENIX.Function;
 using TORBENIX.Projects;
+using TORBENIX.Gui._0BaseGuis;
 
 namespace TORBENIX.Gui._1Projects
 {
@@ -47,7 +48,8 @@ namespace TORBENIX.Gui._1Projects
 
         private void BTN_openLegalsWnd_Click(object sender, RoutedEventArgs e)
         {
-            LegalsWindow legalsWin = new LegalsWindow();
+            LegalsWnd legalsWin = new LegalsWnd();
+            legalsWin.ReviewMode();
             if (Session.Instance.GetMainWindow() != null)
                 legalsWin.Owner = Session.Instance.GetMainWindow();
             // Modal, unlike the product manager window, which is shown modeless.
