@@ -20,13 +20,14 @@ namespace TORBENIX.Function
         protected bool _showOutputFolderLink;
 
         /// <summary>
-        /// parameter[0] is not read here. Fewer than three entries or non-string values throw, and
-        /// Start turns that into the status text.
+        /// Fewer than three entries or non-string values throw, and Start turns that into the
+        /// status text.
         /// </summary>
         protected override bool ReadParameter(params object[] parameter)
         {
             // Parameter einlesen
             // 0 == VideoTrackInterface
+            this._progessInterface = parameter[0] as IProgress;
             // 1 == _outputFolder
             this._outputBaseFolder = (string)parameter[1];
 

@@ -24,6 +24,8 @@ namespace TORBENIX.AppLogic
         private static readonly Scheduler scheduler = new Scheduler();
         private readonly object[] parameters;
         private readonly Thread thread;
+        private readonly ManualResetEvent gate = new ManualResetEvent(true);
+        private volatile bool cancelled;
 
         internal SchedulerTicket(string name, ITorbenixProcess process, SchedulerPrio prio, object[] parameters)
         {
@@ -64,20 +66,37 @@ namespace TORBENIX.AppLogic
 
         public void Pause()
         {
-            Process.TryToPause();
+            gate.Reset();
             SetStatus(TorbenixProcessStatus.PAUSED);
+            Process.TryToPause();
         }
 
         public void Resume()
         {
-            Process.TryToResume();
             SetStatus(TorbenixProcessStatus.RUNNING);
+            Process.TryToResume();
+            gate.Set();
         }
 
         public void Cancel()
         {
-            Process.Cancel();
+            cancelled = true;
             SetStatus(TorbenixProcessStatus.CANCELED);
+            Process.Cancel();
+            gate.Set();
+        }
+
+        /// <summary>
+        /// Called by the work of the function on this thread between its steps: waits while the
+        /// function is paused; false once it is cancelled.
+        /// </summary>
+        public static bool WaitIfPaused()
+        {
+            var ticket = TaskManager.TaskToCall;
+            if (ticket == null)
+                return true;
+            ticket.gate.WaitOne();
+            return !ticket.cancelled;
         }
 
         /// <summary>
@@ -92,15 +111,17 @@ namespace TORBENIX.AppLogic
         private void Run()
         {
             TaskManager.TaskToCall = this;
-            SetStatus(TorbenixProcessStatus.RUNNING);
-            try
-            {
-                Process.Start(parameters);
-            }
-            catch (Exception e)
-            {
-                ThreadExceptionHandler.Handle(e);
-            }
+            if (Status == TorbenixProcessStatus.WAITING)
+                SetStatus(TorbenixProcessStatus.RUNNING);
+            if (WaitIfPaused())
+                try
+                {
+                    Process.Start(parameters);
+                }
+                catch (Exception e)
+                {
+                    ThreadExceptionHandler.Handle(e);
+                }
             if (Status != TorbenixProcessStatus.CANCELED && Status != TorbenixProcessStatus.ERROR)
                 Status = Process.StatusMsg() == "OK" ? TorbenixProcessStatus.DONE : TorbenixProcessStatus.ERROR;
             lock (BinaryReaderWorkerThread.ActiveJobs)
@@ -129,57 +150,49 @@ namespace TORBENIX.AppLogic
     }
 
     /// <summary>
-    /// The child runs of the functions by id: work that polls WaitIfPaused stops while its run is
-    /// paused, and learns when it is cancelled.
+    /// The child runs of the functions by id; each belongs to the function that was running
+    /// on the thread that asked for its id.
     /// </summary>
     public class Scheduler
     {
-        private readonly Dictionary<int, ManualResetEvent> gates = new Dictionary<int, ManualResetEvent>();
-        private readonly HashSet<int> cancelled = new HashSet<int>();
+        private readonly Dictionary<int, SchedulerTicket> tickets = new Dictionary<int, SchedulerTicket>();
         private int lastId;
 
         internal int NewId()
         {
-            lock (gates)
+            lock (tickets)
             {
-                gates[++lastId] = new ManualResetEvent(true);
+                tickets[++lastId] = TaskManager.TaskToCall;
                 return lastId;
             }
         }
 
+        private SchedulerTicket Get(int id)
+        {
+            SchedulerTicket ticket;
+            lock (tickets)
+                return tickets.TryGetValue(id, out ticket) ? ticket : null;
+        }
+
         public void Pause(int id)
         {
-            lock (gates)
-                if (gates.ContainsKey(id))
-                    gates[id].Reset();
+            var ticket = Get(id);
+            if (ticket != null && ticket.Status != TorbenixProcessStatus.PAUSED)
+                ticket.Pause();
         }
 
         public void Continue(int id)
         {
-            lock (gates)
-                if (gates.ContainsKey(id))
-                    gates[id].Set();
+            var ticket = Get(id);
+            if (ticket != null && ticket.Status == TorbenixProcessStatus.PAUSED)
+                ticket.Resume();
         }
 
         public void Cancel(int id)
         {
-            lock (gates)
-                cancelled.Add(id);
-            Continue(id);
-        }
-
-        /// <summary>
-        /// Waits while the run is paused; false when it is cancelled.
-        /// </summary>
-        public bool WaitIfPaused(int id)
-        {
-            ManualResetEvent gate;
-            lock (gates)
-                if (!gates.TryGetValue(id, out gate))
-                    return true;
-            gate.WaitOne();
-            lock (gates)
-                return !cancelled.Contains(id);
+            var ticket = Get(id);
+            if (ticket != null && ticket.Status != TorbenixProcessStatus.CANCELED)
+                ticket.Cancel();
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using TORBENIX.AppLogic;
 using TORBENIX.Projects;
 using TORBENIX.TS;
 
@@ -63,7 +64,7 @@ namespace TORBENIX.Conversion
                     track.OutputFiles = WritePackets(track, source, target, format.HasFlag(ExportFormats.M2TS));
                 track.VideoFilename = track.OutputFiles[0];
             }
-            return true;
+            return SchedulerTicket.WaitIfPaused();
         }
 
         private bool IsCut(VideoTrack track, long position)
@@ -81,7 +82,7 @@ namespace TORBENIX.Conversion
             try
             {
                 using (var reader = new TSreader(source, track.StartByte, track.EndByte))
-                    while (reader.Next())
+                    while (reader.Next() && SchedulerTicket.WaitIfPaused())
                     {
                         var p = reader.Packet;
                         if ((p[3] & 0x20) != 0 && p[4] > 6 && (p[5] & 0x10) != 0)
@@ -125,7 +126,7 @@ namespace TORBENIX.Conversion
             try
             {
                 using (var reader = new TSreader(source, track.StartByte, track.EndByte))
-                    while (reader.Next())
+                    while (reader.Next() && SchedulerTicket.WaitIfPaused())
                     {
                         if (IsCut(track, reader.Position))
                             continue;

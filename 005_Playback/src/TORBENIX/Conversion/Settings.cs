@@ -11,9 +11,17 @@ namespace TORBENIX.Conversion
         public static string AppPath { get; set; }
 
         /// <summary>
-        /// Where the cuts are written before they are moved to their target.
+        /// Where the cuts are written: the output folder of the preferences, else one in the
+        /// temp folder.
         /// </summary>
-        public static string OutputFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TORBENIX");
+        public static string OutputFolder
+        {
+            get
+            {
+                string folder = new TORBENIX.Basics.ProgramPreferences().OutputFolder;
+                return string.IsNullOrEmpty(folder) ? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TORBENIX") : folder;
+            }
+        }
 
         /// <summary>
         /// Largest part of a cut TS or M2TS file, in bytes.

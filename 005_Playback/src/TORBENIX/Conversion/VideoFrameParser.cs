@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TORBENIX.AppLogic;
 using TORBENIX.Projects;
 using TORBENIX.TS;
 
@@ -66,7 +67,7 @@ namespace TORBENIX.Conversion
             errorPids = new List<long>();
             var last = new Dictionary<int, int>();
             using (var reader = new TSreader(file, startByte, endByte))
-                while (reader.Next())
+                while (reader.Next() && SchedulerTicket.WaitIfPaused())
                 {
                     if (reader.Pid == 0x1FFF || !reader.HasPayload)
                         continue;
