@@ -203,7 +203,7 @@ namespace TORBENIX.Conversion {
         }
 		public Boolean CheckIp(IPAddress ip)
 		{
-			return TestConnection(ip, 2376) || TestConnection(ip, 22);
+			return TestConnection(ip, Port) || TestConnection(ip, 22);
 		}
 
 		public Boolean ContectToReceiver(string ip)
@@ -237,9 +237,9 @@ namespace TORBENIX.Conversion {
 
 						do
 						{
-							if (!ipAd.ToString().Contains("0.0.0.") && TestConnection(ipAd, 2376))
+							if (!ipAd.ToString().Contains("0.0.0.") && TestConnection(ipAd, Port))
 							{
-								tcpClient = new TcpClient(ipAd.ToString(), 2376);
+								tcpClient = new TcpClient(ipAd.ToString(), Port);
 
 								for (int y = 0; y < 2300; y++)
 								{
