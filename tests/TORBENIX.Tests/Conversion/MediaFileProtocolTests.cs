@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 using StandIns.Receiver;
 using TORBENIX.Conversion;
@@ -14,7 +17,7 @@ namespace TORBENIX.Tests.Conversion
 
         public MediaFileProtocolTests()
         {
-            System.IO.Directory.CreateDirectory(folder.File("rec"));
+            Directory.CreateDirectory(folder.File("rec"));
             TsFile.Write(folder.File("rec/a.ts"), 2);
             TsFile.Write(folder.File("rec/b.ts"), 3, packets: 80);
             receiver = new ReceiverStandIn(folder.Path, description: "Box 1");
@@ -33,6 +36,30 @@ namespace TORBENIX.Tests.Conversion
         {
             Assert.True(protocol.ContectToReceiver(IPAddress.Loopback, false));
             Assert.True(protocol.IsConnected);
+            Assert.Equal("Box 1", protocol.GetBoxDesc());
+        }
+
+        [Fact]
+        public void ListsTheRecordingsOfAFolder()
+        {
+            protocol.ContectToReceiver(IPAddress.Loopback, false);
+
+            var list = protocol.GetFolder(new List<string> { "rec" });
+
+            Assert.Equal(new[] { "a.ts", "b.ts" }, list.Select(e => e.Name));
+            Assert.Equal(2, list.Select(e => e.Id).Distinct().Count());
+        }
+
+        [Fact]
+        public void GetsARecording()
+        {
+            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
+            var b = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "b.ts");
+
+            Assert.Equal(MediaFileProtocol.Status.Ok, protocol.GetRecord(b.Id, folder.File("copy.ts")));
+
+            Assert.Equal(File.ReadAllBytes(folder.File("rec/b.ts")), File.ReadAllBytes(folder.File("copy.ts")));
             Assert.Equal("Box 1", protocol.GetBoxDesc());
         }
     }

@@ -391,7 +391,7 @@ namespace TORBENIX.Conversion {
                     MFP_TerminatedString s = new MFP_TerminatedString(i);
                     Byte[] b = new Byte[STRING_LENGTH];
 
-                    Int32 j = nStream.Read(b, 0, STRING_LENGTH);
+                    Int32 j = nStream.Read(b, 0, STRING_LENGTH - 1);
                     s.AddData(b, 0, j);
 
                     int n = -1;
@@ -416,7 +416,7 @@ namespace TORBENIX.Conversion {
                     i = nStream.ReadByte();
                     MFP_TerminatedString t = new MFP_TerminatedString(i);
                     b = new Byte[STRING_LENGTH];
-                    j = nStream.Read(b, 0, STRING_LENGTH);
+                    j = nStream.Read(b, 0, STRING_LENGTH - 1);
                     t.AddData(b, 0, j);
                     if (j + 1 != STRING_LENGTH) //long name?
                     {
