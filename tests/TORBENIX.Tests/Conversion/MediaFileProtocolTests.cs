@@ -62,5 +62,31 @@ namespace TORBENIX.Tests.Conversion
             Assert.Equal(File.ReadAllBytes(folder.File("rec/b.ts")), File.ReadAllBytes(folder.File("copy.ts")));
             Assert.Equal("Box 1", protocol.GetBoxDesc());
         }
+
+        [Fact]
+        public void PutsARecordingIntoTheListedFolder()
+        {
+            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
+            TsFile.Write(folder.File("new.film.ts"), 4, packets: 120);
+            protocol.GetFolder(new List<string> { "rec" });
+
+            Assert.True(protocol.PutRecord(folder.File("new.film.ts")));
+
+            var put = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "new_film.ts");
+            protocol.GetRecord(put.Id, folder.File("back.ts"));
+            Assert.Equal(File.ReadAllBytes(folder.File("new.film.ts")), File.ReadAllBytes(folder.File("back.ts")));
+        }
+
+        [Fact]
+        public void DeletesARecording()
+        {
+            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            var a = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "a.ts");
+
+            Assert.True(protocol.DeleteRecord(a.Id));
+
+            Assert.Equal(new[] { "b.ts" }, protocol.GetFolder(new List<string> { "rec" }).Select(e => e.Name));
+        }
     }
 }
