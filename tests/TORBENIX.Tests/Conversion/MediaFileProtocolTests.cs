@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Net;
 using StandIns.Receiver;
 using TORBENIX.Conversion;
@@ -87,6 +88,36 @@ namespace TORBENIX.Tests.Conversion
             Assert.True(protocol.DeleteRecord(a.Id));
 
             Assert.Equal(new[] { "b.ts" }, protocol.GetFolder(new List<string> { "rec" }).Select(e => e.Name));
+        }
+
+        [Fact]
+        public void KeepsAliveEndsAndShutsTheReceiverDown()
+        {
+            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.SendKeepAlive();
+            Assert.Equal("Box 1", protocol.GetBoxDesc());
+
+            protocol.EndConnection();
+            Assert.True(Eventually(() => !IsConnected(protocol)));
+
+            int port = receiver.Port;
+            var second = new MediaFileProtocol();
+            Assert.True(second.ContectToReceiver(IPAddress.Loopback, false));
+            second.ShutdownBox();
+            Assert.True(Eventually(() => !MediaFileProtocol.TestConnection(IPAddress.Loopback, port)));
+        }
+
+        private static bool IsConnected(MediaFileProtocol p)
+        {
+            try { return p.IsConnected; }
+            catch (System.Net.Sockets.SocketException) { return false; } // Mono's RemoteEndPoint, once the peer is gone
+        }
+
+        private static bool Eventually(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !condition(); i++)
+                Thread.Sleep(100);
+            return condition();
         }
     }
 }
