@@ -203,7 +203,7 @@ namespace TORBENIX.Conversion {
         }
 		public Boolean CheckIp(IPAddress ip)
 		{
-			return TestConnection(ip, 2376) || TestConnection(ip, 22);
+			return TestConnection(ip, Port) || TestConnection(ip, 22);
 		}
 
 		public Boolean ContectToReceiver(string ip)
@@ -237,9 +237,9 @@ namespace TORBENIX.Conversion {
 
 						do
 						{
-							if (!ipAd.ToString().Contains("0.0.0.") && TestConnection(ipAd, 2376))
+							if (!ipAd.ToString().Contains("0.0.0.") && TestConnection(ipAd, Port))
 							{
-								tcpClient = new TcpClient(ipAd.ToString(), 2376);
+								tcpClient = new TcpClient(ipAd.ToString(), Port);
 
 								for (int y = 0; y < 2300; y++)
 								{
@@ -391,7 +391,7 @@ namespace TORBENIX.Conversion {
                     MFP_TerminatedString s = new MFP_TerminatedString(i);
                     Byte[] b = new Byte[STRING_LENGTH];
 
-                    Int32 j = nStream.Read(b, 0, STRING_LENGTH);
+                    Int32 j = nStream.Read(b, 0, STRING_LENGTH - 1);
                     s.AddData(b, 0, j);
 
                     int n = -1;
@@ -416,7 +416,7 @@ namespace TORBENIX.Conversion {
                     i = nStream.ReadByte();
                     MFP_TerminatedString t = new MFP_TerminatedString(i);
                     b = new Byte[STRING_LENGTH];
-                    j = nStream.Read(b, 0, STRING_LENGTH);
+                    j = nStream.Read(b, 0, STRING_LENGTH - 1);
                     t.AddData(b, 0, j);
                     if (j + 1 != STRING_LENGTH) //long name?
                     {
