@@ -59,7 +59,7 @@ namespace TORBENIX.Function
                     return false;
             }
 
-            return true;
+            return this._compressResult;
         }
 
         public FunctionCompressDvd()

@@ -15,7 +15,7 @@ namespace TORBENIX.Services
             if (original != null)
                 return;
             original = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(new StreamWriter(TORBENIX.Basics.LogFile.FilePath, true) { AutoFlush = true }));
+            Console.SetOut(TextWriter.Synchronized(new StreamWriter(new FileStream(TORBENIX.Basics.LogFile.FilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true }));
         }
 
         public static void Close()
