@@ -44,18 +44,16 @@ namespace TORBENIX.Function
 
             // Wenn eine Videospur vorliegt, die von SNY ist, dann setze Mergen an.
             if (tracks.Count >= 1 && tracks[0].DeviceType == DeviceTypes.SONY)           
-                PrepareMerge(tracks[0], this._handling);
+                PrepareMerge(tracks, this._handling);
             else
                 return false;
 
             return true;
         }
 
-        static void PrepareMerge(VideoTrack mainTrack, DeviceHandling handling)
+        static void PrepareMerge(VideoTrackList tracks, DeviceHandling handling)
         {
-            VideoTrackList tracks = new VideoTrackList();
-
-            tracks.Add(mainTrack);
+            VideoTrack mainTrack = tracks[0];
 
             // Zunächst die Liste kopieren, um auch noch Videospuren im Fehllauf zurückzuliefern
             VideoTrackList tempList = new VideoTrackList();
@@ -84,6 +82,11 @@ namespace TORBENIX.Function
             }
 
             VideoTrack firstVideoTrack = tracks[0];
+
+            // The merged file is the recording that the cut then reads.
+            firstVideoTrack.FileSegments = new[] { mergedFilename };
+            firstVideoTrack.Index = 0;
+            firstVideoTrack.VideoFilename = mergedFilename;
 
             tracks.Clear();
 
