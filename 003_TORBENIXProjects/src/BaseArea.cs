@@ -52,13 +52,13 @@ namespace TORBENIX.Projects
         public CutArea() { }
 
         /// <summary>
-        /// The area from the first to the last frame given, taken from the file at position.
+        /// The frames from beginFrame up to endFrame (not with it), taken from the file at position.
         /// </summary>
         public CutArea(VideoFrameIndexer indexer, long position, long beginFrame, long endFrame)
         {
             Position = position;
             Begin = indexer.GetFramePosition(beginFrame);
-            End = indexer.GetFramePosition(endFrame + 1);
+            End = indexer.GetFramePosition(endFrame);
         }
 
         public long Position { get; set; }

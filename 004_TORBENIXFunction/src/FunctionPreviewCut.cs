@@ -156,9 +156,9 @@ namespace TORBENIX.Function
             // Bereich VI
             CutArea cutSixPreview = new CutArea(
                 previewIndexer,
-                indexer.GetFrame(aEndEndFrame) + 1,
+                aEndEndFrame + 1,
                 aEndStartFrame,
-                indexer.GetFrame(aEndEndFrame)
+                aEndEndFrame
             );
 
             previewCutList.Add(cutSixPreview);
@@ -167,7 +167,7 @@ namespace TORBENIX.Function
             CutArea cutSevenPreview = new CutArea(
                 previewIndexer,
                 videotrack.EndByte,
-                indexer.GetFrame(aEndEndFrame) + 1,
+                aEndEndFrame + 1,
                 previewIndexer.GetFrame(videotrack.EndByte)
             );
 
@@ -177,7 +177,8 @@ namespace TORBENIX.Function
             
             cutListTrack.DeviceHandlingSet(videotrack.GetDeviceHandling());
 
-            cutListTrack.CutList = previewCutList;
+            // The preview shows the areas before the first cut and after the second (I and VI).
+            cutListTrack.CutList = new List<CutArea> { cutOnePreview, cutSixPreview };
 
             // Das ist fummelig: Build() muss in der Zielbasis erstellt worden sein...
             cutListTrack.CutList[0].VideoFilename = FileEx.GetOutputFilename(cutListTrack, DevicesManager.GetInstance().ActiveDevice().GetRootPath(), "Vorschau", null, null, null);
