@@ -17,7 +17,8 @@ namespace TORBENIX.Basics
             if (!Verbose)
                 return;
             lock (fileLock)
-                File.AppendAllText(FilePath, DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
+                using (var writer = new StreamWriter(new FileStream(FilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+                    writer.WriteLine(DateTime.Now.ToString("s") + " " + line);
         }
     }
 }
