@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.IO;
+using System.Threading;
 using TORBENIX.Basics;
 using TORBENIX.ControlLogic;
 using TORBENIX.Conversion;
@@ -37,6 +38,11 @@ namespace TORBENIX.Function
 
         protected WebClient _webClient;
 
+        /// <summary>
+        /// Closed while the download is paused; the read loop waits at it.
+        /// </summary>
+        private readonly ManualResetEvent _pauseGate = new ManualResetEvent(true);
+
         // Check Logic
         #region Check Logic
         protected int TsPaketSize;
@@ -54,6 +60,10 @@ namespace TORBENIX.Function
         protected ErrorScan errorScan;
         protected byte[] singleTpData;
         protected List<long> _errorPosition;
+        /// <summary>
+        /// The PIDs of the PMTs, read from the PAT: their packets carry sections, not PES.
+        /// </summary>
+        protected HashSet<long> _pmtPids;
         
         private BinaryWriter writer;
         #endregion
@@ -96,6 +106,7 @@ namespace TORBENIX.Function
                 this.audioCheckSilence = new Dictionary<long, AudioCheckSilence>();
                 this.errorScan = new ErrorScan();
                 this._errorPosition = this.errorScan.Positions;
+                this._pmtPids = new HashSet<long>();
                 this.singleTpData = new byte[TsPaketSize];
                 this.buffer = new byte[bufferMaxSize];
                 this.tempBuffer = new byte[TsPaketSize];
@@ -109,7 +120,7 @@ namespace TORBENIX.Function
                 using (this.writer = new BinaryWriter(File.Create(this._destFilename)))
                 {
                     int read;
-                    while (!this._canceled && (read = input.Read(this.buffer, 0, this.buffer.Length)) > 0)
+                    while (this._pauseGate.WaitOne() && !this._canceled && (read = input.Read(this.buffer, 0, this.buffer.Length)) > 0)
                     {
                         this.writer.Write(this.buffer, 0, read);
                         this.CheckData(this.buffer, read);
@@ -170,7 +181,9 @@ namespace TORBENIX.Function
                 errorScan.Add(position, pid);
             _pidOrginalCountineCounter[pid] = counter;
 
-            if (pid < 0x20)
+            if (pid == 0 && (packet[1] & 0x40) != 0)
+                ReadPat(packet, payloadStart);
+            if (pid < 0x20 || _pmtPids.Contains(pid))
                 return;
             PesErrorCheck pes;
             if (!_pesErrorCheck.TryGetValue(pid, out pes))
@@ -188,6 +201,20 @@ namespace TORBENIX.Function
         }
 
         /// <summary>
+        /// Notes the PMT PIDs of the programs that the PAT section in the packet lists.
+        /// </summary>
+        private void ReadPat(byte[] packet, int payloadStart)
+        {
+            int section = payloadStart + 1 + packet[payloadStart];
+            if (section + 3 > TsPaketSize)
+                return;
+            int end = Math.Min(TsPaketSize, section + 3 + (((packet[section + 1] & 0x0F) << 8) | packet[section + 2]) - 4);
+            for (int i = section + 8; i + 4 <= end; i += 4)
+                if (((packet[i] << 8) | packet[i + 1]) != 0)
+                    _pmtPids.Add(((packet[i + 2] & 0x1F) << 8) | packet[i + 3]);
+        }
+
+        /// <summary>
         /// The PIDs of the audio streams that were silent throughout.
         /// </summary>
         public List<long> SilentAudioPids()
@@ -198,6 +225,7 @@ namespace TORBENIX.Function
         public void Cancel()
         {
             this._canceled = true;
+            this._pauseGate.Set();
         }
 
         public double Progress()
@@ -227,10 +255,12 @@ namespace TORBENIX.Function
 
         public void TryToPause()
         {
+            this._pauseGate.Reset();
         }
 
         public void TryToResume()
         {
+            this._pauseGate.Set();
         }
     }
 }

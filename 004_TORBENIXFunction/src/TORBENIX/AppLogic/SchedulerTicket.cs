@@ -70,8 +70,8 @@ namespace TORBENIX.AppLogic
 
         public void Resume()
         {
-            Process.TryToResume();
             SetStatus(TorbenixProcessStatus.RUNNING);
+            Process.TryToResume();
         }
 
         public void Cancel()
