@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using TORBENIX.Projects;
@@ -61,5 +62,40 @@ namespace TORBENIX.Function
     {
         private static QuickExportSettingList _list;
         private static Object thisLock = new Object();
+
+        private static string _filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TORBENIX", "QuickExport.xml");
+
+        /// <summary>
+        /// The XML file of the settings; setting it drops the cache.
+        /// </summary>
+        public static string FilePath
+        {
+            get { lock (thisLock) { return _filePath; } }
+            set { lock (thisLock) { _filePath = value; _list = null; } }
+        }
+
+        /// <summary>
+        /// The saved settings, read from the file the first time (none when there is no file).
+        /// </summary>
+        public static List<QuickExportSetting> Load()
+        {
+            lock (thisLock)
+            {
+                if (_list == null)
+                    _list = File.Exists(_filePath) ? XmlFile.Read<QuickExportSettingList>(_filePath) : new QuickExportSettingList();
+                if (_list.List == null)
+                    _list.List = new List<QuickExportSetting>();
+                return _list.List;
+            }
+        }
+
+        public static void Save(List<QuickExportSetting> list)
+        {
+            lock (thisLock)
+            {
+                _list = new QuickExportSettingList { List = list };
+                XmlFile.Write(_filePath, _list);
+            }
+        }
     }
 }
