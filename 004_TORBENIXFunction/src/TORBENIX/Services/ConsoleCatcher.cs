@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace TORBENIX.Services
 {
@@ -15,7 +16,7 @@ namespace TORBENIX.Services
             if (original != null)
                 return;
             original = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(new StreamWriter(TORBENIX.Basics.LogFile.FilePath, true) { AutoFlush = true }));
+            Console.SetOut(TextWriter.Synchronized(new LogWriter()));
         }
 
         public static void Close()
@@ -26,6 +27,31 @@ namespace TORBENIX.Services
             Console.SetOut(original);
             original = null;
             caught.Dispose();
+        }
+
+        /// <summary>
+        /// Hands each line on to the log file, which the program's other log lines are written to
+        /// as well, so the file is not held open.
+        /// </summary>
+        private class LogWriter : TextWriter
+        {
+            private readonly StringBuilder line = new StringBuilder();
+
+            public override Encoding Encoding
+            {
+                get { return Encoding.UTF8; }
+            }
+
+            public override void Write(char value)
+            {
+                if (value != '\n')
+                {
+                    line.Append(value);
+                    return;
+                }
+                TORBENIX.Basics.LogFile.WriteLineVerbose(line.ToString().TrimEnd('\r'));
+                line.Clear();
+            }
         }
     }
 }
