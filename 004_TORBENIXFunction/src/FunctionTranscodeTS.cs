@@ -1,7 +1,10 @@
+using System.IO;
+using System.Linq;
 using TORBENIX.Projects;
 using TORBENIX.Conversion;
 using TORBENIX.Basics;
 using TORBENIX.ControlLogic;
+using TORBENIX.Player;
 using System.Runtime.CompilerServices;
 
 namespace TORBENIX.Function
@@ -15,5 +18,28 @@ namespace TORBENIX.Function
         /// Path of the TS file that is written.
         /// </summary>
         private string _outputFilename;
+
+        /// <summary>
+        /// A recording that is not a TS file is copied by ffmpeg, its video and audio streams as
+        /// they are, into a TS file beside it; the track and the project's recordings of that file
+        /// then use the TS file. TS recordings are left alone.
+        /// </summary>
+        protected override bool TrackRun(VideoTrack track)
+        {
+            string source = track.FileSegments[track.Index];
+            if (track.FileExtension.ToLower() == ".ts")
+                return true;
+
+            this._outputFilename = FileEx.GetOutputFilename(track, Path.GetDirectoryName(source), null, null, ".ts", null);
+            Ffmpeg.Run(string.Format("-i \"{0}\" -map 0:v? -map 0:a? -c copy -f mpegts \"{1}\"", source, this._outputFilename));
+
+            foreach (var recording in ProjectManager.Current.VideoTracks.Where(t => t.FileSegments[t.Index] == source).Concat(new[] { track }))
+            {
+                recording.FileSegments[recording.Index] = this._outputFilename;
+                recording.VideoFilename = this._outputFilename;
+                recording.FileSize = new FileInfo(this._outputFilename).Length;
+            }
+            return true;
+        }
     }
 }
