@@ -86,7 +86,7 @@ namespace TORBENIX.Function
 
         /// <summary>
         /// [0] the progress, [1] the URL, [2] the file to write, [3] the expected size in bytes
-        /// (a boxed long). Downloads the file and checks each transport stream packet: continuity
+        /// (a boxed long; a download that ends short of it is an error). Downloads the file and checks each transport stream packet: continuity
         /// per PID, PES starts, and silence of the audio streams. The positions of the packets in
         /// error are the return value.
         /// </summary>
@@ -130,6 +130,8 @@ namespace TORBENIX.Function
                             this._progessInterface.Progress = this._process;
                     }
                 }
+                if (!this._canceled && done < this._targetSize)
+                    throw new IOException(string.Format("The download ended after {0} of {1} bytes.", done, this._targetSize));
                 this._status = this._canceled ? TorbenixProcessStatus.CANCELED : TorbenixProcessStatus.DONE;
                 this._statusMsg = "OK";
             }
