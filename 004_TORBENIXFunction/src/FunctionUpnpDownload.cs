@@ -86,9 +86,9 @@ namespace TORBENIX.Function
 
         /// <summary>
         /// [0] the progress, [1] the URL, [2] the file to write, [3] the expected size in bytes
-        /// (a boxed long; a download that ends short of it is an error). Downloads the file and checks each transport stream packet: continuity
-        /// per PID, PES starts, and silence of the audio streams. The positions of the packets in
-        /// error are the return value.
+        /// (a boxed long; a download that ends short of it is an error). Downloads the file and
+        /// checks each transport stream packet: continuity per PID, PES starts, and silence of the
+        /// audio streams. The positions of the packets in error are the return value.
         /// </summary>
         public void Start(params object[] parameter)
         {
@@ -207,6 +207,8 @@ namespace TORBENIX.Function
         /// </summary>
         private void ReadPat(byte[] packet, int payloadStart)
         {
+            if (payloadStart >= TsPaketSize)
+                return;
             int section = payloadStart + 1 + packet[payloadStart];
             if (section + 3 > TsPaketSize)
                 return;
