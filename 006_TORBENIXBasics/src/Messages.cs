@@ -20,6 +20,16 @@ namespace TORBENIX.Basics
 
         private readonly object lockFile = new object();
 
+        public static Logger Instance
+        {
+            get { return Messages.logger; }
+        }
+
+        public void Debug(string message)
+        {
+            Write("DEBUG", message);
+        }
+
         public void Info(string message)
         {
             Write("INFO", message);

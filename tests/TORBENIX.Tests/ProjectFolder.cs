@@ -22,7 +22,14 @@ namespace TORBENIX.Tests
             var prefs = new ProjectPreferences();
             prefs.BaseFolder = Projects;
             prefs.Save();
+            Output = temp.File("output");
+            var program = new ProgramPreferences();
+            program.OutputFolder = Output;
+            program.Save();
         }
+
+        /// <summary>The output folder of the preferences.</summary>
+        public string Output { get; private set; }
 
         public string Projects { get; private set; }
         public string Recordings { get; private set; }

@@ -33,24 +33,18 @@ namespace TORBENIX.Tests.Function
         {
             using (var folder = new ProjectFolder())
             {
-                string output = Settings.OutputFolder;
-                Settings.OutputFolder = Path.Combine(folder.Projects, "out");
-                try
-                {
-                    ProjectManager.New("P", Project.ProjectType.File);
-                    string file = Path.Combine(folder.Recordings, "film.ts");
-                    TsFile.Write(file, 48, 3, 1200);
-                    var track = ProjectManager.AddVideoTracks(file).Single();
-                    var source = File.ReadAllBytes(file);
-                    byte[] Frames(params long[] areas) =>
-                        Enumerable.Range(0, areas.Length / 2).SelectMany(i => source.Skip((int)At(areas[2 * i])).Take((int)(At(areas[2 * i + 1]) - At(areas[2 * i])))).ToArray();
-                    var cutOne = new CutArea { Begin = At(100), CuttedStart = At(400), End = At(500) };
-                    var cutTwo = new CutArea { Begin = At(600), CuttedEnd = At(700), End = At(1100) };
+                ProjectManager.New("P", Project.ProjectType.File);
+                string file = Path.Combine(folder.Recordings, "film.ts");
+                TsFile.Write(file, 48, 3, 1200);
+                var track = ProjectManager.AddVideoTracks(file).Single();
+                var source = File.ReadAllBytes(file);
+                byte[] Frames(params long[] areas) =>
+                    Enumerable.Range(0, areas.Length / 2).SelectMany(i => source.Skip((int)At(areas[2 * i])).Take((int)(At(areas[2 * i + 1]) - At(areas[2 * i])))).ToArray();
+                var cutOne = new CutArea { Begin = At(100), CuttedStart = At(400), End = At(500) };
+                var cutTwo = new CutArea { Begin = At(600), CuttedEnd = At(700), End = At(1100) };
 
-                    Assert.Equal(Frames(400 - 250, 400, 701, 700 + 250), Preview(track, cutOne, cutTwo, "New preview"));
-                    Assert.Equal(Frames(100, 400, 500, 600, 700, 1100), Preview(track, cutOne, cutTwo, "Background preview"));
-                }
-                finally { Settings.OutputFolder = output; }
+                Assert.Equal(Frames(400 - 250, 400, 701, 700 + 250), Preview(track, cutOne, cutTwo, "New preview"));
+                Assert.Equal(Frames(100, 400, 500, 600, 700, 1100), Preview(track, cutOne, cutTwo, "Background preview"));
             }
         }
     }
