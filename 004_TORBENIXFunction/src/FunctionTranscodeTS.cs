@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using TORBENIX.Projects;
 using TORBENIX.Conversion;
 using TORBENIX.Basics;
@@ -21,8 +20,8 @@ namespace TORBENIX.Function
 
         /// <summary>
         /// A recording that is not a TS file is copied by ffmpeg, its video and audio streams as
-        /// they are, into a TS file beside it; the track and the project's recordings of that file
-        /// then use the TS file. TS recordings are left alone.
+        /// they are, into a TS file beside it; the track then uses the TS file. TS recordings are
+        /// left alone.
         /// </summary>
         protected override bool TrackRun(VideoTrack track)
         {
@@ -33,12 +32,9 @@ namespace TORBENIX.Function
             this._outputFilename = FileEx.GetOutputFilename(track, Path.GetDirectoryName(source), null, null, ".ts", null);
             Ffmpeg.Run(string.Format("-i \"{0}\" -map 0:v? -map 0:a? -c copy -f mpegts \"{1}\"", source, this._outputFilename));
 
-            foreach (var recording in ProjectManager.Current.VideoTracks.Where(t => t.FileSegments[t.Index] == source).Concat(new[] { track }))
-            {
-                recording.FileSegments[recording.Index] = this._outputFilename;
-                recording.VideoFilename = this._outputFilename;
-                recording.FileSize = new FileInfo(this._outputFilename).Length;
-            }
+            track.FileSegments[track.Index] = this._outputFilename;
+            track.VideoFilename = this._outputFilename;
+            track.FileSize = new FileInfo(this._outputFilename).Length;
             return true;
         }
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 
 namespace TORBENIX.Tests
 {
@@ -11,16 +12,22 @@ namespace TORBENIX.Tests
         public const int VideoPid = 0x100;
 
         /// <param name="aspectCode">MPEG aspect ratio code: 2 for 4:3, 3 for 16:9.</param>
-        public static void Write(string path, double seconds, int aspectCode = 3, int packets = 50)
+        /// <param name="chroma">chroma format of the sequence extension (1 4:2:0, 3 4:4:4); 0: none.</param>
+        public static void Write(string path, double seconds, int aspectCode = 3, int packets = 50, int chroma = 0)
         {
             using (var stream = File.Create(path))
+                Write(stream, seconds, aspectCode, packets, chroma);
+        }
+
+        public static void Write(Stream stream, double seconds, int aspectCode, int packets, int chroma)
+        {
             {
                 stream.Write(Section(0, new byte[] { 0x00, 0x00, 0xB0, 0x0D, 0x00, 0x01, 0xC1, 0x00, 0x00, 0x00, 0x01, 0xE0, 0x20 }), 0, 188);
                 stream.Write(Section(0x20, new byte[] { 0x00, 0x02, 0xB0, 0x12, 0x00, 0x01, 0xC1, 0x00, 0x00, 0xE1, 0x00, 0xF0, 0x00, 0x02, 0xE1, 0x00, 0xF0, 0x00 }), 0, 188);
                 for (int i = 0; i < packets; i++)
                 {
                     long clock = (long)(seconds * 90000 * i / (packets - 1));
-                    stream.Write(Video(i, clock, i == 0 ? aspectCode : 0), 0, 188);
+                    stream.Write(Video(i, clock, i == 0 ? aspectCode : 0, chroma), 0, 188);
                 }
             }
         }
@@ -33,7 +40,7 @@ namespace TORBENIX.Tests
             return p;
         }
 
-        private static byte[] Video(int counter, long clock, int aspectCode)
+        private static byte[] Video(int counter, long clock, int aspectCode, int chroma)
         {
             var p = Packet(VideoPid, true, counter);
             p[3] = (byte)(0x30 | (counter & 0x0F));
@@ -48,8 +55,9 @@ namespace TORBENIX.Tests
             o += pes.Length;
             if (aspectCode != 0)
             {
-                byte[] sequence = { 0, 0, 1, 0xB3, 0x2D, 0x02, 0x40, (byte)((aspectCode << 4) | 3), 0xFF, 0xFF, 0xE0 };
-                sequence.CopyTo(p, o);
+                byte[] sequence = { 0, 0, 1, 0xB3, 0x2D, 0x02, 0x40, (byte)((aspectCode << 4) | 3), 0xFF, 0xFF, 0xE0, 0, 0, 0, 0,
+                    0, 0, 1, 0xB5, 0x14, (byte)(0x80 | (chroma << 1)) };
+                sequence.Take(chroma == 0 ? 11 : sequence.Length).ToArray().CopyTo(p, o);
             }
             return p;
         }

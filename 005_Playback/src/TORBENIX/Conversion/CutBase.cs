@@ -19,14 +19,14 @@ namespace TORBENIX.Conversion
         private readonly HashSet<VideoTrack> split = new HashSet<VideoTrack>();
 
         /// <summary>
-        /// Copies of the selected recordings of the current project (all of them when none is
-        /// selected).
+        /// The selected recordings of the current project (all of them when none is selected), in
+        /// a list of its own: the functions write what they find and make into the tracks.
         /// </summary>
         public CutBase()
         {
             VideoTrackList source = Context.SelectedRecordings
                 ?? (ProjectManager.Current != null ? ProjectManager.Current.VideoTracks : new VideoTrackList());
-            VideoTracks = new VideoTrackList(source.Select(t => (VideoTrack)t.Clone()));
+            VideoTracks = new VideoTrackList(source);
         }
 
         public VideoTrackList VideoTracks { get; private set; }

@@ -1,0 +1,120 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using TORBENIX.AppLogic;
+using TORBENIX.Basics;
+using TORBENIX.Conversion;
+using TORBENIX.Function;
+using TORBENIX.Player;
+using TORBENIX.Projects;
+using Xunit;
+
+namespace TORBENIX.Tests.Function
+{
+    public class CutTests
+    {
+        private static void Run(ITorbenixProcess function, params object[] parameters)
+        {
+            var ticket = TaskManager.Start(function.GetType().Name, function, SchedulerPrio.CUSTOM_MID1, parameters);
+            Assert.True(ticket.Wait(30000));
+            Assert.Equal("OK", function.StatusMsg());
+            Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
+        }
+
+        /// <summary>A recording of 52 packets with packets 10 to 19 cut out.</summary>
+        private static VideoTrack Recording(ProjectFolder folder, ExportFormats format)
+        {
+            ProjectManager.New("P", Project.ProjectType.File);
+            var track = ProjectManager.AddVideoTracks(folder.Recording("film.ts")).Single();
+            track.CutAreas.Add(new CutArea { Begin = 188 * 10, End = 188 * 20 });
+            track.ExportFormat = format;
+            return track;
+        }
+
+        private static byte[] Kept(VideoTrack track)
+        {
+            var source = File.ReadAllBytes(track.FileSegments[0]);
+            return source.Take(188 * 10).Concat(source.Skip(188 * 20)).ToArray();
+        }
+
+        [Fact]
+        public void CutTsLeavesOutTheCutAreasAndSplitsOnWholePackets()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var track = Recording(folder, ExportFormats.TS);
+                Run(new FunctionCutTs(), null, folder.Output, "film", 188L * 20 + 100);
+
+                var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
+                Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
+                Assert.Equal(new long[] { 188 * 20, 188 * 20, 188 * 2 }, parts.Select(p => new FileInfo(p).Length));
+                Assert.Equal(Kept(track), parts.SelectMany(File.ReadAllBytes));
+                Assert.Equal(parts[0], track.VideoFilename);
+            }
+        }
+
+        [Fact]
+        public void CutM2tsWritesEachPacketWithItsTimeCode()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var track = Recording(folder, ExportFormats.M2TS);
+                Run(new FunctionCutM2ts(), null, folder.Output, "film", null);
+
+                var output = File.ReadAllBytes(Directory.GetFiles(folder.Output).Single());
+                Assert.Equal(42 * 192, output.Length);
+                var records = Enumerable.Range(0, 42).Select(i => output.Skip(i * 192).Take(192).ToArray()).ToList();
+                Assert.Equal(Kept(track), records.SelectMany(r => r.Skip(4)));
+                var stamps = records.Select(r => (long)r[0] << 24 | (long)r[1] << 16 | (long)r[2] << 8 | r[3]).ToList();
+                Assert.Equal(stamps.OrderBy(s => s), stamps);
+                Assert.True(stamps.Last() > 0);
+            }
+        }
+
+        /// <summary>An MPEG-2 recording with MPEG audio that ffmpeg makes.</summary>
+        private static string Encoded(ProjectFolder folder)
+        {
+            string path = Path.Combine(folder.Recordings, "show.ts");
+            Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 -c:v mpeg2video -c:a mp2 -f mpegts \"" + path + "\"");
+            ProjectManager.New("P", Project.ProjectType.File);
+            ProjectManager.AddVideoTracks(path);
+            return path;
+        }
+
+        [Fact]
+        public void DemuxWritesTheVideoAndAudioElementaryStreams()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                string source = Encoded(folder);
+                ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.DEMUX;
+                Run(new FunctionCutDemux(), null, folder.Output, "show");
+
+                string reference = Path.Combine(folder.Recordings, "reference.m2v");
+                Ffmpeg.Run("-i \"" + source + "\" -map 0:v -c copy -f mpeg2video \"" + reference + "\"");
+                Assert.Equal(File.ReadAllBytes(reference), File.ReadAllBytes(Path.Combine(folder.Output, "show.m2v")));
+                Assert.Single(Directory.GetFiles(folder.Output, "*.mp2"));
+            }
+        }
+
+        [Fact]
+        public void MpegPsAndMp4AreMuxedByFfmpegAndMovedToTheOutputFolder()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Encoded(folder);
+                ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.MPEG_PS;
+                Run(new FunctionCutMpegPs(), null, folder.Projects, "show");
+                var ps = File.ReadAllBytes(Path.Combine(folder.Projects, "show.mpg"));
+                Assert.Equal(new byte[] { 0, 0, 1, 0xBA }, ps.Take(4));
+
+                ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.MP4;
+                var progress = new MyProgress();
+                Run(new FunctionCutMp4(), progress, folder.Projects, "show");
+                var mp4 = File.ReadAllBytes(Path.Combine(folder.Projects, "show.mp4"));
+                Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(mp4, 4, 4));
+                Assert.Equal(folder.Projects, progress.LinkToFolder);
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using TORBENIX.AppLogic;
+using TORBENIX.Basics;
+using TORBENIX.Conversion;
+using TORBENIX.Function;
+using TORBENIX.Projects;
+using Xunit;
+
+namespace TORBENIX.Tests.Function
+{
+    public class ScanTests
+    {
+        private static string Run(ITorbenixProcess function, params object[] parameters)
+        {
+            Assert.True(TaskManager.Start("Scan", function, SchedulerPrio.CUSTOM_MID2, parameters).Wait(30000));
+            return function.StatusMsg();
+        }
+
+        [Fact]
+        public void ErrorScanReportsThePidsWithContinuityErrorsBetweenStartAndEnd()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                string file = folder.Recording("film.ts");
+                var data = File.ReadAllBytes(file).ToList();
+                data.RemoveRange(188 * 30, 188);
+                File.WriteAllBytes(file, data.ToArray());
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = ProjectManager.AddVideoTracks(file).Single();
+
+                Assert.Equal("OK", Run(new FunctionErrorScan()));
+                Assert.Equal(new long[] { TsFile.VideoPid }, track.VideoMdtErrorPids);
+                Assert.Equal(new long[] { 0, 0x20, TsFile.VideoPid }, track.CutPidDeleted);
+
+                track.EndByte = 188 * 30;
+                Assert.Equal("OK", Run(new FunctionErrorScan()));
+                Assert.Empty(track.VideoMdtErrorPids);
+            }
+        }
+
+        [Fact]
+        public void FormatScanMarksChangesAgainstTheMainRecording()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                string file = Path.Combine(folder.Recordings, "film.ts");
+                using (var stream = File.Create(file))
+                {
+                    TsFile.Write(stream, 2, 3, 50, 1);
+                    TsFile.Write(stream, 2, 2, 50, 1);
+                }
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = ProjectManager.AddVideoTracks(file).Single();
+
+                Assert.Equal("OK", Run(new FunctionFormatScan(), false));
+                Assert.True(track.FormatIsFormatAllowed);
+                Assert.Equal(ColorSpace.CS_1_0_3_TSD, track.FormatColorSpace);
+
+                track.StartByte = 188 * 52;
+                Assert.NotEqual("OK", Run(new FunctionFormatScan(), false));
+                Assert.False(track.FormatIsFormatAllowed);
+                Assert.Equal(2, track.FormatMpegInfos.AspectRatio);
+                Assert.Equal(3, track.FormatMainMpegAspectRatio);
+
+                string full = Path.Combine(folder.Recordings, "full.ts");
+                TsFile.Write(full, 2, 3, 50, 3);
+                var fullChroma = ProjectManager.AddVideoTracks(full).Single();
+                Assert.NotEqual("OK", Run(new FunctionFormatScan(), true));
+                Assert.Equal(ColorSpace.CS_OTHER, fullChroma.FormatColorSpace);
+                Assert.False(fullChroma.FormatIsFormatAllowed);
+            }
+        }
+    }
+}
