@@ -14,6 +14,7 @@ namespace TORBENIX.Function
         protected override bool ReadParameter(params object[] parameter)
         {
             base.ReadParameter(parameter);
+            this._handling = new DeviceHandling(VideoInterface.GetInstance().DeviceType, this._outputBaseFolder, null);
 
             return true;
         }

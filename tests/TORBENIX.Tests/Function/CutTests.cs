@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using TORBENIX.AppLogic;
 using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
@@ -13,14 +12,6 @@ namespace TORBENIX.Tests.Function
 {
     public class CutTests
     {
-        private static void Run(ITorbenixProcess function, params object[] parameters)
-        {
-            var ticket = TaskManager.Start(function.GetType().Name, function, SchedulerPrio.CUSTOM_MID1, parameters);
-            Assert.True(ticket.Wait(30000));
-            Assert.Equal("OK", function.StatusMsg());
-            Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
-        }
-
         /// <summary>A recording of 52 packets with packets 10 to 19 cut out.</summary>
         private static VideoTrack Recording(ProjectFolder folder, ExportFormats format)
         {
@@ -43,7 +34,7 @@ namespace TORBENIX.Tests.Function
             using (var folder = new ProjectFolder())
             {
                 var track = Recording(folder, ExportFormats.TS);
-                Run(new FunctionCutTs(), null, folder.Output, "film", 188L * 20 + 100);
+                Assert.Equal("OK", Functions.Run(new FunctionCutTs(), null, folder.Output, "film", 188L * 20 + 100));
 
                 var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
                 Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
@@ -59,7 +50,7 @@ namespace TORBENIX.Tests.Function
             using (var folder = new ProjectFolder())
             {
                 var track = Recording(folder, ExportFormats.M2TS);
-                Run(new FunctionCutM2ts(), null, folder.Output, "film", null);
+                Assert.Equal("OK", Functions.Run(new FunctionCutM2ts(), null, folder.Output, "film", null));
 
                 var output = File.ReadAllBytes(Directory.GetFiles(folder.Output).Single());
                 Assert.Equal(42 * 192, output.Length);
@@ -88,7 +79,7 @@ namespace TORBENIX.Tests.Function
             {
                 string source = Encoded(folder);
                 ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.DEMUX;
-                Run(new FunctionCutDemux(), null, folder.Output, "show");
+                Assert.Equal("OK", Functions.Run(new FunctionCutDemux(), null, folder.Output, "show"));
 
                 string reference = Path.Combine(folder.Recordings, "reference.m2v");
                 Ffmpeg.Run("-i \"" + source + "\" -map 0:v -c copy -f mpeg2video \"" + reference + "\"");
@@ -104,13 +95,13 @@ namespace TORBENIX.Tests.Function
             {
                 Encoded(folder);
                 ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.MPEG_PS;
-                Run(new FunctionCutMpegPs(), null, folder.Projects, "show");
+                Assert.Equal("OK", Functions.Run(new FunctionCutMpegPs(), null, folder.Projects, "show"));
                 var ps = File.ReadAllBytes(Path.Combine(folder.Projects, "show.mpg"));
                 Assert.Equal(new byte[] { 0, 0, 1, 0xBA }, ps.Take(4));
 
                 ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.MP4;
                 var progress = new MyProgress();
-                Run(new FunctionCutMp4(), progress, folder.Projects, "show");
+                Assert.Equal("OK", Functions.Run(new FunctionCutMp4(), progress, folder.Projects, "show"));
                 var mp4 = File.ReadAllBytes(Path.Combine(folder.Projects, "show.mp4"));
                 Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(mp4, 4, 4));
                 Assert.Equal(folder.Projects, progress.LinkToFolder);

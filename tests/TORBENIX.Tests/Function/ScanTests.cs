@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using TORBENIX.AppLogic;
 using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
@@ -11,12 +10,6 @@ namespace TORBENIX.Tests.Function
 {
     public class ScanTests
     {
-        private static string Run(ITorbenixProcess function, params object[] parameters)
-        {
-            Assert.True(TaskManager.Start("Scan", function, SchedulerPrio.CUSTOM_MID2, parameters).Wait(30000));
-            return function.StatusMsg();
-        }
-
         [Fact]
         public void ErrorScanReportsThePidsWithContinuityErrorsBetweenStartAndEnd()
         {
@@ -29,12 +22,12 @@ namespace TORBENIX.Tests.Function
                 ProjectManager.New("P", Project.ProjectType.File);
                 var track = ProjectManager.AddVideoTracks(file).Single();
 
-                Assert.Equal("OK", Run(new FunctionErrorScan()));
+                Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
                 Assert.Equal(new long[] { TsFile.VideoPid }, track.VideoMdtErrorPids);
                 Assert.Equal(new long[] { 0, 0x20, TsFile.VideoPid }, track.CutPidDeleted);
 
                 track.EndByte = 188 * 30;
-                Assert.Equal("OK", Run(new FunctionErrorScan()));
+                Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
                 Assert.Empty(track.VideoMdtErrorPids);
             }
         }
@@ -53,12 +46,12 @@ namespace TORBENIX.Tests.Function
                 ProjectManager.New("P", Project.ProjectType.File);
                 var track = ProjectManager.AddVideoTracks(file).Single();
 
-                Assert.Equal("OK", Run(new FunctionFormatScan(), false));
+                Assert.Equal("OK", Functions.Run(new FunctionFormatScan(), false));
                 Assert.True(track.FormatIsFormatAllowed);
                 Assert.Equal(ColorSpace.CS_1_0_3_TSD, track.FormatColorSpace);
 
                 track.StartByte = 188 * 52;
-                Assert.NotEqual("OK", Run(new FunctionFormatScan(), false));
+                Assert.NotEqual("OK", Functions.Run(new FunctionFormatScan(), false));
                 Assert.False(track.FormatIsFormatAllowed);
                 Assert.Equal(2, track.FormatMpegInfos.AspectRatio);
                 Assert.Equal(3, track.FormatMainMpegAspectRatio);
@@ -66,7 +59,7 @@ namespace TORBENIX.Tests.Function
                 string full = Path.Combine(folder.Recordings, "full.ts");
                 TsFile.Write(full, 2, 3, 50, 3);
                 var fullChroma = ProjectManager.AddVideoTracks(full).Single();
-                Assert.NotEqual("OK", Run(new FunctionFormatScan(), true));
+                Assert.NotEqual("OK", Functions.Run(new FunctionFormatScan(), true));
                 Assert.Equal(ColorSpace.CS_OTHER, fullChroma.FormatColorSpace);
                 Assert.False(fullChroma.FormatIsFormatAllowed);
             }

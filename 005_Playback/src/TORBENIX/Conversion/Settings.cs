@@ -43,6 +43,11 @@ namespace TORBENIX.Conversion
         /// </summary>
         public static int CustomSchedulerPrio { get; set; } = 1;
 
+        /// <summary>
+        /// The address of the Technisat receiver that cuts are sent to over the network.
+        /// </summary>
+        public static string TechnisatReceiverAddress { get; set; }
+
         public static int TechnisatMaxAreaSizeInMb { get; set; } = 2048;
         public static int TechnisatMaxAreasPerTrack { get; set; } = 64;
     }
