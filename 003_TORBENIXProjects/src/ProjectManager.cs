@@ -404,6 +404,7 @@ namespace TORBENIX.Projects {
             track.FileSegments = new string[] { dirName.FullName, "" };
             track.Currentformat = OutputFormat.TS;
             track.DvdHeaderAR = ml.VideoTrack.Header16_9;
+            track.RecordingMetadata = new RecordingMetadata { DvdHeader = new DvdHeader { AR_Str = "16:9" } };
             track.Format = new Format();
             track.Format.Plutostyle = trackRequest.Plutosmellvalues;
 

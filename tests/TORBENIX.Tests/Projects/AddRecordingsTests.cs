@@ -83,6 +83,8 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(OutputFormat.TS, dvd.Currentformat);
                 Assert.Equal(3, ProjectManager.Current.VideoTracks.Count);
                 Assert.Equal(1, ProjectManager.Current.VideoTracks.Count(t => t.FileSegments[0] == videoTs));
+                ProjectManager.Save();
+                Assert.Equal("169", dvd.DvdHeaderAR);
             }
         }
     }
