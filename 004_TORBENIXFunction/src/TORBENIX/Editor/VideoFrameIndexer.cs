@@ -26,11 +26,6 @@ namespace TORBENIX.Editor
                 }
         }
 
-        public int Count
-        {
-            get { return frames.Count; }
-        }
-
         /// <summary>
         /// The frame that holds the byte.
         /// </summary>

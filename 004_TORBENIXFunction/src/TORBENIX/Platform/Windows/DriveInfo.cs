@@ -28,11 +28,6 @@ namespace TORBENIX.Platform.Windows
         public System.IO.DriveType DriveType { get; private set; }
         public bool IsReady { get; private set; }
 
-        public string RootDirectory
-        {
-            get { return root; }
-        }
-
         public static List<DriveInfo> GetRemovableDrives()
         {
             if (!string.IsNullOrEmpty(RemovableDrivesFolder))
