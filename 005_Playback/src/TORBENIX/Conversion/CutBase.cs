@@ -85,9 +85,8 @@ namespace TORBENIX.Conversion
                     while (reader.Next() && SchedulerTicket.WaitIfPaused())
                     {
                         var p = reader.Packet;
-                        if ((p[3] & 0x20) != 0 && p[4] > 6 && (p[5] & 0x10) != 0)
-                            clock = ((((long)p[6] << 25) | ((long)p[7] << 17) | ((long)p[8] << 9) | ((long)p[9] << 1) | ((long)p[10] >> 7)) * 300
-                                + (((p[10] & 1) << 8) | p[11]));
+                        if (reader.Pcr >= 0)
+                            clock = reader.Pcr;
                         if (IsCut(track, reader.Position))
                             continue;
                         if (output == null || output.Length + size > max)

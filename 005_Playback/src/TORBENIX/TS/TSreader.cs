@@ -70,6 +70,38 @@ namespace TORBENIX.TS
             }
         }
 
+        /// <summary>
+        /// The packet's PCR in 27 MHz ticks; -1 when it carries none.
+        /// </summary>
+        public long Pcr
+        {
+            get
+            {
+                var p = Packet;
+                if ((p[3] & 0x20) == 0 || p[4] <= 6 || (p[5] & 0x10) == 0)
+                    return -1;
+                return ((((long)p[6] << 25) | ((long)p[7] << 17) | ((long)p[8] << 9) | ((long)p[9] << 1) | ((long)p[10] >> 7)) * 300
+                    + (((p[10] & 1) << 8) | p[11]));
+            }
+        }
+
+        /// <summary>
+        /// The PTS (90 kHz) of the PES that the packet starts; -1 when it starts none or the PES has none.
+        /// </summary>
+        public long Pts
+        {
+            get
+            {
+                var p = Packet;
+                int start = PayloadStart;
+                if (!UnitStart || start + 13 >= PacketSize || p[start] != 0 || p[start + 1] != 0 || p[start + 2] != 1 || (p[start + 7] & 0x80) == 0)
+                    return -1;
+                start += 9;
+                return ((long)(p[start] & 0x0E) << 29) | ((long)p[start + 1] << 22) | ((long)(p[start + 2] & 0xFE) << 14)
+                    | ((long)p[start + 3] << 7) | ((long)p[start + 4] >> 1);
+            }
+        }
+
         public bool Next()
         {
             var prefix = new byte[Prefix];
