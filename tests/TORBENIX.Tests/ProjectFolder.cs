@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using TORBENIX.Basics;
-using TORBENIX.DialogData;
 
 namespace TORBENIX.Tests
 {
@@ -11,12 +10,10 @@ namespace TORBENIX.Tests
     /// </summary>
     public sealed class ProjectFolder : IDisposable
     {
-        private readonly TempFolder temp = new TempFolder();
-        private readonly string configuration = Preferences.ConfigurationFile;
+        private readonly TempConfiguration temp = new TempConfiguration();
 
         public ProjectFolder()
         {
-            Preferences.ConfigurationFile = temp.File("TORBENIXGui.exe.config");
             Projects = Directory.CreateDirectory(temp.File("projects")).FullName;
             Recordings = Directory.CreateDirectory(temp.File("recordings")).FullName;
             var prefs = new ProjectPreferences();
@@ -43,7 +40,6 @@ namespace TORBENIX.Tests
 
         public void Dispose()
         {
-            Preferences.ConfigurationFile = configuration;
             TORBENIX.Projects.ProjectManager.Current = null;
             temp.Dispose();
         }

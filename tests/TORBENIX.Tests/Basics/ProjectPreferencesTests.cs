@@ -1,5 +1,4 @@
 using TORBENIX.Basics;
-using TORBENIX.DialogData;
 using Xunit;
 
 namespace TORBENIX.Tests.Basics
@@ -9,27 +8,21 @@ namespace TORBENIX.Tests.Basics
         [Fact]
         public void SavedValuesAreReadBackAndUnsetOnesGiveTheDefaults()
         {
-            using (var temp = new TempFolder())
+            using (var temp = new TempConfiguration())
             {
-                string before = Preferences.ConfigurationFile;
-                Preferences.ConfigurationFile = temp.File("TORBENIXGui.exe.config");
-                try
-                {
-                    var prefs = new ProjectPreferences();
-                    prefs.LastProject = "Holiday";
-                    prefs.BaseFolder = temp.Path;
-                    prefs.AutoSave = false;
-                    prefs.Save();
+                var prefs = new ProjectPreferences();
+                prefs.LastProject = "Holiday";
+                prefs.BaseFolder = temp.Path;
+                prefs.AutoSave = false;
+                prefs.Save();
 
-                    var read = new ProjectPreferences();
-                    Assert.Equal("Holiday", read.LastProject);
-                    Assert.Equal(temp.Path, read.BaseFolder);
-                    Assert.False(read.AutoSave);
-                    Assert.Equal("NameUp", read.ListOrder);
-                    Assert.True(read.EnableProjectMode);
-                    Assert.False(read.OpenLastProject);
-                }
-                finally { Preferences.ConfigurationFile = before; }
+                var read = new ProjectPreferences();
+                Assert.Equal("Holiday", read.LastProject);
+                Assert.Equal(temp.Path, read.BaseFolder);
+                Assert.False(read.AutoSave);
+                Assert.Equal("NameUp", read.ListOrder);
+                Assert.True(read.EnableProjectMode);
+                Assert.False(read.OpenLastProject);
             }
         }
     }
