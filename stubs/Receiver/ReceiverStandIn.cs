@@ -38,6 +38,7 @@ namespace StandIns.Receiver
 
         private readonly TcpListener listener;
         private readonly List<TcpClient> clients = new List<TcpClient>();
+        private readonly List<Session> sessions = new List<Session>();
         private readonly Dictionary<int, string> recordings = new Dictionary<int, string>();
         private int nextNumber = 1;
 
@@ -56,9 +57,16 @@ namespace StandIns.Receiver
 
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
+        /// <summary>Stops listening, lets the sessions take in what the clients sent (up to 5 s), then closes them.</summary>
         public void Dispose()
         {
             listener.Stop();
+            var deadline = DateTime.Now.AddSeconds(5);
+            Session[] open;
+            lock (clients)
+                open = sessions.ToArray();
+            while (DateTime.Now < deadline && open.Any(session => !session.Idle))
+                Thread.Sleep(10);
             lock (clients)
                 foreach (var client in clients)
                     client.Close();
@@ -71,25 +79,30 @@ namespace StandIns.Receiver
                 while (true)
                 {
                     var client = listener.AcceptTcpClient();
+                    var session = new Session(this, client.Client);
                     lock (clients)
+                    {
                         clients.Add(client);
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                        sessions.Add(session);
+                    }
+                    new Thread(() => Serve(client, session)) { IsBackground = true }.Start();
                 }
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
         }
 
-        private void Serve(TcpClient client)
+        private void Serve(TcpClient client, Session session)
         {
             try
             {
                 using (client)
-                    new Session(this, client.Client).Run();
+                    session.Run();
             }
             catch (IOException) { }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            finally { session.Ended = true; }
         }
 
         private int NumberOf(string path)
@@ -127,6 +140,21 @@ namespace StandIns.Receiver
             private bool askedNumber, sizeSent;
             private List<string> put;      // the lines of a recording being saved
             private bool ending, shutdown;
+            private volatile bool waiting;
+
+            public volatile bool Ended;
+
+            /// <summary>Ended, or waiting for a request with all that was sent taken in (Shutdown's own session counts).</summary>
+            public bool Idle
+            {
+                get
+                {
+                    if (Ended || shutdown)
+                        return true;
+                    lock (this)
+                        return waiting && socket.Available == 0;
+                }
+            }
 
             public Session(ReceiverStandIn receiver, Socket socket)
             {
@@ -286,10 +314,16 @@ namespace StandIns.Receiver
             {
                 if (position == length)
                 {
-                    if (waitMs >= 0 && !socket.Poll(waitMs * 1000, SelectMode.SelectRead))
-                        return Quiet;
-                    position = 0;
-                    length = socket.Receive(buffer);
+                    waiting = true;
+                    bool quiet = !socket.Poll(waitMs >= 0 ? waitMs * 1000 : -1, SelectMode.SelectRead);
+                    lock (this)
+                    {
+                        waiting = false;
+                        if (quiet)
+                            return Quiet;
+                        position = 0;
+                        length = socket.Receive(buffer);
+                    }
                     if (length == 0)
                         return End;
                 }
