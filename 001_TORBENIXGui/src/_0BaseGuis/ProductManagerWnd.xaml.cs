@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using System.Threading;
 using TORBENIX.AppLogic._1ApplicationFramework;
 using TORBENIX.AppLogic._0Basics._4Various;
+using static TORBENIX.AppLogic._1ApplicationFramework.ProductProbes;
 
 namespace TORBENIX.Gui._0BaseGuis
 {

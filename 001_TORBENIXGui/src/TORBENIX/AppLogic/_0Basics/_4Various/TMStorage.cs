@@ -9,6 +9,12 @@ namespace TORBENIX.AppLogic._0Basics._4Various
     public static class TMStorage
     {
         /// <summary>
+        /// The program's key under HKEY_CURRENT_USER, which holds the licences the product
+        /// manager stores.
+        /// </summary>
+        public static string ApplicationRegistryKey = @"Software\TORBENIX";
+
+        /// <summary>
         /// Base path of a queued support request (without extension).
         /// </summary>
         public static string TorleraSupportFolderPath

@@ -1,9 +1,11 @@
 using System.Diagnostics;
+using Microsoft.Win32;
 
 namespace TORBENIX.AppLogic._0Basics._4Various
 {
     /// <summary>
-    /// Calls into the system: web pages and the sending of a queued support request.
+    /// Calls into the system: web pages, the program's registry key and the sending of a queued
+    /// support request.
     /// </summary>
     public static class dani
     {
@@ -13,6 +15,15 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         public static void D_Software_D_OpenUrl_T_UrlStr(string url)
         {
             Process.Start(url);
+        }
+
+        /// <summary>
+        /// Writes a string value into the program's registry key (TMStorage.ApplicationRegistryKey).
+        /// </summary>
+        public static void D_Software_D_WriteStringToRegistry_T_ValueNameStr_T_ValueToAddStr(string valueName, string valueToAdd)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(TMStorage.ApplicationRegistryKey))
+                key.SetValue(valueName, valueToAdd);
         }
 
         /// <summary>
