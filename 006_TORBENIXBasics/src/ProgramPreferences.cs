@@ -3,8 +3,8 @@ namespace TORBENIX.Basics
     using TORBENIX.DialogData;
 
     /// <summary>
-    /// The program's folders (output, temp, authoring), the update service's address and the
-    /// accepted terms of use. The project folder is ProjectPreferences.BaseFolder.
+    /// The program's folders (output, temp, authoring), the addresses of the update service and
+    /// the order service and the accepted terms of use. The project folder is ProjectPreferences.BaseFolder.
     /// </summary>
     [global::System.Reflection.Obfuscation(Exclude=true, ApplyToMembers=true)]
     public class ProgramPreferences : Preferences
@@ -50,6 +50,16 @@ namespace TORBENIX.Basics
         {
             get { return Section.UpdateService; }
             set { Section.UpdateService = value; }
+        }
+
+        /// <summary>
+        /// The address of the vendor's order service, which the product manager asks to check an
+        /// order and to send a demo request.
+        /// </summary>
+        public string OrderService
+        {
+            get { return Section.OrderService; }
+            set { Section.OrderService = value; }
         }
 
         public bool TermsAccepted

@@ -15,6 +15,8 @@ namespace TORBENIX.Basics
         public string TempAuthoringFolder { get { return (string)this["TempAuthoringFolder"]; } set { this["TempAuthoringFolder"] = value; } }
         [ConfigurationProperty("UpdateService", DefaultValue="")]
         public string UpdateService { get { return (string)this["UpdateService"]; } set { this["UpdateService"] = value; } }
+        [ConfigurationProperty("OrderService", DefaultValue="http://svc.vendor-site.example/svc.aspx")]
+        public string OrderService { get { return (string)this["OrderService"]; } set { this["OrderService"] = value; } }
         [ConfigurationProperty("TermsAccepted", DefaultValue=false)]
         public bool TermsAccepted { get { return (bool)this["TermsAccepted"]; } set { this["TermsAccepted"] = value; } }
     }

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using System.Threading;
 using TORBENIX.AppLogic._1ApplicationFramework;
 using TORBENIX.AppLogic._0Basics._4Various;
+using TORBENIX.Basics;
 using static TORBENIX.AppLogic._1ApplicationFramework.ProductProbes;
 
 namespace TORBENIX.Gui._0BaseGuis
@@ -56,6 +57,7 @@ namespace TORBENIX.Gui._0BaseGuis
                 wnd.TI_trueCover.Visibility = Visibility.Hidden;
                 wnd.TI_disc.Visibility = Visibility.Hidden;
                 wnd.TI_recode.Visibility = Visibility.Hidden;
+                wnd.BTN_UHD_register_Click(null, null);
                 if (customerId > 0)
                 {
                     wnd.TB_UHD_custId.Text = customerId.ToString ();
@@ -73,6 +75,14 @@ namespace TORBENIX.Gui._0BaseGuis
         public ProductManagerWnd()
         {
             this.InitializeComponent();
+            InitUhdSection();
+            InitTCSection();
+            InitRSection();
+            InitDSection();
+            TI_studioUHD_MouseLeftButtonUp(null, null);
+            TI_trueCover_MouseLeftButtonUp(null, null);
+            TI_recode_MouseLeftButtonUp(null, null);
+            TI_disc_MouseLeftButtonUp(null, null);
         }
 
         #region adql
@@ -203,6 +213,7 @@ namespace TORBENIX.Gui._0BaseGuis
             PNL_UHD_notInstalled.Visibility = Visibility.Collapsed;
             PNL_UHD_installed.Visibility = Visibility.Collapsed;
             PNL_UHD_register.Visibility = Visibility.Collapsed;
+            PNL_UHD_demoRequest.Visibility = Visibility.Collapsed;
 
             if (showPageUhd == ShowPage.Installed)
             {
@@ -229,6 +240,7 @@ namespace TORBENIX.Gui._0BaseGuis
         {
             PNL_UHD_notInstalled.Visibility = Visibility.Collapsed;
             PNL_UHD_installed.Visibility = Visibility.Collapsed;
+            PNL_UHD_demoRequest.Visibility = Visibility.Collapsed;
             PNL_UHD_register.Visibility = Visibility.Visible;
 
             TB_UHD_custId.IsEnabled = true;
@@ -311,7 +323,7 @@ namespace TORBENIX.Gui._0BaseGuis
             {
                 // create request
                 String urlToCheck =
-                    "http://svc.vendor-site.example/svc.aspx" +
+                    new ProgramPreferences().OrderService +
                     "?id=" + internalCustIdUhd.ToString() + 
                     "&pass=" + Uri.EscapeDataString(internalPasswordUhd) +
                     "&version=a&type=ord-check";
@@ -443,23 +455,28 @@ namespace TORBENIX.Gui._0BaseGuis
                 TorleraCode.Elektrik fg = new TorleraCode.Elektrik();
                 string urlDecrypted = hd3demoReqName;
                 fg.Principal(ref urlDecrypted, new TorleraCode.LscParam().GetToken(4).T_TokenStr_S_String, 0);
-                hd3demoReqName = urlDecrypted;
+                string reqName = urlDecrypted;
 
                 urlDecrypted = hd3demoReqForeName;
                 fg.Principal(ref urlDecrypted, new TorleraCode.LscParam().GetToken(4).T_TokenStr_S_String, 0);
-                hd3demoReqForeName = urlDecrypted;
+                string reqForeName = urlDecrypted;
 
                 urlDecrypted = hd3demoReqMail;
                 fg.Principal(ref urlDecrypted, new TorleraCode.LscParam().GetToken(4).T_TokenStr_S_String, 0);
-                hd3demoReqMail = urlDecrypted;
+                string reqMail = urlDecrypted;
 
                 urlDecrypted = hd3demoReqContent;
                 fg.Principal(ref urlDecrypted, new TorleraCode.LscParam().GetToken(4).T_TokenStr_S_String, 0);
-                hd3demoReqContent = urlDecrypted;                
+                string reqContent = urlDecrypted;                
                 
                 // create request
                 string urlToCheck =
-                    "";
+                    new ProgramPreferences().OrderService +
+                    "?name=" + Uri.EscapeDataString(reqName) +
+                    "&forename=" + Uri.EscapeDataString(reqForeName) +
+                    "&mail=" + Uri.EscapeDataString(reqMail) +
+                    "&content=" + Uri.EscapeDataString(reqContent) +
+                    "&version=a&type=demo-req";
                 tlr.Log("URL to check: " + urlToCheck, 2);
 
                 DD qw = new DD();
@@ -652,6 +669,26 @@ namespace TORBENIX.Gui._0BaseGuis
         }
         private void BTN_TC_processRegister_Click(object sender, RoutedEventArgs e)
         {
+            // a TrueCover key is installed as the Recode and Disc tabs install one
+            bool decodeSuccessful = TB_TC_key.Text.Contains("TEST") == false
+                && TB_TC_key.Text.Contains("TC-")
+                && new WA_SilentLicenseInstaller().Production_InstallKey(TB_TC_key.Text, "TC_PRO");
+            if (decodeSuccessful == false)
+            {
+                TB_TC_errorMsg.Text = lg.DicGetString("d3d_key_invalid");
+                return;
+            }
+            this._regValid = true;
+            TB_TC_errorMsg.Text = "";
+            try
+            {
+                addApplicationRegKeyValue(TorleraCode.Proxy.valueNameTcLicense, TB_TC_key.Text);
+            }
+            catch (ApplicationException exAp)
+            {
+                tlr.Log(exAp.ToString() + "\r\n" + exAp.StackTrace, 5);
+                TB_TC_errorMsg.Text = lg.DicGetString("err_noSave");
+            }
             return;
         }
         private void BTN_TC_processCancel_Click(object sender, RoutedEventArgs e)
