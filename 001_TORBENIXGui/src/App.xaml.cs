@@ -1,4 +1,6 @@
 using System.Windows;
+using TORBENIX.AppLogic._0Basics._4Various;
+using TORBENIX.AppLogic._1ApplicationFramework;
 using TORBENIX.Basics;
 
 
@@ -14,10 +16,12 @@ namespace TORBENIX.Gui
         }
 
         /// <summary>
-        /// Shows the splash screen; the main window of StartupUri closes it once it is loaded.
+        /// Sets the proxy of the program's web requests and shows the splash screen; the main
+        /// window of StartupUri closes it once it is loaded.
         /// </summary>
         protected override void OnStartup(StartupEventArgs e)
         {
+            ProxyConfiguration.UseForWebRequests(TMStorage.TorleraProxyConfigPathAndFileName);
             new SplashScreen().Show();
             base.OnStartup(e);
         }

@@ -83,6 +83,11 @@ namespace TORBENIX.Gui._0BaseGuis
             DialogResult = true;
         }
 
+        private void BTN_proxy_Click(object sender, RoutedEventArgs e)
+        {
+            new ProxyWnd { Owner = this }.ShowDialog();
+        }
+
         #region miscellaneous
 
         /// <summary>

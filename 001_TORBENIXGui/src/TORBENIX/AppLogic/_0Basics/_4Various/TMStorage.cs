@@ -15,6 +15,32 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         public static string ApplicationRegistryKey = @"Software\TORBENIX";
 
         /// <summary>
+        /// The folder of the program's settings files.
+        /// </summary>
+        public static string TorleraProxyConfigPath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TORBENIX"); }
+        }
+
+        /// <summary>
+        /// The proxy file, named after its XML root (ProxyConfiguration).
+        /// </summary>
+        public const string TorleraProxyId = "ProxyConfiguration";
+        public const string TorleraProxyFileName = TorleraProxyId;
+        public const string TorleraProxyFileExt = "xml";
+
+        public static string TorleraProxyConfigPathAndFileName
+        {
+            get { return TorleraProxyConfigPath + "/" + TorleraProxyFileName + bl.FileExtSep + TorleraProxyFileExt; }
+        }
+
+        /// <summary>
+        /// "true" when the program was started to save the proxy for its sub-processes; no start
+        /// sets it.
+        /// </summary>
+        public static string appArg37 = "";
+
+        /// <summary>
         /// Base path of a queued support request (without extension).
         /// </summary>
         public static string TorleraSupportFolderPath
