@@ -25,5 +25,23 @@ namespace TORBENIX.Tests.Basics
                 Assert.False(read.OpenLastProject);
             }
         }
+
+        [Fact]
+        public void ASaveKeepsWhatOtherPreferencesSavedMeanwhile()
+        {
+            using (var temp = new TempConfiguration())
+            {
+                var projects = new ProjectPreferences();
+                var program = new ProgramPreferences();
+                program.OutputFolder = temp.Path;
+                program.Save();
+
+                projects.LastProject = "Holiday";
+                projects.Save();
+
+                Assert.Equal(temp.Path, new ProgramPreferences().OutputFolder);
+                Assert.Equal("Holiday", new ProjectPreferences().LastProject);
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 namespace TORBENIX.DialogData
 {
     using System;
+    using System.Collections.Generic;
     using System.Configuration;
     using System.IO;
 
@@ -33,11 +34,22 @@ namespace TORBENIX.DialogData
             mainSectionGroup = new SectionGroup(group);
         }
 
+        /// <summary>
+        /// Writes this instance's own sections into the file as it is now, which keeps what
+        /// other instances saved in the meantime.
+        /// </summary>
         public void Save()
         {
             string dir = Path.GetDirectoryName(Path.GetFullPath(ConfigurationFile));
             Directory.CreateDirectory(dir);
-            configuration.Save(ConfigurationSaveMode.Modified);
+            var now = new Preferences();
+            foreach (string name in mainSectionGroup.Sections.Own)
+            {
+                now.mainSectionGroup.Sections.Add(name, (ConfigurationSection)Activator.CreateInstance(mainSectionGroup.Sections[name].GetType()));
+                foreach (PropertyInformation property in mainSectionGroup.Sections[name].ElementInformation.Properties)
+                    now.mainSectionGroup.Sections[name].ElementInformation.Properties[property.Name].Value = property.Value;
+            }
+            now.configuration.Save(ConfigurationSaveMode.Modified);
         }
 
         /// <summary>
@@ -58,8 +70,12 @@ namespace TORBENIX.DialogData
 
             public ConfigurationSection this[string name] { get { return group.Sections[name]; } }
 
+            /// <summary>The names of the sections added here: the preferences' own, which Save writes.</summary>
+            public readonly List<string> Own = new List<string>();
+
             public void Add(string name, ConfigurationSection section)
             {
+                Own.Add(name);
                 if (group.Sections[name] == null)
                     group.Sections.Add(name, section);
             }
