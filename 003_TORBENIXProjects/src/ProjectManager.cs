@@ -157,7 +157,7 @@ namespace TORBENIX.Projects {
             DirectoryInfo currentFolder = new DirectoryInfo(ProjectDirectory);
 
             var allBackupFolders = currentFolder.GetDirectories()
-                .Where(d => validProjectFolders.Where(v => d.Name.ToLower().StartsWith(v) && !d.Name.ToLower().Equals(v))
+                .Where(d => !validProjectFolders.Contains(d.Name.ToLower()) && validProjectFolders.Where(v => d.Name.ToLower().StartsWith(v) && !d.Name.ToLower().Equals(v))
                 .FirstOrDefault() != null);
 
             foreach (var b in allBackupFolders) { backupFolders.Add(b); }

@@ -59,6 +59,8 @@ namespace TORBENIX.Tests.Projects
                 ProjectManager.Save();
                 ProjectManager.New("Disc", Project.ProjectType.Disc);
                 ProjectManager.Save();
+                ProjectManager.New("Zoo2", Project.ProjectType.File);
+                ProjectManager.Save();
                 Directory.CreateDirectory(Path.Combine(folder.Projects, "NoProject"));
                 File.WriteAllText(Path.Combine(folder.Projects, "stray.tmp"), "");
                 Directory.CreateDirectory(Path.Combine(folder.Projects, "Zoo_backup"));
@@ -66,8 +68,8 @@ namespace TORBENIX.Tests.Projects
 
                 var list = ProjectManager.GetProjectList(true);
 
-                Assert.Equal(new[] { "Alps", "Zoo", "Zoo" }, list.Select(p => p.GuiName));
-                var zoo = list.Last();
+                Assert.Equal(new[] { "Alps", "Zoo", "Zoo", "Zoo2" }, list.Select(p => p.GuiName));
+                var zoo = list[2];
                 Assert.Equal("Zoo", zoo.ListInfo.DisplayName);
                 Assert.Equal(Project.ProjectType.File, zoo.ListInfo.Type);
                 Assert.EndsWith(" Mb", zoo.GuiSizeMb);
@@ -75,6 +77,7 @@ namespace TORBENIX.Tests.Projects
                 Assert.False(Directory.Exists(Path.Combine(folder.Projects, "Zoo_backup")));
                 Assert.False(File.Exists(Path.Combine(folder.Projects, "stray.tmp")));
                 Assert.True(Directory.Exists(Path.Combine(folder.Projects, "NoProject")));
+                Assert.True(File.Exists(Path.Combine(folder.Projects, "Zoo2", "Project.xml")));
 
                 File.WriteAllText(Path.Combine(folder.Projects, "again.tmp"), "");
                 ProjectManager.CleanUpProjectFolder();
