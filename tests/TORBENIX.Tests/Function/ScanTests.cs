@@ -33,6 +33,29 @@ namespace TORBENIX.Tests.Function
         }
 
         [Fact]
+        public void AfterLostBytesTheScanReportsTheDamageAndTheCutKeepsThePacketsAfterIt()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                string file = folder.Recording("film.ts");
+                var original = File.ReadAllBytes(file);
+                var data = original.ToList();
+                data.RemoveRange(188 * 30 + 50, 100);
+                File.WriteAllBytes(file, data.ToArray());
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = ProjectManager.AddVideoTracks(file).Single();
+
+                Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
+                Assert.Equal(new long[] { TsFile.VideoPid }, track.VideoMdtErrorPids);
+                Assert.Equal("OK", Functions.Run(new FunctionCutTs(), null, folder.Output, "film", null));
+                var output = File.ReadAllBytes(track.VideoFilename);
+                Assert.Equal(51 * 188, output.Length);
+                Assert.Equal(original.Take(188 * 30), output.Take(188 * 30));
+                Assert.Equal(original.Skip(188 * 32), output.Skip(188 * 31));
+            }
+        }
+
+        [Fact]
         public void FormatScanMarksChangesAgainstTheMainRecording()
         {
             using (var folder = new ProjectFolder())

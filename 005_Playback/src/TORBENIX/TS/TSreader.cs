@@ -12,6 +12,7 @@ namespace TORBENIX.TS
         public const int PacketSize = 188;
         private readonly Stream stream;
         private readonly long end;
+        private bool resync;
 
         public TSreader(string file, long start, long end)
         {
@@ -102,6 +103,11 @@ namespace TORBENIX.TS
             }
         }
 
+        /// <summary>
+        /// Reads the next packet. Where one does not start with the sync byte (bytes were lost),
+        /// it goes on to the next packet start: a sync byte followed by the next packet's (or the
+        /// end).
+        /// </summary>
         public bool Next()
         {
             var prefix = new byte[Prefix];
@@ -110,10 +116,27 @@ namespace TORBENIX.TS
                 Position = stream.Position;
                 stream.Read(prefix, 0, Prefix);
                 stream.Read(Packet, 0, PacketSize);
-                if (Packet[0] == 0x47)
+                if (Packet[0] == 0x47 && (!resync || SyncAt(stream.Position + Prefix)))
+                {
+                    resync = false;
                     return true;
+                }
+                resync = true;
+                int sync = Array.IndexOf(Packet, (byte)0x47, 1);
+                stream.Position = Position + (sync > 0 ? sync : PacketSize);
             }
             return false;
+        }
+
+        private bool SyncAt(long position)
+        {
+            if (position + PacketSize > end)
+                return true;
+            long back = stream.Position;
+            stream.Position = position;
+            bool sync = stream.ReadByte() == 0x47;
+            stream.Position = back;
+            return sync;
         }
 
         private int DetectPrefix()
