@@ -52,15 +52,16 @@ namespace TORBENIX.Tests.Conversion
         }
 
         [Fact]
-        public void GetsARecording()
+        public void GetsARecordingLargerThanTenMebibytes()
         {
+            TsFile.Write(folder.File("rec/big.ts"), 600, packets: 60000);
             protocol.ContectToReceiver(IPAddress.Loopback, false);
             protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
-            var b = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "b.ts");
+            var big = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "big.ts");
 
-            Assert.Equal(MediaFileProtocol.Status.Ok, protocol.GetRecord(b.Id, folder.File("copy.ts")));
+            Assert.Equal(MediaFileProtocol.Status.Ok, protocol.GetRecord(big.Id, folder.File("copy.ts")));
 
-            Assert.Equal(File.ReadAllBytes(folder.File("rec/b.ts")), File.ReadAllBytes(folder.File("copy.ts")));
+            Assert.Equal(File.ReadAllBytes(folder.File("rec/big.ts")), File.ReadAllBytes(folder.File("copy.ts")));
             Assert.Equal("Box 1", protocol.GetBoxDesc());
         }
 

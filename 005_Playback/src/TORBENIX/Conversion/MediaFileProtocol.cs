@@ -521,58 +521,30 @@ namespace TORBENIX.Conversion {
 					size = 987654321;
 				}
 				Int32 j = 0;
-				if (File.Exists(destPath))
+				Basics.Timestamp d1 = Basics.Timestamp.Now;
+				Basics.Logger.Instance.Debug("");
+				FileStream fs = File.Create(destPath);
+				try
 				{
-					j = 1;
-					Basics.Timestamp d1 = Basics.Timestamp.Now;
-					Basics.Logger.Instance.Debug("");
-					FileStream fs = File.OpenWrite(destPath);
-					try
+					// the recording's bytes, then the 4 bytes that end it
+					for (long left = size; left > 0; left -= j)
 					{
-						while (j != 0)
-						{
-							filename = new MFP_TerminatedString();
-							while (j != 256 && (c = nStream.ReadByte()) != -1)
-								filename.AddData(c);
-							if (c == -1)
-								throw new Exception("Can't read from stream.");
-							j = nStream.Read(b, 0, b.Length);
-							fs.Write(b, 0, j);
-						}
-					}
-					finally
-					{
-						fs.Close();
-						FileInfo f = new FileInfo(destPath);
-						Basics.Timestamp d2 = Basics.Timestamp.Now;
-						Basics.Logger.Instance.Debug("Filesize: " + (float)f.Length / 1048576 +
-							" MB  Duration: " + ((float)(d2 - d1)).ToString() +
-							" Speed: " + (float)(((float)f.Length / 1048576) / (d2 - d1)));
-					}
-				}
-				else
-				{
-					do
-					{
-						Thread.Sleep(1000);
-						if (File.Exists(destPath))
-							continue;
-						j = ReadRecordData(nStream, b);
-						if (j == -1)
+						j = nStream.Read(b, 0, (int)Math.Min(b.Length, left));
+						if (j == 0)
 							throw new Exception("Can't read from stream.");
-
-						filename = new MFP_TerminatedString();
-						filename.AddData(b[size + 0]);
-						filename.AddData(b[size + 1]);
-						filename.AddData(b[size + 2]);
-						filename.AddData(b[size + 3]);
-
-						if (File.Exists(destPath))
-							continue;
+						fs.Write(b, 0, j);
 					}
-					while (j == 0);
-
-					File.WriteAllBytes(destPath, b.Take((int)size).ToArray());
+					for (j = 0; j < 4; j++)
+						filename.AddData(nStream.ReadByte());
+				}
+				finally
+				{
+					fs.Close();
+					FileInfo f = new FileInfo(destPath);
+					Basics.Timestamp d2 = Basics.Timestamp.Now;
+					Basics.Logger.Instance.Debug("Filesize: " + (float)f.Length / 1048576 +
+						" MB  Duration: " + ((float)(d2 - d1)).ToString() +
+						" Speed: " + (float)(((float)f.Length / 1048576) / (d2 - d1)));
 				}
 
 				nStream.Write(filename.Bytes, 0, 256);
