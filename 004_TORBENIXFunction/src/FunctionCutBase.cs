@@ -74,7 +74,7 @@ namespace TORBENIX.Function
         /// </summary>
         protected void RenameOutputFile(VideoTrack track)
         {
-            string videoCutToastet = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, null, null);
+            string videoCutToastet = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, System.IO.Path.GetExtension(track.VideoFilename), null);
 
             if (null == videoCutToastet)
                 return;
@@ -90,7 +90,7 @@ namespace TORBENIX.Function
             // The toast name is cleared before it is recomputed, so the second call works on the
             // moved track without its previous value.
             track.VideoCutToastFilename = null;
-            track.VideoCutToastFilename = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, null, null);
+            track.VideoCutToastFilename = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, System.IO.Path.GetExtension(track.VideoFilename), null);
         }
     }
 }

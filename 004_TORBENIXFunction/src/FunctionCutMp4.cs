@@ -28,7 +28,7 @@ namespace TORBENIX.Function
             if (FunctionSplit.Active)
             {
                 // With an active split, SplitMax is recomputed from FatLimit, 1 and the file size.
-                track.SplitMax = FunctionSplit.TrySetSplitMax(track.SplitMax, 1, track.FileSize);
+                track.SplitMax = FunctionSplit.TrySetSplitMax(track.SplitMax / (1024 * 1024), 1, track.FileSize);
 
                 return true;
             }

@@ -18,14 +18,14 @@ namespace TORBENIX.Function
         }
 
         /// <summary>
-        /// The size of each part: the file shared by the parts (at least count of them), and
-        /// no more than limit.
+        /// The size of each part in bytes: the file shared by the parts (at least count of
+        /// them), and no more than limit megabytes.
         /// </summary>
         public static long TrySetSplitMax(long limit, long count, long fileSize)
         {
             long parts = Math.Max(Parts, Math.Max(count, 1));
             long part = (fileSize + parts - 1) / parts;
-            return limit > 0 ? Math.Min(limit, part) : part;
+            return limit > 0 ? Math.Min(limit * 1024 * 1024, part) : part;
         }
     }
 }

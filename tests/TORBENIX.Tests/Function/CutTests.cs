@@ -45,6 +45,12 @@ namespace TORBENIX.Tests.Function
         }
 
         [Fact]
+        public void SplitLimitIsGivenInMegabytes()
+        {
+            Assert.Equal(2L * 1024 * 1024, FunctionSplit.TrySetSplitMax(2, 1, 5L * 1024 * 1024));
+        }
+
+        [Fact]
         public void CutM2tsWritesEachPacketWithItsTimeCode()
         {
             using (var folder = new ProjectFolder())
@@ -62,11 +68,11 @@ namespace TORBENIX.Tests.Function
             }
         }
 
-        /// <summary>An MPEG-2 recording with MPEG audio that ffmpeg makes.</summary>
-        private static string Encoded(ProjectFolder folder)
+        /// <summary>A recording that ffmpeg makes: by default MPEG-2 video with MPEG audio.</summary>
+        private static string Encoded(ProjectFolder folder, string codecs = "-c:v mpeg2video -c:a mp2")
         {
             string path = Path.Combine(folder.Recordings, "show.ts");
-            Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 -c:v mpeg2video -c:a mp2 -f mpegts \"" + path + "\"");
+            Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 " + codecs + " -f mpegts \"" + path + "\"");
             ProjectManager.New("P", Project.ProjectType.File);
             ProjectManager.AddVideoTracks(path);
             return path;
@@ -89,6 +95,19 @@ namespace TORBENIX.Tests.Function
         }
 
         [Fact]
+        public void DemuxNamesEachStreamByItsFormat()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Encoded(folder, "-c:v libx264 -c:a aac");
+                ProjectManager.Current.VideoTracks[0].ExportFormat = ExportFormats.DEMUX;
+                Assert.Equal("OK", Functions.Run(new FunctionCutDemux(), null, folder.Output, "show"));
+
+                Assert.Equal(new[] { ".aac", ".h264" }, Directory.GetFiles(folder.Output).Select(Path.GetExtension).OrderBy(e => e));
+            }
+        }
+
+        [Fact]
         public void MpegPsAndMp4AreMuxedByFfmpegAndMovedToTheOutputFolder()
         {
             using (var folder = new ProjectFolder())
@@ -105,6 +124,7 @@ namespace TORBENIX.Tests.Function
                 var mp4 = File.ReadAllBytes(Path.Combine(folder.Projects, "show.mp4"));
                 Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(mp4, 4, 4));
                 Assert.Equal(folder.Projects, progress.LinkToFolder);
+                Assert.Equal(ps, File.ReadAllBytes(Path.Combine(folder.Projects, "show.mpg")));
             }
         }
     }

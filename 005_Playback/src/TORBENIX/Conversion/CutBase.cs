@@ -41,7 +41,8 @@ namespace TORBENIX.Conversion
             foreach (var track in VideoTracks)
             {
                 string source = track.FileSegments[track.Index];
-                string target = track.VideoFilename != source ? track.VideoFilename
+                // A file that a function named for this run, else one of its own: never an earlier export.
+                string target = track.VideoFilename != source && !File.Exists(track.VideoFilename) ? track.VideoFilename
                     : FileEx.GetOutputFilename(track, Settings.OutputFolder, null, null, null, "_cut");
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 var format = track.ExportFormat;
@@ -116,7 +117,8 @@ namespace TORBENIX.Conversion
 
         /// <summary>
         /// Writes the payload of each PES stream without its PES headers: the video to the
-        /// target, each other stream beside it, named by its PID.
+        /// target, each other stream beside it, named by its PID; each file with the extension of
+        /// its stream's format.
         /// </summary>
         private List<string> Demux(VideoTrack track, string source, string target)
         {
@@ -138,8 +140,12 @@ namespace TORBENIX.Conversion
                             if (!outputs.TryGetValue(reader.Pid, out output))
                             {
                                 bool video = (streamId & 0xF0) == 0xE0;
-                                string file = video ? target : Path.Combine(Path.GetDirectoryName(target),
-                                    Path.GetFileNameWithoutExtension(target) + "_" + reader.Pid + ((streamId & 0xE0) == 0xC0 ? ".mp2" : ".ac3"));
+                                // the stream's first bytes: an MPEG-2 start code (else H.264), an ADTS header (AAC)
+                                int es = Math.Min(start + 9 + p[start + 8], TSreader.PacketSize - 5), code = p[es + (p[es + 2] == 1 ? 3 : 4)];
+                                string extension = video ? (code == 0 || code >= 0xB0 ? Path.GetExtension(target) : ".h264")
+                                    : (streamId & 0xE0) != 0xC0 ? ".ac3" : p[es] == 0xFF && (p[es + 1] & 0xF6) == 0xF0 ? ".aac" : ".mp2";
+                                string file = video ? Path.ChangeExtension(target, extension) : Path.Combine(Path.GetDirectoryName(target),
+                                    Path.GetFileNameWithoutExtension(target) + "_" + reader.Pid + extension);
                                 outputs[reader.Pid] = output = File.Create(file);
                                 if (video) files.Insert(0, file); else files.Add(file);
                             }
