@@ -4,11 +4,12 @@ using System.IO;
 namespace TORBENIX.Basics
 {
     /// <summary>
-    /// The program's log file; verbose lines are written when Verbose is on.
+    /// The program's log file of verbose lines, written when Verbose is on; it is kept beside the
+    /// log (Logger.LogFile), where the support request collects the logs.
     /// </summary>
     public static class LogFile
     {
-        public static string FilePath = Path.Combine(Path.GetTempPath(), "TORBENIX.log");
+        public static string FilePath = Path.Combine(Path.GetDirectoryName(Logger.LogFile), "TORBENIXVerbose.log");
         public static bool Verbose = true;
         private static readonly object fileLock = new object();
 
@@ -17,8 +18,11 @@ namespace TORBENIX.Basics
             if (!Verbose)
                 return;
             lock (fileLock)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 using (var writer = new StreamWriter(new FileStream(FilePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
                     writer.WriteLine(DateTime.Now.ToString("s") + " " + line);
+            }
         }
     }
 }

@@ -3,8 +3,9 @@ namespace TORBENIX.Basics
     using TORBENIX.DialogData;
 
     /// <summary>
-    /// The program's folders (output, temp, authoring), the update service's address and the
-    /// accepted terms of use. The project folder is ProjectPreferences.BaseFolder.
+    /// The program's folders (output, temp, authoring), the update service's address, the
+    /// accepted terms of use and the support request's upload address and customer data. The
+    /// project folder is ProjectPreferences.BaseFolder.
     /// </summary>
     [global::System.Reflection.Obfuscation(Exclude=true, ApplyToMembers=true)]
     public class ProgramPreferences : Preferences
@@ -56,6 +57,38 @@ namespace TORBENIX.Basics
         {
             get { return Section.TermsAccepted; }
             set { Section.TermsAccepted = value; }
+        }
+
+        /// <summary>
+        /// The FTP folder the support requests are sent to (ftp://host:port/folder/); empty means
+        /// that they are queued until one is set.
+        /// </summary>
+        public string SupportUpload
+        {
+            get { return Section.SupportUpload; }
+            set { Section.SupportUpload = value; }
+        }
+
+        /// <summary>
+        /// The number of the last support request, and the customer's name and e-mail address
+        /// that the support request keeps.
+        /// </summary>
+        public int SupportFileId
+        {
+            get { return Section.SupportFileId; }
+            set { Section.SupportFileId = value; }
+        }
+
+        public string CustomerFirstName
+        {
+            get { return Section.CustomerFirstName; }
+            set { Section.CustomerFirstName = value; }
+        }
+
+        public string CustomerEmail
+        {
+            get { return Section.CustomerEmail; }
+            set { Section.CustomerEmail = value; }
         }
     }
 }

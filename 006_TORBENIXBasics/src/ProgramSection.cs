@@ -17,5 +17,13 @@ namespace TORBENIX.Basics
         public string UpdateService { get { return (string)this["UpdateService"]; } set { this["UpdateService"] = value; } }
         [ConfigurationProperty("TermsAccepted", DefaultValue=false)]
         public bool TermsAccepted { get { return (bool)this["TermsAccepted"]; } set { this["TermsAccepted"] = value; } }
+        [ConfigurationProperty("SupportUpload", DefaultValue="")]
+        public string SupportUpload { get { return (string)this["SupportUpload"]; } set { this["SupportUpload"] = value; } }
+        [ConfigurationProperty("SupportFileId", DefaultValue=0)]
+        public int SupportFileId { get { return (int)this["SupportFileId"]; } set { this["SupportFileId"] = value; } }
+        [ConfigurationProperty("CustomerFirstName", DefaultValue="")]
+        public string CustomerFirstName { get { return (string)this["CustomerFirstName"]; } set { this["CustomerFirstName"] = value; } }
+        [ConfigurationProperty("CustomerEmail", DefaultValue="")]
+        public string CustomerEmail { get { return (string)this["CustomerEmail"]; } set { this["CustomerEmail"] = value; } }
     }
 }
