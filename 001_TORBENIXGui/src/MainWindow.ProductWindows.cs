@@ -20,12 +20,5 @@ namespace TORBENIX.Gui
             wnd.TI_disc.IsSelected = item == MenuItem.MAN_DISC;
             wnd.Show();
         }
-
-        partial void OpenSupportRequest()
-        {
-            SupportRequestWnd wnd = new SupportRequestWnd();
-            wnd.Owner = this;
-            wnd.ShowDialog();
-        }
     }
 }

@@ -86,8 +86,9 @@ namespace TORBENIX.Gui
         }
 
         /// <summary>
-        /// Closes the splash screen, asks for the terms of use until they are accepted and opens the
-        /// projects step, or the last project as the project preferences say.
+        /// Closes the splash screen, asks for the terms of use until they are accepted, opens the
+        /// projects step, or the last project as the project preferences say, and sends a support
+        /// request that is queued.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -103,6 +104,7 @@ namespace TORBENIX.Gui
 
             Session.Instance.GetGuiUControl().ChangeUControl(GuiUControl.UCNav.PRJ);
             OpenStartProject(new ProjectPreferences());
+            LoadingWnd.CheckAndTransmitSupportRequests();
         }
 
         /// <summary>

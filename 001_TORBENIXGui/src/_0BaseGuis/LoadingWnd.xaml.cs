@@ -23,7 +23,7 @@ namespace TORBENIX.Gui._0BaseGuis
         #region IRCLoadingWnd: Funktionen
         public static bool CheckAndTransmitSupportRequests()
         {
-            if (File.Exists(TMStorage.TorleraSupportFolderPath + bl.FileExtSep + "snd"))
+            if (SupportHelper.HasPendingRequest)
             {
                 if (false == LoadingWnd.StillTransmitting)
                 {
@@ -176,6 +176,19 @@ namespace TORBENIX.Gui._0BaseGuis
                 this.TB_description.Visibility = indeterminate ? Visibility.Collapsed : Visibility.Visible;
                 this.TB_supportRequestLoadingStr.Visibility = this.TB_description.Visibility;
             }
+        }
+
+        /// <summary>
+        /// The end of a sending thread: the busy window closes, and a later call may send again.
+        /// </summary>
+        public static void TransmissionDone()
+        {
+            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            {
+                LoadingWnd.StillTransmitting = false;
+                if (LoadingWnd.loadingWnd != null)
+                    LoadingWnd.loadingWnd.Close();
+            }));
         }
 
         public void UpdateLoadingRelatedToString (string loadingRelatedToStr)

@@ -9,7 +9,9 @@ using System.Xml.Serialization;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using TORBENIX.Functions;
+using TORBENIX.AppLogic._0Basics._4Various;
+using TORBENIX.Basics;
+using TORBENIX.Function;
 using TORBENIX.Projects;
 using TORBENIX.Gui.SupportData;
 
@@ -104,9 +106,7 @@ namespace TORBENIX.Gui._0BaseGuis
 			[DebuggerStepThrough]
 			get
 			{
-				string dir = TORBENIX.Functions.PathHelper.ApplicationInfoPath;
-				string key = TORBENIX.Gui.Configuration.ProductKey;
-				return Path.Combine(dir, key);
+				return TMStorage.TorleraSupportFolderPath + bl.FileExtSep + "snd";
 			}
 		}
 		internal static string ScreenshotFilePath
@@ -206,8 +206,10 @@ namespace TORBENIX.Gui._0BaseGuis
 					AddFile(ZipStorer.Compression.Deflate, SysInfoFilePath, "System Information");
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				// The request's data, written after this, notes why the system information is missing.
+				Info.Attachments.Add(SystemInformation + " left out: " + ex.Message);
 			}
 		}
 
@@ -241,6 +243,10 @@ namespace TORBENIX.Gui._0BaseGuis
 
 		internal void CollectMenufiles(Project project)
 		{
+			foreach (string menuFile in project.MenuFiles)
+			{
+				AddFile(ZipStorer.Compression.Deflate, Path.Combine(ProjectManager.ProjectDirectory, project.Name, menuFile), "Menu File");
+			}
 		}
 		internal void CollectLogfiles()
 		{
@@ -249,7 +255,7 @@ namespace TORBENIX.Gui._0BaseGuis
             string _tempFile;
 			try
 			{
-				logDir = TORBENIX.Functions.LoggingHelper.LogPath;
+				logDir = Path.GetDirectoryName(Logger.LogFile);
 				logFiles = Directory.GetFiles(logDir);
 				for (int i = 0; i < logFiles.Length; i++)
 				{ 
@@ -257,9 +263,8 @@ namespace TORBENIX.Gui._0BaseGuis
                     // be zipped from a stable copy.
                     _tempFile = Path.GetTempPath() + Path.GetFileName(logFiles[i]);
                     File.Copy(logFiles[i], _tempFile, true);
-                    // Plain concatenation with the folder name; ApplicationInfo.LogPath must end
-                    // in a separator to form a subfolder in the archive.
-                    AddFile(ZipStorer.Compression.Store, _tempFile, ApplicationInfo.LogPath, "Log File");
+                    // The logs keep the name of their folder in the archive.
+                    AddFile(ZipStorer.Compression.Store, _tempFile, Path.GetFileName(logDir) + "/", "Log File");
 				}
 			}
 			catch (Exception)
@@ -274,16 +279,17 @@ namespace TORBENIX.Gui._0BaseGuis
                 // The project is zipped twice, as a fixed-name copy and from its original path, so
                 // the archive holds both names.
                 _tempFile = Path.GetTempPath() + "project.dvrpp";
-                File.Copy(project.FullPath, _tempFile, true);
+                project.InitProjectListBaseInfos();
+                File.Copy(project.ListInfo.FullName, _tempFile, true);
                 AddFile(ZipStorer.Compression.Deflate, _tempFile, "Project File");
-                AddFile(ZipStorer.Compression.Deflate, project.FullPath, "Project File");
+                AddFile(ZipStorer.Compression.Deflate, project.ListInfo.FullName, "Project File");
 			}
 			else
 			{
                 _tempFile = Path.GetTempPath() + "project.dvrpp";
-                // Without a project, the converter project path is used instead; a missing file
-                // there throws to the caller.
-                File.Copy(ConverterHelper.ProjectPath, _tempFile, true);
+                // Without a project, the autosaved one is used instead; a missing file there throws
+                // to the caller.
+                File.Copy(Path.Combine(ProjectManager.ProjectDirectory, ProjectManager.AutosaveName, ProjectManager.FilenameStart + ProjectManager.FilenameExt), _tempFile, true);
                 AddFile(ZipStorer.Compression.Deflate, _tempFile, "Project File");
 			}
 		}
@@ -357,11 +363,11 @@ namespace TORBENIX.Gui._0BaseGuis
 		{
 			// The segment number is parsed twice, here as a guard and again below, so both calls
 			// read the same track path.
-			if (track == null || GetSampleFileSize(track.VideoFilePath) == DesignHelper.FileLength) return;
+			if (track == null || GetSampleFileSize(track.VideoFilename) == DesignHelper.FileLength) return;
 			// Integer division by 2 runs before the scaling, so an odd size loses its half: size 5
 			// gives 2 * 1024 * 1024 = 2097152 bytes, and size 1 gives 0 bytes.
 			long _sampleSize = size / 2 * 1024 * 1024;
-			long _secondSegmentPosition = GetSampleFileSize(track.VideoFilePath) + position;
+			long _secondSegmentPosition = GetSampleFileSize(track.VideoFilename) + position;
 			string _tempFile;
 			try
 			{
@@ -370,7 +376,7 @@ namespace TORBENIX.Gui._0BaseGuis
 				// and the result names the segment file to read.
 				position = position < 0 ? position + _secondSegmentPosition : _secondSegmentPosition - _sampleSize;
 				// build file
-				using (FileStream fr = new FileStream(Path.GetDirectoryName(track.VideoFilePath) + "\\" + position.ToString(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fr = new FileStream(Path.GetDirectoryName(track.VideoFilename) + "\\" + position.ToString(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					fr.Seek(0, System.IO.SeekOrigin.Begin);
 
@@ -391,7 +397,7 @@ namespace TORBENIX.Gui._0BaseGuis
 
 						// The header is written before the sample bytes and the footer after them,
 						// so the sample file is laid out as header, sample, footer.
-						string add = GetHeaderFromFile(Path.GetDirectoryName(track.VideoFilePath), "\\" + position.ToString());
+						string add = GetHeaderFromFile(Path.GetDirectoryName(track.VideoFilename), "\\" + position.ToString());
 						if (add != null)
 						{
 							using (FileStream header = new FileStream(add, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
@@ -400,7 +406,7 @@ namespace TORBENIX.Gui._0BaseGuis
 							}
 						}
 						memory.WriteTo(fw);
-						add = GetFooterFromFile(Path.GetDirectoryName(track.VideoFilePath), "\\" + position.ToString());
+						add = GetFooterFromFile(Path.GetDirectoryName(track.VideoFilename), "\\" + position.ToString());
 						if (add != null)
 						{
 							using (FileStream footer = new FileStream(add, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
@@ -412,7 +418,7 @@ namespace TORBENIX.Gui._0BaseGuis
                         // The zip folder name is the last 7 characters of the video file name, so
                         // names shorter than 7 characters make Substring throw and the sample is
                         // dropped.
-                        AddFile(ZipStorer.Compression.Deflate, _tempFile, Path.GetFileName(track.VideoFilePath).Substring(Path.GetFileName(track.VideoFilePath).Length - 7), "Sample File");
+                        AddFile(ZipStorer.Compression.Deflate, _tempFile, Path.GetFileName(track.VideoFilename).Substring(Path.GetFileName(track.VideoFilename).Length - 7), "Sample File");
 					}
 				}
 			}
@@ -498,7 +504,7 @@ namespace TORBENIX.Gui._0BaseGuis
 			{
 				// the footer is taken from the following segment file
 				long _sampleSize = (new FileInfo(filePath + footerFileName)).Length;
-                List<string> _muxExtensions = TORBENIX.Functions.FileHelper.MuxExtensions;
+                List<string> _muxExtensions = TORBENIX.Function.FileHelper.MuxExtensions;
 				// The default cuts just the last character. When a mux extension matches, the cut
 				// length becomes that extension's length, which keeps the leading characters
 				// rather than removing the suffix.
@@ -543,18 +549,18 @@ namespace TORBENIX.Gui._0BaseGuis
 
 			// This runs outside the try block, so a missing or unreadable track folder throws to
 			// the caller instead of being swallowed.
-			string[] _directories = System.IO.Directory.GetDirectories(Path.GetDirectoryName(videoTrack.VideoFilePath));
+			string[] _directories = System.IO.Directory.GetDirectories(Path.GetDirectoryName(videoTrack.VideoFilename));
 
 			try
 			{
 				foreach (string _directory in _directories)
 				{
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
-					_locBaseDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
+					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFile = _directory;
 					foreach (string _folder in _newFolder)
 					{
-						_locTopDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
+						_locTopDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
 						_locTopDirectoryFile = _folder;
 						// The third test is implied by the second for a positive size. The break
 						// only leaves the inner loop, so the outer loop goes on and the last
@@ -624,11 +630,11 @@ namespace TORBENIX.Gui._0BaseGuis
 				foreach (string _directory in _directories)
 				{
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
-					_locBaseDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
+					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFilePath = _directory;
 					foreach (string _folder in _newFolder)
 					{
-						_locTopDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
+						_locTopDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
 						_locTopDirectoryFilePath = _folder;
 						if (_locBaseDirectoryFileSize >= 1024 * 1024 * size ||
 							_locTopDirectoryFileSize >= 1024 * 1024 * size ||
@@ -666,11 +672,11 @@ namespace TORBENIX.Gui._0BaseGuis
 				foreach (string _directory in _directories)
 				{
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
-					_locBaseDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
+					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFilePath = _directory;
 					foreach (string _folder in _newFolder)
 					{
-						_locTopDirectoryFileSize = TORBENIX.Functions.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
+						_locTopDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
 						_locTopDirectoryFilePath = _folder;
 						if (_locBaseDirectoryFileSize >= 1024 * 1024 * size ||
 							_locTopDirectoryFileSize >= 1024 * 1024 * size ||
@@ -715,7 +721,7 @@ namespace TORBENIX.Gui._0BaseGuis
 				// The remote name comes from the customer email, so two requests from the same
 				// customer share a remote file name.
 				string _remoteFileName = TORBENIX.Gui.Configuration.CustomerEmail + ".supreq";
-				return TORBENIX.Functions.DataTransmitter.UploadFtp(requestFile, _remoteFileName);
+				return TORBENIX.Function.DataTransmitter.UploadFtp(requestFile, _remoteFileName);
 			}
 			else
 			{
@@ -736,7 +742,7 @@ namespace TORBENIX.Gui._0BaseGuis
 			// reports no progress cannot be aborted here.
 			if (IsCancelled)
 			{
-				TORBENIX.Functions.DataTransmitter.AbortFtpUpload();
+				TORBENIX.Function.DataTransmitter.AbortFtpUpload();
 			}
 		}
 

@@ -1,14 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using TORBENIX._0BaseGuis;
-using TORBENIX.Database;
+using Microsoft.Win32;
+using TORBENIX.AppLogic._0Basics._4Various;
+using TORBENIX.Basics;
 using TORBENIX.Gui.Inputs;
-using TORBENIX.Widgets;
-using GuiBasics;
+using TORBENIX.Gui.SupportData;
+using TORBENIX.GuiBasics;
+using TORBENIX.Projects;
 
 namespace TORBENIX.Gui._0BaseGuis {
 	/// <summary>
@@ -114,8 +121,13 @@ namespace TORBENIX.Gui._0BaseGuis {
 			using (TextWriter writer = new StreamWriter(xmlFilename))
 				serializer.Serialize(writer, this);
 		}
+		/// <summary>
+		/// Deletes the saved request and its archive.
+		/// </summary>
 		public void RemoveRequest() {
-			System.Windows.MessageBox.Show("todo SupportRequest.RemoveRequest()");
+			File.Delete(XmlFilename);
+			if (ZipFilename != null)
+				File.Delete(ZipFilename);
 		}
 		#endregion methods
 		#region static methods
@@ -132,10 +144,17 @@ namespace TORBENIX.Gui._0BaseGuis {
 					return (SupportRequest)serializer.Deserialize(reader);
 				}
 			} catch (Exception ex) {
-				// The second argument is passed as false to Logger.Error.
-				Logger.Error(ex, false, "Unable to load support request from " + xmlFilename + "\r\n" + ex);
+				Logger.Instance.Error("Unable to load support request from " + xmlFilename + "\r\n" + ex);
 			}
 			return null;
+		}
+		/// <summary>
+		/// The saved requests, oldest first; a file that does not load is left out.
+		/// </summary>
+		public static List<SupportRequest> LoadAll() {
+			if (!Directory.Exists(SupportHelper.SupportRequestsFolder))
+				return new List<SupportRequest>();
+			return Directory.GetFiles(SupportHelper.SupportRequestsFolder, "*.xml").OrderBy(f => f).Select(Load).Where(r => r != null).ToList();
 		}
 		#endregion load support request
 		#endregion static methods
@@ -148,6 +167,7 @@ namespace TORBENIX.Gui._0BaseGuis {
 		#region fields
 		bool _internetCheckSuccessful = false;
 		bool _collected = false;
+		bool _collecting = false;
 		#endregion fields
 		#region properties
 		SupportHelper SupportHelper { get; set; }
@@ -158,11 +178,20 @@ namespace TORBENIX.Gui._0BaseGuis {
 			// resolve against this window as soon as they are created.
 			DataContext = this;
 			InitializeComponent();
+			NewRequest();
+			CB_sampleSize.ItemsSource = new[] { 2, 10, 50, 100 };
+			CB_sampleSize.SelectedIndex = 0;
+			// Without earlier requests the wizard starts at once.
+			if (!AddSupportRequests())
+				TI_PersonalData.IsSelected = true;
 		}
 		#endregion construction
 		#region set email title and text
 		public void PrefillForSpeedProblemRequest() {
-			System.Windows.MessageBox.Show("todo PrefillForSpeedProblemRequest");
+			NewRequest();
+			SetInput(TB_errorSource, "Geschwindigkeit");
+			CB_addSystem.IsChecked = true;
+			TI_PersonalData.IsSelected = true;
 		}
 		#endregion set email title and text
 		#region util
@@ -171,11 +200,41 @@ namespace TORBENIX.Gui._0BaseGuis {
 			// set on the passed control rather than through a TextBox-specific member.
 			control.SetValue(TextBoxEx.IsMarkedErrorProperty, markForError);
 		}
+		/// <summary>
+		/// A text box without input shows its hint, its Tag, in grey; its input leaves the hint out.
+		/// </summary>
+		private static void ShowHint(TextBox box) {
+			if (box.Text.Trim().Length > 0 && box.Text != (string)box.Tag)
+				return;
+			box.Text = (string)box.Tag;
+			box.Foreground = Brushes.Gray;
+		}
+		private void HideHint(TextBox box) {
+			if (box.Text == (string)box.Tag)
+				box.Text = "";
+			box.Foreground = ColorAppearance.DefaultBrush;
+			MarkErrorForControl(box, false);
+		}
+		private static string Input(TextBox box) {
+			return box.Text == (string)box.Tag ? "" : box.Text.Trim();
+		}
+		private static void SetInput(TextBox box, string text) {
+			box.Text = text ?? "";
+			box.Foreground = ColorAppearance.DefaultBrush;
+			ShowHint(box);
+		}
+		/// <summary>
+		/// The texts of the ticked boxes, comma separated.
+		/// </summary>
+		private static string CheckedTexts(params CheckBox[] boxes) {
+			return string.Join(", ", boxes.Where(b => b.IsChecked == true).Select(b => b.Content));
+		}
 		#endregion util
 		#region gui events
 		#region overview
 		private void BTN_close_Click(object sender, RoutedEventArgs e) {
-			Close();
+			if (OnCancelPage())
+				Close();
 		}
 		/// <summary>
 		/// SelectedIndex is -1 when nothing is selected, including after the list is emptied.
@@ -192,175 +251,261 @@ namespace TORBENIX.Gui._0BaseGuis {
 			// IsHitTestVisible set to false in the XAML, so it never blocks clicks on the list box
 			// underneath.
 			SR_TXT.Visibility = (noItemIsSelected) ? Visibility.Visible : Visibility.Hidden;
+			SupportRequestStore.CurSupReq = LB_SupReq.SelectedItem as SupportRequest;
 		}
 		private void BTN_NewRequest_Click(object sender, RoutedEventArgs e) {
+			NewRequest();
+			TI_PersonalData.IsSelected = true;
+		}
+		/// <summary>
+		/// Starts an empty request with the customer's name and e-mail address of the last one.
+		/// </summary>
+		void NewRequest() {
+			SupportRequestStore.NewSupReq = new SupportInfo { InfoDevice = new SupportInfoDevice() };
+			SupportHelper = new SupportHelper();
+			SupportHelper.Progress += OnSupportHelper_Progress;
+			Collected = false;
+			foreach (TextBox box in new[] { TB_street, TB_city, TB_errorDesc, TB_errorSource, TB_manufacturer, TB_deviceName, TB_firmware, TB_website })
+				SetInput(box, "");
+			SetInput(TB_name, Configuration.CustomerFirstName);
+			SetInput(TB_mail, Configuration.CustomerEmail);
+			CollectInputRequests();
+			collectionDoneSign.Visibility = Visibility.Hidden;
+			PNL_transmitting.Visibility = Visibility.Hidden;
+			transmittingDoneSign.Visibility = Visibility.Hidden;
+			BTN_Transmit.IsEnabled = true;
+			CalcSupReqSize();
 		}
 		#endregion overview
 		#region Wizard Requested (shared)
 		void DoInternetCheck() {
-			System.Windows.MessageBox.Show("todo DoInternetCheck");
+			_internetCheckSuccessful = NetworkInterface.GetIsNetworkAvailable();
 		}
 		private bool AddSupportRequests() {
-			System.Windows.MessageBox.Show("todo AddSupportRequests");
-			return true;
+			List<SupportRequest> requests = SupportRequest.LoadAll();
+			LB_SupReq.ItemsSource = requests;
+			return requests.Count > 0;
 		}
 		#endregion Wizard Requested (shared)
 		#region WizardPersonalData
 		private bool ValidateInputPersonalData() {
-			System.Windows.MessageBox.Show("todo ValidateInputPersonalData");
-			return true;
+			bool nameGiven = Input(TB_name).Length > 0;
+			MarkErrorForControl(TB_name, !nameGiven);
+			return CheckEmailAddress() && nameGiven;
 		}
 		protected bool CheckEmailAddress() {
-			System.Windows.MessageBox.Show("todo CheckEmailAddress");
-			return true;
+			bool valid = SupportHelper.IsEmailAddress(Input(TB_mail));
+			MarkErrorForControl(TB_mail, !valid);
+			return valid;
 		}
 		private void CollectInputPersonalData() {
-			System.Windows.MessageBox.Show("CollectInputPersonalData");
+			SupportInfo info = SupportRequestStore.NewSupReq;
+			info.CustomerName = Input(TB_name);
+			info.CustomerAddress = Input(TB_street);
+			info.CustomerCity = Input(TB_city);
+			info.CustomerEmail = Input(TB_mail);
+			info.SampleSize = (int)CB_sampleSize.SelectedItem;
+			info.Attachments = new List<string>();
+			if (CB_addProject.IsChecked == true) info.Attachments.Add(SupportHelper.ProjectFile);
+			if (CB_addScreen.IsChecked == true) info.Attachments.Add(SupportHelper.Screenshot);
+			if (CB_addSystem.IsChecked == true) info.Attachments.Add(SupportHelper.SystemInformation);
+			if (CB_addDevice.IsChecked == true) info.Attachments.Add(SupportHelper.DeviceInformation);
+			if (CB_addSample.IsChecked == true) info.Attachments.Add(SupportHelper.SampleFile);
+			Configuration.CustomerFirstName = info.CustomerName;
+			Configuration.CustomerEmail = info.CustomerEmail;
 		}
 		private void BTN_PersonalDataNext_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("to do  BTN_PersonalDataNext_Click(object sender, RoutedEventArgs e)");
+			if (ValidateInputPersonalData()) {
+				CollectInputPersonalData();
+				TI_errorDesc.IsSelected = true;
+			}
 		}
 		private void CalcSupReqSize() {
-			System.Windows.MessageBox.Show("todo  CalcSupReqSize()");
+			long size = Collected && File.Exists(SupportHelper.SupportFilePath) ? new FileInfo(SupportHelper.SupportFilePath).Length : 0;
+			SR_size.Text = string.Format("Größe: {0:0.0} MegaBytes", size / (1024.0 * 1024.0));
 		}
 		private void TB_name_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo  TB_name_GotFocus()");
+			HideHint(TB_name);
 		}
 		private void TB_name_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo  TB_name_LostFocus()");
+			ShowHint(TB_name);
 		}
 		private void TB_street_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_street_GotFocus(object sender, RoutedEventArgs e)");
+			HideHint(TB_street);
 		}
 		private void TB_street_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_street_LostFocus");
+			ShowHint(TB_street);
 		}
 		private void TB_city_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_city_GotFocus");
+			HideHint(TB_city);
 		}
 		private void TB_city_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_city_LostFocus");
+			ShowHint(TB_city);
 		}
 		private void TB_mail_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_mail_GotFocus");
+			HideHint(TB_mail);
 		}
 		private void TB_mail_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_mail_LostFocus");
+			ShowHint(TB_mail);
 		}
 		private void CB_addScreen_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addScreen_Checked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addScreen_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addScreen_Unchecked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addSystem_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addSystem_Checked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addSystem_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addSystem_Unchecked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addDevice_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addDevice_Checked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addDevice_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addDevice_Unchecked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addProject_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addProject_Checked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addProject_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addProject_Unchecked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addSample_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addSample_Checked");
+			OnAttachmentsChanged();
 		}
 		private void CB_addSample_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_addSample_Unchecked");
+			OnAttachmentsChanged();
 		}
 		private void CB_sampleSize_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_sampleSize_SelectionChanged");
+			OnAttachmentsChanged();
+		}
+		/// <summary>
+		/// What is added changed: an archive collected before is collected again.
+		/// </summary>
+		private void OnAttachmentsChanged() {
+			Collected = false;
+			Visibility sample = CB_addSample.IsChecked == true ? Visibility.Visible : Visibility.Hidden;
+			BTN_SampleSrc.Visibility = sample;
+			SR_sampleFile.Visibility = sample;
+			CalcSupReqSize();
 		}
 		private void BTN_SampleSrc_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_SampleSrc_Click");
+			OpenFileDialog dialog = new OpenFileDialog();
+			if (dialog.ShowDialog(this) == true) {
+				SupportRequestStore.NewSupReq.SampleFileSourcePath = dialog.FileName;
+				SR_sampleFile.Text = dialog.FileName;
+				OnAttachmentsChanged();
+			}
 		}
 		#endregion WizardPersonalData
 		#region WizardErrorDesc
 		private bool ValidateInputErrorDesc() {
-			System.Windows.MessageBox.Show("todo ValidateInputErrorDesc");
-			return true;
+			return CheckLazyDescription();
 		}
 		private bool CheckLazyDescription() {
-			System.Windows.MessageBox.Show("todo CheckLazyDescription");
-			return true;
+			bool lazy = SupportHelper.IsLazyDescription(Input(TB_errorDesc));
+			MarkErrorForControl(TB_errorDesc, lazy);
+			return !lazy;
 		}
 		private void CollectInputErrorDesc() {
-			System.Windows.MessageBox.Show("todo CollectInputErrorDesc");
+			SupportRequestStore.NewSupReq.ErrorDescription = Input(TB_errorDesc);
+			SupportRequestStore.NewSupReq.ErrorSource = Input(TB_errorSource);
 		}
 		private void BTN_ErrorDescPrev_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_ErrorDescPrev_Click");
+			TI_PersonalData.IsSelected = true;
 		}
 		private void BTN_ErrorDescNext_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_ErrorDescNext_Click");
+			if (ValidateInputErrorDesc()) {
+				CollectInputErrorDesc();
+				TI_device.IsSelected = true;
+			}
 		}
 		private void TB_errorDesc_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_errorDesc_GotFocus");
+			HideHint(TB_errorDesc);
 		}
 		private void TB_errorDesc_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_errorDesc_LostFocus");
+			ShowHint(TB_errorDesc);
 		}
 		private void TB_errorSource_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_errorSource_GotFocus");
+			HideHint(TB_errorSource);
 		}
 		private void TB_errorSource_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_errorSource_LostFocus");
+			ShowHint(TB_errorSource);
 		}
 		#endregion WizardErrorDesc
 		#region WizardDeviceInfo
 		private bool ValidateInputDevice() {
-			System.Windows.MessageBox.Show("todo ValidateInputDevice");
+			// The device's data are optional.
 			return true;
 		}
 		private void CollectInputDevice() {
-			System.Windows.MessageBox.Show("todo CollectInputDevice");
+			SupportInfoDevice device = SupportRequestStore.NewSupReq.InfoDevice;
+			device.Manufacturer = Input(TB_manufacturer);
+			device.DeviceName = Input(TB_deviceName);
+			device.Firmware = Input(TB_firmware);
+			device.Website = Input(TB_website);
 		}
 		private void BTN_DevicePrev_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_DevicePrev_Click");
+			TI_errorDesc.IsSelected = true;
 		}
 		private void BTN_DeviceNext_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_DeviceNext_Click");
+			if (ValidateInputDevice()) {
+				CollectInputDevice();
+				// The archive is collected anew with what was entered.
+				Collected = false;
+				TI_collect.IsSelected = true;
+			}
 		}
 		private void TB_manufacturer_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_manufacturer_GotFocus");
+			HideHint(TB_manufacturer);
 		}
 		private void TB_manufacturer_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_manufacturer_LostFocus");
+			ShowHint(TB_manufacturer);
 		}
 		private void TB_deviceName_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_deviceName_GotFocus");
+			HideHint(TB_deviceName);
 		}
 		private void TB_deviceName_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_deviceName_LostFocus");
+			ShowHint(TB_deviceName);
 		}
 		private void TB_firmware_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_firmware_GotFocus");
+			HideHint(TB_firmware);
 		}
 		private void TB_firmware_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_firmware_LostFocus");
+			ShowHint(TB_firmware);
 		}
 		private void TB_website_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_website_GotFocus");
+			HideHint(TB_website);
 		}
 		private void TB_website_LostFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TB_website_LostFocus");
+			ShowHint(TB_website);
 		}
 		#endregion WizardDeviceInfo
 		#region CollectInput
 		private bool ValidateInputCollect() {
-			System.Windows.MessageBox.Show("todo ValidateInputCollect");
-			return true;
+			return Collected;
 		}
+		/// <summary>
+		/// Collects what the pages hold now, whichever way they were reached; a page whose input
+		/// is refused is shown instead.
+		/// </summary>
 		public void CollectInputCollect() {
-			System.Windows.MessageBox.Show("todo CollectInputCollect");
+			if (!ValidateInputPersonalData()) {
+				TI_PersonalData.IsSelected = true;
+				return;
+			}
+			if (!ValidateInputErrorDesc()) {
+				TI_errorDesc.IsSelected = true;
+				return;
+			}
+			CollectInputPersonalData();
+			CollectInputErrorDesc();
+			CollectInputDevice();
+			_collecting = true;
+			collectionDoneSign.Visibility = Visibility.Hidden;
+			new Thread(CollectInputCollectInThread) { IsBackground = true }.Start();
 		}
 		public delegate void CollectInputCollectDelegateDone(bool done);
 		/// <summary>
@@ -370,6 +515,9 @@ namespace TORBENIX.Gui._0BaseGuis {
 		public void CollectInputCollectInThreadResult(bool done) {
 			Collected = done;
 			TI_collect.Background = System.Windows.Media.Brushes.LightBlue;
+			_collecting = false;
+			collectionDoneSign.Visibility = done ? Visibility.Visible : Visibility.Hidden;
+			CalcSupReqSize();
 		}
 
 		public delegate void CollectInputCollectDelegateInterim(int prorgess, int max);
@@ -383,7 +531,9 @@ namespace TORBENIX.Gui._0BaseGuis {
 			TB_transmitPercent.Text = "Fortschritt " + progress.ToString() + "/" + max.ToString();
 		}
 		void CollectInputCollectInThread() {
-			System.Windows.MessageBox.Show("todo CollectInputCollectInThread()");
+			bool done = SupportHelper.Collect(ProjectManager.Current, (progress, max) =>
+				Dispatcher.BeginInvoke(new CollectInputCollectDelegateInterim(CollectInputCollectInThreadInterim), progress, max));
+			Dispatcher.BeginInvoke(new CollectInputCollectDelegateDone(CollectInputCollectInThreadResult), done);
 		}
 		/// <summary>
 		/// Written by both collection callbacks: the interim callback sets it to false, and the
@@ -396,35 +546,46 @@ namespace TORBENIX.Gui._0BaseGuis {
 		#endregion CollectInput
 		#region CollectPage
 		private void BTN_CollectPrev_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_CollectPrev_Click");
+			TI_device.IsSelected = true;
 		}
 		private void BTN_CollectNext_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_CollectNext_Click");
+			if (ValidateInputCollect())
+				TI_transmit.IsSelected = true;
 		}
 		private void TI_collect_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TI_collect_GotFocus");
+			if (!Collected && !_collecting)
+				CollectInputCollect();
 		}
 		#endregion CollectPage
 		#region Transmit Page
 		private bool ValidateInputTransmit() {
-			System.Windows.MessageBox.Show("todo   ValidateInputTransmit()");
-			return true;
+			return Collected;
 		}
 		private void CollectInputTransmit() {
-			System.Windows.MessageBox.Show("todo CollectInputTransmit");
+			SupportRequestStore.NewSupReq.VerifiedByCustomer = true;
 		}
 		private void BTN_TransmitPrev_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_TransmitPrev_Click");
+			TI_collect.IsSelected = true;
 		}
 		private void TI_transmit_GotFocus(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo TI_transmit_GotFocus");
+			DoInternetCheck();
+			TXT_SR_ZIP_Name.Text = Path.GetFileName(SupportHelper.SupportFilePath)
+				+ (_internetCheckSuccessful ? "" : " (keine Verbindung: wird beim nächsten Start gesendet)");
 		}
 		private void BTN_Transmit_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo BTN_Transmit_Click");
+			if (!ValidateInputTransmit()) {
+				TI_collect.IsSelected = true;
+				return;
+			}
+			CollectInputTransmit();
+			BTN_Transmit.IsEnabled = false;
+			PNL_transmitting.Visibility = Visibility.Visible;
+			new Thread(TransmitInThread) { IsBackground = true }.Start();
 		}
 
 		public bool OnCancelPage() {
-			System.Windows.MessageBox.Show("todo   OnCancelPage()");
+			// A sending still running is aborted, and the request is not queued.
+			SupportHelper.IsCancelled = true;
 			return true;
 		}
 		#endregion Transmit Page
@@ -440,7 +601,8 @@ namespace TORBENIX.Gui._0BaseGuis {
 			TB_transmitPercent.Text = progress.ToString() + "/8";
 		}
 		void TransmitInThread() {
-			System.Windows.MessageBox.Show("todoS TransmitInThread");
+			bool done = SupportHelper.Transmit();
+			Dispatcher.BeginInvoke(new TransmitDelegateDone(TransmitInThreadResult), done);
 		}
 
 		/// <summary>
@@ -452,30 +614,66 @@ namespace TORBENIX.Gui._0BaseGuis {
 			Dispatcher.BeginInvoke(new TransmitDelegateInterim(TransmitInThreadInterim), progress);
 		}
 
+		/// <summary>
+		/// A request that was not sent is queued for the next start; a cancelled one is dropped.
+		/// </summary>
+		public void TransmitInThreadResult(bool done) {
+			if (SupportHelper.IsCancelled)
+				return;
+			TB_transmitPercent.Text = done ? "Gesendet." : "Nicht gesendet: wird beim nächsten Start gesendet.";
+			transmittingDoneSign.Visibility = Visibility.Visible;
+			SendMessageAndSaveRequest();
+		}
+
 		private void SendMessageAndSaveRequest() {
-			System.Windows.MessageBox.Show("todo   SendMessageAndSaveRequest()");
+			SupportRequestStore.CurSupReq = SupportHelper.SaveRequest(Session.Instance.Version());
+			AddSupportRequests();
 		}
 		#endregion sendMail
 		void CloseWindow() {
 			Close();
 		}
 		private void CB_Request_Checked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo   CB_Request_Checked");
+			CollectInputRequests();
 		}
 
 		private void CB_Request_Unchecked(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo CB_Request_Unchecked");
+			CollectInputRequests();
 		}
+		/// <summary>
+		/// The ticked causes of the error and kinds of device.
+		/// </summary>
+		private void CollectInputRequests() {
+			SupportRequestStore.NewSupReq.ErrorCause = CheckedTexts(SupReqWndClsNoOpen, SupReqWndClsTotalRec, SupReqWndClsCurPos, SupReqWndClsNoErr, SupReqWndClsOther,
+				SupReqWndClsAbort, SupReqWndClsCrash, SupReqWndClsPlay, SupReqWndClsExt, SupReqWndClsTopic);
+			SupportRequestStore.NewSupReq.InfoDevice.AdditionalDeviceInfo = CheckedTexts(SupReqWndDevUsb, SupReqWndDevLan, SupReqWndDevSata, SupReqWndDevPayTV, SupReqWndDevDecrypt, SupReqWndDevPlay);
+		}
+		/// <summary>
+		/// Solved: the request is removed.
+		/// </summary>
 		private void BTN_srPositive_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo   BTN_srPositive_Click");
+			SupportRequestStore.CurSupReq.RemoveRequest();
+			AddSupportRequests();
 		}
 
+		/// <summary>
+		/// Not solved: the request notes the version tested, and a new one starts from its text.
+		/// </summary>
 		private void BTN_srNegative_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo   BTN_srNegative_Click");
+			SupportRequest request = SupportRequestStore.CurSupReq;
+			request.LastTestedVersion = Session.Instance.Version();
+			request.Save(request.XmlFilename);
+			NewRequest();
+			SetInput(TB_errorDesc, request.EmailText);
+			TI_PersonalData.IsSelected = true;
 		}
 
 		private void BTN_srZipFile_Click(object sender, RoutedEventArgs e) {
-			System.Windows.MessageBox.Show("todo   BTN_srZipFile_Click");
+			string zip = SupportRequestStore.CurSupReq.ZipFilename;
+			if (File.Exists(zip))
+				dani.D_Software_D_OpenUrl_T_UrlStr(zip);
+			else
+				MessageBox.Show("Das Archiv " + zip + " ist nicht mehr vorhanden.");
 		}
 		#endregion gui events
 	}

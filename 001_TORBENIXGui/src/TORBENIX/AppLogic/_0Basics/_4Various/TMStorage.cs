@@ -9,11 +9,9 @@ namespace TORBENIX.AppLogic._0Basics._4Various
     public static class TMStorage
     {
         /// <summary>
-        /// Base path of a queued support request (without extension).
+        /// Base path of a queued support request (without extension); the saved requests are kept
+        /// beside it.
         /// </summary>
-        public static string TorleraSupportFolderPath
-        {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TORBENIX", "Support", "request"); }
-        }
+        public static string TorleraSupportFolderPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TORBENIX", "Support", "request");
     }
 }

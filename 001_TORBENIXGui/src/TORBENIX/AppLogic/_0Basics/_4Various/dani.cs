@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using TORBENIX.Gui._0BaseGuis;
 
 namespace TORBENIX.AppLogic._0Basics._4Various
 {
@@ -16,14 +17,18 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         }
 
         /// <summary>
-        /// Send threads of a queued support request; the support request's sending fills them.
+        /// Send threads of a queued support request (LoadingWnd): they send it, then close the busy
+        /// window. Both systems send it the same way.
         /// </summary>
         public static void D_Mac_SendRequestThread()
         {
+            W_PC_SendRequestThread();
         }
 
         public static void W_PC_SendRequestThread()
         {
+            SupportHelper.TransmitPendingRequest();
+            LoadingWnd.TransmissionDone();
         }
     }
 }
