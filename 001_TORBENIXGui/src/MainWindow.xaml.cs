@@ -172,6 +172,14 @@ namespace TORBENIX.Gui
 
         partial void OpenSupportRequest();
 
+        /// <summary>
+        /// Opens the product manager, as the products menu does.
+        /// </summary>
+        public void ShowProductManager()
+        {
+            OpenProductManager(MenuItem.MAN_HD3);
+        }
+
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
             MenuItem item = (MenuItem)Enum.Parse(typeof(MenuItem), (string)((FrameworkElement)sender).Tag);

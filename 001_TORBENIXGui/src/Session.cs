@@ -1,22 +1,57 @@
+using System.Collections.Generic;
 using System.Reflection;
+using TORBENIX.Projects;
 
 namespace TORBENIX.Gui
 {
     /// <summary>
-    /// The program's session: the one main window and the one GuiUControl that drives its steps.
+    /// The program's session: the one main window, the one GuiUControl that drives its steps and
+    /// the open project. A session of its own (Session(false)) keeps a project's data, as the
+    /// project list's copies do.
     /// </summary>
-    public class Session
+    public class Session : ProjectSession
     {
-        private static readonly Session instance = new Session();
+        private static readonly Session instance = new Session(true);
+
+        private readonly bool isProgramSession;
+
+        public Session(bool isProgramSession)
+        {
+            this.isProgramSession = isProgramSession;
+        }
 
         public static Session Instance
         {
             get { return instance; }
         }
 
+        /// <summary>
+        /// The build number of the started program.
+        /// </summary>
+        public static int DEV_BuildNumber
+        {
+            get { return Assembly.GetEntryAssembly().GetName().Version.Build; }
+        }
+
         public MainWindow MainWindow { get; set; }
 
         public GuiUControl GuiUControl { get; set; }
+
+        /// <summary>
+        /// The open project: ProjectManager's.
+        /// </summary>
+        public Project ActiveDieversion
+        {
+            get { return ProjectManager.Current; }
+        }
+
+        /// <summary>
+        /// The program's session works on the titles of the open project.
+        /// </summary>
+        public override List<Title> Titles
+        {
+            get { return isProgramSession ? ActiveDieversion.Session.Titles : base.Titles; }
+        }
 
         public MainWindow GetMainWindow()
         {

@@ -32,7 +32,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// Checks the Project Selection to decide the correct box to draw!
         /// </summary>
-        private void ProjectBoxDecition()
+        internal void ProjectBoxDecition()
         {
             // if the active project is null... clearly the projectBoxCur is useless in this context.
             if (Session.Instance.ActiveDieversion == null)
@@ -57,7 +57,9 @@ namespace TORBENIX.Gui
 
         private void BTN_EnableProjectMode_Click(Object sender, RoutedEventArgs e)
         {
-            // Only unchecks the project radio; no navigation change is made here.
+            // Turns the project mode on again and unchecks the project radio; no navigation change
+            // is made here.
+            GlobalPublics.DontShowMainOnProject = false;
             Session.Instance.GetGuiUControl().RadioPRJ.IsChecked = false;
         }
         #endregion

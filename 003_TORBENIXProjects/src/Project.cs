@@ -53,6 +53,8 @@ namespace TORBENIX.Projects
 
         private ProjectType _type;
 
+        private ProjectSession _session;
+
         public Project()
             : base()
         {
@@ -234,6 +236,48 @@ namespace TORBENIX.Projects
 
         [XmlElement]
         public long TimestampSaved { get; set; }
+
+        [XmlElement]
+        public string Description { get; set; }
+
+        [XmlElement]
+        public DateTime CreateDate { get; set; }
+
+        /// <summary>
+        /// The last change: the time the project was saved.
+        /// </summary>
+        [XmlIgnore]
+        public DateTime ModifyDate
+        {
+            get { return new DateTime(TimestampSaved); }
+        }
+
+        /// <summary>
+        /// The project as the GUI's session holds it: its name, description, version and one title
+        /// per recording, read from the project until a session of its own is set (the project
+        /// list sets a copy).
+        /// </summary>
+        [XmlIgnore]
+        public ProjectSession Session
+        {
+            get
+            {
+                if (_session != null)
+                    return _session;
+                var session = new ProjectSession { ProjectName = Name, ProjectDescription = Description, DiedVersion = Version };
+                session.Titles.AddRange(VideoTracks.Select(t => new Title(t)));
+                return session;
+            }
+            set { _session = value; }
+        }
+
+        /// <summary>
+        /// The project's name, by which the GUI opens and deletes it.
+        /// </summary>
+        public override string ToString()
+        {
+            return Name;
+        }
 
         [XmlArray(ElementName = "VideoTracks")]
         public string[] VideoTrackFiles

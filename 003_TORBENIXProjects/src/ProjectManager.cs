@@ -52,6 +52,7 @@ namespace TORBENIX.Projects {
             Current = new Project();
             Current.Name = projectName;
             Current.Type = type;
+            Current.CreateDate = DateTime.Now;
             Current.DiskMenus.Clear();
             Current.Menu = new DiskMenus.DiskMenu();
         }

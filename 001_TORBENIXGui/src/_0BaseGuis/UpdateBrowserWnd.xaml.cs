@@ -3,6 +3,7 @@
 #undef DEBUG_FF
 #undef VIS_DEBUG
 #define LIVE_AUTO
+using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,6 +23,15 @@ namespace TORBENIX.Gui._0BaseGuis
         public UpdateBrowserWnd()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The page the window shows.
+        /// </summary>
+        public string InitialUri
+        {
+            get { return browser.Source == null ? null : browser.Source.ToString(); }
+            set { browser.Source = new Uri(value); }
         }
     }
 }

@@ -17,6 +17,11 @@ namespace TORBENIX.Gui._1Projects
     /// </summary>
     public partial class AboutBox : UserControl
     {
+        /// <summary>
+        /// The pages and the image of the box ship with the program, beside it.
+        /// </summary>
+        private static readonly string GuiFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Gui");
+
         public AboutBox()
         {
             InitializeComponent();
@@ -27,23 +32,19 @@ namespace TORBENIX.Gui._1Projects
         {
             // The partner page is shown only when both the page and its stylesheet exist;
             // otherwise the panel keeps its markup margin.
-            if (System.IO.File.Exists("./Gui/oemBrowser.html") && System.IO.File.Exists("./Gui/wbStyle.css"))
+            if (System.IO.File.Exists(System.IO.Path.Combine(GuiFolder, "oemBrowser.html")) && System.IO.File.Exists(System.IO.Path.Combine(GuiFolder, "wbStyle.css")))
             {
                 // The page is loaded as a string, so relative links inside it resolve against no
                 // base location.
-                oemBrowser.NavigateToString(System.IO.File.ReadAllText("./Gui/oemBrowser.html"));
+                oemBrowser.NavigateToString(System.IO.File.ReadAllText(System.IO.Path.Combine(GuiFolder, "oemBrowser.html")));
                 PNL_oemBrowser.Margin = new Thickness(10, 20, 10, 20);
             }
         }
 
         private void BTN_openProdMngrWnd_Click(object sender, RoutedEventArgs e)
         {
-            ProductManagment prodMgr = new ProductManagment();
-            // Owner is set only when a main window exists, so the window can still open
-            // standalone.
-            if (GlobalPublics.MainWindow != null)
-                prodMgr.Owner = GlobalPublics.MainWindow;
-            prodMgr.Show();
+            // The product manager opens as the main window's products menu opens it.
+            GlobalPublics.MainWindow.ShowProductManager();
         }
 
         private void BTN_openLegalsWnd_Click(object sender, RoutedEventArgs e)
@@ -106,8 +107,7 @@ namespace TORBENIX.Gui._1Projects
 
             BitmapImage myBitmapImage = new BitmapImage();
             myBitmapImage.BeginInit();
-            // Relative to the working directory, like the partner page paths above.
-            myBitmapImage.UriSource = new Uri("./Gui/Resources/aboutbox-bg-bright-border.png", UriKind.Relative);
+            myBitmapImage.UriSource = new Uri(System.IO.Path.Combine(GuiFolder, "Resources", "aboutbox-bg-bright-border.png"));
             myBitmapImage.EndInit();
             ImageBrush mbIb = new ImageBrush();
             mbIb.ImageSource = myBitmapImage;
@@ -124,6 +124,7 @@ namespace TORBENIX.Gui._1Projects
         {
             if ((bool)e.NewValue && e.Property == UserControl.IsVisibleProperty)
             {
+                RefreshProjectAboutBox();
             }
             else
             {
@@ -138,10 +139,10 @@ namespace TORBENIX.Gui._1Projects
             // Requires more than six characters before treating the value as a page path.
             if (GlobalPublics.currentProduct.infoWebsite != null && GlobalPublics.currentProduct.infoWebsite.Length > 6)
             {
-                WebbrowserWnd wb = new WebbrowserWnd();
+                UpdateBrowserWnd wb = new UpdateBrowserWnd();
                 wb.Title = "Register Product Websites";
                 wb.Owner = Session.Instance.GetMainWindow();
-                // The path is resolved against the working directory and turned into a file URI.
+                // The path is made full and turned into a file URI.
                 wb.InitialUri = "file:///" + System.IO.Path.GetFullPath(GlobalPublics.currentProduct.infoWebsite);
 
                 wb.Show();

@@ -66,7 +66,9 @@ namespace TORBENIX.Gui._1Projects
 
         private void CB_disableProjectMgr_Checked(object sender, RoutedEventArgs e)
         {
-            // Checking the box hides the project-mode button; unchecking shows it again.
+            // The box stores the project mode; checking it hides the project-mode button,
+            // unchecking shows it again.
+            GlobalPublics.DontShowMainOnProject = CB_disableProjectMgr.IsChecked == true;
             if (CB_disableProjectMgr.IsChecked == true)
                 Session.Instance.GetMainWindow().UcProjects.BTN_EnableProjectMode.Visibility = System.Windows.Visibility.Hidden;
             else

@@ -32,13 +32,14 @@ namespace TORBENIX.Gui._1Projects
         public ProjectListBox()
         {
             InitializeComponent();
+            OrderBy.SelectedIndex = ProjectActions.ListOrder;
         }
 
         public void RefreshProjectList()
         {
             ListBoxLoading.Visibility = Visibility.Visible;
-            // Recordings stay hidden until the list load completes and show again only on a
-            // successful finish.
+            // Recordings stay hidden until the list load completes and show again, on a successful
+            // finish, when theirs is the step shown.
             Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Collapsed;
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += new DoWorkEventHandler(worker_DoWork);
@@ -56,7 +57,8 @@ namespace TORBENIX.Gui._1Projects
                 DoRefreshProjectListInThreadResult(e.Result as List<Project>);
                 this.Dispatcher.Invoke((Action)delegate()
                 {
-                    Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Visible;
+                    if (Session.Instance.GetGuiUControl().GetCurrentNav() == GuiUControl.UCNav.REC)
+                        Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Visible;
                 });
             }
             catch (Exception exc)
@@ -335,8 +337,10 @@ namespace TORBENIX.Gui._1Projects
 
         private void OrderBy_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Before the first load the list is null and a sort change does nothing. After it, the
-            // existing list is re-cloned and re-sorted without reloading.
+            // The order is kept in the preferences. Before the first load the list is null and a
+            // sort change does nothing. After it, the existing list is re-cloned and re-sorted
+            // without reloading.
+            ProjectActions.ListOrder = OrderBy.SelectedIndex;
             if (this.projectList != null)
                 this.DoRefreshProjectListInThreadResult(projectList);
         }
