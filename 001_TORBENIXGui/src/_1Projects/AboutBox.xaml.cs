@@ -43,8 +43,12 @@ namespace TORBENIX.Gui._1Projects
 
         private void BTN_openProdMngrWnd_Click(object sender, RoutedEventArgs e)
         {
-            // The product manager opens as the main window's products menu opens it.
-            GlobalPublics.MainWindow.ShowProductManager();
+            ProductManagerWnd prodMgr = new ProductManagerWnd();
+            // Owner is set only when a main window exists, so the window can still open
+            // standalone.
+            if (GlobalPublics.MainWindow != null)
+                prodMgr.Owner = GlobalPublics.MainWindow;
+            prodMgr.Show();
         }
 
         private void BTN_openLegalsWnd_Click(object sender, RoutedEventArgs e)
