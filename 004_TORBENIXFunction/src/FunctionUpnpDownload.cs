@@ -132,12 +132,12 @@ namespace TORBENIX.Function
                 }
                 if (!this._canceled && done < this._targetSize)
                     throw new IOException(string.Format("The download ended after {0} of {1} bytes.", done, this._targetSize));
-                this._status = this._canceled ? TorbenixProcessStatus.CANCELED : TorbenixProcessStatus.DONE;
+                this._status = this._canceled ? TorbenixProcessStatus.CANCELED : TorbenixProcessStatus.Finished;
                 this._statusMsg = "OK";
             }
             catch (Exception e)
             {
-                this._status = TorbenixProcessStatus.ERROR;
+                this._status = TorbenixProcessStatus.Failed;
                 this._statusMsg = e.ToString();
             }
         }

@@ -6,8 +6,8 @@ namespace TORBENIX.Basics
         RUNNING,
         PAUSED,
         CANCELED,
-        DONE,
-        ERROR
+        Finished,
+        Failed
     }
 
     /// <summary>

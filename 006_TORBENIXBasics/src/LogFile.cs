@@ -5,7 +5,8 @@ namespace TORBENIX.Basics
 {
     /// <summary>
     /// The program's log file of verbose lines, written when Verbose is on; it is kept beside the
-    /// log (Logger.LogFile), where the support request collects the logs.
+    /// log (Logger.LogFile), where the support request collects the logs. What the running
+    /// functions report comes here, and is shown in the log (Log) whether Verbose is on or not.
     /// </summary>
     public static class LogFile
     {
@@ -15,6 +16,7 @@ namespace TORBENIX.Basics
 
         public static void WriteLineVerbose(string line)
         {
+            Log.Show(LogMessageType.Taskmessage, line);
             if (!Verbose)
                 return;
             lock (fileLock)

@@ -40,13 +40,62 @@ namespace TORBENIX.Basics
             Write("ERROR", message);
         }
 
-        private void Write(string level, string message)
+        internal void Write(string level, string message)
         {
             lock (lockFile)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(LogFile));
                 File.AppendAllText(LogFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + level + " " + message + Environment.NewLine);
             }
+        }
+    }
+
+    public enum LogMessageType
+    {
+        Error,
+        FatalError,
+        GeneralError,
+        Highlight,
+        Data,
+        Debug,
+        Trace,
+        Taskmessage,
+        Hinweis
+    }
+
+    public class LogMessageEventArgs : EventArgs
+    {
+        public string longmessage;
+        public LogMessageType messageType;
+        public bool reverseHighlight;
+        public bool indent;
+    }
+
+    /// <summary>
+    /// The program's log with its messages as they come: the process page shows them.
+    /// </summary>
+    public static class Log
+    {
+        public static event EventHandler<LogMessageEventArgs> MessageWritten;
+
+        /// <summary>
+        /// Writes the message into the log file (Messages.logger) and shows it.
+        /// </summary>
+        public static void Write(LogMessageType type, string message)
+        {
+            Messages.logger.Write(type.ToString().ToUpperInvariant(), message);
+            Show(type, message);
+        }
+
+        /// <summary>
+        /// Shows a message that is written into a log file elsewhere, as what the running
+        /// functions report (LogFile).
+        /// </summary>
+        internal static void Show(LogMessageType type, string message)
+        {
+            var handlers = MessageWritten;
+            if (handlers != null)
+                handlers(null, new LogMessageEventArgs { longmessage = message, messageType = type });
         }
     }
 }

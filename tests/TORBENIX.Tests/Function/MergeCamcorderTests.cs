@@ -26,7 +26,7 @@ namespace TORBENIX.Tests.Function
 
                 Assert.True(ticket.Wait(10000));
                 Assert.Equal("OK", merge.StatusMsg());
-                Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
+                Assert.Equal(TorbenixProcessStatus.Finished, ticket.Status);
                 var joined = File.ReadAllBytes(first).Concat(File.ReadAllBytes(second)).ToArray();
                 Assert.Equal(joined, File.ReadAllBytes(FunctionMergeCamcorderRecordingsHelper.LastMergedFilename));
                 Assert.Equal(joined, File.ReadAllBytes(Directory.GetFiles(folder.Output).Single()));

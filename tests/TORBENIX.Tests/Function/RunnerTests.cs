@@ -12,7 +12,7 @@ namespace TORBENIX.Tests.Function
     public class RunnerTests
     {
         /// <summary>A function that runs until the test lets it end.</summary>
-        private class Blocking : ITorbenixProcess
+        internal class Blocking : ITorbenixProcess
         {
             public readonly ManualResetEvent Release = new ManualResetEvent(false);
             public int Pauses, Resumes, Cancels;
@@ -53,7 +53,7 @@ namespace TORBENIX.Tests.Function
                 process.Release.Set();
                 // the window's list is filled on this thread, so it goes on pumping while the job ends
                 Assert.True(WinFormsPump.Until(() => ticket.Wait(0)));
-                Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
+                Assert.Equal(TorbenixProcessStatus.Finished, ticket.Status);
                 Assert.True(WinFormsPump.Until(() => Shown(form).SequenceEqual(new[] { "OK" })));
             }
             finally { form.Close(); }

@@ -58,7 +58,7 @@ namespace TORBENIX.Tests.Function
                 ticket.Resume();
             }
             Assert.True(ticket.Wait(10000));
-            Assert.Equal(length == data.Length ? TorbenixProcessStatus.DONE : TorbenixProcessStatus.ERROR, ticket.Status);
+            Assert.Equal(length == data.Length ? TorbenixProcessStatus.Finished : TorbenixProcessStatus.Failed, ticket.Status);
             Assert.Equal(data, File.ReadAllBytes(target));
             return (List<long>)download.ReturnValue();
         }

@@ -105,7 +105,7 @@ namespace TORBENIX.AppLogic
         public void ThreadException(Exception e)
         {
             Error = e;
-            SetStatus(TorbenixProcessStatus.ERROR);
+            SetStatus(TorbenixProcessStatus.Failed);
         }
 
         private void Run()
@@ -122,8 +122,11 @@ namespace TORBENIX.AppLogic
                 {
                     ThreadExceptionHandler.Handle(e);
                 }
-            if (Status != TorbenixProcessStatus.CANCELED && Status != TorbenixProcessStatus.ERROR)
-                Status = Process.StatusMsg() == "OK" ? TorbenixProcessStatus.DONE : TorbenixProcessStatus.ERROR;
+            if (Status != TorbenixProcessStatus.CANCELED && Status != TorbenixProcessStatus.Failed)
+                Status = Process.StatusMsg() == "OK" ? TorbenixProcessStatus.Finished : TorbenixProcessStatus.Failed;
+            Log.Write(Status == TorbenixProcessStatus.Finished ? LogMessageType.Highlight
+                : Status == TorbenixProcessStatus.CANCELED ? LogMessageType.Hinweis : LogMessageType.Error,
+                Name + ": " + Status + " " + Process.StatusMsg());
             lock (BinaryReaderWorkerThread.ActiveJobs)
                 BinaryReaderWorkerThread.ActiveJobs.Remove(Name);
             ExternDevices.Report(ExternDevices.NewEvent);
@@ -160,9 +163,14 @@ namespace TORBENIX.AppLogic
 
         internal int NewId()
         {
+            return Add(TaskManager.TaskToCall);
+        }
+
+        private int Add(SchedulerTicket ticket)
+        {
             lock (tickets)
             {
-                tickets[++lastId] = TaskManager.TaskToCall;
+                tickets[++lastId] = ticket;
                 return lastId;
             }
         }
@@ -193,6 +201,39 @@ namespace TORBENIX.AppLogic
             var ticket = Get(id);
             if (ticket != null && ticket.Status != TorbenixProcessStatus.CANCELED)
                 ticket.Cancel();
+        }
+
+        /// <summary>
+        /// The process page: it shows the job of the id StaticProgress.ThreadId, opened for the job
+        /// that was started for it, and is closed when the user is done with it.
+        /// </summary>
+        public static event Action<int> ProcessUserControlOpened;
+        public static event Action<int> ProcessUserControlClosed;
+
+        public static int OpenProcessUserControl(SchedulerTicket ticket)
+        {
+            StaticProgress.ThreadId = SchedulerTicket.GetScheduler().Add(ticket);
+            ProcessUserControlOpened?.Invoke(StaticProgress.ThreadId);
+            return StaticProgress.ThreadId;
+        }
+
+        public static void CloseProcessUserControl(int id)
+        {
+            ProcessUserControlClosed?.Invoke(id);
+        }
+
+        public static void CancelProcess(int id)
+        {
+            SchedulerTicket.GetScheduler().Cancel(id);
+        }
+
+        /// <summary>
+        /// WAITING while no job has that id.
+        /// </summary>
+        public static TorbenixProcessStatus GetProcessStatus(int id)
+        {
+            var ticket = SchedulerTicket.GetScheduler().Get(id);
+            return ticket != null ? ticket.Status : TorbenixProcessStatus.WAITING;
         }
     }
 

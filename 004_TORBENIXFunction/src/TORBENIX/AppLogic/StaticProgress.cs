@@ -1,0 +1,16 @@
+using System;
+using TORBENIX.Basics;
+
+namespace TORBENIX.AppLogic
+{
+    /// <summary>
+    /// The job that the process page shows: its id in the Scheduler, when the page was shown, and
+    /// the finish sound that the page started.
+    /// </summary>
+    public static class StaticProgress
+    {
+        public static int ThreadId { get; set; }
+        public static DateTime OndiStartTime { get; set; }
+        public static Sound Sound { get; set; }
+    }
+}
