@@ -55,6 +55,7 @@ namespace TORBENIX.Gui
             mainWindow.UcMetadata.Visibility = (currentNav == UCNav.META) ? Visibility.Visible : Visibility.Collapsed;
             mainWindow.ucMenus.Visibility = (currentNav == UCNav.MENU) ? Visibility.Visible : Visibility.Collapsed;
             mainWindow.UcFinalize.Visibility = (currentNav == UCNav.FIN) ? Visibility.Visible : Visibility.Collapsed;
+            mainWindow.UcProcess.Visibility = (currentNav == UCNav.PROCESS) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>

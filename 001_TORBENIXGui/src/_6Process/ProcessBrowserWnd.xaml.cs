@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Security.Permissions;
 using TORBENIX.Basics;
-using TORBENIX.ConversionInternetExplorer;
 using System.Security;
 
 namespace TORBENIX.Gui._6Process

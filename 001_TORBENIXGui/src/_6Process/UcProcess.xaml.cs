@@ -5,8 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
+using TORBENIX.AppLogic;
 using TORBENIX.Conversion;
-using TORBENIX.ConversionInternetExplorer;
 using TORBENIX.Basics;
 using TORBENIX.Function;
 using TORBENIX.Gui;
@@ -21,16 +21,31 @@ namespace TORBENIX.Gui._6Process
         DateTime lastToggleTime;
         ProcessBrowserWnd browserWnd;
         bool pcOff;
+        GuiUControl.UCNav cameFrom;
         public UcProcess()
         {
             InitializeComponent();
+            timer = new DispatcherTimer { Interval = new TimeSpan(0, 0, 1) };
+            timer.Tick += timer_Tick;
+            Basics.Log.MessageWritten += OnLog_ShowMessage;
+            // A job started for this page shows it; closing it goes back to the step it came from.
+            Scheduler.ProcessUserControlOpened += id => Dispatcher.BeginInvoke((Action)OpenForProcess);
+            Scheduler.ProcessUserControlClosed += id => Dispatcher.BeginInvoke((Action)(() => Session.Instance.GetGuiUControl().ChangeUControl(cameFrom)));
+        }
+        void OpenForProcess()
+        {
+            GuiUControl gui = Session.Instance.GetGuiUControl();
+            if (gui.GetCurrentNav() != GuiUControl.UCNav.PROCESS) { cameFrom = gui.GetCurrentNav(); }
+            gui.ChangeUControl(GuiUControl.UCNav.PROCESS);
         }
         /// <summary>
         /// Steps the bar 10 → 20 → … → 100, then wraps to 10, not 0. Any value that is not a
-        /// multiple of 10 (e.g. 15) matches no case, and the bar stops there.
+        /// multiple of 10 (e.g. 15) matches no case, and the bar stops there. Each tick also sees
+        /// whether the job has ended (SwitchBackToWebBrowserWhenProcessEnded).
         /// </summary>
         void timer_Tick(object sender, EventArgs e)
         {
+            SwitchBackToWebBrowserWhenProcessEnded();
             switch (barProgress.Value.ToString())
             {
                 case "0": { barProgress.Value = 10; break; }
@@ -46,8 +61,28 @@ namespace TORBENIX.Gui._6Process
                 case "100": { barProgress.Value = 10; break; }
             }
         }
+        /// <summary>
+        /// The bar steps, and the browser window, a window of its own over the page, shows, only
+        /// while the page is visible.
+        /// </summary>
         public void VisibilityChanged(Visibility v)
         {
+            if (v == Visibility.Visible)
+            {
+                if (browserWnd == null)
+                {
+                    browserWnd = new ProcessBrowserWnd { Owner = Window.GetWindow(this) };
+                    browserWnd.Browser.Navigate(new Uri(GlobalPublics.currentProduct.infoWebsite));
+                }
+                timer.Start();
+                // placed once the page is laid out
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, (Action)CalcBrowserPosSizeAndVisibility);
+            }
+            else
+            {
+                timer.Stop();
+                if (browserWnd != null) { browserWnd.Visibility = Visibility.Hidden; }
+            }
         }
         public ProcessBrowserWnd GetBrowserWnd()
         {
@@ -72,6 +107,7 @@ namespace TORBENIX.Gui._6Process
         }
         void SwitchBackToWebBrowserInDemo()
         {
+            SwitchBackToWebBrowserWhenProcessEnded();
         }
         /// <summary>
         /// browserWnd is a separate top-level window laid over the Browser placeholder, so it must
@@ -127,6 +163,7 @@ namespace TORBENIX.Gui._6Process
 
         void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            VisibilityChanged(this.IsVisible ? Visibility.Visible : Visibility.Collapsed);
             if (!this.IsVisible) { return; }
             // Reset every time the control becomes visible, not only the first time.
             StaticProgress.OndiStartTime = DateTime.Now;
@@ -177,13 +214,13 @@ namespace TORBENIX.Gui._6Process
             }        
         }
         /// <summary>
-        /// Setting IsChecked in code does not raise Click, so ToggleView_Click and its stored state
-        /// are not involved here.
+        /// Setting IsChecked in code does not raise Click, so the stored state is set here as well.
         /// </summary>
         void ProcLink_Click(object sender, RoutedEventArgs e)
         {
             Log.Visibility = Visibility.Visible;
             ToggleView.IsChecked = true;
+            _currentToggleViewIsLog = true;
             SwitchBackToWebBrowserInDemo();
             CalcBrowserPosSizeAndVisibility();
 
@@ -203,7 +240,7 @@ namespace TORBENIX.Gui._6Process
                     Basics.Log.Write(LogMessageType.Error, "ToggleSound_Click error start sound: " + Path.GetFileName(Basics.Paths.AssemblyDirectory + @"FolderConversion/data/export_schon_fertig.wav"));
                 }
             }
-            if (ToggleSound.IsChecked == false)
+            if (ToggleSound.IsChecked == false && StaticProgress.Sound != null)
             {
                 StaticProgress.Sound.StopPlaying();
                 StaticProgress.Sound.ClearMemory();
@@ -231,6 +268,7 @@ namespace TORBENIX.Gui._6Process
             {
                 if (Scheduler.GetProcessStatus(StaticProgress.ThreadId) == TorbenixProcessStatus.Finished || Scheduler.GetProcessStatus(StaticProgress.ThreadId) == TorbenixProcessStatus.Failed)
                 {
+                    ToggleView.IsChecked = false;
                     ToggleView_Click(null, null);
                 }
             }

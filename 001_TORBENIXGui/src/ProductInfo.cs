@@ -1,0 +1,13 @@
+namespace TORBENIX.Gui
+{
+    /// <summary>
+    /// The product as licensed: in demo mode while no full licence is installed.
+    /// </summary>
+    public static class ProductInfo
+    {
+        public static bool IsDemo
+        {
+            get { return GlobalPublics.licenceType == GlobalPublics.modus.DVDIT_DEMO_MODE; }
+        }
+    }
+}
