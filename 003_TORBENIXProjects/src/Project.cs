@@ -40,6 +40,7 @@ namespace TORBENIX.Projects
         private DiskMenus.DiskMenu _menu;
 
         private MenuList _diskMenus = new MenuList();
+        private ProjectMenu _projectMenu;
         private object lockDiskMenus = new object();
         private object lockMenuFiles = new object();
 
@@ -279,6 +280,30 @@ namespace TORBENIX.Projects
                 }
             }
         }
+
+        [XmlIgnore]
+        public ProjectMenu ProjectMenu
+        {
+            get
+            {
+                lock (lockDiskMenus) { return _projectMenu ?? (_projectMenu = new ProjectMenu(this)); }
+            }
+        }
+
+        /// <summary>
+        /// The titles, streams and chapters of the recordings as they are now.
+        /// </summary>
+        [XmlIgnore]
+        public ProjectPresentation ProjectPresentation
+        {
+            get { return new ProjectPresentation(this); }
+        }
+
+        /// <summary>
+        /// Set once the project was written to a disc; its menus are then fixed.
+        /// </summary>
+        [XmlElement]
+        public bool ProjectIsRecorded { get; set; }
 
         [XmlArray(ElementName = "DiskMenus")]
         public string[] MenuFiles

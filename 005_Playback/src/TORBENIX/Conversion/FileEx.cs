@@ -53,5 +53,12 @@ namespace TORBENIX.Conversion
         /// </summary>
         public const long PREVIEW_CUT_SHOW_FRAMES = 50;
         public const long MIN_FRAMES_BLOCK = 25;
+
+        /// <summary>
+        /// The video file of a disc menu that has none yet, and the colour of a menu button part
+        /// that is not set.
+        /// </summary>
+        public const string newMenuProject = "NewMenuProject";
+        public static readonly System.Windows.Media.Color colorRGBNull = System.Windows.Media.Color.FromArgb(0, 0, 0, 0);
     }
 }
