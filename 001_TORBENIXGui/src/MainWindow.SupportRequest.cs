@@ -1,4 +1,3 @@
-using System.Windows;
 using TORBENIX.Gui._0BaseGuis;
 
 namespace TORBENIX.Gui
