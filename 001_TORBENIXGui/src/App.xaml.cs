@@ -2,6 +2,7 @@ using System.Windows;
 using TORBENIX.AppLogic._0Basics._4Various;
 using TORBENIX.AppLogic._1ApplicationFramework;
 using TORBENIX.Basics;
+using TORBENIX.Projects;
 
 
 namespace TORBENIX.Gui
@@ -14,6 +15,17 @@ namespace TORBENIX.Gui
         public App()
         {
         }
+
+        /// <summary>
+        /// The open project (ProjectManager's) and the program's environment, as the menus step
+        /// reads them.
+        /// </summary>
+        public static Project Project
+        {
+            get { return ProjectManager.Current; }
+        }
+
+        public static _4Menus.Environment Environment { get; } = new _4Menus.Environment();
 
         /// <summary>
         /// Sets the proxy of the program's web requests and shows the splash screen; the main

@@ -1,9 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using TORBENIX.Basics;
+using TORBENIX.Conversion;
 using TORBENIX.GuiBasics;
 using TORBENIX.GuiWinForms;
 using TORBENIX.Projects.DiskMenus;
+using TORBENIXApp = TORBENIX.Gui.App;
 
 namespace TORBENIX.Gui._4Menus {
 
@@ -85,6 +87,8 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     void Delete_Click (object sender, RoutedEventArgs e) {
+      MenuStructure.menuButtons.DeleteCurrentButton ();
+      ((MainWindow) TORBENIXApp.Current.MainWindow).UpdateAllAndRefreshPreview ();
       }
 
     //--------------------------------------------------------------------------------------------------------

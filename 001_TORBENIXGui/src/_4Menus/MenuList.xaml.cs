@@ -4,9 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using TORBENIX.Basics;
+using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects.DiskMenus;
+using TORBENIXApp = TORBENIX.Gui.App;
 
 namespace TORBENIX.Gui._4Menus {
   /// <summary>
@@ -37,6 +39,11 @@ namespace TORBENIX.Gui._4Menus {
       get { return iconSource; }
       set { iconSource = value; }
       }
+
+    /// <summary>
+    /// The menu of the row, which its delete button removes.
+    /// </summary>
+    public DiskMenu Menu { get; set; }
     }
 
   public partial class MenuList : UserControl {
@@ -85,6 +92,8 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     public void RefreshMenuList (bool suppressPreviewRefresh) {
+      if (TORBENIXApp.Project == null)
+        return;
       // The index is read before clearing because Clear resets the selection.
       int oldSelectedIndex = ListBox.SelectedIndex;
       SaveMenuListScrollPos ();
@@ -102,6 +111,7 @@ namespace TORBENIX.Gui._4Menus {
         // A menu that has a DefaultLink is labelled as a VMGM menu; otherwise the first menu gets
         // a "(first start)" suffix.
         ListBox.Items.Add (new ListBoxItemMenu {
+          Menu = menu,
           RecName = menu.DefaultLink == null ? TORBENIXApp.Project.ProjectMenu.FirstMenu == menu ? menu.MenuName + " (first start)" : menu.MenuName : "VMGM menu: " + menu.MenuName,
           Description = !IsMenuValid (menu) ? (menu.ButDefault == 0 ? "-no selectable buttons-" : "-no button assigned-") : "",
           IconSource = !IsMenuValid (menu) ? ListBoxItemMenu.ICON_ERROR : ""
@@ -188,11 +198,11 @@ namespace TORBENIX.Gui._4Menus {
 
     void ListBox_SelectionChanged (object sender, SelectionChangedEventArgs e) {
       if (ListBox.Items.Count > 0) {
-        // When a first menu exists it occupies row 0, which maps to a null CurrentMenu, and row n
-        // maps to Menus[n-1]. Without a first menu, rows map directly onto Menus.
-        TORBENIXApp.Project.ProjectMenu.CurrentMenu = TORBENIXApp.Project.ProjectMenu.FirstMenu != null
-          ? ListBox.SelectedIndex == 0 ? null : TORBENIXApp.Project.ProjectMenu.Menus[ListBox.SelectedIndex - 1]
-          : TORBENIXApp.Project.ProjectMenu.Menus[ListBox.SelectedIndex];
+        // Rows map onto the menus as RefreshMenuList lists them: all menus, or only the first
+        // once the project has been recorded.
+        TORBENIXApp.Project.ProjectMenu.CurrentMenu = TORBENIXApp.Project.ProjectMenu.IsNotRecorded ()
+          ? TORBENIXApp.Project.ProjectMenu.Menus[ListBox.SelectedIndex]
+          : TORBENIXApp.Project.ProjectMenu.FirstMenu;
 
         // Templates, buttons and backgrounds are updated before the preview redraws so the preview
         // uses the new menu.

@@ -6,11 +6,11 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using TORBENIX.Basics;
 using TORBENIX.Function;
-using TORBENIX.Function._1Setup;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects;
 using TORBENIX.Projects.DiskMenus;
 using TORBENIX.TS.AVFormats;
+using TORBENIXApp = TORBENIX.Gui.App;
 
 namespace TORBENIX.Gui._4Menus {
   public partial class Preview : UserControl {

@@ -12,6 +12,8 @@ using TORBENIX.Function;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects.DiskMenus;
 using TORBENIX.Services;
+using TORBENIX.TS.AVFormats;
+using TORBENIXApp = TORBENIX.Gui.App;
 using MenuStructure=TORBENIX.Projects.DiskMenus.MenuStructure;
 
 namespace TORBENIX.Gui._4Menus {
@@ -140,6 +142,7 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
     void RB_Backgrounds_Checked (object sender, RoutedEventArgs e) {
       HideTemplateGrids (PNL_Backgrounds);
+      InitBackgroundBar ();
       }
 
     //--------------------------------------------------------------------------------------------------------
@@ -153,6 +156,7 @@ namespace TORBENIX.Gui._4Menus {
 
     //--------------------------------------------------------------------------------------------------------
     void RB_Graphics_Checked (object sender, RoutedEventArgs e) {
+      HideTemplateGrids (PNL_Graphics);
       }
 
     //--------------------------------------------------------------------------------------------------------

@@ -6,9 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using TORBENIX.Basics;
 using TORBENIX.Function;
-using TORBENIX.Function._1Setup;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects.DiskMenus;
+using TORBENIXApp = TORBENIX.Gui.App;
 
 namespace TORBENIX.Gui._4Menus {
   public partial class UcMenus : UserControl {
@@ -33,6 +33,8 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     void RefreshMenuEditor () {
+      if (TORBENIXApp.Project == null)
+        return;
       DiskMenu menu = TORBENIXApp.Project.ProjectMenu.CurrentMenu;
       // A blank DiskMenu stands in when nothing is selected, so the background check below still
       // has a menu to inspect.
@@ -61,6 +63,12 @@ namespace TORBENIX.Gui._4Menus {
       if (e.NewValue is bool && (bool) e.NewValue == false) {
         (TORBENIXApp.Current.MainWindow as MainWindow).ucMenus.VisibilityChanged (Visibility.Hidden);
         ((MainWindow) TORBENIXApp.Current.MainWindow).sideButtonPanel.SelectComponent (0);
+        }
+      // When shown, its parts are shown again with the menus of the open project.
+      else {
+        VisibilityChanged (Visibility.Visible);
+        RefreshMenuEditor ();
+        ((MainWindow) TORBENIXApp.Current.MainWindow).UpdateAllAndRefreshPreview ();
         }
       }
     #endregion

@@ -13,11 +13,11 @@ namespace TORBENIX.Projects.DiskMenus
     /// <summary>
     /// The menu being edited as the menu editor shows it: its buttons with their pictures and the
     /// one chosen, the backgrounds loaded from files and the templates of the program's folder
-    /// Templates.
+    /// Gui/Templates.
     /// </summary>
     public static class MenuStructure
     {
-        public static readonly string TemplateFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates");
+        public static readonly string TemplateFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Gui", "Templates");
 
         public static MenuButtons menuButtons = new MenuButtons();
         public static MenuBackgrounds menuBackgrounds = new MenuBackgrounds();

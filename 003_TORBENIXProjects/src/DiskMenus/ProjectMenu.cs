@@ -88,8 +88,8 @@ namespace TORBENIX.Projects.DiskMenus
         }
 
         /// <summary>
-        /// Adds the menu, under a name no other menu has, with its buttons; a project without
-        /// recordings gets no menu.
+        /// Adds the menu, under a name no other menu has, with its buttons and the first background
+        /// loaded; a project without recordings gets no menu.
         /// </summary>
         private bool AddMenu(DiskMenu menu, int maxButtons)
         {
@@ -99,6 +99,7 @@ namespace TORBENIX.Projects.DiskMenus
             for (int n = 2; Menus.Any(m => m.MenuName == menu.MenuName); n++)
                 menu.MenuName = name + " " + n;
             menu.SetButtons(CreateButtons(menu, new ProjectPresentation(project)).Take(maxButtons).ToList());
+            menu.Background = MenuStructure.menuBackgrounds.Backgrounds.FirstOrDefault();
             Menus.Add(menu);
             return true;
         }
@@ -159,11 +160,11 @@ namespace TORBENIX.Projects.DiskMenus
         }
 
         /// <summary>
-        /// Takes the button chosen in the menu preview as the one the details show.
+        /// Takes the button of the edited menu chosen in the menu preview as the one the details show.
         /// </summary>
         public void GetInfoFromMenuPreviewAndDetails()
         {
-            MenuButton chosen = MenuStructure.menuButtons.Buttons.FirstOrDefault(b => b.IsSelected);
+            MenuButton chosen = CurrentMenu == null ? null : CurrentMenu.Buttons.FirstOrDefault(b => b.IsSelected);
             if (chosen != null)
                 MenuStructure.menuButtons.CurrentButton = chosen;
         }

@@ -95,7 +95,6 @@ namespace TORBENIX.Tests.Projects
                 ProjectMenu menus = WithRecordings(folder);
                 menus.AddMenuRecord();
                 DiskMenu menu = menus.CurrentMenu = menus.Menus[0];
-                MenuStructure.menuButtons.Buttons = menu.Buttons;
                 string image = folder.Recording("button.png");
 
                 Assert.Null(MenuStructure.menuButtons.Load(new[] { Path.Combine(folder.Recordings, "gone.png") }, true));

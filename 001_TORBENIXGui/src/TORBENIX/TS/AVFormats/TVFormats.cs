@@ -1,0 +1,10 @@
+namespace TORBENIX.TS.AVFormats
+{
+    /// <summary>
+    /// The TV formats: the aspect ratios of a screen or a display.
+    /// </summary>
+    public static class TVFormats
+    {
+        public enum Settings { R_4_3, R_16_9 }
+    }
+}
