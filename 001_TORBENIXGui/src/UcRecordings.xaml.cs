@@ -1,36 +1,37 @@
+using System;
 using System.Windows.Controls;
+using TORBENIX.AppLogic;
+using TORBENIX.Projects;
 
 namespace TORBENIX.Gui
 {
     /// <summary>
-    /// The recordings step of the main window.
+    /// The recordings step of the main window: the recordings list, the definitions of the
+    /// selected recording, and the preview (previewBox, the place of the preview player that
+    /// comes with its own step).
     /// </summary>
     public partial class UcRecordings : UserControl
     {
         public UcRecordings()
         {
             InitializeComponent();
+            Current.Main.Recordings.List = definitionsBox;
+            recordingsList.ListBox.SelectionChanged += (sender, e) => definitionsBox.RefreshDefinitions();
         }
 
         /// <summary>
-        /// The step's recordings list. Its view (_2Recordings/_RecordingsList) is not in the build
-        /// yet; until it is, a new selection in the list changes nothing.
-        /// </summary>
-        public readonly PendingRecordingsList recordingsList = new PendingRecordingsList();
-
-        public class PendingRecordingsList
-        {
-            public void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
-            {
-            }
-        }
-
-        /// <summary>
-        /// Refreshes the step; its recordings list is not in the build yet, so there is nothing to
-        /// refresh so far.
+        /// Shows the open project's recordings and the definitions of the one selected.
         /// </summary>
         public void RefreshGui()
         {
+            Dispatcher.Invoke((Action)(() =>
+            {
+                if (ProjectManager.Current == null)
+                    return;
+                recordingsList.RefreshRecList();
+                definitionsBox.SwitchGuiPartsByCutMode();
+                definitionsBox.RefreshDefinitions();
+            }));
         }
     }
 }

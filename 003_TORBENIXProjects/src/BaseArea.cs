@@ -40,6 +40,12 @@ namespace TORBENIX.Projects
 
         public double LowerLimit { get; set; }
         public double UpperLimit { get; set; }
+
+        /// <summary>
+        /// The chapter's category, and its name as the categories list shows it.
+        /// </summary>
+        public string Category { get; set; }
+        public string CategoryName { get; set; }
     }
 
     /// <summary>

@@ -51,5 +51,24 @@ namespace TORBENIX.Projects
         {
             get { return ProjectManager.Current; }
         }
+
+        /// <summary>
+        /// Set while live TV is shown in place of the project's recordings.
+        /// </summary>
+        public static bool IsLiveTvMode { get; set; }
+
+        /// <summary>
+        /// The program's settings, as the recordings list reads them.
+        /// </summary>
+        public static ProgramPreferences LocalConfig
+        {
+            get { return new ProgramPreferences(); }
+        }
+
+        private static StatusBar statusBar;
+        public static StatusBar StatusBar
+        {
+            get { return statusBar ?? (statusBar = new StatusBar()); }
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Xml.Serialization;
 
 namespace TORBENIX.Projects {
+    [System.Serializable]
     public class ErrorArea : BaseArea
     {
         [XmlIgnore]
@@ -39,6 +40,11 @@ namespace TORBENIX.Projects {
 
         [XmlIgnore]
         public bool IsConverted { get; set; }
+
+        /// <summary>
+        /// The byte of the recording where the damaged packet starts.
+        /// </summary>
+        public long Begin { get; set; }
 
         public ErrorArea()
             : base()

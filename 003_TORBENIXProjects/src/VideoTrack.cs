@@ -11,7 +11,7 @@ namespace TORBENIX.Projects
     /// (Index), and what was read from it.
     /// </summary>
     [Serializable]
-    public class VideoTrack : Track
+    public partial class VideoTrack : Track
     {
         public string[] FileSegments { get; set; }
         public int Index { get; set; }
@@ -23,7 +23,7 @@ namespace TORBENIX.Projects
         public Format Format { get; set; }
         public OutputFormat Currentformat { get; set; }
         public bool IsChapter { get; set; }
-        public List<Chapter> Chapters { get; set; } = new List<Chapter>();
+        public ChapterList Chapters { get; set; } = new ChapterList();
         public TrackList Tracks { get; set; } = new TrackList();
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace TORBENIX.Projects
         {
             var track = (VideoTrack)MemberwiseClone();
             track.FileSegments = (string[])FileSegments.Clone();
-            track.Chapters = new List<Chapter>(Chapters);
+            track.Chapters = new ChapterList(Chapters);
             track.CutAreas = new List<CutArea>(CutAreas);
             track.OutputFiles = new List<string>(OutputFiles);
             return track;

@@ -43,7 +43,7 @@ namespace TORBENIX.Function
             
             VideoFrameParser.GetFrameParser(videoTrack.DeviceType).SelectYourMethod(videoTrack);
 
-            VideoFrameParser.GetFrameParser(videoTrack.DeviceType).CaptureErrorPids(
+            videoTrack.AnalyseInformation.ErrorAreas = VideoFrameParser.GetFrameParser(videoTrack.DeviceType).CaptureErrorPids(
                 videoTrack.VideoFilename, 
                 videoTrack.StartByte, 
                 videoTrack.EndByte,

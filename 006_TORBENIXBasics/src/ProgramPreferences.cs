@@ -100,5 +100,31 @@ namespace TORBENIX.Basics
             get { return Section.CustomerEmail; }
             set { Section.CustomerEmail = value; }
         }
+
+        /// <summary>
+        /// Whether the recordings are scanned for errors once imported, and whether their
+        /// streams are demuxed at their format check.
+        /// </summary>
+        public bool AnalyseOnImport
+        {
+            get { return Section.AnalyseOnImport; }
+            set { Section.AnalyseOnImport = value; }
+        }
+
+        public bool AnalyseOnErrorDoDemux
+        {
+            get { return Section.AnalyseOnErrorDoDemux; }
+            set { Section.AnalyseOnErrorDoDemux = value; }
+        }
+
+        /// <summary>
+        /// The addresses of the device descriptions of the UPnP media servers that the import
+        /// lists, separated by ';'.
+        /// </summary>
+        public string UpnpDevices
+        {
+            get { return Section.UpnpDevices; }
+            set { Section.UpnpDevices = value; }
+        }
     }
 }

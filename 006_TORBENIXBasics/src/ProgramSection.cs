@@ -27,5 +27,11 @@ namespace TORBENIX.Basics
         public string CustomerFirstName { get { return (string)this["CustomerFirstName"]; } set { this["CustomerFirstName"] = value; } }
         [ConfigurationProperty("CustomerEmail", DefaultValue="")]
         public string CustomerEmail { get { return (string)this["CustomerEmail"]; } set { this["CustomerEmail"] = value; } }
+        [ConfigurationProperty("AnalyseOnImport", DefaultValue=false)]
+        public bool AnalyseOnImport { get { return (bool)this["AnalyseOnImport"]; } set { this["AnalyseOnImport"] = value; } }
+        [ConfigurationProperty("AnalyseOnErrorDoDemux", DefaultValue=false)]
+        public bool AnalyseOnErrorDoDemux { get { return (bool)this["AnalyseOnErrorDoDemux"]; } set { this["AnalyseOnErrorDoDemux"] = value; } }
+        [ConfigurationProperty("UpnpDevices", DefaultValue="")]
+        public string UpnpDevices { get { return (string)this["UpnpDevices"]; } set { this["UpnpDevices"] = value; } }
     }
 }

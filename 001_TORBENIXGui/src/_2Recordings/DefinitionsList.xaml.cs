@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using TORBENIX.AppLogic;
 using TORBENIX.Projects;
-using TORBENIX.Function.Basic;
 using System.Windows.Input;
 
 namespace TORBENIX.Gui._2Recordings
@@ -278,9 +277,9 @@ namespace TORBENIX.Gui._2Recordings
             Current.Main.VideoPreviewer.MarkIn = Current.Main.VideoPreviewer.Slider.Value;
             Current.Main.VideoPreviewer.MarkOut = Current.Main.VideoPreviewer.Slider.Value;
 
-            // Seek duration in seconds turned into milliseconds. The chapter is centred on the
-            // player position. With 10 s and a position of 60000 the chapter spans 55000..65000.
-            double delta = AppSettings.ChapterSeekDurationSec * 1000;
+            // The chapter is centred on the player position, in seconds like the chapters. With
+            // 10 s and a position of 60 the chapter spans 55..65.
+            double delta = AppSettings.ChapterSeekDurationSec;
             double mpos = Current.Main.VideoPreviewer.MediaPlayer.Position;
 
             Chapter ch = new Chapter
@@ -397,8 +396,22 @@ namespace TORBENIX.Gui._2Recordings
                 scrollPos = scrViewer.VerticalOffset;
         }
 
+        /// <summary>
+        /// The list shows the areas of the filter checked; false while no recording is selected.
+        /// </summary>
+        bool WorkOn(AreaWorkingOn area)
+        {
+            if (AL.Init.ProjectGettingWorkedOn == null)
+                return false;
+            AL.Init.ProjectGettingWorkedOn.Areas.AreaWorkingOn = area;
+            RefreshDefinitions();
+            return true;
+        }
+
         void DefinitionRadioAll_Checked(object sender, RoutedEventArgs e)
         {
+            if (!WorkOn(AreaWorkingOn.All))
+                return;
             DefAllImg.Opacity = 1;
             // Dims the image of the filter that is not checked when the project has no cuts.
             DefCutImg.Opacity = AL.Init.ProjectGettingWorkedOn.Cuts.Count == 0 ? 0.6 : 1;
@@ -407,6 +420,8 @@ namespace TORBENIX.Gui._2Recordings
 
         void DefinitionRadioCut_Checked(object sender, RoutedEventArgs e)
         {
+            if (!WorkOn(AreaWorkingOn.Cut))
+                return;
             DefAllImg.Opacity = AL.Init.ProjectGettingWorkedOn.Cuts.Count == 0 ? 0.6 : 1;
             DefCutImg.Opacity = 1;
             ButtonBarRefresh();
@@ -414,6 +429,8 @@ namespace TORBENIX.Gui._2Recordings
 
         void DefinitionRadioChapter_Checked(object sender, RoutedEventArgs e)
         {
+            if (!WorkOn(AreaWorkingOn.Chapter))
+                return;
             switch (AL.Init.CutMode)
             {
                 case AL.Init.CutModes.avisplit:
@@ -470,6 +487,8 @@ namespace TORBENIX.Gui._2Recordings
 
         void DefinitionRadioError_Checked(object sender, RoutedEventArgs e)
         {
+            if (!WorkOn(AreaWorkingOn.Errors))
+                return;
             DefCutImg.Opacity = AL.Init.ProjectGettingWorkedOn.Cuts.Count == 0 ? 0.6 : 1;
             ButtonBarRefresh();
         }

@@ -4,16 +4,14 @@ using System.Windows.Controls;
 namespace TORBENIX.Gui._2Recordings
 {
     /// <summary>
-    /// Interaction logic for OpenDialogTechniportRecListItem.xaml
+    /// Interaction logic for OpenDialogTechniportRecListItem.xaml: one recording entry in the
+    /// open dialog list (RecImage, RecTitle, RecDate, RecInfo).
     /// </summary>
-    public class OpenDialogTechniportRecListItem : UserControl
+    public partial class OpenDialogTechniportRecListItem : UserControl
     {
-        /// <summary>
-        /// Parts of one recording entry in the open dialog list.
-        /// </summary>
-        internal Image RecImage;
-        internal TextBlock RecTitle;
-        internal TextBlock RecDate;
-        internal TextBlock RecInfo;
+        public OpenDialogTechniportRecListItem()
+        {
+            InitializeComponent();
+        }
     }
 }

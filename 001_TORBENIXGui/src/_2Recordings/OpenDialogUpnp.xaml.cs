@@ -6,14 +6,17 @@
 #define UpnpRes_EqualsOwn
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using TORBENIX.AppLogic;
-using Basics;
-using Projects;
-using Services;
+using TORBENIX.Basics;
+using TORBENIX.Conversion;
+using TORBENIX.ProcessForm;
 using OpenSource.UPnP;
 
 namespace TORBENIX.Gui._2Recordings {
@@ -51,6 +54,17 @@ namespace TORBENIX.Gui._2Recordings {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public OpenDialogUpnp() {
             InitializeComponent();
+            txtCaption.Text = CAPTION = "UPnP media servers";
+            SearchDevices();
+        }
+
+        /// <summary>
+        /// Looks for the media servers of the setting UpnpDevices again.
+        /// </summary>
+        void SearchDevices() {
+            cbbDevicesList.Items.Clear();
+            tvResults.Items.Clear();
+            scp = new UPnPSmartControlPoint(HandleAddedDevice, new ProgramPreferences().UpnpDevices.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         #endregion
@@ -90,10 +104,19 @@ namespace TORBENIX.Gui._2Recordings {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void HandleAddedDevice(OpenSource.UPnP.UPnPSmartControlPoint sender, OpenSource.UPnP.UPnPDevice device) {
+            Dispatcher.BeginInvoke((Action)(() => HandleCreate(device, device.BaseURL)));
         }
 
+        /// <summary>
+        /// Lists the media server; the first one is shown at once.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void HandleCreate(OpenSource.UPnP.UPnPDevice device, Uri URL) {
+            var item = new OpenDialogUpnpDevListItem { Tag = device };
+            item.lblName.Content = device.FriendlyName + " (" + device.ModelName + ")";
+            cbbDevicesList.Items.Add(item);
+            if (cbbDevicesList.SelectedIndex < 0)
+                cbbDevicesList.SelectedIndex = 0;
         }
 
         /// <summary>
@@ -101,6 +124,78 @@ namespace TORBENIX.Gui._2Recordings {
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void HandleRemovedDevice(OpenSource.UPnP.UPnPSmartControlPoint sender, OpenSource.UPnP.UPnPDevice device) {
+        }
+
+        void cbbDevicesList_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            tvResults.Items.Clear();
+            var item = cbbDevicesList.SelectedItem as OpenDialogUpnpDevListItem;
+            Svc = item == null ? null : ((UPnPDevice)item.Tag).GetServices(RecInfoHelper.ContentDirectory).FirstOrDefault();
+            if (Svc != null)
+                Fill(tvResults.Items, "0");
+        }
+
+        /// <summary>
+        /// The folders and recordings of the server's folder of that id; a folder is read when
+        /// it is opened.
+        /// </summary>
+        void Fill(ItemCollection items, string id) {
+            var folders = new List<KeyValuePair<string, string>>();
+            foreach (UpnpRecInfo rec in RecInfoHelper.BrowseUpnp(Svc, id, Settings.OutputFolder, folders))
+                items.Add(new TreeViewItem { Header = rec.Name, Tag = rec });
+            foreach (KeyValuePair<string, string> folder in folders) {
+                var folderItem = new TreeViewItem { Header = folder.Value, Tag = folder.Key };
+                folderItem.Items.Add("...");
+                folderItem.Expanded += (sender, e) => {
+                    if (folderItem.Items.Count == 1 && folderItem.Items[0] is string) {
+                        folderItem.Items.Clear();
+                        Fill(folderItem.Items, (string)folderItem.Tag);
+                    }
+                };
+                items.Add(folderItem);
+            }
+        }
+
+        void tvResults_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e) {
+            var rec = (e.NewValue as TreeViewItem)?.Tag as UpnpRecInfo;
+            if (rec != null)
+                txtRecordingTitle.Text = recordingTitleLast = rec.Name;
+        }
+
+        /// <summary>
+        /// Downloads the chosen recording under the title given, by the UPnP download function;
+        /// once it is in, the dialog closes with it in RecList.
+        /// </summary>
+        void DownloadRecBtn_Click(object sender, RoutedEventArgs e) {
+            var rec = (tvResults.SelectedItem as TreeViewItem)?.Tag as UpnpRecInfo;
+            if (rec == null || txtRecordingTitle.Text.Trim() == "") {
+                txtStatus.Text = "Choose a recording.";
+                return;
+            }
+            rec.DestFilename = Path.Combine(Path.GetDirectoryName(rec.DestFilename), string.Concat(txtRecordingTitle.Text.Trim().Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c)) + ".ts");
+            Directory.CreateDirectory(Path.GetDirectoryName(rec.DestFilename));
+            RecList = new List<UpnpRecInfo> { rec };
+            DownloadRecBtn.IsEnabled = false;
+            var ticket = VideoTrackFormCheckExtension.StartUpnpDownload(rec.Url, rec.DestFilename, rec.TargetSize);
+            new Thread(() => {
+                new VideoTrackFormCheckExtension().UpnpDownloadInfo((read, total) =>
+                    Dispatcher.BeginInvoke((Action)(() => pbDownload.Value = total > 0 ? 100.0 * read / total : 0)));
+                Dispatcher.BeginInvoke((Action)(() => {
+                    if (ticket.Status == TorbenixProcessStatus.DONE)
+                        DialogResult = true;
+                    else {
+                        txtStatus.Text = "The download failed: " + ticket.Process.StatusMsg();
+                        DownloadRecBtn.IsEnabled = true;
+                    }
+                }));
+            }) { IsBackground = true }.Start();
+        }
+
+        void btnUpdateDevSearch_Click(object sender, RoutedEventArgs e) {
+            SearchDevices();
+        }
+
+        void btnClose_Click(object sender, RoutedEventArgs e) {
+            Close();
         }
 
         #endregion

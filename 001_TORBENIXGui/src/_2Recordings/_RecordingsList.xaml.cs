@@ -12,15 +12,15 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.IO;
 
+using TORBENIX.Basics;
 using TORBENIX.Gui._0BaseGuis;
+using TORBENIX.GuiBasics;
 using TORBENIX.Projects;
-using TORBENIX.Functions;
+using TORBENIX.Function;
 using TORBENIX.Services;
 using TORBENIX.ProcessVideo;
-using TORBENIX.ProcessAudio;
 using TORBENIX.ProcessForm;
 using TORBENIX.Conversion;
-using TORBENIX.UPnP;
 using TORBENIX.ConversionXmlToCue;
 using TORBENIX.ProcessData;
 using TORBENIX.TS;
@@ -61,7 +61,7 @@ namespace TORBENIX.Gui._2Recordings
         /// Index into Context.Project.VideoTracks of the track being error-scanned, or -1 when no
         /// scan is running. PollProcess starts a new scan only while this is -1.
         /// </summary>
-        private int curTrackErrorScanId;
+        private int curTrackErrorScanId = -1;
         private int curTrackUpnpDownloadId;
         /// <summary>
         /// Holds the scan index that was set aside when a running error scan was reverted to online
@@ -95,7 +95,7 @@ namespace TORBENIX.Gui._2Recordings
 
         public void RefreshInfoBox()
         {
-            if (InfoBoxText.Visibility == Visibility.Visible) InfoBoxText.Text = ListBox.SelectedItem == null ? Texts.RecListRecMarkNone : ((VideoTrack)ListBox.SelectedItem).GetInfoString();
+            if (InfoBoxText.Visibility == Visibility.Visible) InfoBoxText.Text = ListBox.SelectedItem == null ? Properties.Resources.RecListRecMarkNone : ((VideoTrack)ListBox.SelectedItem).GetInfoString();
         }
 
         public void UpdateRecListScrollPosBySelection()
@@ -291,7 +291,9 @@ namespace TORBENIX.Gui._2Recordings
             System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
             openFileDialog.Multiselect = true;
 
-            System.Windows.Forms.DialogResult result = PopupDialog.ShowDialog(openFileDialog, WindowsManager.Handle);			if (result == System.Windows.Forms.DialogResult.OK)
+            // The source of the recordings is chosen first; its dialog gives their files.
+            string[] fileNames = OpenDialogDecision.Choose(openFileDialog);
+            if (fileNames != null)
             {
                 if (loading == null)
                     loading = new LoadingWnd();
@@ -314,7 +316,7 @@ namespace TORBENIX.Gui._2Recordings
                         loading.Topmost = false;
                     }
 
-                    if (openFileDialog.FileNames.Length != 0)
+                    if (fileNames.Length != 0)
                     {
 
                         loading.Topmost = true;
@@ -325,11 +327,11 @@ namespace TORBENIX.Gui._2Recordings
 
                 // Every selected file becomes a new, non-recording track. Metadata is read in
                 // AddRecordings.
-                foreach (string file in openFileDialog.FileNames)
+                foreach (string file in fileNames)
                 {
                     VideoTrack vt = new VideoTrack();
 
-                    vt.FullPath = file;
+                    vt.VideoFilename = file;
                     vt.IsRecording = false;
                     tracksToLoad.Add(vt);
                 }
@@ -356,6 +358,7 @@ namespace TORBENIX.Gui._2Recordings
             // this instance.
             WindowsManager.RecordingsListUC.RefreshRecordingsListButtonBar();
             RefreshInfoBox();
+            Context.SelectedRecordings = ListBox.SelectedItems.Count == 0 ? null : new VideoTrackList(ListBox.SelectedItems.Cast<VideoTrack>());
 
             ListBox.Focus();
         }
@@ -412,24 +415,42 @@ namespace TORBENIX.Gui._2Recordings
                     foreach (VideoTrack vt in ListBox.SelectedItems)
                     {
                         PreCheckForClonedTracksInScanList(vt, 2);
+                        AddRecToScanList(Context.Project.VideoTracks.IndexOf(vt), true);
                     }
-                    // When demuxing on error is configured, the format check runs first and then
-                    // chains into the error scan thread itself.
-                    if (Context.LocalConfig.AnalyseOnErrorDoDemux)
-                        CreateThreadForFormat();
-                    else
-                        CreateThreadForErrorScan();
+                    if (curTrackErrorScanId == -1)
+                        NextErrorScan();
 
                     return;
                 }
 
 
                 WindowsManager.RecordingsListUC.RefreshRecList();
-                if (Context.LocalConfig.AnalyseOnErrorDoDemux)
-                    CreateThreadForFormat();
-                else
-                    CreateThreadForErrorScan();
+                AddRecToScanList(Context.Project.VideoTracks.IndexOf((VideoTrack)ListBox.SelectedItem), true);
+                if (curTrackErrorScanId == -1)
+                    NextErrorScan();
             }
+        }
+
+        /// <summary>
+        /// Starts the scan of the next recording of the scan list; when the list is empty,
+        /// polling looks for a recording to scan.
+        /// </summary>
+        private void NextErrorScan()
+        {
+            curTrackErrorScanId = -1;
+            if (scanList.Count == 0)
+            {
+                PollProcess();
+                return;
+            }
+            curTrackErrorScanId = Context.Project.VideoTracks.IndexOf(scanList[0]);
+            scanList.RemoveAt(0);
+            // When demuxing on error is configured, the format check runs first and then
+            // chains into the error scan thread itself.
+            if (Context.LocalConfig.AnalyseOnErrorDoDemux)
+                CreateThreadForFormat();
+            else
+                CreateThreadForErrorScan();
         }
 
         /// <summary>
@@ -453,6 +474,7 @@ namespace TORBENIX.Gui._2Recordings
             // The selection is copied into a new list first, because removing tracks changes
             // ListBox.SelectedItems while it would be enumerated.
             DelRecProcess(ListBox_SelectedIndex, new List<VideoTrack>(ListBox.SelectedItems.Cast<VideoTrack>()));
+            RefreshRecList();
             DelRec.IsEnabled = false;
         }
 
@@ -466,14 +488,20 @@ namespace TORBENIX.Gui._2Recordings
 
         private void MoveUp_Click(object sender, RoutedEventArgs e)
         {
-            GuiBasics.MoveItemUp(ListBox);
+            int index = ListBox.SelectedIndex;
+            Context.Project.MoveVideoTrackInVideoTrackList(index, Project.MoveDirection.UP);
             ProjectManager.DoAutosave();
+            RefreshRecList();
+            ListBox.SelectedIndex = index - 1;
         }
 
         private void MoveDown_Click(object sender, RoutedEventArgs e)
         {
-            GuiBasics.MoveItemDown(ListBox);
+            int index = ListBox.SelectedIndex;
+            Context.Project.MoveVideoTrackInVideoTrackList(index, Project.MoveDirection.DOWN);
             ProjectManager.DoAutosave();
+            RefreshRecList();
+            ListBox.SelectedIndex = index + 1;
         }
 
         private void AddRec_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -493,7 +521,7 @@ namespace TORBENIX.Gui._2Recordings
                 // project, IndexOf yields -1, which also clears the selection.
                 ListBox.SelectedIndex = -1;
             }
-            else
+            else if (Context.Project != null)
             {
                 ListBox.SelectedIndex = Context.Project.VideoTracks.IndexOf(curTrackAnalyse);
             }
@@ -508,16 +536,17 @@ namespace TORBENIX.Gui._2Recordings
         }
 
         /// <summary>
-        /// Reads metadata for the given tracks and appends the tracks that loaded. The scan state
-        /// is reset to -1 and the analysis flags are cleared before polling begins.
+        /// Adds the recordings of the given tracks' files to the project, with their metadata, and
+        /// shows them. The scan state is reset to -1 and the analysis flags are cleared before
+        /// polling begins.
         /// </summary>
         public void AddRecordings(List<VideoTrack> tracksToLoad)
         {
-            Context.StatusBar.Text = Texts.StatusReadingMeta;
+            Context.StatusBar.Text = Properties.Resources.StatusReadingMeta;
             Context.StatusBar.IsEnableAnimatedProgress = true;
             Context.StatusBar.Visibility = Visibility.Visible;
 
-            List<VideoTrack> Tracks = ProjectManager.LoadMetaRecordingsList(tracksToLoad);
+            List<VideoTrack> Tracks = ProjectManager.AddVideoTracks(tracksToLoad.Select(t => t.VideoFilename).ToArray());
             // If no metadata came back, the status bar is left showing progress, and nothing
             // further here hides it.
             if (Tracks != null && Tracks.Count > 0)
@@ -535,7 +564,7 @@ namespace TORBENIX.Gui._2Recordings
                 hasRecordingListFormat = false;
                 hasRecordingListMeta = false;
 
-                Context.Project.VideoTracks.AddRange(Tracks);
+                RefreshRecList();
 
                 GetMetaInformation();
             }
@@ -559,7 +588,7 @@ namespace TORBENIX.Gui._2Recordings
 
             if (Context.Project.VideoTracks.Count > 0)
             {
-                Context.StatusBar.Text = Texts.StatusReadingMeta;
+                Context.StatusBar.Text = Properties.Resources.StatusReadingMeta;
                 Context.StatusBar.IsEnableAnimatedProgress = true;
                 Context.StatusBar.Visibility = Visibility.Visible;
             }
@@ -572,7 +601,7 @@ namespace TORBENIX.Gui._2Recordings
 
             TimelineGui.InitTimeline = true;
             TimelineGui.RefreshTimelineIfVisible(this);
-            RecordingListPoll();
+            PollProcess();
             hasRecordingListMeta = true;
         }
 
@@ -589,7 +618,7 @@ namespace TORBENIX.Gui._2Recordings
                 {
                     // Tracks whose file name contains "TORBENIX_Recording" are skipped during import
                     // analysis.
-                    if (t.Filename.Contains(@"TORBENIX_Recording"))
+                    if (t.VideoFilename.Contains(@"TORBENIX_Recording"))
                         continue;
 
                     if (t.AnalyseInformation.AnalyseProgress >= 100)
@@ -676,7 +705,7 @@ namespace TORBENIX.Gui._2Recordings
             WindowsManager.RecordingsListUC.RemoveAllTracksFromScanList();
 
             if (LastContentOfErrorScanGrid == null)
-                Logger.dlogWarning("LastContentOfErrorScanGrid is null! Recordingslist.cs");
+                Logger.Instance.Info("LastContentOfErrorScanGrid is null! Recordingslist.cs");
 
             // Tracks are queued again only when a previous grid source is known and neither that
             // source nor the current one is Antenna.
@@ -711,8 +740,8 @@ namespace TORBENIX.Gui._2Recordings
             // never blocks shutdown and formats text like the UI does.
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Texts.Culture;
-            th.CurrentUICulture = Texts.Culture;
+            th.CurrentCulture = Properties.Resources.Culture;
+            th.CurrentUICulture = Properties.Resources.Culture;
             th.Name = "WelveRo_Rec_Prepare";
             th.Start();
         }
@@ -811,8 +840,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForAnalyse));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Texts.Culture;
-            th.CurrentUICulture = Texts.Culture;
+            th.CurrentCulture = Properties.Resources.Culture;
+            th.CurrentUICulture = Properties.Resources.Culture;
             th.Name = "WelveRo_Rec_Analyse";
             th.Start();
         }
@@ -880,8 +909,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForFormat));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Texts.Culture;
-            th.CurrentUICulture = Texts.Culture;
+            th.CurrentCulture = Properties.Resources.Culture;
+            th.CurrentUICulture = Properties.Resources.Culture;
             th.Name = "WelveRo_Rec_Format";
             th.Start();
         }
@@ -897,12 +926,13 @@ namespace TORBENIX.Gui._2Recordings
             // Demuxing is turned on only for the duration of this format check and switched off
             // again afterwards.
             TSParser.DemuxOnFormatCheck = true;
+            curTrackPrepare = Context.Project.VideoTracks[curTrackErrorScanId];
             new VideoTrackFormCheckExtension().DoVideoTrackFormCheck(curTrackPrepare);
             Dispatcher.BeginInvoke((Action)(() => 
                 {
                     if (curTrackPrepare.AnalyseInformation.ProcessCheck == null)
                     { 
-                        Logger.dlogError("ProcessCheck is Null!"); 
+                        Logger.Instance.Error("ProcessCheck is Null!"); 
                         return; 
                     } 
                     // The demux step is marked as done on the UI thread. If the track has no check
@@ -918,8 +948,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForErrorScan));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Texts.Culture;
-            th.CurrentUICulture = Texts.Culture;
+            th.CurrentCulture = Properties.Resources.Culture;
+            th.CurrentUICulture = Properties.Resources.Culture;
             th.Name = "WelveRo_Rec_ErrorScan";
             th.Start();
         }
@@ -939,6 +969,7 @@ namespace TORBENIX.Gui._2Recordings
             Dispatcher.BeginInvoke((Action)(() =>
             {
                 ListBox.Items.Refresh();
+                NextErrorScan();
             }), DispatcherPriority.Normal);
         }
 
@@ -950,10 +981,8 @@ namespace TORBENIX.Gui._2Recordings
 
             VideoTrack curTrackUpnpDownload = null;
 
-            // The track is looked up on the UI thread through BeginInvoke. The 250 ms sleep that
-            // follows is the only thing that orders this lookup before the null check; if the
-            // lookup has not run by then, the download step is skipped.
-            Dispatcher.BeginInvoke((Action)(() => { curTrackUpnpDownload = (curTrackErrorScanId != -1 && curTrackErrorScanId < Context.Project.VideoTracks.Count) ? Context.Project.VideoTracks[curTrackErrorScanId] : null; }), DispatcherPriority.Normal);
+            // The track is looked up on the UI thread, which this thread waits for.
+            Dispatcher.Invoke((Action)(() => { curTrackUpnpDownload = (curTrackErrorScanId != -1 && curTrackErrorScanId < Context.Project.VideoTracks.Count) ? Context.Project.VideoTracks[curTrackErrorScanId] : null; }), DispatcherPriority.Normal);
 
             Thread.Sleep(250);
 
@@ -986,7 +1015,7 @@ namespace TORBENIX.Gui._2Recordings
 
                 // The scanned track is looked up again after the wait, because the index may have
                 // been set to -1 or the list may have shrunk in the meantime.
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.Invoke((Action)(() =>
                     {
                         if ((curTrackErrorScanId != -1) && curTrackErrorScanId < Context.Project.VideoTracks.Count)
                         {
@@ -1008,7 +1037,7 @@ namespace TORBENIX.Gui._2Recordings
             if (curTrackErrorScanId != -1)
             {
                 Thread.Sleep(100);
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.Invoke((Action)(() =>
                     {
                         if ((curTrackErrorScanId != -1) && curTrackErrorScanId < Context.Project.VideoTracks.Count)
                         {
@@ -1157,7 +1186,7 @@ namespace TORBENIX.Gui._2Recordings
                         }
                         else
                         {
-                            Logger.dlogError("Invalid Item List Source at Error Scan!");
+                            Logger.Instance.Error("Invalid Item List Source at Error Scan!");
                         }
                     }
                     else
@@ -1173,7 +1202,7 @@ namespace TORBENIX.Gui._2Recordings
                         }
                         else
                         {
-                            Logger.dlogError("Invalid Item List Source at Error Scan!");
+                            Logger.Instance.Error("Invalid Item List Source at Error Scan!");
                         }
                     }
                     break;
@@ -1200,7 +1229,7 @@ namespace TORBENIX.Gui._2Recordings
                     }
                     else
                     {
-                        Logger.dlogError("Invalid Item List Source at Error Scan!");
+                        Logger.Instance.Error("Invalid Item List Source at Error Scan!");
                     }
                     break;
             }
@@ -1209,21 +1238,17 @@ namespace TORBENIX.Gui._2Recordings
 
         private void MergeRec(object sender, RoutedEventArgs e)
         {
-            DialogResult dr = PopupDialog.ShowDialog(WindowsManager.Handle, Texts.MergeRecordings, Texts.MergeRecordingsDescription, new System.Collections.Generic.Dictionary<ResponseTypes, string>
-            {{ResponseTypes.Yes, "OK"},
-            {ResponseTypes.No, Texts.ButtonCancel}});
-            if (dr == DialogResult.OK)
+            Dialog.Button dr = Dialog.ShowDialog(Properties.Resources.MergeRecordings, Properties.Resources.MergeRecordingsDescription, Dialog.Icon.QUESTION, Dialog.ButtonType.YesNo);
+            if (dr == Dialog.Button.YES)
             {
-                // The positions and the sorted tracks are evaluated lazily. They are read after
-                // deletion, by which point the deleted tracks give IndexOf -1, so both are
-                // materialised only once ToList and First are called.
+                // The positions and the sorted tracks are taken before the merge removes the
+                // selected tracks from the project.
                 VideoTrack firstTrack = ((VideoTrack)ListBox.SelectedItems[0]);
-                IOrderedEnumerable<int> positions = ListBox.SelectedItems.Cast<VideoTrack>().Select(x => Context.Project.VideoTracks.IndexOf(x)).OrderBy(x => x);
-                IOrderedEnumerable<VideoTrack> sortedVideoTracks = ListBox.SelectedItems.Cast<VideoTrack>().OrderBy(x => Context.Project.VideoTracks.IndexOf(x));
+                List<int> positions = ListBox.SelectedItems.Cast<VideoTrack>().Select(x => Context.Project.VideoTracks.IndexOf(x)).OrderBy(x => x).ToList();
+                List<VideoTrack> sortedVideoTracks = ListBox.SelectedItems.Cast<VideoTrack>().OrderBy(x => Context.Project.VideoTracks.IndexOf(x)).ToList();
 
-                DelRec_Click(this, null);
-
-                VideoTrack vt = new VideoTrack();
+                // The project manager joins the recordings into one file, in place of them.
+                VideoTrack vt = ProjectManager.DoMergeRecodings(new VideoTrackList(sortedVideoTracks));
                 vt.AnalyseInformation.IsMergedTrack = true;
                 vt.MergedTracks = sortedVideoTracks.ToList();
 
@@ -1235,9 +1260,11 @@ namespace TORBENIX.Gui._2Recordings
 
                 HandlingRecXmlFiles.UpdateCutListAndChapters(vt);
 
-                // The merged track is inserted at the lowest position computed for the selected
+                // The merged track is moved to the lowest position computed for the selected
                 // tracks.
+                Context.Project.VideoTracks.Remove(vt);
                 Context.Project.VideoTracks.Insert(positions.First(), vt);
+                RefreshRecList();
 	        }
         }
 
@@ -1250,8 +1277,9 @@ namespace TORBENIX.Gui._2Recordings
 
             TORBENIX.Authoring.EditContextActions.CustomAction(new System.Action(() =>
                     {
-                        ProjectManager.UnmergeVideoTrack(vt);
+                        ProjectManager.DoSplitRecording(vt);
                     }), TORBENIX.Authoring.EditContextActions.BrickCreationType.MergeOrSplitt);
+            RefreshRecList();
         }
 
         #region Methoden für Timer 

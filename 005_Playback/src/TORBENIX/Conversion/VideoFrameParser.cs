@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TORBENIX.AppLogic;
+using TORBENIX.Basics;
 using TORBENIX.Projects;
 using TORBENIX.TS;
 
@@ -60,23 +61,36 @@ namespace TORBENIX.Conversion
         }
 
         /// <summary>
-        /// The PIDs with continuity counter errors between the two bytes, each once.
+        /// The PIDs with continuity counter errors between the two bytes, each once; returns each
+        /// damaged packet as an error area, at its time from the first PCR.
         /// </summary>
-        public void CaptureErrorPids(string file, long startByte, long endByte, out List<long> errorPids)
+        public List<ErrorArea> CaptureErrorPids(string file, long startByte, long endByte, out List<long> errorPids)
         {
             errorPids = new List<long>();
+            var errors = new List<ErrorArea>();
             var last = new Dictionary<int, int>();
+            long firstPcr = -1, ticks = 0;
             using (var reader = new TSreader(file, startByte, endByte))
                 while (reader.Next() && SchedulerTicket.WaitIfPaused())
                 {
+                    if (reader.Pcr >= 0)
+                    {
+                        firstPcr = firstPcr < 0 ? reader.Pcr : firstPcr;
+                        ticks = (reader.Pcr - firstPcr) * 10 / 27;
+                    }
                     if (reader.Pid == 0x1FFF || !reader.HasPayload)
                         continue;
                     int previous;
-                    if (last.TryGetValue(reader.Pid, out previous) && reader.ContinuityCounter != ((previous + 1) & 0x0F)
-                        && !errorPids.Contains(reader.Pid))
-                        errorPids.Add(reader.Pid);
+                    if (last.TryGetValue(reader.Pid, out previous) && reader.ContinuityCounter != ((previous + 1) & 0x0F))
+                    {
+                        if (!errorPids.Contains(reader.Pid))
+                            errorPids.Add(reader.Pid);
+                        var at = new Timestamp { Ticks = ticks };
+                        errors.Add(new ErrorArea { Name = "PID 0x" + reader.Pid.ToString("X"), Begin = reader.Position, BeginTimestamp = at, EndTimestamp = at, PidList = new List<long> { reader.Pid } });
+                    }
                     last[reader.Pid] = reader.ContinuityCounter;
                 }
+            return errors;
         }
     }
 }
