@@ -16,7 +16,18 @@ namespace TORBENIX.Gui
         {
             InitializeComponent();
             Current.Main.Recordings.List = definitionsBox;
-            recordingsList.ListBox.SelectionChanged += (sender, e) => definitionsBox.RefreshDefinitions();
+            recordingsList.ListBox.SelectionChanged += (sender, e) => ShowDefinitions();
+        }
+
+        /// <summary>
+        /// The definitions of the recording selected; none while none is.
+        /// </summary>
+        private void ShowDefinitions()
+        {
+            if (AL.Init.ProjectGettingWorkedOn == null)
+                definitionsBox.ClearDefinitionsList();
+            definitionsBox.RefreshDefinitions();
+            definitionsBox.ButtonBarRefresh();
         }
 
         /// <summary>
@@ -30,7 +41,7 @@ namespace TORBENIX.Gui
                     return;
                 recordingsList.RefreshRecList();
                 definitionsBox.SwitchGuiPartsByCutMode();
-                definitionsBox.RefreshDefinitions();
+                ShowDefinitions();
             }));
         }
     }

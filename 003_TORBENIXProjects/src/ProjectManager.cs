@@ -443,7 +443,7 @@ namespace TORBENIX.Projects {
                 });
 
             // appends result to recordings
-            if (Context.SelectedRecordings.Contains(track))
+            if (Context.SelectedRecordings != null && Context.SelectedRecordings.Contains(track))
             {
                 Context.SelectedRecordings.Remove(track);
                 Context.SelectedRecordings.AddRange(result);

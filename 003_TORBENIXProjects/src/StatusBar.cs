@@ -3,8 +3,9 @@ using System.Windows;
 namespace TORBENIX.Projects
 {
     /// <summary>
-    /// The main window's status bar, which the program's parts write to: its text, whether it
-    /// shows a running progress, and whether it is shown.
+    /// The status bar of the larger program, which the program's parts write to: it keeps its
+    /// text, whether it shows a running progress, and whether it is shown; the main window here
+    /// shows none.
     /// </summary>
     public class StatusBar
     {

@@ -255,7 +255,7 @@ namespace StandIns.Receiver
 
             private void List(string folder)
             {
-                workingFolder = Path.Combine(receiver.Folder, folder);
+                workingFolder = Path.Combine(receiver.Folder, folder.TrimStart('/'));
                 var list = new MemoryStream();
                 foreach (string file in Directory.GetFiles(workingFolder).OrderBy(f => f, StringComparer.Ordinal))
                 {

@@ -197,9 +197,10 @@ namespace TORBENIX.Gui._2Recordings
         {
             if (AL.Init.ProjectGettingWorkedOn == null)
             {
-                BtnDelete.IsEnabled = false;
+                BtnDelete.IsEnabled = BtnAddChapterMan.IsEnabled = BtnAddChapterAuto.IsEnabled = BtnConvertError.IsEnabled = BtnCutPreview.IsEnabled = false;
                 return;
             }
+            BtnConvertError.IsEnabled = BtnCutPreview.IsEnabled = true;
 
             double? pos = AL.Init.ProjectGettingWorkedOn.PlaybackPosition;
             switch (AL.Init.ProjectGettingWorkedOn.Areas.AreaWorkingOn)
@@ -301,6 +302,8 @@ namespace TORBENIX.Gui._2Recordings
             Current.Main.VideoPreviewer.MarkOut = ch.UpperLimit;
 
             Current.Gui.Recordings.Player.BtnPlayAreaMin.IsChecked = true;
+
+            RefreshDefinitions();
         }
 
         /// <summary>

@@ -134,12 +134,27 @@ namespace TORBENIX.Gui._2Recordings
 		}
 
 		/// <summary>
+		/// The receiver at the address, connected and known by its description (GetRecord asks
+		/// the receivers it knows for the size of a recording); null when none answers there.
+		/// </summary>
+		public static MediaFileProtocol ConnectReceiver(string ip)
+		{
+			IPAddress address;
+			var receiver = new MediaFileProtocol();
+			if (!IPAddress.TryParse(ip, out address) || !receiver.ContectToReceiver(address, false))
+				return null;
+			receiver.ReceiverIpList = new Dictionary<IPAddress, string> { { address, receiver.GetBoxDesc() } };
+			return receiver;
+		}
+
+		/// <summary>
 		/// Fetches the receiver's recording into the folder; no files when the receiver does not
 		/// send it.
 		/// </summary>
 		public static RecInfo FetchFromReceiver(MediaFileProtocol receiver, int id, string name, string folder)
 		{
 			string file = Path.Combine(folder, Path.ChangeExtension(name, ".ts"));
+			Directory.CreateDirectory(folder);
 			bool fetched = receiver.GetRecord(id, file) == MediaFileProtocol.Status.Ok;
 			return new RecInfo { Name = name, RecFiles = fetched ? new[] { file } : new string[0] };
 		}
@@ -324,11 +339,9 @@ namespace TORBENIX.Gui._2Recordings
 				return;
 			}
 			if (receiver == null || !receiver.IsConnected)
-			{
-				receiver = new MediaFileProtocol();
-				if (!receiver.ContectToReceiver(currentIp, false))
-					throw new IOException("No receiver answers at " + currentIp + ".");
-			}
+				receiver = RecInfoHelper.ConnectReceiver(currentIp);
+			if (receiver == null)
+				throw new IOException("No receiver answers at " + currentIp + ".");
 			if (workMode == WorkMode.RecDownload)
 			{
 				int index = (int)e.Argument;

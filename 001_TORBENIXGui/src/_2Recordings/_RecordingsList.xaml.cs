@@ -424,8 +424,8 @@ namespace TORBENIX.Gui._2Recordings
                 }
 
 
-                WindowsManager.RecordingsListUC.RefreshRecList();
                 AddRecToScanList(Context.Project.VideoTracks.IndexOf((VideoTrack)ListBox.SelectedItem), true);
+                WindowsManager.RecordingsListUC.RefreshRecList();
                 if (curTrackErrorScanId == -1)
                     NextErrorScan();
             }

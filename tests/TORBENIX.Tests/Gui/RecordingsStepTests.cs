@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using StandIns.Receiver;
+using OpenSource.UPnP;
+using TORBENIX.AppLogic;
+using TORBENIX.Basics;
+using TORBENIX.Conversion;
+using TORBENIX.ConversionXmlToCue;
+using TORBENIX.Gui._2Recordings;
+using TORBENIX.Player;
+using TORBENIX.ProcessForm;
+using TORBENIX.Projects;
+using TORBENIX.TS;
+using Xunit;
+
+namespace TORBENIX.Tests.Gui
+{
+    /// <summary>
+    /// The recordings step's jobs, through the classes its views call.
+    /// </summary>
+    public class RecordingsStepTests
+    {
+        /// <summary>A recording of the given seconds whose 30th video packet is lost.</summary>
+        private static string Damaged(ProjectFolder folder, string name, double seconds = 10)
+        {
+            string file = folder.Recording(name, seconds);
+            var data = File.ReadAllBytes(file).ToList();
+            data.RemoveRange(188 * 30, 188);
+            File.WriteAllBytes(file, data.ToArray());
+            return file;
+        }
+
+        [Fact]
+        public void ImportAddsEachRecordingOnceAndAChunkedOneAsOneRecording()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                string second = folder.Recording("Film#2#77#.ts"), first = folder.Recording("Film#1#77#.ts");
+                folder.Recording("Other#0#5#.ts");
+                File.WriteAllText(Path.Combine(folder.Recordings, "notes#1#2#.txt"), "not a recording");
+
+                var chunked = RecInfoHelper.GetChunkedRecordings(folder.Recordings).Single();
+                Assert.Equal("Film", chunked.Name);
+                Assert.Equal(new[] { first, second }, chunked.RecFiles);
+
+                var track = ProjectManager.AddVideoTracks(chunked.RecFiles.Take(1).ToArray()).Single();
+                Assert.Equal(new[] { first, second }, track.FileSegments);
+                Assert.Same(track, ProjectManager.Current.VideoTracks.Single());
+                Assert.Equal("Film#1#77#", track.MetaTitle);
+            }
+        }
+
+        [Fact]
+        public void DeletedAndMovedRecordingsStayAsTheyAreInTheSavedProject()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var tracks = ProjectManager.AddVideoTracks(new[] { folder.Recording("a.ts"), folder.Recording("b.ts"), folder.Recording("c.ts") });
+                var project = ProjectManager.Current;
+
+                project.VideoTracks.Remove(tracks[1]);
+                Assert.False(project.VideoTracks.Remove(new VideoTrack()));
+                project.MoveVideoTrackInVideoTrackList(0, Project.MoveDirection.DOWN);
+                ProjectManager.Save();
+                ProjectManager.Load("P");
+
+                Assert.Equal(new[] { "c", "a" }, ProjectManager.Current.VideoTracks.Select(t => t.MetaTitle));
+            }
+        }
+
+        [Fact]
+        public void AMergedRecordingIsSplitAgainAtItsParts()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var parts = new VideoTrackList(new[] { 2, 3 }.Select(seconds =>
+                {
+                    string path = Path.Combine(folder.Recordings, "part" + seconds + ".ts");
+                    Process.Start(new ProcessStartInfo(Ffmpeg.Executable, "-hide_banner -loglevel error -y -f lavfi -i testsrc=duration="
+                        + seconds + ":size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"") { UseShellExecute = false }).WaitForExit();
+                    return ProjectManager.AddVideoTracks(path).Single();
+                }));
+                var merged = Ffmpeg.MergeTracks(parts);
+                merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
+                merged.MergedTracks = parts.ToList();
+
+                HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
+                Assert.Empty(merged.CutAreas);
+                Assert.Equal(new[] { "part2", "part3" }, merged.Chapters.Select(c => c.Name));
+
+                var split = ProjectManager.DoSplitRecording(merged);
+                Assert.Equal(new[] { 2, 3 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
+            }
+        }
+
+        [Fact]
+        public void TheScansKeepTheirFindingsWithTheRecording()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                string file = Damaged(folder, "film.ts");
+                var track = ProjectManager.AddVideoTracks(file).Single();
+                var other = ProjectManager.AddVideoTracks(folder.Recording("other.ts")).Single();
+
+                track.ErrorScan();
+                Assert.Same(other, Context.Recording);
+                Assert.Equal(100, track.AnalyseInformation.ErrorScanProgress);
+                var error = track.AnalyseInformation.ErrorAreas.Single();
+                Assert.Equal(new long[] { TsFile.VideoPid }, error.PidList);
+                Assert.Equal(188 * 30, error.Begin);
+                Assert.InRange(error.BeginTimestamp.Ticks, 4 * TimeSpan.TicksPerSecond, 6 * TimeSpan.TicksPerSecond);
+                other.ErrorScan();
+                Assert.Empty(other.AnalyseInformation.ErrorAreas);
+
+                // (the errors' WPF members keep them from Mono's serializer, so a scan without errors is saved)
+                other.SaveAnalyseFile();
+                ProjectManager.New("Q", Project.ProjectType.File);
+                var again = ProjectManager.AddVideoTracks(other.VideoFilename).Single();
+                Assert.Equal(100, again.AnalyseInformation.ErrorScanProgress);
+
+                TSParser.DemuxOnFormatCheck = true;
+                try { Assert.True(new VideoTrackFormCheckExtension().DoVideoTrackFormCheck(again)); }
+                finally { TSParser.DemuxOnFormatCheck = false; }
+                Assert.Equal(Path.Combine(folder.Recordings, "other.ts"), again.VideoFilename);
+                Assert.NotEmpty(Directory.GetFiles(folder.Output));
+            }
+        }
+
+        [Fact]
+        public void DefinitionsSetChaptersDeleteAreasTurnErrorsIntoCutsAndPreviewThem()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Context.SelectedRecordings = null;
+                Assert.Null(AL.Init.ProjectGettingWorkedOn);
+                ProjectManager.New("P", Project.ProjectType.File);
+                string file = Path.Combine(folder.Recordings, "film.ts");
+                TsFile.Write(file, 60, 3, 600);
+                var data = File.ReadAllBytes(file).ToList();
+                data.RemoveRange(188 * 300, 188);
+                File.WriteAllBytes(file, data.ToArray());
+                var track = ProjectManager.AddVideoTracks(file).Single();
+                track.ErrorScan();
+                var defs = AL.Init.ProjectGettingWorkedOn;
+                Assert.Same(track, defs.Recording);
+
+                defs.AutoChapterAmount = 3;
+                defs.CreateChaptersAutomatically();
+                Assert.Empty(defs.Chapters);
+                defs.AutoChapterConfirmed = true;
+                defs.CreateChaptersAutomatically();
+                Assert.Equal(new[] { 0.0, 20, 40 }, defs.Chapters.Select(c => Math.Round(c.LowerLimit)));
+                defs.AutoChapterMinutes = 1;
+                defs.CreateChaptersAutomatically();
+                var chapter = defs.Chapters.Single();
+
+                defs.AddChapterAccordingToDefaults(new Chapter(-5, 5), true);
+                defs.ResetNQAandNVE();
+                Assert.Equal(new[] { 0.0, 5 }, new[] { defs.Chapters[0].LowerLimit, defs.Chapters[0].UpperLimit });
+                Assert.Equal(new[] { "Chapter 1", "Chapter 2" }, defs.Chapters.Select(c => c.Name));
+
+                Assert.Null(defs.CreateCutPreview());
+                defs.Errors.Convert();
+                defs.Errors.Convert();
+                var cut = defs.Cuts.Single();
+                Assert.True(cut.Begin <= 188 * 300 && cut.End > 188 * 300);
+                Assert.True(defs.Areas.Errors.Single().IsConverted);
+                Assert.True(File.Exists(defs.CreateCutPreview()));
+
+                defs.DeleteAreas(new List<BaseArea> { chapter, cut });
+                Assert.Equal(2, defs.Areas.All.Count);
+            }
+        }
+
+        [Fact]
+        public void RecordingsAreFetchedFromTheReceiverAndSentToIt()
+        {
+            using (var folder = new ProjectFolder())
+            using (var box = new TempFolder())
+            {
+                TsFile.Write(box.File("news.ts"), 2);
+                using (var receiver = new ReceiverStandIn(box.Path))
+                {
+                    MediaFileProtocol.Port = receiver.Port;
+                    try
+                    {
+                        Assert.Null(RecInfoHelper.ConnectReceiver("receiver"));
+                        var protocol = RecInfoHelper.ConnectReceiver("127.0.0.1");
+                        var news = protocol.GetFolder(new List<string> { "" }).Single();
+
+                        var fetched = RecInfoHelper.FetchFromReceiver(protocol, news.Id, news.Name, folder.Recordings);
+                        Assert.Equal(File.ReadAllBytes(box.File("news.ts")), File.ReadAllBytes(fetched.RecFiles.Single()));
+                        ProjectManager.New("P", Project.ProjectType.File);
+                        Assert.Equal("news", ProjectManager.AddVideoTracks(fetched.RecFiles).Single().MetaTitle);
+
+                        Assert.True(protocol.PutRecord(folder.Recording("film.ts")));
+                        Assert.Equal(new[] { "film.ts", "news.ts" }, protocol.GetFolder(new List<string> { "" }).Select(r => r.Name));
+                    }
+                    finally { MediaFileProtocol.Port = 2376; }
+                }
+            }
+        }
+
+        [Fact]
+        public void ARecordingOfAMediaServerIsListedDownloadedAndImported()
+        {
+            using (var folder = new ProjectFolder())
+            using (var server = new MediaServer())
+            {
+                string file = folder.Recording("source.ts");
+                server.Recording = File.ReadAllBytes(file);
+                var preferences = new ProgramPreferences();
+                preferences.UpnpDevices = "http://127.0.0.1:1/none.xml;" + server.Url + "description.xml";
+                preferences.Save();
+
+                var devices = new List<UPnPDevice>();
+                new UPnPSmartControlPoint((sender, device) => { lock (devices) devices.Add(device); },
+                    new ProgramPreferences().UpnpDevices.Split(';'));
+                for (int i = 0; i < 100 && devices.Count == 0; i++)
+                    Thread.Sleep(50);
+                Thread.Sleep(300);
+                var directory = devices.Single().GetServices(RecInfoHelper.ContentDirectory).Single();
+
+                var folders = new List<KeyValuePair<string, string>>();
+                Assert.Empty(RecInfoHelper.BrowseUpnp(directory, "0", folder.Output, folders));
+                var rec = RecInfoHelper.BrowseUpnp(directory, folders.Single().Key, folder.Output, folders).Single();
+                Assert.Equal(Path.Combine(folder.Output, "News_Late.ts"), rec.DestFilename);
+
+                Directory.CreateDirectory(folder.Output);
+                var ticket = VideoTrackFormCheckExtension.StartUpnpDownload(rec.Url, rec.DestFilename, rec.TargetSize);
+                long read = 0;
+                new VideoTrackFormCheckExtension().UpnpDownloadInfo((done, total) => read = done);
+                Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
+                Assert.Equal(server.Recording.Length, read);
+                ProjectManager.New("P", Project.ProjectType.File);
+                Assert.Equal(server.Recording.Length, ProjectManager.AddVideoTracks(rec.DestFilename).Single().FileSize);
+            }
+        }
+
+        /// <summary>
+        /// A UPnP media server on 127.0.0.1: its description, a content directory with a folder
+        /// holding one recording, and the recording.
+        /// </summary>
+        private sealed class MediaServer : IDisposable
+        {
+            private readonly HttpListener listener = new HttpListener();
+
+            public MediaServer()
+            {
+                var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                listener.Prefixes.Add(Url);
+                listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public string Url { get; private set; }
+            public byte[] Recording;
+
+            private void Serve()
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        string request = new StreamReader(context.Request.InputStream).ReadToEnd();
+                        byte[] answer = context.Request.Url.AbsolutePath == "/film.ts" ? Recording : System.Text.Encoding.UTF8.GetBytes(Answer(request));
+                        context.Response.OutputStream.Write(answer, 0, answer.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }
+
+            private string Answer(string request)
+            {
+                if (request == "")
+                    return "<root xmlns=\"urn:schemas-upnp-org:device-1-0\"><device><friendlyName>Server</friendlyName><modelName>Stand</modelName><serviceList>"
+                        + "<service><serviceType>" + RecInfoHelper.ContentDirectory + "</serviceType><controlURL>/control</controlURL></service></serviceList></device></root>";
+                string didl = request.Contains("<ObjectID>0</ObjectID>")
+                    ? "<container id=\"7\"><dc:title>Recordings</dc:title></container>"
+                    : "<item id=\"8\"><dc:title>News/Late</dc:title><res size=\"" + Recording.Length + "\">" + Url + "film.ts</res></item>";
+                didl = "<DIDL-Lite xmlns=\"urn:schemas-upnp-org:metadata-1-0/DIDL-Lite/\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">" + didl + "</DIDL-Lite>";
+                return "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><u:BrowseResponse xmlns:u=\"" + RecInfoHelper.ContentDirectory
+                    + "\"><Result>" + System.Security.SecurityElement.Escape(didl) + "</Result></u:BrowseResponse></s:Body></s:Envelope>";
+            }
+
+            public void Dispose()
+            {
+                listener.Close();
+            }
+        }
+    }
+}
