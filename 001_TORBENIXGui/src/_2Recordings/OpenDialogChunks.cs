@@ -123,7 +123,7 @@ namespace TORBENIX.Gui._2Recordings
 		{
 			return Directory.GetFiles(folder, "*.ts")
 				.Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
-				.Where(f => f.Length > 3 && f[1] != "0" && f[1].All(char.IsDigit))
+				.Where(f => f.Length > 3 && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
 				.GroupBy(f => f[0] + MetadataConst.Separator + f[2])
 				.Select(g => new RecInfo
 				{

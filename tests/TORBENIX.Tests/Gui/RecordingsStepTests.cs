@@ -88,6 +88,7 @@ namespace TORBENIX.Tests.Gui
                         + seconds + ":size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"") { UseShellExecute = false }).WaitForExit();
                     return ProjectManager.AddVideoTracks(path).Single();
                 }));
+                Assert.Empty(ProjectManager.DoSplitRecording(parts[0]));
                 var merged = Ffmpeg.MergeTracks(parts);
                 merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
                 merged.MergedTracks = parts.ToList();

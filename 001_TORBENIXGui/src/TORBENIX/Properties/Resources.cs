@@ -12,7 +12,6 @@ namespace TORBENIX.Properties
         internal const string StatusReadingMeta = "Reading the recordings' metadata...";
         internal const string MergeRecordings = "Merge recordings";
         internal const string MergeRecordingsDescription = "The selected recordings are joined into one new recording. Merge them?";
-        internal const string ButtonCancel = "Cancel";
 
         /// <summary>
         /// The culture of the texts, which the program's threads take too.
