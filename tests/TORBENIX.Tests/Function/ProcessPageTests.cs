@@ -66,6 +66,7 @@ namespace TORBENIX.Tests.Function
                 try
                 {
                     ProjectManager.New("P", Project.ProjectType.File);
+                    ProjectManager.AddVideoTracks(folder.Recording("film.ts")).Single().UpdateSelectedUiState();
                     var logged = Logged(() =>
                     {
                         Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
