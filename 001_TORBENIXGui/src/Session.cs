@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using TORBENIX.Function;
 using TORBENIX.Projects;
 
 namespace TORBENIX.Gui
@@ -53,6 +54,16 @@ namespace TORBENIX.Gui
             get { return isProgramSession ? ActiveDieversion.Session.Titles : base.Titles; }
         }
 
+        public Project CurrentProject
+        {
+            get { return ProjectManager.Current; }
+        }
+
+        /// <summary>
+        /// The program's settings that the pages read.
+        /// </summary>
+        public ProgramSettings Settings { get; } = new ProgramSettings();
+
         public MainWindow GetMainWindow()
         {
             return MainWindow;
@@ -69,6 +80,22 @@ namespace TORBENIX.Gui
         public string Version()
         {
             return Assembly.GetEntryAssembly().GetName().Version.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The output folder of the preferences and the recode profiles.
+    /// </summary>
+    public class ProgramSettings
+    {
+        public string GetOutputFolder()
+        {
+            return TORBENIX.Conversion.Settings.OutputFolder;
+        }
+
+        public Dictionary<string, RecodeSettings> RecodeSettingsDict
+        {
+            get { return SettingsManagerRecode.RecodeSettingsDict; }
         }
     }
 }

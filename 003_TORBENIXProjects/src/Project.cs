@@ -134,6 +134,21 @@ namespace TORBENIX.Projects
         }
 
         [XmlIgnore]
+        public string ProjectFilePath
+        {
+            get { return Path.Combine(ProjectManager.ProjectDirectory, Name, ProjectManager.FilenameStart + ProjectManager.FilenameExt); }
+        }
+
+        /// <summary>
+        /// The length of the recordings together.
+        /// </summary>
+        [XmlIgnore]
+        public TimeSpan Duration
+        {
+            get { return TimeSpan.FromTicks(VideoTracks.Where(t => t.Duration != null).Sum(t => t.Duration.ToTimeSpan().Ticks)); }
+        }
+
+        [XmlIgnore]
         public VideoTrack Recording
         {
             get

@@ -30,9 +30,21 @@ namespace TORBENIX.Projects
         public int Hertz { get; set; }
     }
 
+    public enum TrackType
+    {
+        Audio,
+        Music
+    }
+
     [Serializable]
     public class AudioTrack : Track, IComparable
     {
+        /// <summary>
+        /// Whether it plays, and whether it is a music track rather than a recording's sound.
+        /// </summary>
+        public bool Active { get; set; }
+        public TrackType TrackType { get; set; }
+
         public int Channels { get; set; }
         public string ChannelMode { get; set; }
         public int SamplingRate { get; set; }

@@ -14,3 +14,17 @@ namespace TORBENIX.Function
         }
     }
 }
+
+namespace TORBENIX
+{
+    public static class CalculateBitrateToSize
+    {
+        /// <summary>
+        /// The bytes that the data rate (bit/s) gives in the time (microseconds).
+        /// </summary>
+        public static long GetSize(long bitsPerSecond, double microseconds)
+        {
+            return (long)(bitsPerSecond / 8.0 * microseconds / 1000000);
+        }
+    }
+}

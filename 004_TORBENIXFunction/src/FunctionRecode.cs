@@ -5,6 +5,8 @@ using System.Xml.Serialization;
 using TORBENIX.Projects;
 using TORBENIX.Conversion;
 using System.Windows.Forms;
+using System.IO;
+using StandIns.Recode;
 
 namespace TORBENIX.Function
 {
@@ -214,6 +216,88 @@ namespace TORBENIX.Function
         /// Keyed by PID; the list holds the file names that belong to that stream.
         /// </summary>
         private Dictionary<long, List<string>> _pidFilename;
+
+        /// <summary>
+        /// [3] the profile.
+        /// </summary>
+        protected override bool ReadParameter(params object[] parameter)
+        {
+            base.ReadParameter(parameter);
+            this._profile = (RecodeProfileSetting)parameter[3];
+            // The program runs unlicensed (its licence check always refuses), so the encoder
+            // adds its demo logo.
+            this._useRecodeInDemoMode = true;
+            return true;
+        }
+
+        protected override bool TracksSetup(VideoTrackList tracks)
+        {
+            this._showOutputFolderLink = true;
+            return true;
+        }
+
+        /// <summary>
+        /// Cuts the track, then encodes the cut with the profile's values into the output folder,
+        /// in the profile's file format; the cut is removed.
+        /// </summary>
+        protected override bool TrackRun(VideoTrack track)
+        {
+            this._cutBase.VideoTracks.Clear();
+            this._cutBase.VideoTracks.Add(track);
+            if (!this._cutBase.Run())
+                return false;
+
+            this._videoInput = track.OutputFiles[0];
+            this._newH264File = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null,
+                "." + this._profile.FileFormat.ToString().ToLowerInvariant(), null);
+            Directory.CreateDirectory(this._outputBaseFolder);
+
+            int width = this._profile.KeepResolution ? 0 : this._profile.ResolutionX;
+            int height = this._profile.KeepResolution ? 0 : (this._profile.KeepRatio ? -2 : this._profile.ResolutionY);
+            double frameRate = track.FormatMainMpegFrameRate > 0 ? track.FormatMainMpegFrameRate : 25;
+            this._bitrate = Bitrate(this._profile, width, height, frameRate);
+            int mode = this._profile.EncodingMode == RecodeProfileSetting.ENCODING_MODE.CQT ? H264_Encode_CQT
+                : this._profile.EncodingMode == RecodeProfileSetting.ENCODING_MODE.CBR ? H264_Encode_CBR : H264_Encode_VBR;
+
+            int result = Encoder.DoEncodeHD5(Path.Combine(Path.GetTempPath(), Path.GetFileName(this._newH264File) + ".log"), this._useRecodeInDemoMode, this._videoInput, 0, 0, 0, frameRate,
+                this._newH264File, (int)this._profile.CodecType, frameRate, width, height, 1, 1,
+                this._profile.UseAutoCrop ? 0 : this._profile.CropLeft, this._profile.UseAutoCrop ? 0 : this._profile.CropTop,
+                this._profile.UseAutoCrop ? 0 : this._profile.CropRight, this._profile.UseAutoCrop ? 0 : this._profile.CropBottom,
+                H264_MAIN, mode, this._bitrate, 18 + 4 * this._profile.Quality, this._profile.CalculationDepth);
+            File.Delete(this._videoInput);
+            if (result != 0)
+                return false;
+
+            track.VideoFilename = this._newH264File;
+            track.OutputFiles = new List<string> { this._newH264File };
+            return true;
+        }
+
+        /// <summary>
+        /// The data rate of the profile in bit/s: its own (kbit/s) when set by hand, else the
+        /// pixels a second of the output (720x576 when it keeps the source's) over the divisor of
+        /// its data rate mode.
+        /// </summary>
+        public static int Bitrate(RecodeProfileSetting profile, int width, int height, double frameRate)
+        {
+            if (profile.DataRateMode == RecodeProfileSetting.DATARATE_MODE.MANUAL)
+                return profile.DataRateManValue * 1000;
+            double pixels = (width > 0 ? width : 720) * (height > 0 ? height : 576) * frameRate;
+            return (int)(pixels / (int)profile.DataRateMode);
+        }
+
+        /// <summary>
+        /// The bytes the tracks take when encoded with the profile (none without a profile).
+        /// </summary>
+        public static long EstimatedSize(RecodeProfileSetting profile, VideoTrackList tracks)
+        {
+            long size = 0;
+            foreach (var track in tracks)
+                if (profile != null && track.Duration != null)
+                    size += CalculateBitrateToSize.GetSize(Bitrate(profile, profile.KeepResolution ? 0 : profile.ResolutionX, profile.KeepResolution ? 0 : profile.ResolutionY, 25),
+                        track.Duration.ToTimeSpan().TotalMilliseconds * 1000);
+            return size;
+        }
 
         /// <summary>
         /// Redirects a standard handle, together with AllocConsole, so native console output has a

@@ -205,6 +205,22 @@ namespace TORBENIX.Function
         /// Saved with the profile like every other field.
         /// </summary>
         public int CalculationDepth { get; set; }
+
+        /// <summary>
+        /// The entry of the quality list, when it encodes for a quality.
+        /// </summary>
+        public int Quality { get; set; }
+
+        /// <summary>
+        /// Where the crop preview starts, in percent of the recording.
+        /// </summary>
+        public double PreviewFrameStart { get; set; } = 50;
+
+        /// <summary>
+        /// A profile made for one export only, from the values on the export page.
+        /// </summary>
+        [XmlIgnore]
+        public bool TempForExport { get; set; }
     }
 
 }

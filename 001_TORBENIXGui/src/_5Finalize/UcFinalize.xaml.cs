@@ -18,9 +18,8 @@ using TORBENIX.Projects;
 using TORBENIX.Basics;
 using ExportType = TORBENIX.Basics.Util.ExportType;
 using TORBENIX.Gui._0BaseGuis;
-using TORBENIX.Gui._1CreateMovies;
-using TORBENIX.Gui._2EditMovies;
 using Res = TORBENIX.Properties.Resources;
+using Strings = TORBENIX.Properties.Resources;
 using TimeoutException = System.TimeoutException;
 using TORBENIX.Authoring;
 using TORBENIX.Gui._0BaseGuis._1TSDialogs;
@@ -80,12 +79,49 @@ namespace TORBENIX.Gui._5Finalize
 
 			this.IsVisibleChanged += (s, e) =>
 			{
-				VisibilityChanged((Visibility)e.NewValue);
+				VisibilityChanged((bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed);
 			};
 
 			((TORBENIX.GuiBasics.ExtRoutedCommand)Handbrake.Commands.PreviewCrop).CanExecuteDelegate += (snd, ea) => { ea.CanExecute = true; };
 			((TORBENIX.GuiBasics.ExtRoutedCommand)Handbrake.Commands.PreviewCrop).Executed += new ExecutedRoutedEventHandler(PreviewCrop_Click);
+
+			InitExportChoices();
+			UpdateSettingsRelatedElements();
       }
+
+		#region private void InitExportChoices()
+
+		// Split sizes of the M2TS and TS exports in MB (0: none), and the names of the compress sizes.
+		private static readonly int[] splitSizesMb = { 0, 4095, 2048, 1024, 700 };
+
+		private static readonly string[] compressSizeNames = { "DVD 4.7 GB", "DVD 8.5 GB", "2 GB", "CD 700 MB", "-" };
+
+		/// <summary>
+		/// Fills the lists of sizes and of recode profiles.
+		/// </summary>
+		private void InitExportChoices()
+		{
+			this.CB_m2ts_splitting.ItemsSource = this.CB_ts_splitting.ItemsSource = splitSizesMb.Select(mb => mb == 0 ? "No split" : mb + " MB").ToList();
+			this.CB_m2ts_splitting.SelectedIndex = this.CB_ts_splitting.SelectedIndex = 0;
+			this.CB_sddisk_sizeCompress.ItemsSource = compressSizeNames.Take(4).ToList();
+			this.CB_sddisk_sizeCompress.SelectedIndex = 0;
+			this.CB_sddisk_sizeRecode.ItemsSource = Session.Instance.Settings.RecodeSettingsDict.Keys.ToList();
+		}
+
+		private long GetSplitSize(ComboBox splitting)
+		{
+			return splitSizesMb[Math.Max(0, splitting.SelectedIndex)] * 1024L * 1024;
+		}
+
+		/// <summary>
+		/// The size in MB of the entry of the compress sizes; 4 is none (0).
+		/// </summary>
+		private int GetCompressSize(int index)
+		{
+			return DiskUtil.CompressSizesMb[Math.Max(0, index)];
+		}
+
+		#endregion
 
 		#region private void InitTechnisat()
 
@@ -276,7 +312,26 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				ExportFunctionStartBtn.Content = Strings.UcFinalize_btnStart;
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStart;
+
+				// The start buttons that a start disabled are enabled again once it ended.
+				foreach (Button button in new[] { ExportFunctionStartBtn_Device, ExportFunctionStartBtn_DeviceTechniport, ExportFunctionStartBtn_Recode,
+				                                  ExportFunctionStartBtn_M2TS, ExportFunctionStartBtn_TS, ExportFunctionStartBtn_MPEGElement, ExportFunctionStartBtn_MPEGPS })
+					button.IsEnabled = true;
 			}
+		}
+
+		/// <summary>
+		/// The shared button stops the running export.
+		/// </summary>
+		private void ExportFunctionStartBtn_Click(object sender, RoutedEventArgs e)
+		{
+			DiskBurner.Instance.Stop();
+		}
+
+		private void ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType type, Exception ex)
+		{
+			Util.Debug("Export " + type, ex.ToString());
+			MessageBox.Show(ex.Message, "Export", MessageBoxButton.OK, MessageBoxImage.Warning);
 		}
 
 		#endregion
@@ -289,6 +344,7 @@ namespace TORBENIX.Gui._5Finalize
 		/// </summary>
 		public void UpdateSettingsRelatedElements()
 		{
+			ShowHideDemoHint();
 		}
 
 
@@ -372,6 +428,9 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void LBI_DeviceTechniport_Selected(object sender, RoutedEventArgs e)
 		{
+			// The removable drives and the device folders, as they are now.
+			this.CB_TechnisatUsbDrive.ItemsSource = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable).Select(d => d.RootDirectory.FullName).ToList();
+			this.CB_TechnisatDevice.ItemsSource = TORBENIX.TS.TechnisatDeviceManager.Devices();
 			SwitchExportFunctionDetailsPanel(ExportType.DeviceTechniport);
 		}
 
@@ -494,7 +553,7 @@ namespace TORBENIX.Gui._5Finalize
 					this.ExportFunctionDetailsPanel_DvdDisk.Visibility = Visibility.Visible;
 					this.InfoChooseExport.Content = Strings.UcFinalize_InfoExportDVD;
 					this.InfoChooseExport.Visibility = Visibility.Visible;
-					this.B_ExportPage.BorderBrush = this.LBI_SdDisk.BorderBrush;
+					this.B_ExportPage.BorderBrush = this.LBI_DvdDisk.BorderBrush;
 					break;
 
 				case ExportType.Device:
@@ -699,7 +758,7 @@ namespace TORBENIX.Gui._5Finalize
 				try
 				{
 					DiskBurner.Instance.Start(new BackgroundTaskList(),
-					                          new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_device_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
+					                          new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_device_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType));
 				}
 				catch (Exception ex)
 				{
@@ -732,24 +791,29 @@ namespace TORBENIX.Gui._5Finalize
 						// the USB case, SelectedItem must be set, or ToString throws.
 						selectedDevice = TORBENIX.TS.TechnisatDeviceManager.SaveFolderPath + this.CB_TechnisatDevice.SelectedItem + "\\";
 					}
+					else if (RB_deviceTechniport_exportTypeDevice.IsChecked == true)
+					{
+						// over the network, to the receiver chosen
+						selectedDevice = null;
+					}
 					else
 					{
 						selectedDevice = this.CB_TechnisatUsbDrive.SelectedItem.ToString();
 					}
 
-					// Only the first project's timeline is used. An active music track blocks this
-					// export and shows a message instead. With no audio tracks at all, atl[0]
-					// throws, and the catch below reports it.
-					List<AudioTrack> atl = new List<AudioTrack>(((Movie)Session.Instance.MainWindow.UcCreateMoviesProjects.Projects[0]).Timeline.AudioTracks);
+					// The open project's recordings are the timeline. An active music track blocks
+					// this export and shows a message instead. With no recordings at all, the
+					// first recording's name throws, and the catch below reports it.
+					List<AudioTrack> atl = Session.Instance.CurrentProject.VideoTracks.SelectMany(v => v.Tracks.AudioTracks).ToList();
 
 					if (atl.Exists(a => a.Active && a.TrackType == TrackType.Music) == false)
 					{
 						// The remembered file name is a timestamp prefix followed by the first
-						// audio track's file name. It is shared by the fields that read
+						// recording's file name. It is shared by the fields that read
 						// _lastTechnisatExportPath.
-						_lastTechnisatExportPath = TORBENIX.Basics.Util.GenerateTechnisatExportTimestamp() + System.IO.Path.GetFileName(((Track)atl[0]).FilePath);
+						_lastTechnisatExportPath = TORBENIX.Basics.Util.GenerateTechnisatExportTimestamp() + System.IO.Path.GetFileName(Session.Instance.CurrentProject.VideoTracks[0].FileSegments[0]);
 						DiskBurner.Instance.Start(new BackgroundTaskList(),
-						                          new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false),
+						                          new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType),
 						                          new TechnisatM2tsExportSettings(false, false, selectedDevice, _lastTechnisatExportPath,
 						                                                          this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
 					}
@@ -812,7 +876,7 @@ namespace TORBENIX.Gui._5Finalize
 				try
 				{
 					DiskBurner.Instance.Start(new BackgroundTaskList(),
-												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_m2ts_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
+												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_m2ts_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType, this.GetSplitSize(this.CB_m2ts_splitting)));
 				}
 				catch (Exception ex)
 				{
@@ -838,7 +902,7 @@ namespace TORBENIX.Gui._5Finalize
 				try
 				{
 					DiskBurner.Instance.Start(new BackgroundTaskList(),
-												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_ts_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
+												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_ts_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType, this.GetSplitSize(this.CB_ts_splitting)));
 				}
 				catch (Exception ex)
 				{
@@ -864,7 +928,7 @@ namespace TORBENIX.Gui._5Finalize
 				try
 				{
 					DiskBurner.Instance.Start(new BackgroundTaskList(),
-												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_mpegelement_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
+												new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_mpegelement_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType));
 				}
 				catch (Exception ex)
 				{
@@ -890,7 +954,7 @@ namespace TORBENIX.Gui._5Finalize
 				try
 				{
 					DiskBurner.Instance.Start(new BackgroundTaskList(),
-												new M2tsExportSettings(false, false, this.GetCompressSize(this.RB_mpegps_Mp2AndMp4.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false));
+												new M2tsExportSettings(false, false, this.GetCompressSize(this.RB_mpegps_Mp2AndMp4.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType));
 
 				}
 				catch (Exception ex)
@@ -1180,24 +1244,24 @@ namespace TORBENIX.Gui._5Finalize
 		/// </summary>
 		public void SetQuickExportPrefs(QuickExportSetting qep)
 		{
-			ExportType et = qep.ParentExportType;
+			ExportType et = (ExportType)Enum.Parse(typeof(ExportType), qep.Type);
 
 			switch (et)
 			{
 				case ExportType.SdDisk:
-						this.CB_sddisk_iso.IsChecked = qep.ExportIso;
-						this.CB_sddisk_useTrueCover.IsChecked = qep.DisableMenus;
-						this.CB_sddisk_useCompress.IsChecked = qep.UseCompress;
+						this.CB_sddisk_iso.IsChecked = qep.CreateIso;
+						this.CB_sddisk_useTrueCover.IsChecked = qep.UseTrueCover;
+						this.CB_sddisk_useCompress.IsChecked = qep.UseCompressSd;
 
-						this.CB_sddisk_useRecode.IsChecked = qep.UseRecode;
+						this.CB_sddisk_useRecode.IsChecked = qep.RecodeProf != null;
 
 						break;
 				case ExportType.HdDisk:
-						this.CB_hddisk_iso.IsChecked = qep.ExportIso;
-						this.CB_hddisk_write.IsChecked = qep.BurnOnDisc;
+						this.CB_hddisk_iso.IsChecked = qep.CreateIso;
+						this.CB_hddisk_write.IsChecked = qep.WriteDisk;
 
 						this.CB_hddisk_useTrueCover.IsChecked = qep.UseTrueCover;
-						this.CB_hddisk_useCompress.IsChecked = qep.UseCompress;
+						this.CB_hddisk_useCompress.IsChecked = qep.UseCompressHd;
 
 						break;
 				default:
@@ -1251,7 +1315,7 @@ namespace TORBENIX.Gui._5Finalize
 					{
 						try
 						{
-							M2tsExportSettings m2tso = new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false);
+							M2tsExportSettings m2tso = new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType);
 
 							String rootPath = System.IO.Path.GetDirectoryName(dlg.FileName);
 							String movieName = System.IO.Path.GetFileName(dlg.FileName);
@@ -1328,10 +1392,15 @@ namespace TORBENIX.Gui._5Finalize
 
 			try
 			{
-				// PreviewFrameStart is treated as a percentage of the first project's timeline
+				// PreviewFrameStart is treated as a percentage of the first recording's
 				// duration. A value of 50 starts the preview halfway through. Only a missing file
 				// is caught here.
-				List<Handbrake.StaticPreview> spl = HandbrakeGui.GetPreviewFrames(new TimelinePosition((rps.PreviewFrameStart.Total / 100) * ((Movie)Session.Instance.MainWindow.UcCreateMoviesProjects.Projects[0]).Timeline.Duration.Total), rps, Session.Instance.CurrentProject, new Handbrake.PreviewSettings(5));
+				List<Handbrake.StaticPreview> spl = HandbrakeGui.GetPreviewFrames(TimeSpan.FromSeconds((rps.PreviewFrameStart / 100) * Session.Instance.CurrentProject.VideoTracks[0].Duration.ToTimeSpan().TotalSeconds), rps, Session.Instance.CurrentProject, new Handbrake.PreviewSettings(5));
+
+				RecodeResultsPreview preview = new RecodeResultsPreview(rps) { Owner = Session.Instance.MainWindow };
+				foreach (Handbrake.StaticPreview frame in spl)
+					preview.PNL_Results.Children.Add(new Image { Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(frame.File)), ToolTip = frame.Position.ToString() });
+				preview.Show();
 			}
 			catch (System.IO.FileNotFoundException)
 			{
@@ -1351,35 +1420,38 @@ namespace TORBENIX.Gui._5Finalize
 			// check box is in the indeterminate state.
 			RecodeProfileSetting rps = new RecodeProfileSetting();
 
-			rps.Title = name;
+			rps.ProfileName = name;
 			rps.TempForExport = justTempForExport;
+			rps.IsDeletable = true;
+			rps.CodecType = (RecodeProfileSetting.CODEC_TYPE)Math.Max(0, this.CB_recode_codec.SelectedIndex);
 
-			rps.TextCropTop = this.TB_recode_profileCropTop.Text;
-			rps.TextCropBottom = this.TB_recode_profileCropBottom.Text;
-			rps.TextCropLeft = this.TB_recode_profileCropLeft.Text;
-			rps.TextCropRight = this.TB_recode_profileCropRight.Text;
+			rps.CropTop = this.TB_recode_profileCropTop.Text.Number<int>();
+			rps.CropBottom = this.TB_recode_profileCropBottom.Text.Number<int>();
+			rps.CropLeft = this.TB_recode_profileCropLeft.Text.Number<int>();
+			rps.CropRight = this.TB_recode_profileCropRight.Text.Number<int>();
 
-			rps.AutomaticCropping = (bool)this.CB_recode_profileCropAuto.IsChecked;
+			rps.UseAutoCrop = (bool)this.CB_recode_profileCropAuto.IsChecked;
 
-			rps.TextResolutionWidth = this.TB_recode_profileResolutionX.Text;
-			rps.TextResolutionHeight = this.TB_recode_profileResolutionY.Text;
+			rps.ResolutionX = this.TB_recode_profileResolutionX.Text.Number<int>();
+			rps.ResolutionY = this.TB_recode_profileResolutionY.Text.Number<int>();
 
-			rps.KeepAspectRatio = (bool)this.CB_recode_profileResolutionKeepAspectRatio.IsChecked;
+			rps.KeepRatio = (bool)this.CB_recode_profileResolutionKeepAspectRatio.IsChecked;
 			rps.KeepResolution = (bool)this.CB_recode_profileResolutionKeepResolution.IsChecked;
 
-			rps.DataRateMode = (String)this.CB_recode_profileDataRate.SelectedValue;
+			// The data-rate mode and the quality are stored by their entries in the lists.
+			rps.DataRateMode = dataRateModes[Math.Max(0, this.CB_recode_profileDataRate.SelectedIndex)];
 
-			rps.Quality = (String)this.CB_recode_profileQuality.SelectedValue;
+			rps.Quality = Math.Max(0, this.CB_recode_profileQuality.SelectedIndex);
 
-			rps.DataRateMan = this.TB_recode_profileDataRateMan.Text;
+			rps.DataRateManValue = this.TB_recode_profileDataRateMan.Text.Number<int>();
 
-			rps.AutomaticDowndateDataRate = (bool)this.CB_recode_profileDataRateDontExceedOriginal.IsChecked;
+			rps.DontExceedOriginalDataRate = (bool)this.CB_recode_profileDataRateDontExceedOriginal.IsChecked;
 
-			// The stored strings "Quality" and "Datarate" must match the comparison made when a
-			// profile is loaded.
-			rps.CodingMode = ((bool)this.RB_codingModeQuality.IsChecked) ? "Quality" : "Datarate";
+			// Quality stands for a constant quality, a data rate for a variable one; a profile
+			// that is loaded is compared with the same modes.
+			rps.EncodingMode = ((bool)this.RB_codingModeQuality.IsChecked) ? RecodeProfileSetting.ENCODING_MODE.CQT : RecodeProfileSetting.ENCODING_MODE.VBR;
 
-			rps.BdRenderDepth = (int)this.SL_recode_profileCalculationDepth.Value;
+			rps.CalculationDepth = (int)this.SL_recode_profileCalculationDepth.Value;
 
 			return rps;
 		}
@@ -1400,11 +1472,11 @@ namespace TORBENIX.Gui._5Finalize
 
 			if (wnd.DialogResult == true)
 			{
-				string name = wnd.Profiles[0].Name;
+				string name = wnd.Profiles[0].ProfileName;
 
 				// The dialog is expected to have created the dictionary entry already. If it has
 				// not, the indexer throws KeyNotFoundException.
-				TORBENIX.Function.RecodeSettings rs = Session.Instance.MainWindow.Settings.RecodeSettingsDict[name];
+				TORBENIX.Function.RecodeSettings rs = Session.Instance.Settings.RecodeSettingsDict[name];
 				rs.SetProfiles(generateNewProfile(name, false));
 
 				refreshRecodeList();
@@ -1426,10 +1498,10 @@ namespace TORBENIX.Gui._5Finalize
 			wnd.RemoveProfile(name);
 			if (wnd.DialogResult == true)
 			{
-				TORBENIX.Function.RecodeSettings rs = Session.Instance.MainWindow.Settings.RecodeSettingsDict[name];
+				TORBENIX.Function.RecodeSettings rs = Session.Instance.Settings.RecodeSettingsDict[name];
 				// The entry stays in the dictionary, and its profile is replaced with one titled
-				// "deleted".
-				rs.SetProfiles(new RecodeProfileSetting("deleted"));
+				// "deleted", which the next save drops.
+				rs.SetProfiles(new RecodeProfileSetting { ProfileName = SettingsManagerRecode.Deleted });
 
 				refreshRecodeList();
 			}
@@ -1492,33 +1564,34 @@ namespace TORBENIX.Gui._5Finalize
 					// Removal is allowed only while more than two profiles remain.
 					this.BTN_recodeRemoveProfile.IsEnabled = this.CB_recode_profile.Items.Count > 2;
 
-					TORBENIX.Function.RecodeSettings rs = Session.Instance.MainWindow.Settings.RecodeSettingsDict[(String)this.CB_recode_profile.SelectedValue];
+					TORBENIX.Function.RecodeSettings rs = Session.Instance.Settings.RecodeSettingsDict[(String)this.CB_recode_profile.SelectedValue];
 					TORBENIX.Function.RecodeProfileSetting rps = rs.Profiles[0];
 
-					this.TB_recode_profileCropTop.Text = rps.TextCropTop;
-					this.TB_recode_profileCropBottom.Text = rps.TextCropBottom;
-					this.TB_recode_profileCropLeft.Text = rps.TextCropLeft;
-					this.TB_recode_profileCropRight.Text = rps.TextCropRight;
+					this.CB_recode_codec.SelectedIndex = (int)rps.CodecType;
 
-					this.CB_recode_profileCropAuto.IsChecked = rps.AutomaticCropping;
+					this.TB_recode_profileCropTop.Text = rps.CropTop.ToString();
+					this.TB_recode_profileCropBottom.Text = rps.CropBottom.ToString();
+					this.TB_recode_profileCropLeft.Text = rps.CropLeft.ToString();
+					this.TB_recode_profileCropRight.Text = rps.CropRight.ToString();
 
-					this.TB_recode_profileResolutionX.Text = rps.TextResolutionWidth;
-					this.TB_recode_profileResolutionY.Text = rps.TextResolutionHeight;
+					this.CB_recode_profileCropAuto.IsChecked = rps.UseAutoCrop;
 
-					this.CB_recode_profileResolutionKeepAspectRatio.IsChecked = rps.KeepAspectRatio;
+					this.TB_recode_profileResolutionX.Text = rps.ResolutionX.ToString();
+					this.TB_recode_profileResolutionY.Text = rps.ResolutionY.ToString();
+
+					this.CB_recode_profileResolutionKeepAspectRatio.IsChecked = rps.KeepRatio;
 					this.CB_recode_profileResolutionKeepResolution.IsChecked = rps.KeepResolution;
 
-					// The data-rate mode and the quality are stored as index strings. Int32.Parse
-					// throws FormatException on anything that is not numeric.
-					this.CB_recode_profileDataRate.SelectedIndex = Int32.Parse(rps.DataRateMode);
+					// The data-rate mode and the quality are stored by their entries in the lists.
+					this.CB_recode_profileDataRate.SelectedIndex = Array.IndexOf(dataRateModes, rps.DataRateMode);
 
-					this.CB_recode_profileQuality.SelectedIndex = Int32.Parse(rps.Quality); ;
+					this.CB_recode_profileQuality.SelectedIndex = rps.Quality; ;
 
-					this.TB_recode_profileDataRateMan.Text = rps.DataRateMan;
+					this.TB_recode_profileDataRateMan.Text = rps.DataRateManValue.ToString();
 
-					this.CB_recode_profileDataRateDontExceedOriginal.IsChecked = rps.AutomaticDowndateDataRate;
+					this.CB_recode_profileDataRateDontExceedOriginal.IsChecked = rps.DontExceedOriginalDataRate;
 
-					if (rps.CodingMode == "Datarate")
+					if (rps.EncodingMode != RecodeProfileSetting.ENCODING_MODE.CQT)
 					{
 						this.RB_codingModeDataRate.IsChecked = true;
 					}
@@ -1527,9 +1600,9 @@ namespace TORBENIX.Gui._5Finalize
 						this.RB_codingModeQuality.IsChecked = true;
 					}
 
-					this.SL_recode_profileCalculationDepth.Value = (double)rps.BdRenderDepth;
+					this.SL_recode_profileCalculationDepth.Value = (double)rps.CalculationDepth;
 
-					refreshRecodeDataRateChooser();
+					refreshRecodeDatarateMode();
 					refreshRecodeQualityChooser();
 
 					// Selecting a profile also writes all recode settings to file.
@@ -1570,7 +1643,7 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void CB_recode_profileDataRate_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			refreshRecodeDataRateChooser();
+			refreshRecodeDatarateMode();
 		}
 
 		#endregion
@@ -1588,9 +1661,9 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void initRecode()
 		{
-			if (Session.Instance.MainWindow.UcCreateMoviesProjects.Projects.Count > 0)
+			if (Session.Instance.CurrentProject.VideoTracks.Count > 0)
 			{
-				string vidInfo = ((Movie)Session.Instance.MainWindow.UcCreateMoviesProjects.Projects[0]).VideoTracks[0].VideoInfo;
+				string vidInfo = Session.Instance.CurrentProject.VideoTracks[0].Description ?? "";
 
 				// Sizes recognised as standard definition select format index 1 and lock the
 				// format list. Sizes recognised as HD select index 0. Any other size leaves the
@@ -1619,6 +1692,53 @@ namespace TORBENIX.Gui._5Finalize
 					}
 				}
 			}
+		}
+
+		#endregion
+
+		#region recode choices
+
+		// The built-in profiles, which the page does not change.
+		private readonly List<string> titles = SettingsManagerRecode.BuiltIn.Select(p => p.ProfileName).ToList();
+
+		// The data-rate modes in the order of their list, and the qualities, best first.
+		private static readonly RecodeProfileSetting.DATARATE_MODE[] dataRateModes = (RecodeProfileSetting.DATARATE_MODE[])Enum.GetValues(typeof(RecodeProfileSetting.DATARATE_MODE));
+
+		private static readonly string[] qualities = { "Best", "High", "Middle", "Low", "Lowest" };
+
+		private Window Quick
+		{
+			get { return Session.Instance.MainWindow.QuickExport; }
+		}
+
+		/// <summary>
+		/// Fills the codecs (in the order of the profile's codec types) and the data rates.
+		/// </summary>
+		private void refreshRecodeCodecChooser()
+		{
+			if (this.CB_recode_codec.Items.Count == 0)
+			{
+				this.CB_recode_codec.ItemsSource = new[] { "MPEG-2", "H.264", "H.265" };
+				this.CB_recode_profileDataRate.ItemsSource = dataRateModes.Select(m => m == RecodeProfileSetting.DATARATE_MODE.MANUAL ? Strings.UcProjects_ProfileSetting_DatarateMan : m.ToString()).ToList();
+			}
+		}
+
+		private void refreshRecodeQualityChooser()
+		{
+			if (this.CB_recode_profileQuality.Items.Count == 0)
+				this.CB_recode_profileQuality.ItemsSource = qualities;
+		}
+
+		/// <summary>
+		/// The profile of the name when it is to be used: the program's, else one made from the
+		/// values on the page; null when it is not to be used.
+		/// </summary>
+		private RecodeProfileSetting GetRecodeSettingsOrTemporaryProfile(bool use, string name)
+		{
+			TORBENIX.Function.RecodeSettings rs;
+			if (!use)
+				return null;
+			return Session.Instance.Settings.RecodeSettingsDict.TryGetValue(name ?? "", out rs) ? rs.Profiles[0] : generateNewProfile(name, true);
 		}
 
 		#endregion
@@ -1667,13 +1787,13 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void refreshRecodeFormatList()
 		{
-			// A Full-HD first target size puts Blu-ray first, otherwise DVD comes first.
+			// A first recording for TS output (HD) puts Blu-ray first, otherwise DVD comes first.
 			// Index-based selections elsewhere depend on this order.
 			List<String> typeList = new List<String>();
 
-				if (Project.Movie(Session.Instance.MainWindow.UcCreateMoviesProjects.Projects).VideoTracks.Count > 0)
+				if (Session.Instance.CurrentProject != null && Session.Instance.CurrentProject.VideoTracks.Count > 0)
 				{
-					if (TsSize.Width.ToSDSize(Project.Movie(Session.Instance.MainWindow.UcCreateMoviesProjects.Projects).VideoTracks[0].TargetSize) == TsSize.Full_HD)
+					if (Session.Instance.CurrentProject.VideoTracks[0].Currentformat == OutputFormat.TS)
 					{
 						typeList.Add(ProductManager.BluRayFormateName);
 						typeList.Add(ProductManager.DvdFormateName);
@@ -1701,13 +1821,14 @@ namespace TORBENIX.Gui._5Finalize
 		{
 			// The current profile is read before ItemsSource is replaced, because replacing it
 			// resets the selection.
-			TORBENIX.Function.RecodeSettings rs = Session.Instance.MainWindow.Settings.RecodeSettingsDict[(String)this.CB_recode_profile.SelectedValue];
+			TORBENIX.Function.RecodeSettings rs;
+			Session.Instance.Settings.RecodeSettingsDict.TryGetValue((String)this.CB_recode_profile.SelectedValue ?? "", out rs);
 
 			bool titleFound = false;
 
 			List<String> dictionary = new List<string>();
 
-			foreach (String key in Session.Instance.MainWindow.Settings.RecodeSettingsDict.Keys)
+			foreach (String key in Session.Instance.Settings.RecodeSettingsDict.Keys)
 			{
 				// Built-in titles, the new-item key and user profiles are all added. Only user
 				// profiles can match the current title.
@@ -1723,7 +1844,7 @@ namespace TORBENIX.Gui._5Finalize
 				{
 					dictionary.Add(key);
 
-					if (rs.Profiles[0].Title == key)
+					if (rs != null && rs.Profiles[0].ProfileName == key)
 					{
 						titleFound = true;
 					}
@@ -1735,7 +1856,7 @@ namespace TORBENIX.Gui._5Finalize
 			// If the previous title is no longer present, the first entry is selected.
 			if (titleFound == true)
 			{
-				this.CB_recode_profile.SelectedItem = rs.Profiles[0].Title;
+				this.CB_recode_profile.SelectedItem = rs.Profiles[0].ProfileName;
 			}
 			else
 			{
@@ -1750,7 +1871,7 @@ namespace TORBENIX.Gui._5Finalize
 		{
 			String name = (String)this.CB_recode_profile.SelectedValue;
 
-			TORBENIX.Function.RecodeSettings rs = Session.Instance.MainWindow.Settings.RecodeSettingsDict[name];
+			TORBENIX.Function.RecodeSettings rs = Session.Instance.Settings.RecodeSettingsDict[name];
 			rs.SetProfiles(generateNewProfile(name, false));
 
 			refreshRecodeList();
@@ -1816,8 +1937,9 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				refreshRecodeFormatList();
 				refreshRecodeCodecChooser();
-				refreshRecodeDataRateChooser();
+				refreshRecodeDatarateMode();
 				refreshRecodeQualityChooser();
+				refreshRecodeList();
 			}
 		}
 
@@ -1830,8 +1952,8 @@ namespace TORBENIX.Gui._5Finalize
 		/// </summary>
 		private void ShowHideDemoHint()
 		{
-			// The hint is shown only with a valid licence in demo mode.
-			bool demoVisible = ProductManager.Instance.License.LicenceValid && ProductManager.Instance.License.IsDemoMode;
+			// The hint is shown in demo mode.
+			bool demoVisible = ProductManager.Instance.License.IsDemoMode;
 			
 			this.PNL_recode_demo.Visibility = demoVisible ? Visibility.Visible : Visibility.Collapsed;
 		}
@@ -1946,12 +2068,12 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				// TotalBandwidthKbs × 1000 turns kbit/s into bit/s. A 6000 kbit/s profile passes
 				// 6,000,000.
-				calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)(recode.TotalBandwidthKbs * 1000), Session.Instance.CurrentProject.Duration.TotalMilliSeconds * 1000);
+				calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)(recode.TotalBandwidthKbs * 1000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 			}
 
 			if (compress != null)
 			{
-				calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)(compress.TotalBandwidthKbs * 1000), Session.Instance.CurrentProject.Duration.TotalMilliSeconds * 1000);
+				calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)(compress.TotalBandwidthKbs * 1000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 			}
 
 			if (brunOnDisk != null)
@@ -1962,11 +2084,11 @@ namespace TORBENIX.Gui._5Finalize
 				// both must be set.
 				if (((QuickExport)Quick).FromMenu != null && ((QuickExport)Quick).FromMenu.CB_MenuScale.SelectedIndex == 1)
 				{
-					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.6) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliSeconds * 1000);
+					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.6) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 				}
 				else
 				{
-					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.3) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliSeconds * 1000);
+					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.3) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 				}
 			}
 

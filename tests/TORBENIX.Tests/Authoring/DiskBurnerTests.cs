@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIns.Receiver;
+using TORBENIX.Authoring;
+using TORBENIX.Basics;
+using TORBENIX.Conversion;
+using TORBENIX.Function;
+using TORBENIX.Projects;
+using Xunit;
+using ExportType = TORBENIX.Basics.Util.ExportType;
+
+namespace TORBENIX.Tests.Authoring
+{
+    /// <summary>
+    /// The export page's exports, as its start buttons hand them to the export queue.
+    /// </summary>
+    public class DiskBurnerTests
+    {
+        /// <summary>Runs the export to its end; its results.</summary>
+        public static List<string> Export(BackgroundTaskList tasks, params ExportSettings[] settings)
+        {
+            DiskBurner.Instance.Start(tasks, settings);
+            Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+            return DiskBurner.Instance.Result;
+        }
+
+        /// <summary>A project holding a recording of 52 packets whose packets 10 to 19 are cut out.</summary>
+        public static byte[] Project(ProjectFolder folder)
+        {
+            ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
+            var track = ProjectManager.AddVideoTracks(folder.Recording("film.ts")).Single();
+            track.CutAreas.Add(new CutArea { Begin = 188 * 10, End = 188 * 20 });
+            var source = File.ReadAllBytes(track.FileSegments[0]);
+            return source.Take(188 * 10).Concat(source.Skip(188 * 20)).ToArray();
+        }
+
+        private static M2tsExportSettings Files(ExportType type, int compressSize = 0, long split = 0)
+        {
+            return new M2tsExportSettings(false, false, compressSize, AuthoringSmoothnessFactor.SmoothnessFactor, false, type, split);
+        }
+
+        [Fact]
+        public void FileExportsWriteTheCutRecordingsOfTheOpenProjectSplitOrCompressed()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var result = Export(new BackgroundTaskList(), Files(ExportType.Ts));
+                Assert.Equal("There is nothing to export: open a project with recordings first.", result.Single());
+                Assert.False(Directory.Exists(folder.Output));
+
+                var kept = Project(folder);
+                Assert.Equal("Success: Export Ts", Export(new BackgroundTaskList(), Files(ExportType.Ts, 0, 188 * 20 + 100)).Single());
+                var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
+                Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
+                Assert.Equal(kept, parts.SelectMany(File.ReadAllBytes));
+
+                Directory.Delete(folder.Output, true);
+                Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
+                Assert.Equal(42 * 192, new FileInfo(Path.Combine(folder.Output, "film_cut.m2ts")).Length);
+            }
+        }
+
+        [Fact]
+        public void DeviceExportGoesToTheTempFolderWhenNoOutputFolderIsSet()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var kept = Project(folder);
+                var program = new ProgramPreferences();
+                program.OutputFolder = "";
+                program.Save();
+                string output = Path.Combine(Settings.OutputFolder, "film_cut.ts");
+                try
+                {
+                    Assert.Equal("Success: Export Device", Export(new BackgroundTaskList(), Files(ExportType.Device)).Single());
+                    Assert.StartsWith("Warning: no output folder", DiskBurner.Instance.Warning.Single());
+                    Assert.Equal(kept, File.ReadAllBytes(output));
+                }
+                finally { File.Delete(output); }
+            }
+        }
+
+        [Fact]
+        public void ReceiverExportStoresUnderTheNameGivenOrSendsOverTheNetwork()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var kept = Project(folder);
+                string usb = Path.Combine(folder.Projects, "usb");
+                Export(new BackgroundTaskList(Files(ExportType.DeviceTechniport),
+                    new TechnisatM2tsExportSettings(false, false, usb, "20260101_1200_show.MPG", 0, 1, false)));
+                Assert.Equal(kept, File.ReadAllBytes(Path.Combine(usb, "20260101_1200_show.MPG")));
+                Assert.False(Directory.Exists(folder.Output));
+
+                string box = Directory.CreateDirectory(Path.Combine(folder.Projects, "box")).FullName;
+                using (var receiver = new ReceiverStandIn(box))
+                {
+                    MediaFileProtocol.Port = receiver.Port;
+                    Settings.TechnisatReceiverAddress = "127.0.0.1";
+                    try
+                    {
+                        Assert.Equal("Success: Export to the receiver", Export(new BackgroundTaskList(), Files(ExportType.DeviceTechniport),
+                            new TechnisatM2tsExportSettings(false, false, null, null, 0, 1, false)).Last());
+                    }
+                    finally { MediaFileProtocol.Port = 2376; }
+                }
+                Assert.Equal(kept, File.ReadAllBytes(Path.Combine(box, "film_cut.ts")));
+            }
+        }
+
+        [Fact]
+        public void SavedQuickExportRunsItsExportWithItsOptions()
+        {
+            string quickFile = SaveQuickExport.FilePath;
+            using (var folder = new ProjectFolder())
+            {
+                try
+                {
+                    SaveQuickExport.FilePath = Path.Combine(folder.Projects, "quick.xml");
+                    SaveQuickExport.Save(new List<QuickExportSetting> { new QuickExportSetting { NameExport = "Parts", Type = "Ts", SplitSize = 188 * 30 } });
+                    SaveQuickExport.FilePath = Path.Combine(folder.Projects, "quick.xml");
+                    var kept = Project(folder);
+
+                    DiskBurner.Instance.Start(SaveQuickExport.Load().Single());
+                    Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+                    Assert.Equal(kept, Directory.GetFiles(folder.Output).OrderBy(f => f).SelectMany(File.ReadAllBytes));
+                    Assert.Equal(2, Directory.GetFiles(folder.Output).Length);
+                }
+                finally { SaveQuickExport.FilePath = quickFile; }
+            }
+        }
+
+        [Fact]
+        public void MonitorShowsEachStepsProgressAndResultAndAStoppedExportEnds()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Project(folder);
+                var steps = new ExportSettings[] { Files(ExportType.Ts), new BDOnDiskExportSettings(false, false, true, false), Files(ExportType.M2TS) };
+                Export(new BackgroundTaskList(), steps);
+                Assert.Equal(new[] { "Success: Export Ts", "Blu-ray is not available." }, DiskBurner.Instance.Result);
+                Assert.Equal(new[] { 100, 0, 0 }, steps.Select(s => s.ProgressPercent.GetCurrentPercentOfTotalPercentArea(false)));
+                Assert.Equal(new[] { true, true, false }, steps.Select(s => s.Visible));
+                Assert.Equal(new[] { false, false, true }, steps.Select(s => s.Active));
+                Assert.False(DiskBurner.Instance.IsExporting);
+
+                Directory.Delete(folder.Output, true);
+                DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
+                DiskBurner.Instance.Ticket.Pause();
+                DiskBurner.Instance.Stop();
+                Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+                Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
+                Assert.False(DiskBurner.Instance.IsExporting);
+                Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
+            }
+        }
+    }
+}
