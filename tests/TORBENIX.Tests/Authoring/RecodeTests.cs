@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TORBENIX.Authoring;
+using TORBENIX.Function;
+using TORBENIX.Player;
+using TORBENIX.Projects;
+using Xunit;
+
+namespace TORBENIX.Tests.Authoring
+{
+    /// <summary>
+    /// The recode of the export page: its profiles, the size estimate and the crop preview.
+    /// </summary>
+    public class RecodeTests
+    {
+        /// <summary>A project of one recording that ffmpeg makes: 2 s of 64x48 MPEG-2 video with sound.</summary>
+        private static void Project(ProjectFolder folder)
+        {
+            string path = Path.Combine(folder.Recordings, "show.ts");
+            Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 -c:v mpeg2video -c:a mp2 -f mpegts \"" + path + "\"");
+            ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
+            ProjectManager.AddVideoTracks(path);
+        }
+
+        private static int PngWidth(string file)
+        {
+            var b = File.ReadAllBytes(file);
+            return b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
+        }
+
+        [Fact]
+        public void RecodeEncodesWithTheProfileOrMovesTheVideoIntoMp4()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Project(folder);
+                Assert.Equal("Choose a recode profile first.", DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, null, false)).Single());
+
+                DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, SettingsManagerRecode.BuiltIn[0], false));
+                Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder.Output, "show.mp4")), 4, 4));
+
+                Directory.Delete(folder.Output, true);
+                var profile = new RecodeProfileSetting { ProfileName = "Small", CodecType = RecodeProfileSetting.CODEC_TYPE.H264, ResolutionX = 32, ResolutionY = 24, DataRateManValue = 200 };
+                Assert.Equal("Success: Recode Small", DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, profile, false)).Single());
+                string output = Path.Combine(folder.Output, "show.mp4");
+                string frame = Path.Combine(folder.Recordings, "frame.raw");
+                Ffmpeg.Run("-i \"" + output + "\" -frames:v 1 -f rawvideo -pix_fmt gray \"" + frame + "\"");
+                Assert.Equal(32 * 24, new FileInfo(frame).Length);
+                Assert.Equal(new[] { "show.mp4" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void ProfilesAreAddedSavedAndRemovedAndNewOnesGetAFreeName()
+        {
+            string file = SaveRecodeProfile.FilePath;
+            using (var temp = new TempFolder())
+            {
+                try
+                {
+                    SaveRecodeProfile.FilePath = temp.File("profiles.xml");
+                    var titles = SettingsManagerRecode.BuiltIn.Select(p => p.ProfileName).ToList();
+                    string name = AddEditTitleHelper.GenerateAddTitle(titles);
+                    SettingsManagerRecode.AddProfile(name).ResolutionX = 640;
+                    Assert.NotEqual(name, AddEditTitleHelper.GenerateAddTitle(titles));
+
+                    SettingsManagerRecode.SaveRecodeSettingsToFile(null);
+                    SaveRecodeProfile.FilePath = temp.File("profiles.xml");
+                    Assert.Equal(640, SaveRecodeProfile.Load().Single(p => p.ProfileName == name).ResolutionX);
+
+                    SettingsManagerRecode.RecodeSettingsDict[name].SetProfiles(new RecodeProfileSetting { ProfileName = SettingsManagerRecode.Deleted });
+                    SettingsManagerRecode.SaveRecodeSettingsToFile(null);
+                    Assert.False(SettingsManagerRecode.RecodeSettingsDict.ContainsKey(name));
+                    SaveRecodeProfile.FilePath = temp.File("profiles.xml");
+                    Assert.DoesNotContain(SaveRecodeProfile.Load(), p => p.ProfileName == name);
+                    Assert.True(titles.All(SettingsManagerRecode.RecodeSettingsDict.ContainsKey));
+                }
+                finally { SaveRecodeProfile.FilePath = file; }
+            }
+        }
+
+        [Fact]
+        public void SizeEstimateFollowsTheDataRateAndThePreviewIsCroppedAndScaled()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                Project(folder);
+                var profile = new RecodeProfileSetting { DataRateManValue = 1000, CropLeft = 8, CropRight = 8, ResolutionX = 24, ResolutionY = 16 };
+                Assert.InRange(FunctionRecode.EstimatedSize(profile, ProjectManager.Current.VideoTracks), 230000, 260000);
+                Assert.Equal(0, FunctionRecode.EstimatedSize(null, ProjectManager.Current.VideoTracks));
+
+                var frames = HandbrakeGui.GetPreviewFrames(TimeSpan.Zero, profile, ProjectManager.Current, new Handbrake.PreviewSettings(2));
+                Assert.Equal(new[] { 0.0, 1.0 }, frames.Select(f => f.Position.TotalSeconds));
+                Assert.All(frames, f => Assert.Equal(24, PngWidth(f.File)));
+                profile.KeepResolution = true;
+                Assert.Equal(48, PngWidth(HandbrakeGui.GetPreviewFrames(TimeSpan.Zero, profile, ProjectManager.Current, new Handbrake.PreviewSettings(1)).Single().File));
+                frames.ForEach(f => File.Delete(f.File));
+            }
+        }
+    }
+}
