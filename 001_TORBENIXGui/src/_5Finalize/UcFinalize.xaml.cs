@@ -431,6 +431,7 @@ namespace TORBENIX.Gui._5Finalize
 			// The removable drives and the device folders, as they are now.
 			this.CB_TechnisatUsbDrive.ItemsSource = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable).Select(d => d.RootDirectory.FullName).ToList();
 			this.CB_TechnisatDevice.ItemsSource = TORBENIX.TS.TechnisatDeviceManager.Devices();
+			this.CB_TechnisatUsbDrive.SelectedIndex = this.CB_TechnisatDevice.SelectedIndex = 0;
 			SwitchExportFunctionDetailsPanel(ExportType.DeviceTechniport);
 		}
 
