@@ -330,7 +330,7 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType type, Exception ex)
 		{
-			Util.Debug("Export " + type, ex.ToString());
+			Util.Debug("Export " + this.selectedExportType + " (" + type + ")", ex.ToString());
 			MessageBox.Show(ex.Message, "Export", MessageBoxButton.OK, MessageBoxImage.Warning);
 		}
 
