@@ -443,7 +443,7 @@ namespace TORBENIX.Projects {
                 });
 
             // appends result to recordings
-            if (Context.SelectedRecordings.Contains(track))
+            if (Context.SelectedRecordings != null && Context.SelectedRecordings.Contains(track))
             {
                 Context.SelectedRecordings.Remove(track);
                 Context.SelectedRecordings.AddRange(result);
@@ -577,6 +577,7 @@ namespace TORBENIX.Projects {
                 track.ProposedFormat = FormatConfig.Instance.ProposedFormat;
                 track.DvdHeaderAR = mediaInfo.AR_str.Replace(":", "");
             }
+            track.LoadAnalyseFile();
 
             return track;
         }

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TORBENIX.Properties
 {
     /// <summary>
@@ -53,5 +55,15 @@ namespace TORBENIX.Properties
         internal const string InfoIcon = "M8,0 A8,8 0 1 1 7.99,0 Z M7,7 H9 V13 H7 Z M7,3 H9 V5 H7 Z";
         internal const string OkIcon = "M2,8 L6,12 L14,3 L15,4 L6,14 L1,9 Z";
         internal const string WarnIcon = "M8,0 L16,15 H0 Z M7,5 H9 V10 H7 Z M7,11 H9 V13 H7 Z";
+
+        internal const string RecListRecMarkNone = "No recording selected.";
+        internal const string StatusReadingMeta = "Reading the recordings' metadata...";
+        internal const string MergeRecordings = "Merge recordings";
+        internal const string MergeRecordingsDescription = "The selected recordings are joined into one new recording. Merge them?";
+
+        /// <summary>
+        /// The culture of the texts, which the program's threads take too.
+        /// </summary>
+        internal static CultureInfo Culture = CultureInfo.CurrentUICulture;
     }
 }
