@@ -1381,6 +1381,14 @@ namespace TORBENIX.Gui._5Finalize
 
 		private void BTN_TechniportChooseDevice_Click(object sender, RoutedEventArgs e)
 		{
+			// The receiver in the network, whose address an export over the network goes to.
+			TORBENIX.Gui._2Recordings.OpenDialogTechniport dlg = new TORBENIX.Gui._2Recordings.OpenDialogTechniport(TORBENIX.Gui._2Recordings.OpenDialogTechniport.START_MODE.IP_ONLY);
+			dlg.Owner = Session.Instance.MainWindow;
+
+			if (dlg.ShowDialog() == true)
+			{
+				this.LBL_TechniportDeviceIp.Content = TORBENIX.Conversion.Settings.TechnisatReceiverAddress;
+			}
 		}
 		#endregion
 
