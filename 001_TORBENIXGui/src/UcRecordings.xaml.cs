@@ -7,8 +7,7 @@ namespace TORBENIX.Gui
 {
     /// <summary>
     /// The recordings step of the main window: the recordings list, the definitions of the
-    /// selected recording, and the preview (previewBox, the place of the preview player that
-    /// comes with its own step).
+    /// selected recording, and the preview player (previewBox).
     /// </summary>
     public partial class UcRecordings : UserControl
     {
@@ -16,14 +15,16 @@ namespace TORBENIX.Gui
         {
             InitializeComponent();
             Current.Main.Recordings.List = definitionsBox;
+            Current.Main.VideoPreviewer = previewBox;
             recordingsList.ListBox.SelectionChanged += (sender, e) => ShowDefinitions();
         }
 
         /// <summary>
-        /// The definitions of the recording selected; none while none is.
+        /// The recording selected in the preview, and its definitions; none while none is.
         /// </summary>
         private void ShowDefinitions()
         {
+            previewBox.ShowRecording(Context.Recording);
             if (AL.Init.ProjectGettingWorkedOn == null)
                 definitionsBox.ClearDefinitionsList();
             definitionsBox.RefreshDefinitions();

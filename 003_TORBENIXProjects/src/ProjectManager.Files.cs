@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using TORBENIX.Basics;
+using TORBENIX.Player;
 
 namespace TORBENIX.Projects
 {
@@ -69,6 +71,22 @@ namespace TORBENIX.Projects
         {
             string dir = Path.Combine(ProjectDirectory, project.Name);
             return Directory.Exists(dir) ? Directory.GetFiles(dir, ScreenshotPattern) : new string[0];
+        }
+
+        /// <summary>
+        /// Writes the frame of the video file at the seconds into the project's folder, as its
+        /// next screenshot (a PNG, which GetScreenshotFiles counts); ffmpeg takes the frame.
+        /// </summary>
+        public static string SaveScreenshot(Project project, string videoFile, double seconds)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(ProjectDirectory, project.Name)).FullName;
+            int number = GetScreenshotFiles(project).Length;
+            string target;
+            do
+                target = Path.Combine(dir, string.Format("Screenshot{0:000}.png", ++number));
+            while (File.Exists(target));
+            Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -frames:v 1 \"{2}\"", seconds, videoFile, target));
+            return target;
         }
 
         private static VideoTrackList CreateVideoTracks(string[] fileNames)

@@ -25,6 +25,11 @@ namespace TORBENIX.Gui.WPF_Test
             Debug.WriteLine("..." + MainMediaPlayer.DShowNET.DeinterlaceModeInfo());
         }
 
+        public PlayerTest(string file) : this()
+        {
+            MainMediaPlayer.Source = new Uri(System.IO.Path.GetFullPath(file));
+        }
+
 
 
         private void StartPlayer(object sender, RoutedEventArgs e)

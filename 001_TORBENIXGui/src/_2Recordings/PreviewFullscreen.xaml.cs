@@ -10,7 +10,8 @@ using System.Reflection;
 using System.Resources;
 using TORBENIX.Basics;
 using TORBENIX.Localize;
-using TORBENIX.Gui._3Timeline;
+using TORBENIX.Timeline;
+using TORBENIX.GuiBasics;
 
 using System.IO;
 using System.Drawing;
@@ -20,35 +21,48 @@ namespace TORBENIX.Gui._2Recordings
 	/// <summary>
 	/// Interaction logic for PreviewFullscreen.xaml
 	/// </summary>
-	public class PreviewFullscreen : Window
+	public partial class PreviewFullscreen : Window
 	{
 		private Storyboard sb;
 		private DispatcherTimer _timer;
 
-		internal Grid VideoPreviewGrid;
-		internal System.Windows.Controls.Image VideoPreviewImage;
-		internal System.Windows.Controls.Image VideoPreviewImageCuttedSign;
-		internal Grid OSD;
-		internal StackPanel PNL_close;
-		internal StackPanel PNL_screenshot;
-		internal System.Windows.Controls.Image Screenshot;
-		internal StackPanel PNL_time;
-		internal TextBlock osdCurTime;
-		internal TextBlock osdCurTimeCutted;
-		internal StackPanel PNL_navBar;
-		internal Button BackStepBtn;
-		internal System.Windows.Controls.Image BackStepContent;
-		internal Button BTN_Play;
-		internal System.Windows.Controls.Image BTN_PlayContent;
-		internal Button ForwardStepBtn;
-		internal System.Windows.Controls.Image ForwardStepContent;
+		private readonly Preview preview;
+
+		public PreviewFullscreen(Preview preview)
+		{
+			InitializeComponent();
+			this.preview = preview;
+			Owner = Window.GetWindow(preview);
+			sb = (Storyboard)FindResource("FadeOutOsd");
+			// Once the OSD has faded, the mouse hides too.
+			sb.Completed += (sender, e) =>
+			{
+				if (OSD.Opacity == 0)
+					HideMouse();
+			};
+		}
+
+		/// <summary>
+		/// The times of the original and of the cut recording, and the sign of the cut preview.
+		/// </summary>
+		internal void RefreshOsd()
+		{
+			osdCurTime.Text = OsdTime(preview.MediaPlayer.OriginalPosition);
+			osdCurTimeCutted.Text = OsdTime(preview.MediaPlayer.CutPosition);
+			VideoPreviewImageCuttedSign.Visibility = preview.MediaPlayer.InPreviewMode ? Visibility.Visible : Visibility.Collapsed;
+		}
+
+		private static string OsdTime(double? seconds)
+		{
+			return seconds == null ? "--:--:--" : TimeSpan.FromSeconds(seconds.Value).ToString(@"hh\:mm\:ss\.ff");
+		}
 
 		// Handles Events
 
 		private void VideoPlayerFullscreen_MediaEnded(object sender, RoutedEventArgs e)
 		{
-			
-		
+			// The end brings the on-screen controls back, as a mouse move does.
+			Window_MouseMove(sender, null);
 		}
 		/// <summary>
 		/// Every fade-out goes through the storyboard started here, controlled by this window.
@@ -57,7 +71,7 @@ namespace TORBENIX.Gui._2Recordings
 		{
 			// hide OSD after interval
 
-			sb.Begin(this);
+			sb.Begin(this, true);
 		}
 		private void Window_MouseMove(object sender, MouseEventArgs e)
 		{
@@ -78,7 +92,8 @@ namespace TORBENIX.Gui._2Recordings
 		}
 		private void Window_KeyDown(object sender, KeyEventArgs e)
 		{
-			
+			if (e.Key == Key.Escape)
+				Close();
 		}
 		private void Minimize_Click(object sender, RoutedEventArgs e)
 		{
@@ -87,7 +102,8 @@ namespace TORBENIX.Gui._2Recordings
 		}
 		private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-
+			Mouse.OverrideCursor = null;
+			preview.LeaveFullscreen();
 		}
 		private void HideMouse()
 		{
@@ -115,6 +131,33 @@ namespace TORBENIX.Gui._2Recordings
 		}
 		private void BTN_Play_Click(object sender, RoutedEventArgs e)
 		{
+			preview.MediaPlayer.PlayPause();
+			preview.RefreshControls();
+		}
+		private void BackStepBtn_Click(object sender, RoutedEventArgs e)
+		{
+			preview.MediaPlayer.Step(-1);
+			preview.RefreshControls();
+		}
+		private void ForwardStepBtn_Click(object sender, RoutedEventArgs e)
+		{
+			preview.MediaPlayer.Step(1);
+			preview.RefreshControls();
+		}
+		/// <summary>
+		/// The frame at the position goes into the open project's folder, where the project list
+		/// counts it.
+		/// </summary>
+		private void Screenshot_Click(object sender, RoutedEventArgs e)
+		{
+			try
+			{
+				preview.MediaPlayer.SaveScreenshot();
+			}
+			catch (ApplicationException ex)
+			{
+				Dialog.ShowDialog("Screenshot", ex.Message, Dialog.Icon.WARNING, Dialog.ButtonType.OK);
+			}
 		}
 	}
 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using TORBENIX.Functions;
+using TORBENIX.Function;
 using TORBENIX.Gui;
 using TORBENIX.Projects;
 using TORBENIX.Basics;

@@ -4,8 +4,8 @@ using TORBENIX.Basics;
 using TORBENIX.Projects;
 using TORBENIX.Conversion;
 using System.Windows.Threading;
-using TORBENIX.Functions;
-using TORBENIX.Gui._3Timeline;
+using TORBENIX.Function;
+using TORBENIX.Timeline;
 using TORBENIX.Localize;
 using TORBENIX.Gui;
 

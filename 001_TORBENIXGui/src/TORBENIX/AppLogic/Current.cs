@@ -61,7 +61,7 @@ namespace TORBENIX.AppLogic
         public class MainParts
         {
             public readonly RecordingsParts Recordings = new RecordingsParts();
-            public readonly VideoPreviewer VideoPreviewer = new VideoPreviewer();
+            public Preview VideoPreviewer;
             public readonly CategoriesParts CategoriesManagement = new CategoriesParts();
 
             /// <summary>
@@ -69,12 +69,12 @@ namespace TORBENIX.AppLogic
             /// </summary>
             public void SwitchToVideoPreview(AreaWorkingOn area)
             {
-                VideoPreviewer.Source = AL.Init.ProjectGettingWorkedOn.CreateCutPreview();
+                VideoPreviewer.ShowCutPreview();
             }
 
             public void PauseVideo()
             {
-                VideoPreviewer.IsPlaying = false;
+                VideoPreviewer.MediaPlayer.Pause();
             }
 
             public void Tb_AfterOperationCommandRefresh() { }
@@ -130,27 +130,6 @@ namespace TORBENIX.AppLogic
             public OperationState OperationState;
 
             public void RequestRefreshBorderInfos() { }
-        }
-    }
-
-    /// <summary>
-    /// Stands in for the preview player (the Preview of the recordings step, which comes with its
-    /// own step): the marks, the position (seconds) and the file it is given.
-    /// </summary>
-    public class VideoPreviewer
-    {
-        public double MarkIn;
-        public double MarkOut;
-        public VideoContent MarkPreviewMark;
-        public bool IsPlaying;
-        public string Source;
-        public readonly Slider Slider = new Slider();
-        public readonly VideoPreviewer MediaPlayer;
-        public double Position;
-
-        public VideoPreviewer()
-        {
-            MediaPlayer = this;
         }
     }
 

@@ -1,16 +1,15 @@
+using TORBENIX.AppLogic;
+
 namespace TORBENIX.GuiBasics
 {
     /// <summary>
-    /// Hands a file on to the preview player of the recordings step, which is not in the build
-    /// yet: until it is, the file to play is kept.
+    /// Hands a file on to the preview player of the recordings step.
     /// </summary>
     public static class VideoPlayer
     {
-        public static string Source { get; private set; }
-
         public static void Play(string file)
         {
-            Source = file;
+            Current.Main.VideoPreviewer.MediaPlayer.Play(file);
         }
     }
 }
