@@ -1,0 +1,88 @@
+using System.IO;
+using System.Linq;
+using TORBENIX.AppLogic;
+using TORBENIX.Gui._2Recordings;
+using TORBENIX.Player;
+using TORBENIX.Projects;
+using WPFMediaKit.DirectShow.MediaPlayers;
+using Xunit;
+
+namespace TORBENIX.Tests.Gui
+{
+    /// <summary>
+    /// The preview of the recordings step, through what it hands to its player.
+    /// </summary>
+    public class PreviewTests
+    {
+        /// <summary>A recording of four seconds, 25 frames a second, added to the project and selected.</summary>
+        private static VideoTrack Film(ProjectFolder folder)
+        {
+            string path = Path.Combine(folder.Recordings, "film.ts");
+            Ffmpeg.Run("-f lavfi -i testsrc=duration=4:size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"");
+            return ProjectManager.AddVideoTracks(path).Single();
+        }
+
+        [Fact]
+        public void ThePreviewPlaysTheSelectedRecordingAtItsPositionAndThePreviewOfItsCuts()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = Film(folder);
+                var player = new MediaUriPlayer();
+                var preview = new PreviewPlayer(player);
+
+                preview.Load(track);
+                Assert.Equal(track.VideoFilename, player.Source.LocalPath);
+                Assert.InRange(preview.Duration, 3.9, 4.1);
+                preview.Position = 2;
+                preview.Step(1);
+                Assert.Equal(2.04, player.Position.TotalSeconds, 3);
+                Assert.Equal(2.04, AL.Init.ProjectGettingWorkedOn.PlaybackPosition.Value, 3);
+
+                // the second second is cut out: the cut recording is one second shorter before the position
+                long length = new FileInfo(track.VideoFilename).Length;
+                track.CutAreas.Add(new CutArea { Begin = length / 8, CuttedStart = length / 4, CuttedEnd = length / 2, End = length * 5 / 8 });
+                Assert.Equal(1.04, preview.CutPosition, 2);
+
+                preview.PlayPause();
+                preview.Load(track);
+                Assert.True(player.IsPlaying);
+
+                Assert.True(preview.LoadCutPreview());
+                Assert.True(player.IsPlaying);
+                Assert.True(File.Exists(preview.File));
+                Assert.NotEqual(track.VideoFilename, preview.File);
+                preview.Pause();
+                Assert.Null(AL.Init.ProjectGettingWorkedOn.PlaybackPosition);
+                Assert.Equal(preview.Position, preview.CutPosition);
+
+                preview.Load(track);
+                Assert.Equal(track.VideoFilename, preview.File);
+                Assert.False(player.IsPlaying);
+                Assert.Equal(0, AL.Init.ProjectGettingWorkedOn.PlaybackPosition);
+            }
+        }
+
+        [Fact]
+        public void AScreenshotOfThePositionGoesIntoTheProjectAndIsCounted()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var preview = new PreviewPlayer(new MediaUriPlayer());
+                preview.Load(Film(folder));
+
+                preview.Position = 1;
+                string first = preview.SaveScreenshot();
+                preview.Position = 3;
+                string second = preview.SaveScreenshot();
+
+                Assert.Equal(new[] { first, second }, ProjectManager.Current.ScreenshotFiles.OrderBy(f => f));
+                Assert.Equal("2", ProjectManager.Current.GuiAmountScreenshots);
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(first).Take(4));
+                Assert.NotEqual(File.ReadAllBytes(first), File.ReadAllBytes(second));
+            }
+        }
+    }
+}
