@@ -42,6 +42,38 @@ namespace TORBENIX.Projects
         public List<FileSegmentMetadata> FileSegmentMetadataList { get; set; } = new List<FileSegmentMetadata>();
         public DvdHeader DvdHeader { get; set; } = new DvdHeader();
         public FileHeader FileHeader { get; set; } = new FileHeader();
+
+        /// <summary>
+        /// What the metadata step gives the recording, or what an online source gave it.
+        /// </summary>
+        public MetadataInfo Info { get; set; } = new MetadataInfo();
+
+        public static RecordingMetadata EmptyMetadata()
+        {
+            return new RecordingMetadata();
+        }
+    }
+
+    /// <summary>
+    /// A recording's title, description, age rating (FSK), episode and season, publish date,
+    /// comment, rating (0 to 5 stars), genres, actors and directors. genre is the list the
+    /// metadata step keeps; genres the one an online source gave.
+    /// </summary>
+    [Serializable]
+    public class MetadataInfo
+    {
+        public string title;
+        public string description;
+        public int fSK;
+        public string episode;
+        public string season;
+        public DateTime? published;
+        public string comment;
+        public int rating;
+        public List<string> genre = new List<string>();
+        public List<string> genres = new List<string>();
+        public List<string> actors = new List<string>();
+        public List<string> directors = new List<string>();
     }
 
     /// <summary>

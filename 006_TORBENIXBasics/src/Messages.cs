@@ -30,6 +30,14 @@ namespace TORBENIX.Basics
             Write("DEBUG", message);
         }
 
+        /// <summary>
+        /// A debug line of the program's steps; debugOnly tells that it is meant for debugging alone.
+        /// </summary>
+        public static void dbgLog(string message, bool debugOnly)
+        {
+            Instance.Debug(message);
+        }
+
         public void Info(string message)
         {
             Write("INFO", message);

@@ -126,5 +126,24 @@ namespace TORBENIX.Basics
             get { return Section.UpnpDevices; }
             set { Section.UpnpDevices = value; }
         }
+
+        /// <summary>
+        /// The address of the online movie database that the metadata step asks (see
+        /// TheMovieDb); empty means that it asks none.
+        /// </summary>
+        public string MetadataService
+        {
+            get { return Section.MetadataService; }
+            set { Section.MetadataService = value; }
+        }
+
+        /// <summary>
+        /// The width of the recordings column of the metadata step; 0 leaves it to the list.
+        /// </summary>
+        public double RecordingColumnWidth
+        {
+            get { return Section.RecordingColumnWidth; }
+            set { Section.RecordingColumnWidth = value; }
+        }
     }
 }

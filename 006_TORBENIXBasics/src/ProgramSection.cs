@@ -33,5 +33,9 @@ namespace TORBENIX.Basics
         public bool AnalyseOnErrorDoDemux { get { return (bool)this["AnalyseOnErrorDoDemux"]; } set { this["AnalyseOnErrorDoDemux"] = value; } }
         [ConfigurationProperty("UpnpDevices", DefaultValue="")]
         public string UpnpDevices { get { return (string)this["UpnpDevices"]; } set { this["UpnpDevices"] = value; } }
+        [ConfigurationProperty("MetadataService", DefaultValue="")]
+        public string MetadataService { get { return (string)this["MetadataService"]; } set { this["MetadataService"] = value; } }
+        [ConfigurationProperty("RecordingColumnWidth", DefaultValue=0.0)]
+        public double RecordingColumnWidth { get { return (double)this["RecordingColumnWidth"]; } set { this["RecordingColumnWidth"] = value; } }
     }
 }

@@ -1,5 +1,5 @@
 // Base of the stand-ins for the vendor's web services: an HTTP server on 127.0.0.1 that answers
-// every request with the text that Respond gives.
+// every request with the text that Respond gives; RequestLine holds the request it answers.
 using System;
 using System.IO;
 using System.Net;
@@ -24,6 +24,8 @@ namespace VendorServices
             get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
         }
 
+        protected string RequestLine { get; private set; }
+
         protected abstract string Respond();
 
         private void Serve()
@@ -36,6 +38,7 @@ namespace VendorServices
                     using (NetworkStream stream = client.GetStream())
                     {
                         StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                        RequestLine = reader.ReadLine();
                         while (!string.IsNullOrEmpty(reader.ReadLine())) { }
                         byte[] body = Encoding.UTF8.GetBytes(Respond());
                         byte[] head = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
