@@ -28,6 +28,20 @@ namespace TORBENIX.Gui
         public static _4Menus.Environment Environment { get; } = new _4Menus.Environment();
 
         /// <summary>
+        /// The texts of the program's language by table and number (the table 'c' of the steps).
+        /// </summary>
+        public static class language
+        {
+            public static class Strings
+            {
+                public static string get(char table, int number)
+                {
+                    return lg.DicGetString(table.ToString() + number);
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets the proxy of the program's web requests and shows the splash screen; the main
         /// window of StartupUri closes it once it is loaded.
         /// </summary>

@@ -1,4 +1,7 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace TORBENIX.Gui.GuiTemplates
 {
@@ -12,5 +15,23 @@ namespace TORBENIX.Gui.GuiTemplates
         public bool filterActive { get; set; }
         public bool itemExpanded { get; set; }
         public ObservableCollection<FilterData> ownerCollection { get; set; }
+    }
+
+    /// <summary>
+    /// The entries of a tag list box; as a list of texts, what a recording's metadata keeps of it.
+    /// </summary>
+    public class ListBoxData : IEnumerable<string>
+    {
+        public ObservableCollection<FilterData> listItems { get; } = new ObservableCollection<FilterData>();
+
+        public IEnumerator<string> GetEnumerator()
+        {
+            return listItems.Select(f => f.text).GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
     }
 }

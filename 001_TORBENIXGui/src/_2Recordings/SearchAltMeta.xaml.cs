@@ -48,5 +48,20 @@ namespace TORBENIX.Gui._2Recordings
         public string ResultName { get; set; }
 
         #endregion
+
+        /// <summary>
+        /// Takes the name, and for a series its season and episode (0 where no number is given).
+        /// </summary>
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            ResultName = Name.Text;
+            if (RB_series.IsChecked == true)
+            {
+                int number;
+                ResultSeason = int.TryParse(Season.Text, out number) ? number : 0;
+                ResultEpisode = int.TryParse(Episode.Text, out number) ? number : 0;
+            }
+            DialogResult = true;
+        }
     }
 }

@@ -42,6 +42,27 @@ namespace TORBENIX.Gui._2Recordings
         /// </summary>
         public bool DetailedView { get; set; }
 
+        /// <summary>
+        /// The model of the recordings selected in this list, which its host gives it.
+        /// </summary>
+        public TagData selectedModelList { get; set; }
+
+        public int getCount()
+        {
+            return ListBox.Items.Count;
+        }
+
+        /// <summary>
+        /// Selects the selected recording (Context.Recording) in this list anew, so that the list
+        /// and its host show it again.
+        /// </summary>
+        public void selectForced()
+        {
+            VideoTrack recording = Context.Recording;
+            ListBox.SelectedItem = null;
+            ListBox.SelectedItem = recording;
+        }
+
         private RecordingsList RecListUc
         {
             get { return this; }
@@ -65,5 +86,12 @@ namespace TORBENIX.Gui._2Recordings
                 track.AnalyseInformation.ErrorScanProgress = 0;
             scanList.Add(track);
         }
+    }
+
+    /// <summary>
+    /// The recordings selected in a recordings list.
+    /// </summary>
+    public class TagData : VideoTrackList
+    {
     }
 }

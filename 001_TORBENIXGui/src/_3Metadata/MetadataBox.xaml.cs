@@ -11,7 +11,8 @@ using TORBENIX.GuiBasics;
 using TORBENIX.Gui._2Recordings;
 using TORBENIX.Projects;
 using TORBENIX.Services;
-using TS;
+using TORBENIX.TS;
+using TORBENIX.Gui.GuiTemplates;
 
 namespace TORBENIX.Gui._3Metadata
 {
@@ -30,10 +31,30 @@ namespace TORBENIX.Gui._3Metadata
 		    public RecordingMetadata _recordingMetadata;
         }
 		
+        /// <summary>
+        /// The recording the box shows (Context.Recording when it was loaded); none before.
+        /// </summary>
+        private VideoTrack mRecording;
+        private List<MetaAlternative> metaAlternatives;
+
         public ListBoxData genreListBoxData = new ListBoxData();
         public ListBoxData actorsListBoxData = new ListBoxData();
         public ListBoxData directorsListBoxData = new ListBoxData();
         public string recName;
+		public VideoTrack Recording
+		{
+			get { return mRecording; }
+		}
+
+		/// <summary>
+		/// The metadata of the recording shown; a set of its own while none is, so that the
+		/// constructor's placeholders are written into no recording.
+		/// </summary>
+		private MetadataInfo Info
+		{
+			get { return mRecording != null ? mRecording.RecordingMetadata.Info : new MetadataInfo(); }
+		}
+
 		public MetadataBox()																				// Initialisieren des MetadatenTextfeldes
 		{
 			InitializeComponent();
@@ -153,7 +174,7 @@ namespace TORBENIX.Gui._3Metadata
 		private void addGenreBtn_Click(object sender, RoutedEventArgs e)
 		{
 			if (newGenre.Text.Length == 0) return;
-			var fd = new FilterData {filterActive = false, text = newGenre.Text};
+			var fd = new FilterData {filterActive = false, text = newGenre.Text, ownerCollection = genreListBoxData.listItems };
 			genreListBoxData.listItems.Add(fd);
 			newGenre.Text = "";
 		}
@@ -161,7 +182,7 @@ namespace TORBENIX.Gui._3Metadata
 		private void addActorBtn_Click(object sender, RoutedEventArgs e)
 		{
 			if (newActor.Text.Length == 0) return;
-			var fd = new FilterData { filterActive = false, text = newActor.Text };
+			var fd = new FilterData { filterActive = false, text = newActor.Text, ownerCollection = actorsListBoxData.listItems };
 			actorsListBoxData.listItems.Add(fd);
 			newActor.Text = "";
 		}
@@ -169,7 +190,7 @@ namespace TORBENIX.Gui._3Metadata
 		private void addDirectorBtn_Click(object sender, RoutedEventArgs e)
 		{
 			if (newDirector.Text.Length == 0) return;
-			var fd = new FilterData { filterActive = false, text = newDirector.Text };
+			var fd = new FilterData { filterActive = false, text = newDirector.Text, ownerCollection = directorsListBoxData.listItems };
 			directorsListBoxData.listItems.Add(fd);
 			newDirector.Text = "";
 		}
@@ -212,15 +233,19 @@ namespace TORBENIX.Gui._3Metadata
 		}
 
 		/// <summary>
-		/// Becoming visible reloads all fields from mRecording. Hiding only logs. Tag holds the
-		/// export name as of the last save, so a difference from Text is logged as unsaved changes.
+		/// Becoming visible reloads all fields from the selected recording. Hiding saves them into
+		/// the recording. Tag holds the export name as of the last save, so a difference from Text
+		/// is logged as unsaved changes.
 		/// </summary>
 		private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
 			if ((sender as UserControl).IsVisible == true)
 				LoadMetaFromCurRecoding();
 			else
+			{
 				Logger.dbgLog((bool)e.NewValue == false && (string)TB_ExportName.Tag != TB_ExportName.Text ? "# Metadata-Tab verlassen und es gab ungespeicherte Änderungen: speichern ###" : "# Metadata-Tab verlassen ###", true);
+				SaveMetaToRecording();
+			}
 		}
 
 		private void Button_Click(object sender, RoutedEventArgs e)
@@ -255,6 +280,14 @@ namespace TORBENIX.Gui._3Metadata
 
 		private void BTN_OpenSourceFolder_PreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
+		}
+
+		/// <summary>
+		/// Shows the picture of the recording's position that the preview took last.
+		/// </summary>
+		public void displayImg()
+		{
+			IMG_PreviewImage.Source = Context.CurrentPositionSnapshot;
 		}
 
 		/// <summary>
@@ -307,13 +340,13 @@ namespace TORBENIX.Gui._3Metadata
 						TB_fsk.Select(1, 0);
 					}
 				}
-				mRecording.FSK = Convert.ToInt32(TB_fsk.Text);
+				Info.fSK = Convert.ToInt32(TB_fsk.Text);
 			}
 		}
 
 		/// <summary>
-		/// A non-digit clears the box. The outer call then stores the now-empty text as
-		/// episodeWord.
+		/// A non-digit clears the box. The outer call then stores the now-empty text as the
+		/// episode.
 		/// </summary>
 		private void TB_episode_TextChanged(object sender, TextChangedEventArgs e)
 		{
@@ -324,7 +357,7 @@ namespace TORBENIX.Gui._3Metadata
 				{
 					if (ch < '0' || ch > '9') TB_episode.Text = "";
 				}
-				mRecording.episodeWord = TB_episode.Text;
+				Info.episode = TB_episode.Text;
 			}
 		}
 
@@ -341,7 +374,7 @@ namespace TORBENIX.Gui._3Metadata
 				{
 					if (ch < '0' || ch > '9') TB_season.Text = "";
 				}
-				mRecording.seasonWord = TB_season.Text;
+				Info.season = TB_season.Text;
 			}
 		}
 
@@ -350,7 +383,7 @@ namespace TORBENIX.Gui._3Metadata
 			// The cursor hint is ">" when the combo's editable text equals string c/120, otherwise
 			// "<<". The PART_EditableTextBox part exists because the ComboBox is editable.
 			if (SrcFileList.SelectedItem != null)
-				IMGmanager.catchMouseCursor(SrcFileList, ((System.Windows.Controls.Primitives.TextBoxBase)SrcFileList.Template.FindName("PART_EditableTextBox", SrcFileList)).Text == App.language.Strings.get('c', 120) ? ">" : "<<");
+				IMGmanager.catchMouseCursor(SrcFileList, ((TextBox)SrcFileList.Template.FindName("PART_EditableTextBox", SrcFileList)).Text == App.language.Strings.get('c', 120) ? ">" : "<<");
 		}
 
 		private void SrcFileList_MouseLeave(object sender, MouseEventArgs e)
@@ -359,39 +392,50 @@ namespace TORBENIX.Gui._3Metadata
 		}
 
 		/// <summary>
-		/// Convert.ToInt32 throws FormatException if the fsk, episode or season box is empty. Tag
-		/// is set last, so it marks the export name as saved only after the update calls return.
+		/// The FSK is the number its box kept last. Nothing is saved while no recording is shown.
+		/// Tag is set last, so it marks the export name as saved only after the update calls
+		/// return.
 		/// </summary>
 		public void SaveMetaToRecording()
 		{
+			if (mRecording == null) return;
 			mRecording.updateRecordingMetaData(TB_epgTitle.Text, TB_Desc123.Text,
-			Convert.ToInt32(TB_fsk.Text), Convert.ToInt32(TB_episode.Text), Convert.ToInt32(TB_season.Text),
-			DP_PublishedDate.DisplayDate, TB_Comment.Text, highestCheckedRank(), genreListBoxData, actorsListBoxData, directorsListBoxData);
+			Info.fSK, TB_episode.Text, TB_season.Text,
+			DP_PublishedDate.SelectedDate, TB_Comment.Text, highestCheckedRank(), genreListBoxData, actorsListBoxData, directorsListBoxData);
 			st.save_recordingColumnWidths();
 			RecordingServiceProvider.recManager.recordingsMetadataUpdated();
 			TB_ExportName.Tag = TB_ExportName.Text;
 		}
 
         /// <summary>
-        /// Missing metadata is replaced with an empty set, so info is never null below.
+        /// Another recording than the one shown starts at the first metadata set again; while
+        /// none is selected, the fields stay as they are. Missing metadata is replaced with an
+        /// empty set, so info is never null below.
         /// </summary>
         public void LoadMetaFromCurRecoding()
         {
-            if (mRecording.Metadata == null)
+            if (mRecording != Context.Recording)
             {
-                mRecording.Metadata = RecordingMetadata.EmptyMetadata();
+                mRecording = Context.Recording;
+                metaAlternatives = null;
+                ExtDataIndex.Text = "1";
+            }
+            if (mRecording == null) return;
+            if (mRecording.RecordingMetadata == null)
+            {
+                mRecording.RecordingMetadata = RecordingMetadata.EmptyMetadata();
             }
 
-            var info = mRecording.Metadata.Info;
+            var info = mRecording.RecordingMetadata.Info;
             actorsListBoxData.listItems.Clear();
             foreach (var actor in info.actors)
             {
-                actorsListBoxData.listItems.Add(new FilterData() { itemExpanded = true, text = actor });
+                actorsListBoxData.listItems.Add(new FilterData() { itemExpanded = true, text = actor, ownerCollection = actorsListBoxData.listItems });
             }
             directorsListBoxData.listItems.Clear();
             foreach (var director in info.directors)
             {
-                directorsListBoxData.listItems.Add(new FilterData() {itemExpanded = true, text = director});
+                directorsListBoxData.listItems.Add(new FilterData() {itemExpanded = true, text = director, ownerCollection = directorsListBoxData.listItems});
             }
             genreListBoxData.listItems.Clear();
 
@@ -401,11 +445,12 @@ namespace TORBENIX.Gui._3Metadata
 
                     foreach (var genre in gl)
             {
-                genreListBoxData.listItems.Add(new FilterData() { itemExpanded = true, text = genre });
+                genreListBoxData.listItems.Add(new FilterData() { itemExpanded = true, text = genre, ownerCollection = genreListBoxData.listItems });
             }
 
 
-            TB_Desc123.Text = mRecording.description;
+            TB_epgTitle.Text = info.title;
+            TB_Desc123.Text = info.description;
             TB_fsk.Text = info.fSK.ToString();
             TB_episode.Text = info.episode ?? string.Empty;
             TB_season.Text = info.season ?? string.Empty;
@@ -428,14 +473,17 @@ namespace TORBENIX.Gui._3Metadata
             actorsLB.ItemsSource = actorsListBoxData.listItems;
             directorsLB.ItemsSource = directorsListBoxData.listItems;
             genreLB.ItemsSource = genreListBoxData.listItems;
+            SrcFileList.ItemsSource = mRecording.sources;
+            SrcFileList.Items.Refresh();
         }
 
 		/// <summary>
 		/// Reset: reinitialises the recording and reloads the fields. Clearing both Text and Tag
-		/// leaves no unsaved export name.
+		/// leaves no unsaved export name. Without a recording shown there is none to reset.
 		/// </summary>
 		private void InitMetaData()
 		{
+			if (mRecording == null) return;
 			mRecording.Initialize();
 			LoadMetaFromCurRecoding();
 			TB_ExportName.Text = "";
@@ -462,50 +510,83 @@ namespace TORBENIX.Gui._3Metadata
 
 		private void TB_Desc123_TextChanged(object sender, TextChangedEventArgs e)
 		{
+			Info.description = TB_Desc123.Text;
 		}
 
 		private void DP_PublishedDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
 		{
-			mRecording.publisheDate = DP_PublishedDate.DisplayDate;
+			Info.published = DP_PublishedDate.SelectedDate;
 		}
 
 		private void TB_Comment_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			mRecording.comment = TB_Comment.Text;
+			Info.comment = TB_Comment.Text;
 		}
 
 		private void ExtDataPrev_Click(object sender, RoutedEventArgs e)
 		{
+			ApplyMetaAlternative(GetIndexOfMetaInGui() - 1);
 		}
 
 		private void ExtDataNext_Click(object sender, RoutedEventArgs e)
 		{
+			ApplyMetaAlternative(GetIndexOfMetaInGui() + 1);
 		}
 
+		/// <summary>
+		/// Asks the online movie database for the movie or series that the search names; its
+		/// candidates follow the recording's own metadata set, which is shown.
+		/// </summary>
 		private void ExtDataSearch_Click(object sender, RoutedEventArgs e)
 		{
+			var search = new SearchAltMeta { Owner = Window.GetWindow(this) };
+			if (mRecording == null || search.ShowDialog() != true) return;
+			mRecording.tmdbLoadMetaData(search.RB_series.IsChecked == true ? "serie" : "film", search.ResultName, search.ResultSeason, search.ResultEpisode);
+			ApplyMetaAlternative(0);
+			metaAlternatives = GetMetaAlternativeList();
 			ExtDataIndex.Text = "1";
 		}
 
+		/// <summary>
+		/// The box and the recording take the metadata set of that index; an index of no set is
+		/// left out.
+		/// </summary>
+		private void ApplyMetaAlternative(int index)
+		{
+			if (mRecording == null) return;
+			if (metaAlternatives == null) metaAlternatives = GetMetaAlternativeList();
+			if (index < 0 || index >= metaAlternatives.Count) return;
+			var alternative = metaAlternatives[index];
+			mRecording.RecordingMetadata.Info = alternative._recordingMetadata.Info;
+			LoadMetaFromCurRecoding();
+			TB_ExportName.Text = alternative._exportName;
+			ExtDataIndex.Text = (index + 1).ToString();
+		}
+
 		// handles the List<> of metadata
+		/// <summary>
+		/// The recording's own metadata set.
+		/// </summary>
 		private MetaAlternative GetDefaultMeta()
 		{
-			return new MetaAlternative();
+			return new MetaAlternative { _recordingMetadata = new RecordingMetadata { Info = mRecording.RecordingMetadata.Info } };
 		}
         
 		private int GetIndexOfMetaInGui()
 		{
-		    return 0;
+			int index;
+		    return int.TryParse(ExtDataIndex.Text, out index) ? index - 1 : 0;
 		}
 
         /// <summary>
-        /// Always returns exactly one entry, holding empty metadata.
+        /// The recording's own metadata set first, then the candidates of its last lookup.
         /// </summary>
         private List<MetaAlternative> GetMetaAlternativeList()
         {
-            var listOfMetadataSets = new List<MetaAlternative>();
-            var metaAlt = new MetaAlternative { _recordingMetadata = RecordingMetadata.EmptyMetadata() };
-		    listOfMetadataSets.Add(metaAlt);
+            var listOfMetadataSets = new List<MetaAlternative> { GetDefaultMeta() };
+            foreach (var meta in mRecording.AlternativeMetadata)
+                listOfMetadataSets.Add(new MetaAlternative { _dataType = MetaAlternative.MetaDataSource.TheMovieDb, _name = meta.Info.title,
+                    _exportName = "the_movie_db: " + meta.Info.title, _recordingMetadata = meta });
 		    return listOfMetadataSets;
         }
 	}

@@ -16,10 +16,36 @@ namespace TORBENIX.Gui._3Metadata
 		private System.Windows.Threading.DispatcherTimer timer;
 		public bool doNotSave;
 		
+		/// <summary>
+		/// The recordings list of the project beside the box of the recording selected in it: a
+		/// change of the selection keeps the box's fields with the recording shown before and
+		/// shows the one selected. The recordings column takes the width it was saved with.
+		/// </summary>
 		public UcMetadata()
 		{
 			InitializeComponent();
 			recordingsList.selectedModelList = new TagData();
+			recordingsList.ListBox.SelectionChanged += (sender, e) =>
+			{
+				metadataBox.SaveMetaToRecording();
+				metadataBox.LoadMetaFromCurRecoding();
+				DoUpdateRecListByTimer();
+			};
+			double width = new ProgramPreferences().RecordingColumnWidth;
+			if (width > 0) Column1.Width = new GridLength(width);
+		}
+
+		/// <summary>
+		/// The recording the box shows, and the box.
+		/// </summary>
+		private VideoTrack mRecording
+		{
+			get { return metadataBox.Recording; }
+		}
+
+		private MetadataBox selRecording
+		{
+			get { return metadataBox; }
 		}
 
 		/// <summary>
@@ -45,7 +71,7 @@ namespace TORBENIX.Gui._3Metadata
 		{
 			if (recordingsList.getCount() == 0) return;
 			if (timer != null) timer.Stop();
-			if (mRecording.timestampChanged == false) return;
+			if (mRecording == null || mRecording.timestampChanged == false) return;
 			timer = new System.Windows.Threading.DispatcherTimer();
 			timer.Tick += new EventHandler(UpdateRecListByTimer);
 			timer.Interval = new TimeSpan(0, 0, 45);
@@ -68,7 +94,7 @@ namespace TORBENIX.Gui._3Metadata
 
 			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") state = true;
 
-			if (state == false)
+			if (state == false || selRecording.Recording == null)
 				return;
 
 			DataObject mDataObject = (DataObject)e.Data;
@@ -98,8 +124,13 @@ namespace TORBENIX.Gui._3Metadata
 			GC.Collect();
 		}
 
+		/// <summary>
+		/// Shown, the list holds the project's recordings.
+		/// </summary>
 		private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
+			if (IsVisible && Context.Project != null)
+				recordingsList.RefreshRecList();
 		}
 	}
 }

@@ -35,6 +35,10 @@ namespace TORBENIX.AppLogic._0Basics._4Various
             { "supportLoadStr_5", "Sending the sample..." },
             { "supportLoadStr_6", "Sending the project..." },
             { "supportLoadStr_7", "Almost done..." },
+            { "c72", "Metadata" },
+            { "c74", "Source files" },
+            { "c78", "Add" },
+            { "c120", "No source file" },
         };
 
         public static string DicGetString(string key)
