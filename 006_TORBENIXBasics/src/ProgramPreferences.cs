@@ -126,5 +126,14 @@ namespace TORBENIX.Basics
             get { return Section.UpnpDevices; }
             set { Section.UpnpDevices = value; }
         }
+
+        /// <summary>
+        /// The disc writers that the export lists, each a folder, separated by ';'.
+        /// </summary>
+        public string DiscWriters
+        {
+            get { return Section.DiscWriters; }
+            set { Section.DiscWriters = value; }
+        }
     }
 }

@@ -33,5 +33,7 @@ namespace TORBENIX.Basics
         public bool AnalyseOnErrorDoDemux { get { return (bool)this["AnalyseOnErrorDoDemux"]; } set { this["AnalyseOnErrorDoDemux"] = value; } }
         [ConfigurationProperty("UpnpDevices", DefaultValue="")]
         public string UpnpDevices { get { return (string)this["UpnpDevices"]; } set { this["UpnpDevices"] = value; } }
+        [ConfigurationProperty("DiscWriters", DefaultValue="")]
+        public string DiscWriters { get { return (string)this["DiscWriters"]; } set { this["DiscWriters"] = value; } }
     }
 }

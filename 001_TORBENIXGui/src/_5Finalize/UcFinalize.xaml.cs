@@ -22,6 +22,7 @@ using Res = TORBENIX.Properties.Resources;
 using Strings = TORBENIX.Properties.Resources;
 using TimeoutException = System.TimeoutException;
 using TORBENIX.Authoring;
+using StandIns.DiscWriter;
 using TORBENIX.Gui._0BaseGuis._1TSDialogs;
 
 
@@ -97,7 +98,7 @@ namespace TORBENIX.Gui._5Finalize
 		private static readonly string[] compressSizeNames = { "DVD 4.7 GB", "DVD 8.5 GB", "2 GB", "CD 700 MB", "-" };
 
 		/// <summary>
-		/// Fills the lists of sizes and of recode profiles.
+		/// Fills the lists of sizes, of recode profiles and of disc writers.
 		/// </summary>
 		private void InitExportChoices()
 		{
@@ -106,6 +107,8 @@ namespace TORBENIX.Gui._5Finalize
 			this.CB_sddisk_sizeCompress.ItemsSource = compressSizeNames.Take(4).ToList();
 			this.CB_sddisk_sizeCompress.SelectedIndex = 0;
 			this.CB_sddisk_sizeRecode.ItemsSource = Session.Instance.Settings.RecodeSettingsDict.Keys.ToList();
+			this.CB_rewrite_writer.ItemsSource = DiskUtil.Writers;
+			this.CB_rewrite_writer.SelectedIndex = 0;
 		}
 
 		private long GetSplitSize(ComboBox splitting)
@@ -314,9 +317,12 @@ namespace TORBENIX.Gui._5Finalize
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStart;
 
 				// The start buttons that a start disabled are enabled again once it ended.
-				foreach (Button button in new[] { ExportFunctionStartBtn_Device, ExportFunctionStartBtn_DeviceTechniport, ExportFunctionStartBtn_Recode,
-				                                  ExportFunctionStartBtn_M2TS, ExportFunctionStartBtn_TS, ExportFunctionStartBtn_MPEGElement, ExportFunctionStartBtn_MPEGPS })
-					button.IsEnabled = true;
+				foreach (Control control in new Control[] { ExportFunctionStartBtn_Device, ExportFunctionStartBtn_DeviceTechniport, ExportFunctionStartBtn_Recode,
+				                                  ExportFunctionStartBtn_M2TS, ExportFunctionStartBtn_TS, ExportFunctionStartBtn_MPEGElement, ExportFunctionStartBtn_MPEGPS,
+				                                  ExportFunctionStartBtn_HdDisk, CB_hddisk_write, CB_hddisk_iso, ExportFunctionStartBtn_DvdDisk, CB_sddisk_write, CB_sddisk_iso,
+				                                  CB_sddisk_useTrueCover, CB_sddisk_useCompress, CB_sddisk_useRecode, ExportFunctionStartBtn_Rewrite, CB_rewrite_writer,
+				                                  RB_rewrite_source_iso, RB_rewrite_source_folder, BTN_rewrite_selectSource, TB_rewrite_sourcePath })
+					control.IsEnabled = true;
 			}
 		}
 
@@ -681,6 +687,8 @@ namespace TORBENIX.Gui._5Finalize
 						// true. Both use the same compress choice.
 						DiskBurner.Instance.Start(new BackgroundTaskList(), new BDOnDiskExportSettings(false, false, false, (bool)this.CB_hddisk_useCompress.IsChecked),
 						                          new BDOnDiskExportSettings((bool)this.CB_hddisk_iso.IsChecked, (bool)this.CB_hddisk_write.IsChecked, true, (bool)this.CB_hddisk_useCompress.IsChecked));
+						// While it runs, the button stops it.
+						this.ExportFunctionStartBtn_HdDisk.IsEnabled = true;
 					}
 					else
 					{
@@ -721,14 +729,23 @@ namespace TORBENIX.Gui._5Finalize
 					bool burnOnDisk = ((bool)this.CB_sddisk_iso.IsChecked) || ((bool)this.CB_sddisk_write.IsChecked) ||
 					                  (((bool)this.CB_sddisk_iso.IsChecked == false) && ((bool)this.CB_sddisk_write.IsChecked == false));
 
+					// A dvdauthor that still runs is ended first, when the user agrees.
+					if (Process.GetProcessesByName("dvdauthor").Length > 0)
+						ShowAndKillOtherProcess();
+
+					// A warning when the recoded titles do not fit the disc.
+					RecodeProfileSetting recode = this.GetRecodeSettingsOrTemporaryProfile((bool)CB_sddisk_useRecode.IsChecked, (string)CB_sddisk_sizeRecode.SelectedItem);
+					if (recode != null)
+						CheckSDDVDAuthoringExportSize(null, new DiskExportOption { TotalBandwidthKbs = FunctionRecode.Bitrate(recode, recode.KeepResolution ? 0 : recode.ResolutionX, recode.KeepResolution ? 0 : recode.ResolutionY, 25) / 1000.0 }, null);
+
 					// The first settings object has all three disc flags false, and the second
 					// carries the user's choices. Both get the same compress size, recode profile
 					// and export type, and differ in their final flag (false, then true). The two
 					// background tasks are passed with them.
 					DiskBurner.Instance.Start
 						(new BackgroundTaskList(new ProTools._777MenuStart(), new ProTools._MenuStart()),
-						 new DvdOnDiskExportSettings(false, false, false, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_sizeCompress.SelectedIndex), this.GetRecodeSettingsOrTemporaryProfile((bool)CB_sddisk_useRecode.IsChecked, (string)CB_sddisk_sizeRecode.SelectedItem), false, this.selectedExportType),
-						 new DvdOnDiskExportSettings((bool)this.CB_sddisk_iso.IsChecked, (bool)this.CB_sddisk_write.IsChecked, burnOnDisk, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_sizeCompress.SelectedIndex), this.GetRecodeSettingsOrTemporaryProfile((bool)CB_sddisk_useRecode.IsChecked, (string)CB_sddisk_sizeRecode.SelectedItem), true, this.selectedExportType));
+						 new DvdOnDiskExportSettings(false, false, false, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_useCompress.IsChecked == true ? this.CB_sddisk_sizeCompress.SelectedIndex : 4), recode, false, this.selectedExportType),
+						 new DvdOnDiskExportSettings((bool)this.CB_sddisk_iso.IsChecked, (bool)this.CB_sddisk_write.IsChecked, burnOnDisk, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_useCompress.IsChecked == true ? this.CB_sddisk_sizeCompress.SelectedIndex : 4), recode, true, this.selectedExportType));
 				}
 				catch (Exception ex)
 				{
@@ -1018,16 +1035,15 @@ namespace TORBENIX.Gui._5Finalize
 				// two settings objects, where the first flag changes from false to true.
 				if (this.RB_rewrite_source_folder.IsChecked == true)
 				{
-					// _writer is only set once a writer has been selected in the list. Before
-					// that, _writer.Letter throws here and in both clear handlers.
-					DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer.Letter, false, false, false));
+					// Without a writer in the list, the export reports that none is selected.
+					DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, false, false));
 				}
 				else
 				{
 					// Action-Stack
 
-					DiskBurner.Instance.Start(new BackgroundTaskList(new Burn()), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer.Letter, false, false, true),
-					                          new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer.Letter, true, false, true));
+					DiskBurner.Instance.Start(new BackgroundTaskList(new Burn()), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, false, true),
+					                          new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, true, false, true));
 				}
 			}
 			else
@@ -1054,7 +1070,7 @@ namespace TORBENIX.Gui._5Finalize
 			this.TB_rewrite_sourcePath.IsEnabled = false;
 			this.ExportFunctionStartBtn_Rewrite.IsEnabled = false;
 
-			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer.Letter, false, true, false));
+			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, true, false));
 		}
 
 		#endregion
@@ -1070,7 +1086,7 @@ namespace TORBENIX.Gui._5Finalize
 
 			// A full clear uses the current project file path as its source instead of the path
 			// text box.
-			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(Session.Instance.CurrentProject.ProjectFilePath, _writer.Letter, false, true, false, true));
+			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(Session.Instance.CurrentProject.ProjectFilePath, _writer?.Letter, false, true, false, true));
 		}
 
 
@@ -1272,11 +1288,13 @@ namespace TORBENIX.Gui._5Finalize
 
 
 		/// <summary>
-		/// This holds the writer used by all rewrite, clear and full clear actions.
+		/// This holds the writer used by all rewrite, clear and full clear actions, and the one that
+		/// the Blu-ray and DVD exports write to.
 		/// </summary>
 		private void CB_rewrite_writer_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			_writer = (WriterInterface.WriterBase)this.CB_rewrite_writer.SelectedItem;
+			DiskUtil.Writer = _writer;
 		}
 
 		// TechnisatExport

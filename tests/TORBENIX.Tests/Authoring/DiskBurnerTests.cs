@@ -137,9 +137,9 @@ namespace TORBENIX.Tests.Authoring
             using (var folder = new ProjectFolder())
             {
                 Project(folder);
-                var steps = new ExportSettings[] { Files(ExportType.Ts), new BDOnDiskExportSettings(false, false, true, false), Files(ExportType.M2TS) };
+                var steps = new ExportSettings[] { Files(ExportType.Ts), new RewriteExportSettings(null, null, false, false, false), Files(ExportType.M2TS) };
                 Export(new BackgroundTaskList(), steps);
-                Assert.Equal(new[] { "Success: Export Ts", "Blu-ray is not available." }, DiskBurner.Instance.Result);
+                Assert.Equal(new[] { "Success: Export Ts", "No disc writer is selected." }, DiskBurner.Instance.Result);
                 Assert.Equal(new[] { 100, 0, 0 }, steps.Select(s => s.ProgressPercent.GetCurrentPercentOfTotalPercentArea(false)));
                 Assert.Equal(new[] { true, true, false }, steps.Select(s => s.Visible));
                 Assert.Equal(new[] { false, false, true }, steps.Select(s => s.Active));

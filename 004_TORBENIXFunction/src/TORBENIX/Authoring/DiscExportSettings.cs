@@ -1,11 +1,16 @@
+using System.IO;
+using System.Linq;
+using StandIns.BluRay;
+using TORBENIX.Conversion;
 using TORBENIX.Function;
+using TORBENIX.Projects;
 using ExportType = TORBENIX.Basics.Util.ExportType;
 
 namespace TORBENIX.Authoring
 {
     // The disc exports of the export page (Blu-ray, DVD, rewritable discs), in the form that the
-    // page passes them: each holds what its constructor takes, and DiskBurner reports it as not
-    // available. Their work belongs to the disc export.
+    // page passes them. A disc is made in the export's work folder: the first step of an export
+    // prepares it, the last puts it into the output folder, makes its ISO image and writes it.
 
     public class BDOnDiskExportSettings : ExportSettings
     {
@@ -15,11 +20,29 @@ namespace TORBENIX.Authoring
             Write = write;
             OnDisk = onDisk;
             Compress = compress;
+            CompressSize = compress ? DiskUtil.CompressSizesMb[0] : 0;
             InfoText = "Blu-ray";
         }
 
         public bool OnDisk { get; private set; }
         public bool Compress { get; private set; }
+
+        /// <summary>
+        /// Prepares: the recordings cut into M2TS streams (compressed to a DVD when compress), laid
+        /// out as a Blu-ray disc. On disc: the disc into the output folder, its image, the writer.
+        /// </summary>
+        internal override void Run(DiskBurner burner, string outputFolder)
+        {
+            string disc = Path.Combine(burner.WorkFolder, "disc");
+            if (OnDisk)
+            {
+                DiskUtil.Finish(disc, outputFolder, Iso, Write, false);
+                return;
+            }
+            string streams = Path.Combine(burner.WorkFolder, "streams");
+            burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
+            BluRayAuthor.Author(ProjectManager.Current.VideoTracks.Select(t => Path.Combine(streams, Path.GetFileName(t.VideoFilename))).ToList(), disc);
+        }
     }
 
     public class DvdOnDiskExportSettings : ExportSettings
@@ -41,6 +64,36 @@ namespace TORBENIX.Authoring
         public bool TrueCover { get; private set; }
         public RecodeProfileSetting Recode { get; private set; }
         public ExportType Type { get; private set; }
+
+        /// <summary>
+        /// Prepares: the recordings as MPEG-PS titles, recoded first with the profile, compressed
+        /// to the size. Burn on disc: dvdauthor makes the DVD of the titles and the menus (none
+        /// with TrueCover), which goes into the output folder, its image and onto the writer.
+        /// </summary>
+        internal override void Run(DiskBurner burner, string outputFolder)
+        {
+            string titles = Path.Combine(burner.WorkFolder, "titles");
+            if (BurnOnDisk)
+            {
+                string disc = Path.Combine(burner.WorkFolder, "disc");
+                DvdAuthoring.Author(ProjectManager.Current, titles, TrueCover ? null : Path.Combine(burner.WorkFolder, "menus"), disc);
+                DiskUtil.Finish(disc, outputFolder, Iso, Write, true);
+                return;
+            }
+            if (Recode == null)
+                burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null);
+            else
+                burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode);
+            var tracks = ProjectManager.Current.VideoTracks;
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                string title = Path.Combine(titles, Path.GetFileName(tracks[i].VideoFilename));
+                if (Recode != null)
+                    new MuxMpeg_FFmpeg(new[] { title }.ToList(), DvdAuthoring.Title(titles, i), null, 1, 1);
+                else
+                    File.Move(title, DvdAuthoring.Title(titles, i));
+            }
+        }
     }
 
     public class RewriteExportSettings : ExportSettings
@@ -60,6 +113,24 @@ namespace TORBENIX.Authoring
         public string DriveLetter { get; private set; }
         public bool Erase { get; private set; }
         public bool EraseTotal { get; private set; }
+
+        internal override bool UsesRecordings
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Erases the writer's disc (fully with EraseTotal), also before an ISO image is written
+        /// onto it; else writes the source folder, or the image read by the Burn step, onto it.
+        /// </summary>
+        internal override void Run(DiskBurner burner, string outputFolder)
+        {
+            var writer = DiskUtil.GetWriter(DriveLetter);
+            if (Erase || (Iso && !Write))
+                writer.Erase(EraseTotal);
+            else
+                writer.Write(Iso ? Path.Combine(burner.WorkFolder, "image") : Source);
+        }
     }
 
     /// <summary>
@@ -67,46 +138,58 @@ namespace TORBENIX.Authoring
     /// </summary>
     public static class ProTools
     {
-        public class _777MenuStart : ExportSettings { }
-
-        public class _MenuStart : ExportSettings { }
-    }
-
-    public class Burn : ExportSettings { }
-
-    public static class WriterInterface
-    {
         /// <summary>
-        /// A disc writer, by its drive letter.
+        /// Draws the project's disc menus into pictures, as the menu template lays them out.
         /// </summary>
-        public class WriterBase
+        public class _777MenuStart : ExportSettings
         {
-            public string Letter { get; set; }
+            public _777MenuStart()
+            {
+                InfoText = "Menus";
+            }
+
+            internal override void Run(DiskBurner burner, string outputFolder)
+            {
+                if (!burner.ExportSettings.OfType<DvdOnDiskExportSettings>().Any(s => s.TrueCover))
+                    DvdAuthoring.DrawMenus(ProjectManager.Current, Path.Combine(burner.WorkFolder, "menus"));
+            }
         }
-    }
 
-    public static class DiskUtil
-    {
         /// <summary>
-        /// The sizes in MB that an export can be compressed to: a DVD, a double-layer DVD, 2 GB,
-        /// a CD; the last, 0, is none.
+        /// Makes the menus' pictures into the menu videos of the DVD, with their buttons.
         /// </summary>
-        public static readonly int[] CompressSizesMb = { 4450, 8100, 2000, 700, 0 };
-
-        public static class DVDSize
+        public class _MenuStart : ExportSettings
         {
-            /// <summary>
-            /// Bytes of a single-layer DVD.
-            /// </summary>
-            public const ulong TotalSizeDvd4700 = 4700000000;
+            public _MenuStart()
+            {
+                InfoText = "Menu videos";
+            }
+
+            internal override void Run(DiskBurner burner, string outputFolder)
+            {
+                DvdAuthoring.MakeMenus(ProjectManager.Current, Path.Combine(burner.WorkFolder, "menus"));
+            }
         }
     }
 
     /// <summary>
-    /// A disc export's data rate, for its size estimate.
+    /// Reads the ISO image of the rewrite that follows, to burn it.
     /// </summary>
-    public class DiskExportOption
+    public class Burn : ExportSettings
     {
-        public double TotalBandwidthKbs { get; set; }
+        public Burn()
+        {
+            InfoText = "Burn";
+        }
+
+        internal override bool UsesRecordings
+        {
+            get { return false; }
+        }
+
+        internal override void Run(DiskBurner burner, string outputFolder)
+        {
+            DiskUtil.ExtractIso(burner.ExportSettings.OfType<RewriteExportSettings>().First().Source, Path.Combine(burner.WorkFolder, "image"));
+        }
     }
 }

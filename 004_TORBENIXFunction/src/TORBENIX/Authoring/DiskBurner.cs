@@ -50,6 +50,12 @@ namespace TORBENIX.Authoring
         /// </summary>
         public SchedulerTicket Ticket { get; private set; }
 
+        /// <summary>
+        /// The folder in which the steps of the running export hand their files on to the next
+        /// (the disc exports'), removed when the export ends.
+        /// </summary>
+        internal string WorkFolder { get; private set; }
+
         public bool IsExporting
         {
             get { return Ticket != null && Ticket.Status <= TorbenixProcessStatus.PAUSED; }
@@ -112,9 +118,10 @@ namespace TORBENIX.Authoring
         {
             status = "OK";
             ActiveExportSettings = null;
+            WorkFolder = Path.Combine(Settings.OutputFolder, "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
             try
             {
-                if (ProjectManager.Current == null || ProjectManager.Current.VideoTracks.Count == 0)
+                if (ExportSettings.Any(s => s.UsesRecordings) && (ProjectManager.Current == null || ProjectManager.Current.VideoTracks.Count == 0))
                     throw new ApplicationException("There is nothing to export: open a project with recordings first.");
                 if (string.IsNullOrEmpty(new ProgramPreferences().OutputFolder))
                     Warning.Add("Warning: no output folder is set in the preferences; the export goes to " + Settings.OutputFolder);
@@ -133,6 +140,8 @@ namespace TORBENIX.Authoring
                 status = Ticket.Status == TorbenixProcessStatus.CANCELED ? "Export stopped" : e.Message;
                 Result.Add(status);
             }
+            if (Directory.Exists(WorkFolder))
+                Directory.Delete(WorkFolder, true);
             ActiveExportSettings = null;
         }
 

@@ -32,6 +32,14 @@ namespace TORBENIX.Authoring
         public bool IsFinal { get; protected set; }
         public double Smoothness { get; protected set; }
 
+        /// <summary>
+        /// Whether the step works on the open project's recordings.
+        /// </summary>
+        internal virtual bool UsesRecordings
+        {
+            get { return true; }
+        }
+
         internal virtual void Run(DiskBurner burner, string outputFolder)
         {
             throw new NotSupportedException(InfoText + " is not available.");
