@@ -73,6 +73,9 @@ namespace TORBENIX.Tests.Authoring
                 ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
                 ProjectManager.AddVideoTracks(path);
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuRecord());
+                // a chapter in the title, and one after its end, whose button starts the title: dvdauthor fails on a chapter that the title lacks
+                ProjectManager.Current.VideoTracks[0].Chapters.AddRange(new[] { new Chapter(0.4, 0.8), new Chapter(5, 6) });
+                Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
                 DiskUtil.Writer = Writers(folder)[0];
 
                 Assert.Equal(4, Dvd(true, true, false, DiskUtil.CompressSizesMb[0], null).Count(r => r.StartsWith("Success")));

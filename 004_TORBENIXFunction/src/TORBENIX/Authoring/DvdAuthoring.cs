@@ -129,22 +129,32 @@ namespace TORBENIX.Authoring
         }
 
         /// <summary>
-        /// Where the title's chapters start, in seconds: the recording's chapters, after one at
-        /// the start when its first chapter begins later.
+        /// The seconds the title plays, as ffprobe reads them.
         /// </summary>
-        private static List<double> ChapterStarts(VideoTrack track)
+        private static double Seconds(string title)
         {
-            List<double> starts = track.Chapters.Select(c => c.LowerLimit).ToList();
+            string output = title + ".duration";
+            DiskUtil.Run("ffprobe", "-v error -show_entries format=duration -of csv=p=0 \"" + title + "\"", null, output);
+            return double.Parse(File.ReadAllText(output).Trim(), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Where the title's chapters start, in seconds: the recording's chapters that begin
+        /// within the title, after one at the start when its first chapter begins later.
+        /// </summary>
+        private static List<double> ChapterStarts(VideoTrack track, double seconds)
+        {
+            List<double> starts = track.Chapters.Select(c => c.LowerLimit).Where(s => s < seconds).ToList();
             if (starts.Count == 0 || starts[0] > 0)
                 starts.Insert(0, 0);
             return starts;
         }
 
         /// <summary>
-        /// The command of a menu's button: the title, its chapter or its audio stream that the
-        /// button links to, or the menu.
+        /// The command of a menu's button: the title, its chapter (its start when the title ends
+        /// before it) or its audio stream that the button links to, or the menu.
         /// </summary>
-        private static string Command(MenuButton button, Project project, ProjectPresentation presentation, List<DiskMenu> menus)
+        private static string Command(MenuButton button, Project project, ProjectPresentation presentation, List<DiskMenu> menus, double[] seconds)
         {
             if (button.LinkMenu != null && menus.Any(m => m.MenuName == button.LinkMenu.MenuName))
                 return string.Format("jump menu {0};", menus.FindIndex(m => m.MenuName == button.LinkMenu.MenuName) + 1);
@@ -152,9 +162,10 @@ namespace TORBENIX.Authoring
                 return "jump menu 1;";
             string title = "jump title " + (button.VideoRecord + 1);
             VideoTrack track = project.VideoTracks[button.VideoRecord];
-            if (button.VideoChapter >= 0)
-                return title + " chapter " + (presentation.ChapterList.Take(button.VideoChapter).Count(c => c.Video == button.VideoRecord)
-                    + 1 + ChapterStarts(track).Count - track.Chapters.Count) + ";";
+            int chapter = button.VideoChapter < 0 ? 0 : ChapterStarts(track, seconds[button.VideoRecord]).IndexOf(
+                track.Chapters[presentation.ChapterList.Take(button.VideoChapter).Count(c => c.Video == button.VideoRecord)].LowerLimit) + 1;
+            if (chapter > 0)
+                return title + " chapter " + chapter + ";";
             if (button.AudioIn >= 0)
                 return "audio=" + presentation.TitleList.AudioStreams.Take(button.AudioIn).Count(a => a.Video == button.VideoRecord) + "; " + title + ";";
             return title + ";";
@@ -168,16 +179,17 @@ namespace TORBENIX.Authoring
         internal static void Author(Project project, string titles, string menuFolder, string disc)
         {
             var presentation = new ProjectPresentation(project);
+            double[] seconds = project.VideoTracks.Select((track, i) => Seconds(Title(titles, i))).ToArray();
             List<DiskMenu> menus = menuFolder == null || !File.Exists(Menu(menuFolder, 0, ".mpg")) ? new List<DiskMenu>() : DiscMenus(project);
             var titleset = new XElement("titleset");
             if (menus.Count > 0)
                 titleset.Add(new XElement("menus", menus.Select((menu, i) => new XElement("pgc", i == 0 ? new XAttribute("entry", "root") : null,
-                    menu.Buttons.Select((button, b) => new XElement("button", new XAttribute("name", "b" + (b + 1)), Command(button, project, presentation, menus))),
+                    menu.Buttons.Select((button, b) => new XElement("button", new XAttribute("name", "b" + (b + 1)), Command(button, project, presentation, menus, seconds))),
                     new XElement("vob", new XAttribute("file", Path.GetFullPath(Menu(menuFolder, i, ".mpg"))), new XAttribute("pause", "inf"))))));
             var tracks = project.VideoTracks;
             titleset.Add(new XElement("titles", tracks.Select((track, i) => new XElement("pgc",
                 new XElement("vob", new XAttribute("file", Path.GetFullPath(Title(titles, i))),
-                    new XAttribute("chapters", string.Join(",", ChapterStarts(track).Select(s => TimeSpan.FromSeconds(s).ToString(@"h\:mm\:ss\.ff", CultureInfo.InvariantCulture))))),
+                    new XAttribute("chapters", string.Join(",", ChapterStarts(track, seconds[i]).Select(s => TimeSpan.FromSeconds(s).ToString(@"h\:mm\:ss\.ff", CultureInfo.InvariantCulture))))),
                 new XElement("post", menus.Count > 0 ? "call menu;" : i + 1 < tracks.Count ? "jump title " + (i + 2) + ";" : "exit;")))));
             string xml = Path.Combine(titles, "dvdauthor.xml");
             new XElement("dvdauthor", new XAttribute("dest", Path.GetFullPath(disc)), new XAttribute("format", "pal"),
