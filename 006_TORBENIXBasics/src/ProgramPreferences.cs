@@ -145,5 +145,14 @@ namespace TORBENIX.Basics
             get { return Section.RecordingColumnWidth; }
             set { Section.RecordingColumnWidth = value; }
         }
+
+        /// <summary>
+        /// The disc writers that the export lists, each a folder, separated by ';'.
+        /// </summary>
+        public string DiscWriters
+        {
+            get { return Section.DiscWriters; }
+            set { Section.DiscWriters = value; }
+        }
     }
 }

@@ -37,5 +37,7 @@ namespace TORBENIX.Basics
         public string MetadataService { get { return (string)this["MetadataService"]; } set { this["MetadataService"] = value; } }
         [ConfigurationProperty("RecordingColumnWidth", DefaultValue=0.0)]
         public double RecordingColumnWidth { get { return (double)this["RecordingColumnWidth"]; } set { this["RecordingColumnWidth"] = value; } }
+        [ConfigurationProperty("DiscWriters", DefaultValue="")]
+        public string DiscWriters { get { return (string)this["DiscWriters"]; } set { this["DiscWriters"] = value; } }
     }
 }
