@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TORBENIX.AppLogic;
+using TORBENIX.Authoring;
 using TORBENIX.Basics;
 using TORBENIX.Function;
 using TORBENIX.Projects;
+using TORBENIX.Tests.Authoring;
 using Xunit;
+using ExportType = TORBENIX.Basics.Util.ExportType;
 
 namespace TORBENIX.Tests.Function
 {
@@ -24,7 +27,7 @@ namespace TORBENIX.Tests.Function
         }
 
         [Fact]
-        public void JobOpenedOnThePageIsCancelledAndClosedByItsId()
+        public void ExportOpensThePageWhichCancelsItAndClosesByItsId()
         {
             var opened = new List<int>();
             var closed = new List<int>();
@@ -33,21 +36,24 @@ namespace TORBENIX.Tests.Function
             Scheduler.ProcessUserControlClosed += close;
             try
             {
-                var logged = Logged(() =>
+                using (var folder = new ProjectFolder())
                 {
-                    var ticket = TaskManager.Start("Export", new RunnerTests.Blocking(), SchedulerPrio.CUSTOM_LOW);
-                    int id = Scheduler.OpenProcessUserControl(ticket);
-                    Assert.Equal(new[] { id }, opened);
-                    Assert.Equal(id, StaticProgress.ThreadId);
+                    DiskBurnerTests.Project(folder);
+                    var logged = Logged(() =>
+                    {
+                        DiskBurner.Instance.Start(new BackgroundTaskList(), new M2tsExportSettings(false, false, 0, AuthoringSmoothnessFactor.SmoothnessFactor, false, ExportType.M2TS, 0));
+                        DiskBurner.Instance.Ticket.Pause();
+                        Assert.Equal(new[] { StaticProgress.ThreadId }, opened);
 
-                    Scheduler.CancelProcess(StaticProgress.ThreadId);
-                    Assert.True(ticket.Wait(5000));
-                    Assert.Equal(TorbenixProcessStatus.CANCELED, Scheduler.GetProcessStatus(id));
-                    Scheduler.CloseProcessUserControl(id);
-                    Assert.Equal(new[] { id }, closed);
-                });
-                Assert.Contains(logged, e => e.messageType == LogMessageType.Hinweis && e.longmessage.StartsWith("Export: CANCELED"));
-                Assert.Equal(TorbenixProcessStatus.WAITING, Scheduler.GetProcessStatus(-1));
+                        Scheduler.CancelProcess(StaticProgress.ThreadId);
+                        Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+                        Assert.Equal(TorbenixProcessStatus.CANCELED, Scheduler.GetProcessStatus(StaticProgress.ThreadId));
+                        Scheduler.CloseProcessUserControl(StaticProgress.ThreadId);
+                        Assert.Equal(opened, closed);
+                    });
+                    Assert.Contains(logged, e => e.messageType == LogMessageType.Hinweis && e.longmessage.StartsWith("Export: CANCELED"));
+                    Assert.Equal(TorbenixProcessStatus.WAITING, Scheduler.GetProcessStatus(-1));
+                }
             }
             finally
             {

@@ -12,7 +12,7 @@ namespace TORBENIX.Tests.Function
     public class RunnerTests
     {
         /// <summary>A function that runs until the test lets it end.</summary>
-        internal class Blocking : ITorbenixProcess
+        private class Blocking : ITorbenixProcess
         {
             public readonly ManualResetEvent Release = new ManualResetEvent(false);
             public int Pauses, Resumes, Cancels;
