@@ -180,7 +180,7 @@ namespace TORBENIX.Gui._2Recordings {
                 new VideoTrackFormCheckExtension().UpnpDownloadInfo((read, total) =>
                     Dispatcher.BeginInvoke((Action)(() => pbDownload.Value = total > 0 ? 100.0 * read / total : 0)));
                 Dispatcher.BeginInvoke((Action)(() => {
-                    if (ticket.Status == TorbenixProcessStatus.DONE)
+                    if (ticket.Status == TorbenixProcessStatus.Finished)
                         DialogResult = true;
                     else {
                         txtStatus.Text = "The download failed: " + ticket.Process.StatusMsg();

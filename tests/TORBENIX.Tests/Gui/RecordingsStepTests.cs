@@ -240,7 +240,7 @@ namespace TORBENIX.Tests.Gui
                 var ticket = VideoTrackFormCheckExtension.StartUpnpDownload(rec.Url, rec.DestFilename, rec.TargetSize);
                 long read = 0;
                 new VideoTrackFormCheckExtension().UpnpDownloadInfo((done, total) => read = done);
-                Assert.Equal(TorbenixProcessStatus.DONE, ticket.Status);
+                Assert.Equal(TorbenixProcessStatus.Finished, ticket.Status);
                 Assert.Equal(server.Recording.Length, read);
                 ProjectManager.New("P", Project.ProjectType.File);
                 Assert.Equal(server.Recording.Length, ProjectManager.AddVideoTracks(rec.DestFilename).Single().FileSize);

@@ -74,6 +74,7 @@ namespace TORBENIX.Authoring
             Warning.Clear();
             Result.Clear();
             Ticket = TaskManager.Start("Export", this, SchedulerPrio.CUSTOM_MID1);
+            Scheduler.OpenProcessUserControl(Ticket);
         }
 
         /// <summary>
