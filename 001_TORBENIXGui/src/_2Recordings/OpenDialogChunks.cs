@@ -176,8 +176,17 @@ namespace TORBENIX.Gui._2Recordings
 				Name = (string)i.Element(Dc + "title"),
 				Url = (string)i.Element(Didl + "res"),
 				TargetSize = (long?)i.Element(Didl + "res").Attribute("size") ?? 0,
-				DestFilename = Path.Combine(destFolder, string.Concat(((string)i.Element(Dc + "title")).Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c)) + ".ts")
+				DestFilename = TsFileName(destFolder, (string)i.Element(Dc + "title"))
 			}).ToList();
+		}
+
+		/// <summary>
+		/// The .ts file in the folder that a recording of that title is downloaded to; a character
+		/// that a file name cannot hold becomes '_'.
+		/// </summary>
+		public static string TsFileName(string folder, string title)
+		{
+			return Path.Combine(folder, string.Concat(title.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c)) + ".ts");
 		}
 	}
 }

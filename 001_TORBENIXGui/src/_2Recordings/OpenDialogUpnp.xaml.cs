@@ -171,7 +171,7 @@ namespace TORBENIX.Gui._2Recordings {
                 txtStatus.Text = "Choose a recording.";
                 return;
             }
-            rec.DestFilename = Path.Combine(Path.GetDirectoryName(rec.DestFilename), string.Concat(txtRecordingTitle.Text.Trim().Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c)) + ".ts");
+            rec.DestFilename = RecInfoHelper.TsFileName(Path.GetDirectoryName(rec.DestFilename), txtRecordingTitle.Text.Trim());
             Directory.CreateDirectory(Path.GetDirectoryName(rec.DestFilename));
             RecList = new List<UpnpRecInfo> { rec };
             DownloadRecBtn.IsEnabled = false;
