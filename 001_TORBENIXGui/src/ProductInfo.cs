@@ -7,7 +7,7 @@ namespace TORBENIX.Gui
     {
         public static bool IsDemo
         {
-            get { return GlobalPublics.licenceType == GlobalPublics.modus.DVDIT_DEMO_MODE; }
+            get { return _0BaseGuis.ProductManager.Instance.License.IsDemoMode; }
         }
     }
 }

@@ -69,7 +69,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
 
         private static int Mode(string licence)
         {
-            return licence.Length > 0 && GlobalPublics.licenceType != GlobalPublics.modus.DVDIT_DEMO_MODE ? 2 : 1;
+            return licence.Length > 0 && !ProductInfo.IsDemo ? 2 : 1;
         }
 
         private static string ReadApplicationRegKeyValue(string valueName)
