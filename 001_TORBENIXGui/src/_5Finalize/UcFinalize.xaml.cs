@@ -92,10 +92,11 @@ namespace TORBENIX.Gui._5Finalize
 
 		#region private void InitExportChoices()
 
-		// Split sizes of the M2TS and TS exports in MB (0: none), and the names of the compress sizes.
+		// Split sizes of the M2TS and TS exports in MB (0: none), and the names of the compress sizes
+		// that the list offers (DiskUtil.CompressSizesMb without its last, none).
 		private static readonly int[] splitSizesMb = { 0, 4095, 2048, 1024, 700 };
 
-		private static readonly string[] compressSizeNames = { "DVD 4.7 GB", "DVD 8.5 GB", "2 GB", "CD 700 MB", "-" };
+		private static readonly string[] compressSizeNames = { "DVD 4.7 GB", "DVD 8.5 GB", "2 GB", "CD 700 MB" };
 
 		/// <summary>
 		/// Fills the lists of sizes, of recode profiles and of disc writers.
@@ -104,7 +105,7 @@ namespace TORBENIX.Gui._5Finalize
 		{
 			this.CB_m2ts_splitting.ItemsSource = this.CB_ts_splitting.ItemsSource = splitSizesMb.Select(mb => mb == 0 ? "No split" : mb + " MB").ToList();
 			this.CB_m2ts_splitting.SelectedIndex = this.CB_ts_splitting.SelectedIndex = 0;
-			this.CB_sddisk_sizeCompress.ItemsSource = compressSizeNames.Take(4).ToList();
+			this.CB_sddisk_sizeCompress.ItemsSource = compressSizeNames;
 			this.CB_sddisk_sizeCompress.SelectedIndex = 0;
 			this.CB_sddisk_sizeRecode.ItemsSource = Session.Instance.Settings.RecodeSettingsDict.Keys.ToList();
 			this.CB_rewrite_writer.ItemsSource = DiskUtil.Writers;
