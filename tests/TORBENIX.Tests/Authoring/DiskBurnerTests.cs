@@ -7,6 +7,7 @@ using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Projects;
+using TORBENIX.Tests.Function;
 using Xunit;
 using ExportType = TORBENIX.Basics.Util.ExportType;
 
@@ -28,11 +29,7 @@ namespace TORBENIX.Tests.Authoring
         /// <summary>A project holding a recording of 52 packets whose packets 10 to 19 are cut out.</summary>
         public static byte[] Project(ProjectFolder folder)
         {
-            ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
-            var track = ProjectManager.AddVideoTracks(folder.Recording("film.ts")).Single();
-            track.CutAreas.Add(new CutArea { Begin = 188 * 10, End = 188 * 20 });
-            var source = File.ReadAllBytes(track.FileSegments[0]);
-            return source.Take(188 * 10).Concat(source.Skip(188 * 20)).ToArray();
+            return CutTests.Kept(CutTests.Recording(folder, ExportFormats.TS));
         }
 
         private static M2tsExportSettings Files(ExportType type, int compressSize = 0, long split = 0)

@@ -6,6 +6,7 @@ using TORBENIX.Authoring;
 using TORBENIX.Function;
 using TORBENIX.Player;
 using TORBENIX.Projects;
+using TORBENIX.Tests.Function;
 using Xunit;
 
 namespace TORBENIX.Tests.Authoring
@@ -15,15 +16,6 @@ namespace TORBENIX.Tests.Authoring
     /// </summary>
     public class RecodeTests
     {
-        /// <summary>A project of one recording that ffmpeg makes: 2 s of 64x48 MPEG-2 video with sound.</summary>
-        private static void Project(ProjectFolder folder)
-        {
-            string path = Path.Combine(folder.Recordings, "show.ts");
-            Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 -c:v mpeg2video -c:a mp2 -f mpegts \"" + path + "\"");
-            ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
-            ProjectManager.AddVideoTracks(path);
-        }
-
         private static int PngWidth(string file)
         {
             var b = File.ReadAllBytes(file);
@@ -35,7 +27,7 @@ namespace TORBENIX.Tests.Authoring
         {
             using (var folder = new ProjectFolder())
             {
-                Project(folder);
+                CutTests.Encoded(folder);
                 Assert.Equal("Choose a recode profile first.", DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, null, false)).Single());
 
                 DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, SettingsManagerRecode.BuiltIn[0], false));
@@ -86,7 +78,7 @@ namespace TORBENIX.Tests.Authoring
         {
             using (var folder = new ProjectFolder())
             {
-                Project(folder);
+                CutTests.Encoded(folder);
                 var profile = new RecodeProfileSetting { DataRateManValue = 1000, CropLeft = 8, CropRight = 8, ResolutionX = 24, ResolutionY = 16 };
                 Assert.InRange(FunctionRecode.EstimatedSize(profile, ProjectManager.Current.VideoTracks), 230000, 260000);
                 Assert.Equal(0, FunctionRecode.EstimatedSize(null, ProjectManager.Current.VideoTracks));

@@ -13,7 +13,7 @@ namespace TORBENIX.Tests.Function
     public class CutTests
     {
         /// <summary>A recording of 52 packets with packets 10 to 19 cut out.</summary>
-        private static VideoTrack Recording(ProjectFolder folder, ExportFormats format)
+        internal static VideoTrack Recording(ProjectFolder folder, ExportFormats format)
         {
             ProjectManager.New("P", Project.ProjectType.File);
             var track = ProjectManager.AddVideoTracks(folder.Recording("film.ts")).Single();
@@ -22,7 +22,8 @@ namespace TORBENIX.Tests.Function
             return track;
         }
 
-        private static byte[] Kept(VideoTrack track)
+        /// <summary>The bytes of the recording that its cut keeps.</summary>
+        internal static byte[] Kept(VideoTrack track)
         {
             var source = File.ReadAllBytes(track.FileSegments[0]);
             return source.Take(188 * 10).Concat(source.Skip(188 * 20)).ToArray();
@@ -69,7 +70,7 @@ namespace TORBENIX.Tests.Function
         }
 
         /// <summary>A recording that ffmpeg makes: by default MPEG-2 video with MPEG audio.</summary>
-        private static string Encoded(ProjectFolder folder, string codecs = "-c:v mpeg2video -c:a mp2")
+        internal static string Encoded(ProjectFolder folder, string codecs = "-c:v mpeg2video -c:a mp2")
         {
             string path = Path.Combine(folder.Recordings, "show.ts");
             Ffmpeg.Run("-f lavfi -i testsrc=duration=2:size=64x48:rate=25 -f lavfi -i sine=duration=2 " + codecs + " -f mpegts \"" + path + "\"");
