@@ -2,8 +2,8 @@ using System.IO;
 using System.Linq;
 using TORBENIX.AppLogic;
 using TORBENIX.Gui._2Recordings;
-using TORBENIX.Player;
 using TORBENIX.Projects;
+using TORBENIX.Tests.Projects;
 using WPFMediaKit.DirectShow.MediaPlayers;
 using Xunit;
 
@@ -17,9 +17,7 @@ namespace TORBENIX.Tests.Gui
         /// <summary>A recording of four seconds, 25 frames a second, added to the project and selected.</summary>
         private static VideoTrack Film(ProjectFolder folder)
         {
-            string path = Path.Combine(folder.Recordings, "film.ts");
-            Ffmpeg.Run("-f lavfi -i testsrc=duration=4:size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"");
-            return ProjectManager.AddVideoTracks(path).Single();
+            return ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "film.ts", 4)).Single();
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -16,6 +15,7 @@ using TORBENIX.Player;
 using TORBENIX.ProcessForm;
 using TORBENIX.Projects;
 using TORBENIX.TS;
+using TORBENIX.Tests.Projects;
 using Xunit;
 
 namespace TORBENIX.Tests.Gui
@@ -82,12 +82,7 @@ namespace TORBENIX.Tests.Gui
             {
                 ProjectManager.New("P", Project.ProjectType.File);
                 var parts = new VideoTrackList(new[] { 2, 3 }.Select(seconds =>
-                {
-                    string path = Path.Combine(folder.Recordings, "part" + seconds + ".ts");
-                    Process.Start(new ProcessStartInfo(Ffmpeg.Executable, "-hide_banner -loglevel error -y -f lavfi -i testsrc=duration="
-                        + seconds + ":size=64x48:rate=25 -c:v mpeg2video -f mpegts \"" + path + "\"") { UseShellExecute = false }).WaitForExit();
-                    return ProjectManager.AddVideoTracks(path).Single();
-                }));
+                    ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "part" + seconds + ".ts", seconds)).Single()));
                 Assert.Empty(ProjectManager.DoSplitRecording(parts[0]));
                 var merged = Ffmpeg.MergeTracks(parts);
                 merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });

@@ -10,7 +10,7 @@ namespace TORBENIX.Tests.Projects
     public class TrackEditTests
     {
         /// <summary>An MPEG-2 recording that ffmpeg itself makes.</summary>
-        private static string Encoded(ProjectFolder folder, string name, int seconds)
+        internal static string Encoded(ProjectFolder folder, string name, int seconds)
         {
             string path = Path.Combine(folder.Recordings, name);
             var process = Process.Start(new ProcessStartInfo(Ffmpeg.Executable, "-hide_banner -loglevel error -y -f lavfi -i testsrc=duration="
