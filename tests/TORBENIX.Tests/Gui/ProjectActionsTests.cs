@@ -30,6 +30,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.True(list[0].ModifyDate >= list[1].ModifyDate);
                 Assert.True(list[0].CreateDate >= list[1].CreateDate);
                 Assert.True(list[1].CreateDate > DateTime.Now.AddMinutes(-1));
+                Assert.True(list[1].ModifyDate > DateTime.Now.AddMinutes(-1));
 
                 ProjectActions.ListOrder = 2;
                 Assert.Equal(2, ProjectActions.ListOrder);
