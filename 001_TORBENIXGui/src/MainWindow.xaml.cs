@@ -108,8 +108,7 @@ namespace TORBENIX.Gui
         }
 
         /// <summary>
-        /// Loads the project list and opens the last project (in MainWindow.Projects.cs, which
-        /// joins the build with ProjectManager).
+        /// Loads the project list and opens the last project (in MainWindow.Projects.cs).
         /// </summary>
         partial void OpenStartProject(ProjectPreferences preferences);
 
@@ -167,8 +166,7 @@ namespace TORBENIX.Gui
         }
 
         /// <summary>
-        /// The product manager and the support request (in MainWindow.ProductWindows.cs, which
-        /// joins the build with those windows).
+        /// The product manager and the support request (in MainWindow.ProductWindows.cs).
         /// </summary>
         partial void OpenProductManager(MenuItem item);
 

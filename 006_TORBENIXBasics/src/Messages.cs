@@ -48,6 +48,16 @@ namespace TORBENIX.Basics
             Write("ERROR", message);
         }
 
+        public static void dlogError(string message)
+        {
+            Instance.Error(message);
+        }
+
+        public static void dlogWarning(string message)
+        {
+            Instance.Write("WARNING", message);
+        }
+
         internal void Write(string level, string message)
         {
             lock (lockFile)

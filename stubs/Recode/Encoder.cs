@@ -1,8 +1,7 @@
-// Stands in for the native video encoder that FunctionRecode loads (DoEncodeHD5) and the native
-// muxer (DoMux): it hands the encoding to Debian's ffmpeg with the values the program passes
-// (codec, size, crop, encoder mode, data rate, quantiser, speed, demo logo) and writes the
-// encoded video with the source's audio into the output file, whose extension names the
-// container.
+// Stands in for the native video encoder that FunctionRecode loads (DoEncodeHD5): it hands the
+// encoding to Debian's ffmpeg with the values the program passes (codec, size, crop, encoder
+// mode, data rate, quantiser, speed, demo logo) and writes the encoded video with the source's
+// audio into the output file, whose extension names the container.
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;

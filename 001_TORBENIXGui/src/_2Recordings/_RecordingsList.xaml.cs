@@ -28,6 +28,7 @@ using System.Threading;
 using System.Windows.Threading;
 using System.Windows.Forms;
 using TORBENIX.AppLogic;
+using Texts = TORBENIX.Properties.Resources;
 
 namespace TORBENIX.Gui._2Recordings
 {
@@ -95,7 +96,7 @@ namespace TORBENIX.Gui._2Recordings
 
         public void RefreshInfoBox()
         {
-            if (InfoBoxText.Visibility == Visibility.Visible) InfoBoxText.Text = ListBox.SelectedItem == null ? Properties.Resources.RecListRecMarkNone : ((VideoTrack)ListBox.SelectedItem).GetInfoString();
+            if (InfoBoxText.Visibility == Visibility.Visible) InfoBoxText.Text = ListBox.SelectedItem == null ? Texts.RecListRecMarkNone : ((VideoTrack)ListBox.SelectedItem).GetInfoString();
         }
 
         public void UpdateRecListScrollPosBySelection()
@@ -542,7 +543,7 @@ namespace TORBENIX.Gui._2Recordings
         /// </summary>
         public void AddRecordings(List<VideoTrack> tracksToLoad)
         {
-            Context.StatusBar.Text = Properties.Resources.StatusReadingMeta;
+            Context.StatusBar.Text = Texts.StatusReadingMeta;
             Context.StatusBar.IsEnableAnimatedProgress = true;
             Context.StatusBar.Visibility = Visibility.Visible;
 
@@ -588,7 +589,7 @@ namespace TORBENIX.Gui._2Recordings
 
             if (Context.Project.VideoTracks.Count > 0)
             {
-                Context.StatusBar.Text = Properties.Resources.StatusReadingMeta;
+                Context.StatusBar.Text = Texts.StatusReadingMeta;
                 Context.StatusBar.IsEnableAnimatedProgress = true;
                 Context.StatusBar.Visibility = Visibility.Visible;
             }
@@ -705,7 +706,7 @@ namespace TORBENIX.Gui._2Recordings
             WindowsManager.RecordingsListUC.RemoveAllTracksFromScanList();
 
             if (LastContentOfErrorScanGrid == null)
-                Logger.Instance.Info("LastContentOfErrorScanGrid is null! Recordingslist.cs");
+                Logger.dlogWarning("LastContentOfErrorScanGrid is null! Recordingslist.cs");
 
             // Tracks are queued again only when a previous grid source is known and neither that
             // source nor the current one is Antenna.
@@ -740,8 +741,8 @@ namespace TORBENIX.Gui._2Recordings
             // never blocks shutdown and formats text like the UI does.
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Properties.Resources.Culture;
-            th.CurrentUICulture = Properties.Resources.Culture;
+            th.CurrentCulture = Texts.Culture;
+            th.CurrentUICulture = Texts.Culture;
             th.Name = "WelveRo_Rec_Prepare";
             th.Start();
         }
@@ -840,8 +841,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForAnalyse));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Properties.Resources.Culture;
-            th.CurrentUICulture = Properties.Resources.Culture;
+            th.CurrentCulture = Texts.Culture;
+            th.CurrentUICulture = Texts.Culture;
             th.Name = "WelveRo_Rec_Analyse";
             th.Start();
         }
@@ -909,8 +910,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForFormat));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Properties.Resources.Culture;
-            th.CurrentUICulture = Properties.Resources.Culture;
+            th.CurrentCulture = Texts.Culture;
+            th.CurrentUICulture = Texts.Culture;
             th.Name = "WelveRo_Rec_Format";
             th.Start();
         }
@@ -932,7 +933,7 @@ namespace TORBENIX.Gui._2Recordings
                 {
                     if (curTrackPrepare.AnalyseInformation.ProcessCheck == null)
                     { 
-                        Logger.Instance.Error("ProcessCheck is Null!"); 
+                        Logger.dlogError("ProcessCheck is Null!"); 
                         return; 
                     } 
                     // The demux step is marked as done on the UI thread. If the track has no check
@@ -948,8 +949,8 @@ namespace TORBENIX.Gui._2Recordings
             Thread th = new Thread(new ThreadStart(ThreadForErrorScan));
             th.SetApartmentState(ApartmentState.STA);
             th.IsBackground = true;
-            th.CurrentCulture = Properties.Resources.Culture;
-            th.CurrentUICulture = Properties.Resources.Culture;
+            th.CurrentCulture = Texts.Culture;
+            th.CurrentUICulture = Texts.Culture;
             th.Name = "WelveRo_Rec_ErrorScan";
             th.Start();
         }
@@ -1186,7 +1187,7 @@ namespace TORBENIX.Gui._2Recordings
                         }
                         else
                         {
-                            Logger.Instance.Error("Invalid Item List Source at Error Scan!");
+                            Logger.dlogError("Invalid Item List Source at Error Scan!");
                         }
                     }
                     else
@@ -1202,7 +1203,7 @@ namespace TORBENIX.Gui._2Recordings
                         }
                         else
                         {
-                            Logger.Instance.Error("Invalid Item List Source at Error Scan!");
+                            Logger.dlogError("Invalid Item List Source at Error Scan!");
                         }
                     }
                     break;
@@ -1229,7 +1230,7 @@ namespace TORBENIX.Gui._2Recordings
                     }
                     else
                     {
-                        Logger.Instance.Error("Invalid Item List Source at Error Scan!");
+                        Logger.dlogError("Invalid Item List Source at Error Scan!");
                     }
                     break;
             }
@@ -1238,7 +1239,7 @@ namespace TORBENIX.Gui._2Recordings
 
         private void MergeRec(object sender, RoutedEventArgs e)
         {
-            Dialog.Button dr = Dialog.ShowDialog(Properties.Resources.MergeRecordings, Properties.Resources.MergeRecordingsDescription, Dialog.Icon.QUESTION, Dialog.ButtonType.YesNo);
+            Dialog.Button dr = Dialog.ShowDialog(Texts.MergeRecordings, Texts.MergeRecordingsDescription, Dialog.Icon.QUESTION, Dialog.ButtonType.YesNo);
             if (dr == Dialog.Button.YES)
             {
                 // The positions and the sorted tracks are taken before the merge removes the

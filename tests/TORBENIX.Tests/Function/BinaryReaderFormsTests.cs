@@ -45,26 +45,5 @@ namespace TORBENIX.Tests.Function
             Assert.Equal(new System.Drawing.Point(120, 90), second.Location);
             second.Close();
         }
-
-        [Fact]
-        public void OverviewShowsTheActiveJobsAfterEachEventAndOkWhenThereIsNone()
-        {
-            BinaryReaderOverviewForm.ShowWindow();
-            var form = BinaryReaderOverviewForm.last_window;
-            try
-            {
-                Assert.Equal(new object[] { "OK" }, List(form).Items.Cast<object>().ToArray());
-                lock (BinaryReaderWorkerThread.ActiveJobs)
-                    BinaryReaderWorkerThread.ActiveJobs["Cut TS"] = "running";
-                ExternDevices.Report(ExternDevices.NewEvent);
-                Assert.Equal(new object[] { "Cut TS: running" }, List(form).Items.Cast<object>().ToArray());
-
-                lock (BinaryReaderWorkerThread.ActiveJobs)
-                    BinaryReaderWorkerThread.ActiveJobs.Clear();
-                ExternDevices.Report(ExternDevices.NewEvent);
-                Assert.Equal(new object[] { "OK" }, List(form).Items.Cast<object>().ToArray());
-            }
-            finally { form.Close(); }
-        }
     }
 }

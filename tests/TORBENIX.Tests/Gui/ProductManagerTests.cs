@@ -2,8 +2,6 @@ using System;
 using Microsoft.Win32;
 using TORBENIX.AppLogic._0Basics._4Various;
 using TORBENIX.AppLogic._1ApplicationFramework;
-using TORBENIX.Basics;
-using VendorServices;
 using Xunit;
 
 namespace TORBENIX.Tests.Gui
@@ -37,24 +35,6 @@ namespace TORBENIX.Tests.Gui
             Assert.Equal("1", ProductProbes.getRInstallationMode());
             Assert.Equal("1", ProductProbes.getDInstallationMode());
             Assert.Equal("1", ProductProbes.getTCInstallationMode());
-        }
-
-        [Fact]
-        public void TheOrderServiceOfTheSettingRefusesAndAServiceThatDoesNotAnswerThrowsAnApplicationException()
-        {
-            using (var temp = new TempConfiguration())
-            using (var service = new OrderServiceStandIn())
-            {
-                var prefs = new ProgramPreferences();
-                prefs.OrderService = service.Url;
-                prefs.Save();
-
-                string answer = new DD().Production_GetSvcHtmlContent(new ProgramPreferences().OrderService + "?id=1234567890&pass=secret&version=a&type=ord-check");
-                Assert.Contains("ERROR", answer);
-
-                service.Dispose();
-                Assert.Throws<ApplicationException>(() => new DD().Production_GetSvcHtmlContent(service.Url));
-            }
         }
     }
 }

@@ -92,6 +92,8 @@ namespace TORBENIX.Tests.Gui
                 object selected = ProjectActions.getProjects()[1];
 
                 ProjectActions.deleteProject(selected.ToString().Replace("TORBENIX.Projects.Project", ""));
+                ProjectActions.deleteProject("");
+                ProjectActions.deleteProject(null);
 
                 Assert.Equal(new[] { "Alps", "Zoo" }, ProjectActions.getProjects().Select(p => p.Name));
                 Assert.Equal(new[] { "Alps", "Zoo" }, Directory.GetDirectories(folder.Projects).Select(Path.GetFileName).OrderBy(n => n));

@@ -29,7 +29,8 @@ namespace TORBENIX.Tests.Gui
                 try
                 {
                     ProxyConfiguration.UseForWebRequests(path);
-                    Assert.Equal("ERROR", new DD().Production_GetSvcHtmlContent("http://svc.vendor-site.example/svc.aspx?type=ord-check"));
+                    // 0.0.0.0 is this machine, where nothing listens on port 9; a proxy passes 127.0.0.1 by
+                    Assert.Equal("ERROR", new DD().Production_GetSvcHtmlContent("http://0.0.0.0:9/svc.aspx?type=ord-check"));
                 }
                 finally
                 {

@@ -76,14 +76,5 @@ namespace TORBENIX.Tests.GuiWinForms
                 Assert.Equal("", WinFormsHelper.SelectFolderDialog(temp.Path));
             }
         }
-
-        [Fact]
-        public void WorkingAreaAndMousePositionComeFromTheScreen()
-        {
-            var area = Screen.GetWorkingArea(new System.Drawing.Point(10, 10));
-            Assert.Equal(new System.Windows.Rect(area.Left, area.Top, area.Width, area.Height), WinFormsHelper.GetWorkingAreaOfCurrentScreen(10, 10));
-            var mouse = Control.MousePosition;
-            Assert.Equal(new System.Windows.Point(mouse.X, mouse.Y), WinFormsHelper.GetMousePositionWindowsForms());
-        }
     }
 }

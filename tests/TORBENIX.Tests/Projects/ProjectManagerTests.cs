@@ -86,24 +86,6 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
-        public void DeleteRemovesOnlyThatProjectAndNothingWithoutAName()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectManager.New("Keep", Project.ProjectType.File);
-                ProjectManager.Save();
-                ProjectManager.New("Gone", Project.ProjectType.File);
-                ProjectManager.Save();
-
-                ProjectManager.Delete("Gone");
-                ProjectManager.Delete("");
-                ProjectManager.Delete(null);
-
-                Assert.Equal(new[] { "Keep" }, Directory.GetDirectories(folder.Projects).Select(Path.GetFileName));
-            }
-        }
-
-        [Fact]
         public void AutosaveIsFoundRestoredShownAsUnsavedAndDeleted()
         {
             using (var folder = new ProjectFolder())

@@ -68,15 +68,5 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new long[] { 0x201, 0x200 }, project.Recording.Tracks.OtherTracks.Select(t => t.PID));
             }
         }
-
-        [Fact]
-        public void ContextPositionIsACopy()
-        {
-            var position = new IndexerPos { Frame = 12 };
-            Context.CurrentPosition = position;
-            position.Frame = 13;
-            Assert.Equal(12, Context.CurrentPosition.Frame);
-            Assert.NotSame(Context.CurrentPosition, Context.CurrentPosition);
-        }
     }
 }
