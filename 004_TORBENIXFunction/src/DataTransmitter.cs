@@ -18,8 +18,9 @@ namespace TORBENIX.Function
         private static FtpWebRequest request;
 
         /// <summary>
-        /// True when the file was stored under the remote name; false without an address, when
-        /// the server cannot be reached or refuses it, and when AbortFtpUpload stopped it.
+        /// True when the file was stored under the remote name; false without an FTP address, when
+        /// the server cannot be reached or refuses it, and when AbortFtpUpload stopped it. It goes
+        /// to the server directly, past the proxy of the proxy window.
         /// </summary>
         public static bool UploadFtp(string localFile, string remoteFileName)
         {
@@ -30,6 +31,7 @@ namespace TORBENIX.Function
             {
                 request = (FtpWebRequest)WebRequest.Create(new Uri(new Uri(address), remoteFileName));
                 request.Method = WebRequestMethods.Ftp.UploadFile;
+                request.Proxy = null;
                 using (FileStream file = File.OpenRead(localFile))
                 using (Stream stream = request.GetRequestStream())
                 {
@@ -47,7 +49,7 @@ namespace TORBENIX.Function
                 using (request.GetResponse()) { }
                 return true;
             }
-            catch (Exception ex) when (ex is WebException || ex is IOException)
+            catch (Exception ex)
             {
                 Messages.logger.Error("FTP upload of " + localFile + " failed: " + ex.Message);
                 return false;
