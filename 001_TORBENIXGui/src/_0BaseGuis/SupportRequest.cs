@@ -671,7 +671,7 @@ namespace TORBENIX.Gui._0BaseGuis {
 		private void BTN_srZipFile_Click(object sender, RoutedEventArgs e) {
 			string zip = SupportRequestStore.CurSupReq.ZipFilename;
 			if (File.Exists(zip))
-				dani.D_Software_D_OpenUrl_T_UrlStr(zip);
+				System.Diagnostics.Process.Start("explorer.exe", "/select,\"" + zip + "\"");
 			else
 				MessageBox.Show("Das Archiv " + zip + " ist nicht mehr vorhanden.");
 		}
