@@ -61,7 +61,12 @@ namespace TORBENIX.Gui._0BaseGuis
 			List<Action> steps = new List<Action> { CollectLogfiles, CollectConfigFile };
 			if (info.Attachments.Contains(ProjectFile))
 			{
-				steps.Add(() => CollectProjectFiles(project));
+				steps.Add(() =>
+				{
+					// Without a project (or its autosave) the request notes it, as it does the system information.
+					try { CollectProjectFiles(project); }
+					catch (Exception ex) { info.Attachments.Add(ProjectFile + " left out: " + ex.Message); }
+				});
 				if (project != null) steps.Add(() => CollectMenufiles(project));
 			}
 			if (info.Attachments.Contains(Screenshot)) steps.Add(CollectScreenshot);

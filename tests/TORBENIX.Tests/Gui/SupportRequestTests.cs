@@ -90,6 +90,21 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void WithoutAnOpenProjectTheArchiveNotesThatTheProjectIsLeftOut()
+        {
+            using (var support = new SupportFolder())
+            {
+                SupportRequestStore.NewSupReq.Attachments = new List<string> { SupportHelper.ProjectFile };
+
+                Assert.True(support.Helper.Collect(null, (step, count) => { }));
+
+                using (ZipArchive zip = ZipFile.OpenRead(support.Helper.SupportFilePath))
+                using (Stream stream = zip.GetEntry("SupportInfo.sreq").Open())
+                    Assert.StartsWith(SupportHelper.ProjectFile + " left out: ", ((SupportInfo)new XmlSerializer(typeof(SupportInfo)).Deserialize(stream)).Attachments[1]);
+            }
+        }
+
+        [Fact]
         public void TheChecksRefuseAMalformedAddressAndALazyDescription()
         {
             Assert.True(SupportHelper.IsEmailAddress("max@example.com"));
