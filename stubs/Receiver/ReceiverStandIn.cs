@@ -89,7 +89,7 @@ namespace StandIns.Receiver
                 }
             }
             catch (SocketException) { }
-            catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped: disposed, or not listening
         }
 
         private void Serve(TcpClient client, Session session)

@@ -48,7 +48,7 @@ namespace VendorServices
                 }
             }
             catch (SocketException) { }
-            catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped: disposed, or not listening
         }
 
         public void Dispose()
