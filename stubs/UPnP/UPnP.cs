@@ -27,7 +27,7 @@ namespace OpenSource.UPnP
                 {
                     UPnPDevice device;
                     try { device = UPnPDevice.Read(new Uri(url)); }
-                    catch (WebException) { return; }
+                    catch (Exception ex) when (ex is WebException || ex is UriFormatException) { return; }
                     onAddedDevice(this, device);
                 }) { IsBackground = true }.Start();
         }
