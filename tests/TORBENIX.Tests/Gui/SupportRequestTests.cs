@@ -90,6 +90,21 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void WithoutAnOpenProjectTheArchiveNotesThatTheProjectIsLeftOut()
+        {
+            using (var support = new SupportFolder())
+            {
+                SupportRequestStore.NewSupReq.Attachments = new List<string> { SupportHelper.ProjectFile };
+
+                Assert.True(support.Helper.Collect(null, (step, count) => { }));
+
+                using (ZipArchive zip = ZipFile.OpenRead(support.Helper.SupportFilePath))
+                using (Stream stream = zip.GetEntry("SupportInfo.sreq").Open())
+                    Assert.StartsWith(SupportHelper.ProjectFile + " left out: ", ((SupportInfo)new XmlSerializer(typeof(SupportInfo)).Deserialize(stream)).Attachments[1]);
+            }
+        }
+
+        [Fact]
         public void TheChecksRefuseAMalformedAddressAndALazyDescription()
         {
             Assert.True(SupportHelper.IsEmailAddress("max@example.com"));
@@ -143,11 +158,14 @@ namespace TORBENIX.Tests.Gui
                 Assert.False(DataTransmitter.UploadFtp(support.Helper.SupportFilePath, "no-address.supreq"));
                 int port = FtpServer.FreePort();
                 var prefs = new ProgramPreferences();
-                prefs.SupportUpload = FtpServer.Url(port);
-                prefs.Save();
+                foreach (string address in new[] { "127.0.0.1/", "http://127.0.0.1:" + port + "/", FtpServer.Url(port) })
+                {
+                    prefs.SupportUpload = address;
+                    prefs.Save();
 
-                Assert.False(support.Helper.Transmit());
-                Assert.True(SupportHelper.HasPendingRequest);
+                    Assert.False(support.Helper.Transmit());
+                    Assert.True(SupportHelper.HasPendingRequest);
+                }
 
                 using (var server = new FtpServer(port))
                 {
