@@ -148,13 +148,19 @@ namespace TORBENIX.Projects.DiskMenus
         }
 
         /// <summary>
-        /// Removes the menu and the links to it.
+        /// Removes the menu and the links to it; the other buttons stay as they are.
         /// </summary>
         public void DeleteMenu(DiskMenu menu)
         {
             if (!Menus.Remove(menu))
                 return;
-            UpdateLinks();
+            foreach (DiskMenu other in Menus)
+            {
+                if (other.Buttons.RemoveAll(b => b.LinkMenu != null && b.LinkMenu.MenuName == menu.MenuName) > 0)
+                    other.SetButtons(other.Buttons);
+                if (other.DefaultLink != null && other.DefaultLink.MenuName == menu.MenuName)
+                    other.DefaultLink = null;
+            }
             if (CurrentMenu == menu)
                 CurrentMenu = FirstMenu;
         }

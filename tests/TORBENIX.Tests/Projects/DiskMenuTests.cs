@@ -68,12 +68,17 @@ namespace TORBENIX.Tests.Projects
                 menus.AddMenuRecord();
                 menus.AddMenuChapters();
                 menus.AddMenuProject(100, "", false, true);
+                DiskMenu recordings = menus.CurrentMenu = menus.Menus[0];
+                recordings.Buttons[1].ImageFile = "b.png";
+                MenuStructure.menuButtons.CurrentButton = recordings.Buttons[0];
+                MenuStructure.menuButtons.DeleteCurrentButton();
                 menus.CurrentMenu = menus.Menus[1];
 
                 menus.DeleteMenu(menus.Menus[1]);
                 menus.DeleteMenu(null);
 
                 Assert.Same(menus.FirstMenu, menus.CurrentMenu);
+                Assert.Equal(new[] { "b.png" }, recordings.Buttons.Select(b => b.ImageFile));
                 Assert.Equal(new[] { "Recordings" }, menus.Menus[1].Buttons.Select(b => b.LinkMenu.MenuName));
 
                 menus.AddMenuChapters();
@@ -84,6 +89,8 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(0, menus.Menus[0].Buttons.Single().VideoRecord);
                 Assert.Empty(menus.Menus[2].Buttons);
                 Assert.Equal(-1, menus.Menus[2].DefaultOut);
+                menus.DeleteMenu(recordings);
+                Assert.Null(menus.Menus[0].DefaultLink);
             }
         }
 
