@@ -577,6 +577,7 @@ namespace TORBENIX.Projects {
                 track.ProposedFormat = FormatConfig.Instance.ProposedFormat;
                 track.DvdHeaderAR = mediaInfo.AR_str.Replace(":", "");
             }
+            track.Tracks.AudioTracks = MediaInfo.ReadAudioTracks(filename);
             track.LoadAnalyseFile();
 
             return track;

@@ -3,6 +3,7 @@ using System.Linq;
 using TORBENIX.Conversion;
 using TORBENIX.Projects;
 using TORBENIX.Projects.DiskMenus;
+using TORBENIX.Tests.Function;
 using Xunit;
 
 namespace TORBENIX.Tests.Projects
@@ -56,6 +57,17 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal("Recordings", project.DefaultLink.MenuName);
                 Assert.Same(menus.Menus[1], project.Buttons[1].LinkMenu.Menu);
                 Assert.True(project.PlayAll && project.isDiskMenu);
+            }
+        }
+
+        [Fact]
+        public void AnAudioMenuHasAButtonForEachAudioStreamOfTheAddedRecording()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                CutTests.Encoded(folder, "-map 0 -map 1 -map 1 -c:v mpeg2video -c:a mp2 -metadata:s:a:0 language=ger");
+                Assert.True(ProjectManager.Current.ProjectMenu.AddMenuAudio());
+                Assert.Equal(new[] { "show.ts: ger", "show.ts: PID 258" }, ProjectManager.Current.DiskMenus[0].Buttons.Select(b => ProjectManager.Current.ProjectPresentation.TitleList.AudioStreams[b.AudioIn].Source));
             }
         }
 

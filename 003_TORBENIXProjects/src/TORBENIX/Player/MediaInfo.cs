@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using TORBENIX.Basics;
 using TORBENIX.Generator.CFParser;
+using TORBENIX.Projects;
 using TORBENIX.TS;
 
 namespace TORBENIX.Player
@@ -52,6 +54,45 @@ namespace TORBENIX.Player
                                 break;
                             }
                 }
+        }
+
+        /// <summary>
+        /// The audio streams (MPEG audio, AAC, AC-3) that the program map of the recording lists:
+        /// their PIDs, and their languages where a descriptor gives them.
+        /// </summary>
+        public static List<AudioTrack> ReadAudioTracks(string filename)
+        {
+            var tracks = new List<AudioTrack>();
+            int pmt = -1;
+            using (var reader = new TSreader(filename, 0, ScanBytes))
+                while (reader.Next())
+                {
+                    var p = reader.Packet;
+                    int s = reader.PayloadStart + 1 + (reader.PayloadStart < TSreader.PacketSize ? p[reader.PayloadStart] : TSreader.PacketSize);
+                    if (!reader.UnitStart || s + 16 > TSreader.PacketSize)
+                        continue;
+                    int end = System.Math.Min(TSreader.PacketSize, s + 3 + ((p[s + 1] & 0x0F) << 8 | p[s + 2])) - 4;
+                    for (int i = s + 8; reader.Pid == 0 && p[s] == 0 && pmt < 0 && i + 4 <= end; i += 4)
+                        pmt = (p[i] | p[i + 1]) == 0 ? -1 : (p[i + 2] & 0x1F) << 8 | p[i + 3];
+                    if (reader.Pid != pmt || p[s] != 2)
+                        continue;
+                    for (int i = s + 12 + ((p[s + 10] & 0x0F) << 8 | p[s + 11]), info = 0; i + 5 <= end; i += 5 + info)
+                    {
+                        info = (p[i + 3] & 0x0F) << 8 | p[i + 4];
+                        var track = new AudioTrack { Position = (p[i + 1] & 0x1F) << 8 | p[i + 2] };
+                        bool audio = p[i] == 3 || p[i] == 4 || p[i] == 0x0F || p[i] == 0x11 || p[i] == 0x81;
+                        for (int d = i + 5; d + 2 <= System.Math.Min(end, i + 5 + info); d += 2 + p[d + 1])
+                        {
+                            audio |= p[i] == 6 && (p[d] == 0x6A || p[d] == 0x7A);
+                            if (p[d] == 0x0A && d + 5 <= end)
+                                track.Description = System.Text.Encoding.ASCII.GetString(p, d + 2, 3);
+                        }
+                        if (audio)
+                            tracks.Add(track);
+                    }
+                    return tracks;
+                }
+            return tracks;
         }
 
         private static void Take(ref long first, ref long last, long value)
