@@ -55,10 +55,8 @@ namespace TORBENIX.Gui._4Menus {
         Title = "Select file..",
         Filter = Environment.Templates_GraphicsFilter
         };
-      // The cast assumes the current cover element is an overlay image and throws if it is any
-      // other kind.
       if (ofdImage.ShowDialog () == true) {
-        ((DiskMenuOverlayImage) MenuStructure.menuButtons.CurrentButton.CoverElement).UpdateImage (ofdImage.FileName);
+        MenuStructure.menuButtons.CurrentButton.CoverElement.UpdateImage (ofdImage.FileName);
         MenuStructure.menuButtons.CurrentButton.UpdateImageForCoverElement ();
         }
       }
