@@ -111,7 +111,8 @@ namespace TORBENIX.Gui._3Metadata
 					if (mSource.fileName == files[i]) found = true;
 				}
 				if (found) continue;
-				selRecording.Recording.addSource(mGraber.demux(files[i]));
+				try { selRecording.Recording.addSource(mGraber.demux(files[i])); }
+				catch (ApplicationException) { } // ffmpeg could not read it: no recording, left out
 			}
 			selRecording.displayImg();
 			recordingsList.selectForced();
