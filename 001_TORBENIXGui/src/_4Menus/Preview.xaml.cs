@@ -62,7 +62,7 @@ namespace TORBENIX.Gui._4Menus {
     public delegate void RefreshDetailsInThreadDelegate ();
 
     void RefreshDetailsInThreadResult () {
-      this.Dispatcher.Invoke (
+      this.Dispatcher.BeginInvoke (
       new RefreshDetailsInThreadDelegate (RefreshDetailsInThread),
         System.Windows.Threading.DispatcherPriority.ApplicationIdle
         );
