@@ -25,8 +25,8 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     private void Preview_Click (object sender, RoutedEventArgs e) {
-      FrameworkElement item = sender as FrameworkElement;
-      string selectedVideoFile = item.DataContext as String;
+      MenuButton button = (e.OriginalSource as FrameworkElement)?.DataContext as MenuButton;
+      string selectedVideoFile = button != null && button.VideoRecord >= 0 ? TORBENIXApp.Project.ProjectPresentation.TitleList.Videos[button.VideoRecord].VideoFileIn : null;
       if (selectedVideoFile != null && File.Exists (selectedVideoFile))
         VideoPlayer.Play (selectedVideoFile);
       }
