@@ -61,11 +61,8 @@ namespace TORBENIX.Function
             long aBegEndFrame = aBegEndOffset < 0 ? indexer.GetFrame(cutOne.GetCuttedStart()) : indexer.GetFrame(cutOne.Begin) + offset;
             long aBegEndSize = aBegEndFrame - indexer.GetFrame(cutOne.Begin);
 
-            // Negative value: start is before file start
-            long aEndStartOffset = AppManager.GetVideoPreBlockSize() - aFramesAfterCutTwo;
-            // With more than offset frames after cut two, the window starts just after the cutted
-            // end; otherwise it starts offset frames before End.
-            long aEndStartFrame = aEndStartOffset < 0 ? indexer.GetFrame(cutTwo.GetCuttedEnd()) + 1 : indexer.GetFrame(cutTwo.End) - offset;
+            // The window starts at the cutted end, the first frame the cut keeps.
+            long aEndStartFrame = indexer.GetFrame(cutTwo.GetCuttedEnd());
             long aEndStartSize = indexer.GetFrame(cutTwo.End) - aEndStartFrame;
 
             long aEndEndFrame = aFramesAfterCutTwo < offset ? indexer.GetFrame(cutTwo.End) : indexer.GetFrame(cutTwo.GetCuttedEnd()) + offset;

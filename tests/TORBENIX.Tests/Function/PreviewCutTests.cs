@@ -43,7 +43,8 @@ namespace TORBENIX.Tests.Function
                 var cutOne = new CutArea { Begin = At(100), CuttedStart = At(400), End = At(500) };
                 var cutTwo = new CutArea { Begin = At(600), CuttedEnd = At(700), End = At(1100) };
 
-                Assert.Equal(Frames(400 - 250, 400, 701, 700 + 250), Preview(track, cutOne, cutTwo, "New preview"));
+                Assert.Equal(Frames(400 - 250, 400, 700, 700 + 250), Preview(track, cutOne, cutTwo, "New preview"));
+                Assert.Equal(Frames(400 - 250, 400, 700, 850), Preview(track, cutOne, new CutArea { Begin = At(600), CuttedEnd = At(700), End = At(850) }, "New preview"));
                 Assert.Equal(Frames(100, 400, 500, 600, 700, 1100), Preview(track, cutOne, cutTwo, "Background preview"));
             }
         }
