@@ -170,7 +170,8 @@ namespace TORBENIX.Tests.Gui
                 var cut = defs.Cuts.Single();
                 Assert.True(cut.Begin <= 188 * 300 && cut.End > 188 * 300);
                 Assert.True(defs.Areas.Errors.Single().IsConverted);
-                Assert.True(File.Exists(defs.CreateCutPreview()));
+                int damaged = (int)cut.CuttedStart;
+                Assert.Equal(data.Skip(damaged - 50 * 188).Take(50 * 188).Concat(data.Skip(damaged + 188).Take(50 * 188)), File.ReadAllBytes(defs.CreateCutPreview()));
 
                 defs.DeleteAreas(new List<BaseArea> { chapter, cut });
                 Assert.Equal(2, defs.Areas.All.Count);

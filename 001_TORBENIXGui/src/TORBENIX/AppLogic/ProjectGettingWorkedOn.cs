@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TORBENIX.Conversion;
 using TORBENIX.Editor;
 using TORBENIX.Function;
 using TORBENIX.Gui._2Recordings;
@@ -207,7 +208,8 @@ namespace TORBENIX.AppLogic
             }
 
             /// <summary>
-            /// Each error not yet converted becomes a cut of the frame it damaged.
+            /// Each error not yet converted becomes a cut of the frame it damaged, in an area of
+            /// the frames a preview shows around it.
             /// </summary>
             public void Convert()
             {
@@ -215,7 +217,8 @@ namespace TORBENIX.AppLogic
                 foreach (ErrorArea error in recording.AnalyseInformation.ErrorAreas.Where(er => !er.IsConverted))
                 {
                     long frame = indexer.GetFrame(error.Begin);
-                    recording.CutAreas.Add(new CutArea(indexer, recording.StartByte, frame, frame + 1) { Name = "Cut: " + error.Name });
+                    recording.CutAreas.Add(new CutArea(indexer, recording.StartByte, frame - Consts.PREVIEW_CUT_SHOW_FRAMES, frame + 1 + Consts.PREVIEW_CUT_SHOW_FRAMES)
+                        { Name = "Cut: " + error.Name, CuttedStart = indexer.GetFramePosition(frame), CuttedEnd = indexer.GetFramePosition(frame + 1) });
                     error.IsConverted = true;
                 }
             }
