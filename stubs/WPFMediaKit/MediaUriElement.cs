@@ -101,6 +101,8 @@ namespace WPFMediaKit.DirectShow.MediaPlayers
 
         private void End()
         {
+            if (IsPlaying && Position < Duration)
+                endTimer.Change(Duration - Position, Timeout.InfiniteTimeSpan); // early: it waits for the rest
             if (!IsPlaying || Position < Duration)
                 return;
             Pause();

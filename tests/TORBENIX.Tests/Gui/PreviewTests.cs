@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TORBENIX.AppLogic;
 using TORBENIX.Gui._2Recordings;
 using TORBENIX.Projects;
@@ -59,6 +60,24 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(track.VideoFilename, preview.File);
                 Assert.False(player.IsPlaying);
                 Assert.Equal(0, AL.Init.ProjectGettingWorkedOn.PlaybackPosition);
+            }
+        }
+
+        [Fact]
+        public void APlayedFileStopsAtItsEndEachTime()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var player = new MediaUriPlayer();
+                var preview = new PreviewPlayer(player);
+                string clip = TrackEditTests.Encoded(folder, "clip.ts", 1);
+                for (int run = 0; run < 2; run++)
+                {
+                    preview.Play(clip);
+                    for (int i = 0; i < 30 && player.IsPlaying; i++)
+                        Thread.Sleep(100);
+                    Assert.False(player.IsPlaying);
+                }
             }
         }
 
