@@ -86,6 +86,8 @@ namespace TORBENIX.Projects
                 target = Path.Combine(dir, string.Format("Screenshot{0:000}.png", ++number));
             while (File.Exists(target));
             Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -frames:v 1 \"{2}\"", seconds, videoFile, target));
+            if (!File.Exists(target))
+                throw new ApplicationException("ffmpeg: no picture at " + seconds.ToString(CultureInfo.InvariantCulture) + " s of " + videoFile);
             return target;
         }
 

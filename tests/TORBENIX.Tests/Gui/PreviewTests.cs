@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -94,6 +95,8 @@ namespace TORBENIX.Tests.Gui
                 string first = preview.SaveScreenshot();
                 preview.Position = 3;
                 string second = preview.SaveScreenshot();
+                preview.Position = preview.Duration;
+                Assert.Throws<ApplicationException>(() => preview.SaveScreenshot());
 
                 Assert.Equal(new[] { first, second }, ProjectManager.Current.ScreenshotFiles.OrderBy(f => f));
                 Assert.Equal("2", ProjectManager.Current.GuiAmountScreenshots);
