@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using TORBENIX.AppLogic;
 using TORBENIX.Gui._2Recordings;
 using TORBENIX.Projects;
@@ -63,6 +65,24 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void APlayedFileStopsAtItsEndEachTime()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var player = new MediaUriPlayer();
+                var preview = new PreviewPlayer(player);
+                string clip = TrackEditTests.Encoded(folder, "clip.ts", 1);
+                for (int run = 0; run < 2; run++)
+                {
+                    preview.Play(clip);
+                    for (int i = 0; i < 30 && player.IsPlaying; i++)
+                        Thread.Sleep(100);
+                    Assert.False(player.IsPlaying);
+                }
+            }
+        }
+
+        [Fact]
         public void AScreenshotOfThePositionGoesIntoTheProjectAndIsCounted()
         {
             using (var folder = new ProjectFolder())
@@ -75,6 +95,8 @@ namespace TORBENIX.Tests.Gui
                 string first = preview.SaveScreenshot();
                 preview.Position = 3;
                 string second = preview.SaveScreenshot();
+                preview.Position = preview.Duration;
+                Assert.Throws<ApplicationException>(() => preview.SaveScreenshot());
 
                 Assert.Equal(new[] { first, second }, ProjectManager.Current.ScreenshotFiles.OrderBy(f => f));
                 Assert.Equal("2", ProjectManager.Current.GuiAmountScreenshots);

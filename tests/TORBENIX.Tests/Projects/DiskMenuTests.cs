@@ -3,6 +3,7 @@ using System.Linq;
 using TORBENIX.Conversion;
 using TORBENIX.Projects;
 using TORBENIX.Projects.DiskMenus;
+using TORBENIX.Tests.Function;
 using Xunit;
 
 namespace TORBENIX.Tests.Projects
@@ -60,6 +61,17 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
+        public void AnAudioMenuHasAButtonForEachAudioStreamOfTheAddedRecording()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                CutTests.Encoded(folder, "-map 0 -map 1 -map 1 -c:v mpeg2video -c:a mp2 -metadata:s:a:0 language=ger");
+                Assert.True(ProjectManager.Current.ProjectMenu.AddMenuAudio());
+                Assert.Equal(new[] { "show.ts: ger", "show.ts: PID 258" }, ProjectManager.Current.DiskMenus[0].Buttons.Select(b => ProjectManager.Current.ProjectPresentation.TitleList.AudioStreams[b.AudioIn].Source));
+            }
+        }
+
+        [Fact]
         public void DeletedMenusAndRecordingsLeaveNoLinks()
         {
             using (var folder = new ProjectFolder())
@@ -68,12 +80,17 @@ namespace TORBENIX.Tests.Projects
                 menus.AddMenuRecord();
                 menus.AddMenuChapters();
                 menus.AddMenuProject(100, "", false, true);
+                DiskMenu recordings = menus.CurrentMenu = menus.Menus[0];
+                recordings.Buttons[1].ImageFile = "b.png";
+                MenuStructure.menuButtons.CurrentButton = recordings.Buttons[0];
+                MenuStructure.menuButtons.DeleteCurrentButton();
                 menus.CurrentMenu = menus.Menus[1];
 
                 menus.DeleteMenu(menus.Menus[1]);
                 menus.DeleteMenu(null);
 
                 Assert.Same(menus.FirstMenu, menus.CurrentMenu);
+                Assert.Equal(new[] { "b.png" }, recordings.Buttons.Select(b => b.ImageFile));
                 Assert.Equal(new[] { "Recordings" }, menus.Menus[1].Buttons.Select(b => b.LinkMenu.MenuName));
 
                 menus.AddMenuChapters();
@@ -84,6 +101,8 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(0, menus.Menus[0].Buttons.Single().VideoRecord);
                 Assert.Empty(menus.Menus[2].Buttons);
                 Assert.Equal(-1, menus.Menus[2].DefaultOut);
+                menus.DeleteMenu(recordings);
+                Assert.Null(menus.Menus[0].DefaultLink);
             }
         }
 
