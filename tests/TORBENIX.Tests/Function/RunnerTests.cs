@@ -71,5 +71,16 @@ namespace TORBENIX.Tests.Function
             lock (BinaryReaderWorkerThread.ActiveJobs)
                 Assert.False(BinaryReaderWorkerThread.ActiveJobs.ContainsKey("Scan"));
         }
+
+        [Fact]
+        public void CancelAfterTheEndKeepsTheStatus()
+        {
+            var process = new Blocking();
+            process.Release.Set();
+            var ticket = TaskManager.Start("Scan", process, SchedulerPrio.CUSTOM_HIGH);
+            Assert.True(ticket.Wait(5000));
+            Scheduler.CancelProcess(Scheduler.OpenProcessUserControl(ticket));
+            Assert.Equal(TorbenixProcessStatus.Finished, ticket.Status);
+        }
     }
 }

@@ -80,6 +80,8 @@ namespace TORBENIX.AppLogic
 
         public void Cancel()
         {
+            if (Status >= TorbenixProcessStatus.Finished)
+                return;
             cancelled = true;
             SetStatus(TorbenixProcessStatus.CANCELED);
             Process.Cancel();
