@@ -311,6 +311,7 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				ExportFunctionStartBtn.Content = Strings.UcFinalize_btnStop;
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStop;
+				ExportFunctionStartBtn_RewriteClear.IsEnabled = ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 			}
 			else
 			{
@@ -322,7 +323,8 @@ namespace TORBENIX.Gui._5Finalize
 				                                  ExportFunctionStartBtn_M2TS, ExportFunctionStartBtn_TS, ExportFunctionStartBtn_MPEGElement, ExportFunctionStartBtn_MPEGPS,
 				                                  ExportFunctionStartBtn_HdDisk, CB_hddisk_write, CB_hddisk_iso, ExportFunctionStartBtn_DvdDisk, CB_sddisk_write, CB_sddisk_iso,
 				                                  CB_sddisk_useTrueCover, CB_sddisk_useCompress, CB_sddisk_useRecode, ExportFunctionStartBtn_Rewrite, CB_rewrite_writer,
-				                                  RB_rewrite_source_iso, RB_rewrite_source_folder, BTN_rewrite_selectSource, TB_rewrite_sourcePath })
+				                                  RB_rewrite_source_iso, RB_rewrite_source_folder, BTN_rewrite_selectSource, TB_rewrite_sourcePath,
+				                                  ExportFunctionStartBtn_RewriteClear, ExportFunctionStartBtn_RewriteClearTotal })
 					control.IsEnabled = true;
 			}
 		}
@@ -1070,6 +1072,7 @@ namespace TORBENIX.Gui._5Finalize
 			this.BTN_rewrite_selectSource.IsEnabled = false;
 			this.TB_rewrite_sourcePath.IsEnabled = false;
 			this.ExportFunctionStartBtn_Rewrite.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 
 			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, true, false));
 		}
@@ -1084,6 +1087,7 @@ namespace TORBENIX.Gui._5Finalize
 			this.BTN_rewrite_selectSource.IsEnabled = false;
 			this.TB_rewrite_sourcePath.IsEnabled = false;
 			this.ExportFunctionStartBtn_Rewrite.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 
 			// A full clear uses the current project file path as its source instead of the path
 			// text box.

@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using StandIns.Receiver;
+using TORBENIX.AppLogic;
 using TORBENIX.Authoring;
 using TORBENIX.Basics;
 using TORBENIX.Conversion;
@@ -150,6 +153,29 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
                 Assert.False(DiskBurner.Instance.IsExporting);
                 Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
+            }
+        }
+
+        [Fact]
+        public void AStoppedExportRunsUntilItsThreadEnds()
+        {
+            using (var folder = new ProjectFolder())
+            using (var gate = new ManualResetEvent(false))
+            {
+                Project(folder);
+                // holds the export's thread at its first report
+                LogoLightBarController.ReportFunction hold = _ => { if (Thread.CurrentThread.Name == "Export") gate.WaitOne(); return null; };
+                ExternDevices.Event += hold;
+                try
+                {
+                    DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
+                    DiskBurner.Instance.Stop();
+                    Assert.True(DiskBurner.Instance.IsExporting);
+                    Assert.Throws<InvalidOperationException>(() => DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.Ts)));
+                }
+                finally { ExternDevices.Event -= hold; gate.Set(); }
+                Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+                Assert.False(DiskBurner.Instance.IsExporting);
             }
         }
     }

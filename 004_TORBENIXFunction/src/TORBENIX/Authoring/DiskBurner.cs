@@ -58,7 +58,7 @@ namespace TORBENIX.Authoring
 
         public bool IsExporting
         {
-            get { return Ticket != null && Ticket.Status <= TorbenixProcessStatus.PAUSED; }
+            get { return Ticket != null && !Ticket.Wait(0); }
         }
 
         /// <summary>
