@@ -179,6 +179,7 @@ namespace TORBENIX.Projects {
 
         public static void Load(string projectName)
         {
+            Context.SelectedRecordings = null;
             DirectoryInfo di = new DirectoryInfo(Path.Combine(ProjectDirectory, projectName));
 
             XmlSerializer xs = new XmlSerializer(typeof(Project));

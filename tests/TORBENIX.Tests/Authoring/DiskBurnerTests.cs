@@ -62,6 +62,37 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
+        public void ExportTakesTheOpenProjectsRecordingsNotTheLastImported()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("Krimi", TORBENIX.Projects.Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(folder.Recording("a.ts", 1));
+                ProjectManager.Save();
+                ProjectManager.New("Other", TORBENIX.Projects.Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(folder.Recording("c.ts", 1));
+                ProjectManager.Load("Krimi");
+                Assert.Null(Context.SelectedRecordings);
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
+                Export(new BackgroundTaskList(), Files(ExportType.Ts));
+                Assert.Equal(new[] { "a_cut.ts", "b_cut.ts" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void ExportLeavesTheProjectsRecordingsAsTheyWere()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var track = CutTests.Recording(folder, ExportFormats.TS);
+                string file = track.VideoFilename;
+                Export(new BackgroundTaskList(), Files(ExportType.M2TS));
+                Assert.Equal(file, track.VideoFilename);
+                Assert.Equal(ExportFormats.TS, track.ExportFormat);
+            }
+        }
+
+        [Fact]
         public void DeviceExportGoesToTheTempFolderWhenNoOutputFolderIsSet()
         {
             using (var folder = new ProjectFolder())

@@ -40,8 +40,8 @@ namespace TORBENIX.Authoring
                 return;
             }
             string streams = Path.Combine(burner.WorkFolder, "streams");
-            burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
-            BluRayAuthor.Author(ProjectManager.Current.VideoTracks.Select(t => Path.Combine(streams, Path.GetFileName(t.VideoFilename))).ToList(), disc);
+            var tracks = burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
+            BluRayAuthor.Author(tracks.Select(t => Path.Combine(streams, Path.GetFileName(t.VideoFilename))).ToList(), disc);
         }
     }
 
@@ -80,11 +80,8 @@ namespace TORBENIX.Authoring
                 DiskUtil.Finish(disc, outputFolder, Iso, Write, true);
                 return;
             }
-            if (Recode == null)
-                burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null);
-            else
-                burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode);
-            var tracks = ProjectManager.Current.VideoTracks;
+            var tracks = Recode == null ? burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null)
+                : burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode);
             for (int i = 0; i < tracks.Count; i++)
             {
                 string title = Path.Combine(titles, Path.GetFileName(tracks[i].VideoFilename));

@@ -147,25 +147,28 @@ namespace TORBENIX.Authoring
         }
 
         /// <summary>
-        /// Cuts the recordings with the function, each written under the name given, else its
+        /// Cuts copies of the recordings with the function, each written under the name given, else its
         /// own, into the function's output folder, or into a folder of its own when cutApart (for
         /// a function that takes the cut further). The output goes into the folder, or, when the
         /// step compresses, into a folder of its own that is then compressed into the folder. The
         /// function is given the step's progress, its output folder and the further parameters.
+        /// Returns the copies, with the files the cut made.
         /// </summary>
-        internal void Cut(ExportSettings step, ITorbenixProcess cut, ExportFormats format, string folder, bool cutApart, string name, params object[] more)
+        internal VideoTrackList Cut(ExportSettings step, FunctionBase cut, ExportFormats format, string folder, bool cutApart, string name, params object[] more)
         {
             string work = Path.Combine(Path.GetTempPath(), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
             bool compress = step.CompressSize > 0 && folder != null;
             string output = compress ? Path.Combine(work, "compress") : folder;
             string cutFolder = cutApart ? work : output;
+            var tracks = new VideoTrackList(ProjectManager.Current.VideoTracks.Select(t => (VideoTrack)t.Clone()));
             try
             {
-                foreach (var track in ProjectManager.Current.VideoTracks)
+                foreach (var track in tracks)
                 {
                     track.ExportFormat = format;
                     track.VideoFilename = name != null ? Path.Combine(cutFolder, name) : FileEx.GetOutputFilename(track, cutFolder, null, null, null, "_cut");
                 }
+                cut._cutBase = new CutBase(tracks);
                 Run(cut, new object[] { step.ProgressPercent, output, null }.Concat(more).ToArray());
                 if (compress)
                     Run(new TORBENIX.Function.FunctionCompressDvd(), output, folder, step.CompressSize);
@@ -175,6 +178,7 @@ namespace TORBENIX.Authoring
                 if (Directory.Exists(work))
                     Directory.Delete(work, true);
             }
+            return tracks;
         }
 
         /// <summary>

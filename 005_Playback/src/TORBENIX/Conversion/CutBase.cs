@@ -19,12 +19,13 @@ namespace TORBENIX.Conversion
         private readonly HashSet<VideoTrack> split = new HashSet<VideoTrack>();
 
         /// <summary>
-        /// The selected recordings of the current project (all of them when none is selected), in
-        /// a list of its own: the functions write what they find and make into the tracks.
+        /// The tracks given, else the selected recordings of the current project (all of them when
+        /// none is selected), in a list of its own: the functions write what they find and make
+        /// into the tracks.
         /// </summary>
-        public CutBase()
+        public CutBase(VideoTrackList tracks = null)
         {
-            VideoTrackList source = Context.SelectedRecordings
+            VideoTrackList source = tracks ?? Context.SelectedRecordings
                 ?? (ProjectManager.Current != null ? ProjectManager.Current.VideoTracks : new VideoTrackList());
             VideoTracks = new VideoTrackList(source);
         }
