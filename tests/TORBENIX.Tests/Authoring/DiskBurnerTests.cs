@@ -118,10 +118,12 @@ namespace TORBENIX.Tests.Authoring
             using (var folder = new ProjectFolder())
             {
                 var kept = Project(folder);
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
                 string usb = Path.Combine(folder.Projects, "usb");
                 Export(new BackgroundTaskList(Files(ExportType.DeviceTechniport),
                     new TechnisatM2tsExportSettings(false, false, usb, "20260101_1200_show.MPG", 0, 1, false)));
                 Assert.Equal(kept, File.ReadAllBytes(Path.Combine(usb, "20260101_1200_show.MPG")));
+                Assert.Equal(new[] { "20260101_1200_show.MPG", "b_cut.ts" }, Directory.GetFiles(usb).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.False(Directory.Exists(folder.Output));
 
                 string box = Directory.CreateDirectory(Path.Combine(folder.Projects, "box")).FullName;

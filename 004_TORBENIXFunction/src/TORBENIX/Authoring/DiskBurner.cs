@@ -147,8 +147,8 @@ namespace TORBENIX.Authoring
         }
 
         /// <summary>
-        /// Cuts copies of the recordings with the function, each written under the name given, else its
-        /// own, into the function's output folder, or into a folder of its own when cutApart (for
+        /// Cuts copies of the recordings with the function, the first written under the name given,
+        /// the others under their own, into the function's output folder, or into a folder of its own when cutApart (for
         /// a function that takes the cut further). The output goes into the folder, or, when the
         /// step compresses, into a folder of its own that is then compressed into the folder. The
         /// function is given the step's progress, its output folder and the further parameters.
@@ -166,7 +166,7 @@ namespace TORBENIX.Authoring
                 foreach (var track in tracks)
                 {
                     track.ExportFormat = format;
-                    track.VideoFilename = name != null ? Path.Combine(cutFolder, name) : FileEx.GetOutputFilename(track, cutFolder, null, null, null, "_cut");
+                    track.VideoFilename = name != null && track == tracks[0] ? Path.Combine(cutFolder, name) : FileEx.GetOutputFilename(track, cutFolder, null, null, null, "_cut");
                 }
                 cut._cutBase = new CutBase(tracks);
                 Run(cut, new object[] { step.ProgressPercent, output, null }.Concat(more).ToArray());
