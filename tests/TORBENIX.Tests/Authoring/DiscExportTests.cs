@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using TORBENIX.Authoring;
 using TORBENIX.Basics;
+using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Player;
 using TORBENIX.Projects;
@@ -53,6 +54,12 @@ namespace TORBENIX.Tests.Authoring
                 Assert.True(Directory.Exists(Path.Combine(folder.Output, "P", "BDMV", "PLAYLIST")));
                 Assert.Contains("/BDMV/STREAM/00000.m2ts", ListIso(Path.Combine(folder.Output, "P.iso")));
                 Assert.Equal(42 * 192, new FileInfo(Path.Combine(DiskUtil.Writer.Letter, "BDMV", "STREAM", "00000.m2ts")).Length);
+
+                long limit = Settings.SplitLimit;
+                Settings.SplitLimit = 192 * 20;
+                try { DiskBurnerTests.Export(new BackgroundTaskList(), new BDOnDiskExportSettings(false, false, false, false), new BDOnDiskExportSettings(false, false, true, false)); }
+                finally { Settings.SplitLimit = limit; }
+                Assert.Equal(42 * 192, Directory.GetFiles(Path.Combine(folder.Output, "P_2", "BDMV", "STREAM")).Sum(f => new FileInfo(f).Length));
             }
         }
 

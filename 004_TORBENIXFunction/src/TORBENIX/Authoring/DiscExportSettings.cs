@@ -41,7 +41,7 @@ namespace TORBENIX.Authoring
             }
             string streams = Path.Combine(burner.WorkFolder, "streams");
             var tracks = burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
-            BluRayAuthor.Author(tracks.Select(t => Path.Combine(streams, Path.GetFileName(t.VideoFilename))).ToList(), disc);
+            BluRayAuthor.Author(tracks.SelectMany(t => t.OutputFiles).Select(f => Path.Combine(streams, Path.GetFileName(f))).ToList(), disc);
         }
     }
 
