@@ -70,15 +70,22 @@ namespace TORBENIX.Tests.Authoring
                 new DvdOnDiskExportSettings(iso, write, true, noMenus, size, recode, true, ExportType.SdDisk));
         }
 
+        /// <summary>A PAL recording of the seconds that ffmpeg makes, the recording of the new project P.</summary>
+        private static string Recording(ProjectFolder folder, int seconds)
+        {
+            string path = Path.Combine(folder.Recordings, "show.ts");
+            Ffmpeg.Run(string.Format("-f lavfi -i testsrc=duration={0}:size=720x576:rate=25 -f lavfi -i sine=duration={0}:sample_rate=48000 -c:v mpeg2video -b:v 12M -minrate 12M -maxrate 12M -bufsize 2M -c:a mp2 -f mpegts \"{1}\"", seconds, path));
+            ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
+            ProjectManager.AddVideoTracks(path);
+            return path;
+        }
+
         [Fact]
         public void DvdIsAuthoredWithItsMenusOrWithoutAndTitlesTooLargeForTheSizeFail()
         {
             using (var folder = new ProjectFolder())
             {
-                string path = Path.Combine(folder.Recordings, "show.ts");
-                Ffmpeg.Run("-f lavfi -i testsrc=duration=1:size=720x576:rate=25 -f lavfi -i sine=duration=1:sample_rate=48000 -c:v mpeg2video -b:v 12M -minrate 12M -maxrate 12M -bufsize 2M -c:a mp2 -f mpegts \"" + path + "\"");
-                ProjectManager.New("P", TORBENIX.Projects.Project.ProjectType.File);
-                ProjectManager.AddVideoTracks(path);
+                Recording(folder, 1);
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuRecord());
                 // a chapter in the title, and one after its end, whose button starts the title: dvdauthor fails on a chapter that the title lacks
                 ProjectManager.Current.VideoTracks[0].Chapters.AddRange(new[] { new Chapter(0.4, 0.8), new Chapter(5, 6) });
@@ -101,6 +108,21 @@ namespace TORBENIX.Tests.Authoring
 
                 Assert.StartsWith("FunctionCompressDvd", Dvd(false, false, true, 1, null).Last());
                 Assert.Equal(new[] { "P", "P_2" }, Directory.GetDirectories(folder.Output).Select(Path.GetFileName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void DvdMenuOfTwelveChaptersFitsThePictureAndAFailingToolTellsItsError()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                string path = Recording(folder, 12);
+                ProjectManager.Current.VideoTracks[0].Chapters.AddRange(Enumerable.Range(0, 12).Select(s => new Chapter(s, s + 1)));
+                Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
+                Assert.Equal(4, Dvd(false, false, false, 0, null).Count(r => r.StartsWith("Success")));
+
+                var error = Assert.Throws<System.ApplicationException>(() => DiskUtil.Run("spumux", "-m dvd none.xml", path, path + ".mpg"));
+                Assert.StartsWith("spumux: ERR:", error.Message);
             }
         }
 

@@ -76,11 +76,16 @@ namespace TORBENIX.Authoring
                             process.StandardOutput.BaseStream.CopyTo(target);
                 });
                 if (input != null)
-                {
-                    using (var source = File.OpenRead(input))
-                        source.CopyTo(process.StandardInput.BaseStream);
-                    process.StandardInput.Close();
-                }
+                    try
+                    {
+                        using (var source = File.OpenRead(input))
+                            source.CopyTo(process.StandardInput.BaseStream);
+                        process.StandardInput.Close();
+                    }
+                    catch (IOException)
+                    {
+                        // the program stopped reading its input: its exit code and error tell why
+                    }
                 copy.Wait();
                 process.WaitForExit();
                 if (process.ExitCode != 0)

@@ -38,11 +38,13 @@ namespace TORBENIX.Authoring
         }
 
         /// <summary>
-        /// The place of a button in the template: one below the other from (80, 60), 48 high, 8 apart.
+        /// The place of a button of the count in the template: one below the other from (80, 60), 48
+        /// high, 8 apart, nine in a column, the columns side by side in the 560 wide, 8 apart.
         /// </summary>
-        private static Rectangle Area(int button)
+        private static Rectangle Area(int button, int count)
         {
-            return new Rectangle(80, 60 + 56 * button, 560, 48);
+            int pitch = 568 / ((count + 8) / 9);
+            return new Rectangle(80 + pitch * (button / 9), 60 + 56 * (button % 9), pitch - 8, 48);
         }
 
         /// <summary>
@@ -82,7 +84,7 @@ namespace TORBENIX.Authoring
                     for (int b = 0; b < menus[m].Buttons.Count; b++)
                     {
                         MenuButton button = menus[m].Buttons[b];
-                        Rectangle area = Area(b);
+                        Rectangle area = Area(b, menus[m].Buttons.Count);
                         if (button.ImageFile != null && File.Exists(button.ImageFile))
                             using (var image = Image.FromFile(button.ImageFile))
                                 graphics.DrawImage(image, area.X, area.Y, image.Width * area.Height / image.Height, area.Height);
@@ -96,7 +98,7 @@ namespace TORBENIX.Authoring
                 using (var pen = new Pen(Color.Yellow, 4))
                 {
                     for (int b = 0; b < menus[m].Buttons.Count; b++)
-                        graphics.DrawRectangle(pen, Area(b));
+                        graphics.DrawRectangle(pen, Area(b, menus[m].Buttons.Count));
                     highlight.Save(Menu(folder, m, "_highlight.png"), ImageFormat.Png);
                 }
             }
@@ -120,8 +122,8 @@ namespace TORBENIX.Authoring
                 string highlight = Path.GetFullPath(Menu(folder, m, "_highlight.png"));
                 var spu = new XElement("spu", new XAttribute("start", "00:00:00.00"), new XAttribute("force", "yes"),
                     new XAttribute("highlight", highlight), new XAttribute("select", highlight),
-                    menus[m].Buttons.Select((button, b) => new XElement("button", new XAttribute("name", "b" + (b + 1)),
-                        new XAttribute("x0", Area(b).Left), new XAttribute("y0", Area(b).Top), new XAttribute("x1", Area(b).Right), new XAttribute("y1", Area(b).Bottom))));
+                    menus[m].Buttons.Select((button, b) => Area(b, menus[m].Buttons.Count)).Select((area, b) => new XElement("button", new XAttribute("name", "b" + (b + 1)),
+                        new XAttribute("x0", area.Left), new XAttribute("y0", area.Top), new XAttribute("x1", area.Right), new XAttribute("y1", area.Bottom))));
                 string xml = Menu(folder, m, ".xml");
                 new XElement("subpictures", new XAttribute("format", "PAL"), new XElement("stream", spu)).Save(xml);
                 DiskUtil.Run("spumux", "-m dvd \"" + xml + "\"", still, Menu(folder, m, ".mpg"));
