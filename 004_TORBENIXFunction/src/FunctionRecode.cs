@@ -210,6 +210,7 @@ namespace TORBENIX.Function
         private string _videoInput;
         private string _newH264File;
         private int _bitrate;
+        private int _codec;
         private bool _useRecodeInDemoMode;
 
         /// <summary>
@@ -218,12 +219,13 @@ namespace TORBENIX.Function
         private Dictionary<long, List<string>> _pidFilename;
 
         /// <summary>
-        /// [3] the profile.
+        /// [3] the profile; [4] the codec, else the profile's.
         /// </summary>
         protected override bool ReadParameter(params object[] parameter)
         {
             base.ReadParameter(parameter);
             this._profile = (RecodeProfileSetting)parameter[3];
+            this._codec = parameter.Length > 4 ? (int)parameter[4] : (int)this._profile.CodecType;
             // The program runs unlicensed (its licence check always refuses), so the encoder
             // adds its demo logo.
             this._useRecodeInDemoMode = true;
@@ -260,7 +262,7 @@ namespace TORBENIX.Function
                 : this._profile.EncodingMode == RecodeProfileSetting.ENCODING_MODE.CBR ? H264_Encode_CBR : H264_Encode_VBR;
 
             int result = Encoder.DoEncodeHD5(Path.Combine(Path.GetTempPath(), Path.GetFileName(this._newH264File) + ".log"), this._useRecodeInDemoMode, this._videoInput, 0, 0, 0, frameRate,
-                this._newH264File, (int)this._profile.CodecType, frameRate, width, height, 1, 1,
+                this._newH264File, this._codec, frameRate, width, height, 1, 1,
                 this._profile.UseAutoCrop ? 0 : this._profile.CropLeft, this._profile.UseAutoCrop ? 0 : this._profile.CropTop,
                 this._profile.UseAutoCrop ? 0 : this._profile.CropRight, this._profile.UseAutoCrop ? 0 : this._profile.CropBottom,
                 H264_MAIN, mode, this._bitrate, 18 + 4 * this._profile.Quality, this._profile.CalculationDepth);

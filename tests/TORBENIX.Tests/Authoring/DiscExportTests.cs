@@ -100,7 +100,7 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Contains("/VIDEO_TS/VTS_01_1.VOB", ListIso(Path.Combine(folder.Output, "P.iso")));
                 Assert.True(File.Exists(Path.Combine(DiskUtil.Writer.Letter, "VIDEO_TS", "VTS_01_0.VOB")));
 
-                Assert.Equal("Success: DVD", Dvd(false, false, true, 0, SettingsManagerRecode.BuiltIn[2]).Last());
+                Assert.Equal("Success: DVD", Dvd(false, false, true, 0, SettingsManagerRecode.BuiltIn[1]).Last());
                 videoTs = Path.Combine(folder.Output, "P_2", "VIDEO_TS");
                 Assert.False(File.Exists(Path.Combine(videoTs, "VTS_01_0.VOB")));
                 Assert.True(File.Exists(Path.Combine(videoTs, "VTS_01_1.VOB")));

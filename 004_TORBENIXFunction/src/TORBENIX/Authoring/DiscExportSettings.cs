@@ -66,7 +66,7 @@ namespace TORBENIX.Authoring
         public ExportType Type { get; private set; }
 
         /// <summary>
-        /// Prepares: the recordings as MPEG-PS titles, recoded first with the profile, compressed
+        /// Prepares: the recordings as MPEG-PS titles, recoded first to MPEG-2 with the profile, compressed
         /// to the size. Burn on disc: dvdauthor makes the DVD of the titles and the menus (none
         /// with TrueCover), which goes into the output folder, its image and onto the writer.
         /// </summary>
@@ -81,7 +81,7 @@ namespace TORBENIX.Authoring
                 return;
             }
             var tracks = Recode == null ? burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null)
-                : burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode);
+                : burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode, FunctionRecode.CODEC_MPEG2);
             for (int i = 0; i < tracks.Count; i++)
             {
                 string title = Path.Combine(titles, Path.GetFileName(tracks[i].VideoFilename));
