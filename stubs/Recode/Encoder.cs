@@ -38,7 +38,7 @@ namespace StandIns.Recode
             string speed = codecOutput == 0 ? "" : " -preset " + (perfQuality >= 15 ? "slow" : perfQuality >= 9 ? "medium" : "veryfast");
 
             string arguments = string.Format(CultureInfo.InvariantCulture,
-                "-hide_banner -loglevel error -y -i \"{0}\" -map 0:v:0 -map 0:a? -c:a copy -r {1} -c:v {2} {3}{4}{5} \"{6}\"",
+                "-hide_banner -loglevel error -y -i \"{0}\" -map 0:v:0 -map 0:a? -c:a copy -r {1} -fps_mode passthrough -c:v {2} {3}{4}{5} \"{6}\"",
                 inFile, outFrameRate, codec, rate, speed, filters.Length > 0 ? " -vf " + filters.Substring(1) : "", outFile);
             var info = new ProcessStartInfo(Executable, arguments) { UseShellExecute = false, RedirectStandardError = true, CreateNoWindow = true };
             using (var process = Process.Start(info))

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TORBENIX.Authoring;
+using TORBENIX.Editor;
 using TORBENIX.Function;
 using TORBENIX.Player;
 using TORBENIX.Projects;
 using TORBENIX.Tests.Function;
+using TORBENIX.Tests.Projects;
 using Xunit;
 
 namespace TORBENIX.Tests.Authoring
@@ -41,6 +43,21 @@ namespace TORBENIX.Tests.Authoring
                 Ffmpeg.Run("-i \"" + output + "\" -frames:v 1 -f rawvideo -pix_fmt gray \"" + frame + "\"");
                 Assert.Equal(32 * 24, new FileInfo(frame).Length);
                 Assert.Equal(new[] { "show.mp4" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName));
+            }
+        }
+
+        [Fact]
+        public void RecodeLeavesTheCutFramesOut()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var track = ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "show.ts", 12)).Single();
+                track.CutAreas.Add(new CutArea(new VideoFrameIndexer(track), track.StartByte, 96, 168));
+                DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, SettingsManagerRecode.BuiltIn[1], false));
+                string frames = Path.Combine(folder.Recordings, "frames.txt");
+                DiskUtil.Run("ffprobe", "-v error -count_frames -show_entries stream=nb_read_frames -of csv=p=0 \"" + Path.Combine(folder.Output, "show.mp4") + "\"", null, frames);
+                Assert.Equal("228", File.ReadAllText(frames).Trim());
             }
         }
 
