@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using StandIns.Receiver;
+using TORBENIX.AppLogic;
 using TORBENIX.Authoring;
 using TORBENIX.Basics;
 using TORBENIX.Conversion;
@@ -59,6 +62,37 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
+        public void ExportTakesTheOpenProjectsRecordingsNotTheLastImported()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("Krimi", TORBENIX.Projects.Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(folder.Recording("a.ts", 1));
+                ProjectManager.Save();
+                ProjectManager.New("Other", TORBENIX.Projects.Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(folder.Recording("c.ts", 1));
+                ProjectManager.Load("Krimi");
+                Assert.Null(Context.SelectedRecordings);
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
+                Export(new BackgroundTaskList(), Files(ExportType.Ts));
+                Assert.Equal(new[] { "a_cut.ts", "b_cut.ts" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void ExportLeavesTheProjectsRecordingsAsTheyWere()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                var track = CutTests.Recording(folder, ExportFormats.TS);
+                string file = track.VideoFilename;
+                Export(new BackgroundTaskList(), Files(ExportType.M2TS));
+                Assert.Equal(file, track.VideoFilename);
+                Assert.Equal(ExportFormats.TS, track.ExportFormat);
+            }
+        }
+
+        [Fact]
         public void DeviceExportGoesToTheTempFolderWhenNoOutputFolderIsSet()
         {
             using (var folder = new ProjectFolder())
@@ -84,10 +118,12 @@ namespace TORBENIX.Tests.Authoring
             using (var folder = new ProjectFolder())
             {
                 var kept = Project(folder);
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
                 string usb = Path.Combine(folder.Projects, "usb");
                 Export(new BackgroundTaskList(Files(ExportType.DeviceTechniport),
                     new TechnisatM2tsExportSettings(false, false, usb, "20260101_1200_show.MPG", 0, 1, false)));
                 Assert.Equal(kept, File.ReadAllBytes(Path.Combine(usb, "20260101_1200_show.MPG")));
+                Assert.Equal(new[] { "20260101_1200_show.MPG", "b_cut.ts" }, Directory.GetFiles(usb).Select(Path.GetFileName).OrderBy(n => n));
                 Assert.False(Directory.Exists(folder.Output));
 
                 string box = Directory.CreateDirectory(Path.Combine(folder.Projects, "box")).FullName;
@@ -150,6 +186,29 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
                 Assert.False(DiskBurner.Instance.IsExporting);
                 Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
+            }
+        }
+
+        [Fact]
+        public void AStoppedExportRunsUntilItsThreadEnds()
+        {
+            using (var folder = new ProjectFolder())
+            using (var gate = new ManualResetEvent(false))
+            {
+                Project(folder);
+                // holds the export's thread at its first report
+                LogoLightBarController.ReportFunction hold = _ => { if (Thread.CurrentThread.Name == "Export") gate.WaitOne(); return null; };
+                ExternDevices.Event += hold;
+                try
+                {
+                    DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
+                    DiskBurner.Instance.Stop();
+                    Assert.True(DiskBurner.Instance.IsExporting);
+                    Assert.Throws<InvalidOperationException>(() => DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.Ts)));
+                }
+                finally { ExternDevices.Event -= hold; gate.Set(); }
+                Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
+                Assert.False(DiskBurner.Instance.IsExporting);
             }
         }
     }

@@ -40,8 +40,8 @@ namespace TORBENIX.Authoring
                 return;
             }
             string streams = Path.Combine(burner.WorkFolder, "streams");
-            burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
-            BluRayAuthor.Author(ProjectManager.Current.VideoTracks.Select(t => Path.Combine(streams, Path.GetFileName(t.VideoFilename))).ToList(), disc);
+            var tracks = burner.Cut(this, new FunctionCutM2ts(), ExportFormats.M2TS, streams, false, null, (object)null);
+            BluRayAuthor.Author(tracks.SelectMany(t => t.OutputFiles).Select(f => Path.Combine(streams, Path.GetFileName(f))).ToList(), disc);
         }
     }
 
@@ -66,7 +66,7 @@ namespace TORBENIX.Authoring
         public ExportType Type { get; private set; }
 
         /// <summary>
-        /// Prepares: the recordings as MPEG-PS titles, recoded first with the profile, compressed
+        /// Prepares: the recordings as MPEG-PS titles, recoded first to MPEG-2 with the profile, compressed
         /// to the size. Burn on disc: dvdauthor makes the DVD of the titles and the menus (none
         /// with TrueCover), which goes into the output folder, its image and onto the writer.
         /// </summary>
@@ -80,11 +80,8 @@ namespace TORBENIX.Authoring
                 DiskUtil.Finish(disc, outputFolder, Iso, Write, true);
                 return;
             }
-            if (Recode == null)
-                burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null);
-            else
-                burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode);
-            var tracks = ProjectManager.Current.VideoTracks;
+            var tracks = Recode == null ? burner.Cut(this, new FunctionCutMpegPs(), ExportFormats.MPEG_PS, titles, false, null)
+                : burner.Cut(this, new FunctionRecode(), ExportFormats.TS, titles, true, null, Recode, FunctionRecode.CODEC_MPEG2);
             for (int i = 0; i < tracks.Count; i++)
             {
                 string title = Path.Combine(titles, Path.GetFileName(tracks[i].VideoFilename));
