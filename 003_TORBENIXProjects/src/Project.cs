@@ -254,7 +254,7 @@ namespace TORBENIX.Projects
         public long TimestampSaved { get; set; }
 
         [XmlElement]
-        public string Description { get; set; }
+        public string Description { get; set; } = "";
 
         [XmlElement]
         public DateTime CreateDate { get; set; }

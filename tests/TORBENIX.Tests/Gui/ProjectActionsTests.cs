@@ -60,6 +60,16 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void ANewProjectIsListedWithAnEmptyDescription()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectActions.createProject("HD1080x50i", "New");
+                Assert.Equal("", ProjectActions.getProjects().Single().Description);
+            }
+        }
+
+        [Fact]
         public void OpeningLoadsTheProjectAndOneThatDoesNotLoadIsNotOpened()
         {
             using (var folder = new ProjectFolder())
