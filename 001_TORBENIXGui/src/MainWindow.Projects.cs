@@ -1,4 +1,4 @@
-using System.IO;
+using System;
 using TORBENIX.Basics;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects;
@@ -20,7 +20,7 @@ namespace TORBENIX.Gui
                     ProjectManager.Load(preferences.LastProject);
                     Session.Instance.GetGuiUControl().ChangeUControl(GuiUControl.UCNav.REC);
                 }
-                catch (IOException ex)
+                catch (Exception ex)
                 {
                     Messages.logger.Info("Last project not opened: " + ex.Message);
                 }

@@ -145,7 +145,7 @@ namespace TORBENIX.Projects {
             {
                 if (!FixedData.AllowBackupFolders && projectName != AutosaveName)
                 {
-                    throw e;
+                    p = new Project { Name = projectName }; // listed by its name: opening it fails and offers its deletion
                 }
             }
             return p;

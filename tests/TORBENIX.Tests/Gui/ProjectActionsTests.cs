@@ -85,6 +85,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
 
                 File.WriteAllText(Path.Combine(folder.Projects, "Other", "Project.xml"), "not a project");
+                Assert.Equal(new[] { "Holiday", "Other" }, ProjectActions.getProjects().Select(p => p.Name));
                 Assert.False(ProjectActions.enterProject("Other"));
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
                 ProjectActions.deleteProject("Other");
