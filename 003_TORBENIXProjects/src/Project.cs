@@ -256,6 +256,12 @@ namespace TORBENIX.Projects
         [XmlElement]
         public string Description { get; set; } = "";
 
+        /// <summary>
+        /// The frame rate of the type the project was made as, which its recordings are made for.
+        /// </summary>
+        [XmlElement]
+        public TORBENIX.Basics.FramesPerSecond ProposedFormat { get; set; } = TORBENIX.Basics.FramesPerSecond.FPS_PAL;
+
         [XmlElement]
         public DateTime CreateDate { get; set; }
 

@@ -187,6 +187,7 @@ namespace TORBENIX.Projects {
             using (StreamReader strm = new StreamReader(name))
             {
                 Current = (Project)xs.Deserialize(XmlReader.Create(strm));
+                FormatConfig.Instance.ProposedFormat = Current.ProposedFormat;
                 Current.VideoTracks.Clear();
                 Current.DiskMenus.Clear();
             }

@@ -54,6 +54,8 @@ namespace TORBENIX.Tests.Gui
                     ProjectActions.createProject("HD1080x60i", "Show");
                     Assert.Equal(FramesPerSecond.FPS_NTSC, FormatConfig.Instance.ProposedFormat);
                     Assert.Equal(new[] { "Krimi", "Show" }, ProjectActions.getProjects().Select(p => p.Name));
+                    Assert.True(ProjectActions.enterProject("Krimi"));
+                    Assert.Equal(FramesPerSecond.FPS_PAL, FormatConfig.Instance.ProposedFormat);
                 }
                 finally { FormatConfig.Instance.ProposedFormat = FramesPerSecond.FPS_PAL; }
             }

@@ -45,7 +45,7 @@ namespace TORBENIX.GuiBasics
             ProjectManager.New(name, Project.ProjectType.File);
             FramesPerSecond format;
             if (Formats.TryGetValue(type, out format))
-                FormatConfig.Instance.ProposedFormat = format;
+                FormatConfig.Instance.ProposedFormat = ProjectManager.Current.ProposedFormat = format;
             ProjectManager.Save();
             Opened(name);
             Changed();
