@@ -249,6 +249,8 @@ namespace TORBENIX.Projects {
             {
                 IO.DeleteAll(dir);
 
+                // the copy is written under the autosave's name; the open project stays as it is
+                var open = new { Current.Name, Current.Recording, Current.VideoTracks, Current.DiskMenus };
                 Current.Name = AutosaveName;
 
                 if (Current.Recording != null)
@@ -299,13 +301,10 @@ namespace TORBENIX.Projects {
                 Current.DiskMenus = new MenuList(newDiskMenus);
 
                 SaveInternal(dir);
+                Current.Name = open.Name; Current.Recording = open.Recording; Current.VideoTracks = open.VideoTracks; Current.DiskMenus = open.DiskMenus;
             }
-            else
-            {
-                MessageBoxResult result = MessageBox.Show(ml.errProject.SaveFailedBody(dir), ml.errProject.SaveFailed, MessageBoxButton.YesNo, MessageBoxImage.Error);
-                if (result == MessageBoxResult.Yes)
-                    DoAutosave();
-            }
+            else if (NotificationDialog.ShowAffirmation(ml.errProject.SaveFailed, ml.errProject.SaveFailedBody(dir)) == NotificationDialog.DialogResult.YES)
+                DoAutosave();
         }
 
         public static bool CheckForAutosave()

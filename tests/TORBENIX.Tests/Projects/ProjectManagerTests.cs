@@ -104,6 +104,32 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
+        public void AnAutosaveWritesACopyAndTheNextSaveKeepsTheChange()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("Work", Project.ProjectType.File);
+                var tracks = ProjectManager.AddVideoTracks(new[] { folder.Recording("a.ts"), folder.Recording("b.ts") });
+                ProjectManager.Save();
+                var project = ProjectManager.Current;
+                var menus = project.DiskMenus;
+                project.VideoTracks.Remove(tracks[0]);
+                project.Recording = tracks[0];
+
+                ProjectManager.DoAutosave();
+                Assert.True(File.Exists(Path.Combine(folder.Projects, ProjectManager.AutosaveName, "b.ts")));
+                Assert.Equal("Work", project.Name);
+                Assert.Same(tracks[0], project.Recording);
+                Assert.Same(tracks[1], project.VideoTracks.Single());
+                Assert.Same(menus, project.DiskMenus);
+
+                ProjectManager.Save();
+                ProjectManager.Load("Work");
+                Assert.Equal(new[] { tracks[1].VideoFilename }, ProjectManager.Current.VideoTracks.Select(t => t.VideoFilename));
+            }
+        }
+
+        [Fact]
         public void AutosaveIsFoundRestoredShownAsUnsavedAndDeleted()
         {
             using (var folder = new ProjectFolder())
@@ -112,15 +138,12 @@ namespace TORBENIX.Tests.Projects
                 ProjectManager.New("Work", Project.ProjectType.File);
                 ProjectManager.AddVideoTracks(folder.Recording("w.ts"));
                 ProjectManager.Save();
-                // what DoAutosave leaves (it names WPF's MessageBox, so it does not run under Mono)
-                string autosave = Directory.CreateDirectory(Path.Combine(folder.Projects, ProjectManager.AutosaveName)).FullName;
-                foreach (var file in Directory.GetFiles(Path.Combine(folder.Projects, "Work")))
-                    File.Copy(file, Path.Combine(autosave, Path.GetFileName(file)));
+                ProjectManager.DoAutosave();
+                string autosave = Path.Combine(folder.Projects, ProjectManager.AutosaveName);
 
                 Assert.True(ProjectManager.CheckForAutosave());
                 ProjectManager.LoadAutosave();
                 Assert.Single(ProjectManager.Current.VideoTracks);
-                ProjectManager.Current.Name = ProjectManager.AutosaveName;
                 Assert.Equal(" -unsaved state-", ProjectManager.Current.RealName);
 
                 ProjectManager.DeleteAutosave();
