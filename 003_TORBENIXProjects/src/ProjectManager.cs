@@ -449,8 +449,10 @@ namespace TORBENIX.Projects {
                 Context.SelectedRecordings.AddRange(result);
             }
 
-            // add tracks to current project
-            Current.VideoTracks.AddRange(result);
+            // the parts take the recording's place in the current project
+            Current.VideoTracks.InsertRange(Current.VideoTracks.IndexOf(track) + 1, result);
+            if (result.Count > 0)
+                Current.VideoTracks.Remove(track);
 
             return result;
         }

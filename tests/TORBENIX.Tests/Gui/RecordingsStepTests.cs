@@ -87,6 +87,7 @@ namespace TORBENIX.Tests.Gui
                 var merged = Ffmpeg.MergeTracks(parts);
                 merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
                 merged.MergedTracks = parts.ToList();
+                ProjectManager.Current.VideoTracks.Insert(0, merged);
 
                 HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
                 Assert.Empty(merged.CutAreas);
@@ -94,6 +95,7 @@ namespace TORBENIX.Tests.Gui
 
                 var split = ProjectManager.DoSplitRecording(merged);
                 Assert.Equal(new[] { 2, 3 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
+                Assert.Equal(split.Concat(parts), ProjectManager.Current.VideoTracks);
             }
         }
 

@@ -33,7 +33,7 @@ namespace TORBENIX.Tests.Projects
 
                 Assert.Equal(2, parts.Count);
                 Assert.All(parts, p => Assert.True(p.IsChapter && p.FileSize > 0));
-                Assert.Equal(3, ProjectManager.Current.VideoTracks.Count);
+                Assert.Equal(parts, ProjectManager.Current.VideoTracks);
                 Assert.Equal(parts, Context.SelectedRecordings);
 
                 var merged = Ffmpeg.MergeTracks(parts);
