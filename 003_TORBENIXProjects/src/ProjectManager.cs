@@ -459,7 +459,6 @@ namespace TORBENIX.Projects {
 
         public static VideoTrack DoMergeRecodings(VideoTrackList tracks)
         {
-            SortRecordings(tracks);
             FilterRecordings(tracks);
 
             var track = Ffmpeg.MergeTracks(tracks);
@@ -516,6 +515,7 @@ namespace TORBENIX.Projects {
 
                 if (result != NotificationDialog.DialogResult.NO)
                 {
+                    SortRecordings(tracks);
                     var mergeTrack = DoMergeRecodings(tracks);
                     Context.SelectedRecordings.Remove(tracks);
                     if (result != NotificationDialog.DialogResult.NEVER)
@@ -600,7 +600,7 @@ namespace TORBENIX.Projects {
             {
                 var tempList = (from track in tracks select track.FileSegments[0]).ToList<string>();
                 var s = tempList.Where(a => a != tempList.Last<string>()).FirstOrDefault<string>();
-                if (MessageBox.Show(ml.MenuMainWindow.FirstTransmission + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergepARTProgrammsExtension, ml.MenuMainWindow.TitleMerge, MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.OK)
+                if (NotificationDialog.ShowError(ml.MenuMainWindow.TitleMerge, ml.MenuMainWindow.FirstTransmission + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergepARTProgrammsExtension))
                 {
                     var firstFile = new FileInfo(tempList[0]);
                     var list2 = tempList.FindAll(delegate(string a)

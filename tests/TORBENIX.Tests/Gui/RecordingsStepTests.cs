@@ -100,6 +100,25 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void AMergeJoinsTheRecordingsInTheOrderOfTheList()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(new[] { TrackEditTests.Encoded(folder, "a.ts", 2), TrackEditTests.Encoded(folder, "b.ts", 3) });
+                ProjectManager.Current.MoveVideoTrackInVideoTrackList(1, Project.MoveDirection.UP);
+                var listed = ProjectManager.Current.VideoTracks.ToList();
+
+                var merged = ProjectManager.DoMergeRecodings(new VideoTrackList(listed));
+                merged.MergedTracks = listed;
+                HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
+
+                Assert.Equal(Path.Combine(folder.Recordings, "b_merged.ts"), merged.VideoFilename);
+                Assert.Equal(new[] { "b", "a" }, merged.Chapters.Select(c => c.Name));
+            }
+        }
+
+        [Fact]
         public void TheScansKeepTheirFindingsWithTheRecording()
         {
             using (var folder = new ProjectFolder())

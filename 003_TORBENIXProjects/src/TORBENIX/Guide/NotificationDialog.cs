@@ -17,5 +17,13 @@ namespace TORBENIX.Guide
             return MessageBox.Show(text, title, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes
                 ? DialogResult.YES : DialogResult.NO;
         }
+
+        /// <summary>
+        /// Shows the error; true once it is confirmed.
+        /// </summary>
+        public static bool ShowError(string title, string text)
+        {
+            return MessageBox.Show(text, title, MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.OK;
+        }
     }
 }
