@@ -528,21 +528,37 @@ namespace TORBENIX.Projects {
             return false;
         }
         
+        /// <summary>
+        /// Each recording of the folder made of chunks ("name#n#id#.ts", n from 1), with its chunks
+        /// in their order; other files are left out.
+        /// </summary>
+        public static IEnumerable<string[]> GetChunkedRecordings(string folder)
+        {
+            return Directory.GetFiles(folder, "*.ts")
+                .Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
+                .Where(f => f.Length > 3 && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
+                .GroupBy(f => f[0] + MetadataConst.Separator + f[2])
+                .Select(g => g.OrderBy(f => int.Parse(f[1])).Select(f => Path.Combine(folder, string.Join(MetadataConst.Separator, f))).ToArray());
+        }
+
+        /// <summary>
+        /// The file; a chunk of a recording gives its chunks, which are consecutive pieces of one
+        /// TS, joined into one file beside them whose chunk number is 0 (no chunk).
+        /// </summary>
         private static string[] FindCorrespondingRecordingFiles(string file)
         {
-            string[] f = file.Split(MetadataConst.SeparatorD);
-            if ((f.Length < 3) || (f[0].Length <= 4) || (f[1] == "0"))
-            {
+            string[] chunks = GetChunkedRecordings(Path.GetDirectoryName(Path.GetFullPath(file)))
+                .FirstOrDefault(c => c.Contains(Path.GetFullPath(file), StringComparer.OrdinalIgnoreCase));
+            if (chunks == null || chunks.Length == 1)
                 return new string[] { file };
-            }
-            DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(file));
-            string startWith = f[0] + MetadataConst.Separator;
-            string contains = MetadataConst.Separator + f[2] + MetadataConst.Separator;
-            return (from thisFile in directory.GetFiles()
-                    where thisFile.FullName.StartsWith(startWith, StringComparison.OrdinalIgnoreCase)
-                        && thisFile.FullName.IndexOf(contains) >= 4
-                    orderby int.Parse(thisFile.Name.Split(new string[] { MetadataConst.Separator }, StringSplitOptions.None)[1])
-                    select thisFile.FullName).ToArray<string>();
+            string[] f = Path.GetFileName(chunks[0]).Split(MetadataConst.SeparatorD);
+            f[1] = "0";
+            string joined = Path.Combine(Path.GetDirectoryName(chunks[0]), string.Join(MetadataConst.Separator, f));
+            using (var target = File.Create(joined))
+                foreach (string chunk in chunks)
+                    using (var source = File.OpenRead(chunk))
+                        source.CopyTo(target);
+            return new string[] { joined };
         }
 
         internal static VideoTrack CreateVideoTrack(string filename)
@@ -572,7 +588,7 @@ namespace TORBENIX.Projects {
             else
             {
                 track.Format = new Format();
-                var mediaInfo = new MediaInfo(filename);
+                var mediaInfo = new MediaInfo(track.FileSegments[track.Index]);
 
                 track.FileSize = mediaInfo.FileSize;
                 track.Duration = mediaInfo.Duration;

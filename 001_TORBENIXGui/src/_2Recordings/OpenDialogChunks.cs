@@ -121,15 +121,8 @@ namespace TORBENIX.Gui._2Recordings
 		/// </summary>
 		public static List<RecInfo> GetChunkedRecordings(string folder)
 		{
-			return Directory.GetFiles(folder, "*.ts")
-				.Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
-				.Where(f => f.Length > 3 && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
-				.GroupBy(f => f[0] + MetadataConst.Separator + f[2])
-				.Select(g => new RecInfo
-				{
-					Name = g.First()[0],
-					RecFiles = g.OrderBy(f => int.Parse(f[1])).Select(f => Path.Combine(folder, string.Join(MetadataConst.Separator, f))).ToArray()
-				})
+			return TORBENIX.Projects.ProjectManager.GetChunkedRecordings(folder)
+				.Select(files => new RecInfo { Name = Path.GetFileName(files[0]).Split(MetadataConst.SeparatorD)[0], RecFiles = files })
 				.ToList();
 		}
 

@@ -36,12 +36,17 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void ImportAddsEachRecordingOnceAndAChunkedOneAsOneRecording()
+        public void ImportJoinsTheChunksOfARecordingAndTakesAFileThatIsNoChunkAsOne()
         {
             using (var folder = new ProjectFolder())
             {
                 ProjectManager.New("P", Project.ProjectType.File);
-                string second = folder.Recording("Film#2#77#.ts"), first = folder.Recording("Film#1#77#.ts");
+                byte[] whole = File.ReadAllBytes(folder.Recording("whole.ts"));
+                string first = Path.Combine(folder.Recordings, "Film#1#77#.ts"), second = Path.Combine(folder.Recordings, "Film#2#77#.ts");
+                File.WriteAllBytes(first, whole.Take(188 * 26).ToArray());
+                File.WriteAllBytes(second, whole.Skip(188 * 26).ToArray());
+                File.WriteAllText(first + ".analyse", "");
+                folder.Recording("Film#x#77#.ts");
                 folder.Recording("Other#0#5#.ts");
                 File.WriteAllText(Path.Combine(folder.Recordings, "notes#1#2#.txt"), "not a recording");
 
@@ -50,9 +55,12 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(new[] { first, second }, chunked.RecFiles);
 
                 var track = ProjectManager.AddVideoTracks(chunked.RecFiles.Take(1).ToArray()).Single();
-                Assert.Equal(new[] { first, second }, track.FileSegments);
-                Assert.Same(track, ProjectManager.Current.VideoTracks.Single());
-                Assert.Equal("Film#1#77#", track.MetaTitle);
+                Assert.Equal(whole, File.ReadAllBytes(track.FileSegments.Single()));
+                Assert.Equal(whole.Length, track.FileSize);
+                Assert.Equal(10, Math.Round(track.Duration.ToTimeSpan().TotalSeconds));
+                Assert.Equal("Film#0#77#", track.MetaTitle);
+                string doku = folder.Recording("Doku#Teil#1.ts");
+                Assert.Equal(new[] { doku }, ProjectManager.AddVideoTracks(doku).Single().FileSegments);
             }
         }
 

@@ -50,7 +50,7 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
-        public void ChunksOfARecordingAreOneTrackInTheirOrder()
+        public void ChunksOfARecordingAreJoinedIntoOneTrackInTheirOrder()
         {
             using (var folder = new ProjectFolder())
             {
@@ -59,7 +59,8 @@ namespace TORBENIX.Tests.Projects
                 folder.Recording("Film#1#78#.ts");
                 string single = folder.Recording("Other#0#5#.ts");
 
-                Assert.Equal(new[] { first, second }, ProjectManager.AddVideoTracks(second).Single().FileSegments);
+                string joined = ProjectManager.AddVideoTracks(second).Single().FileSegments.Single();
+                Assert.Equal(File.ReadAllBytes(first).Concat(File.ReadAllBytes(second)), File.ReadAllBytes(joined));
                 Assert.Equal(new[] { single }, ProjectManager.AddVideoTracks(single).Single().FileSegments);
             }
         }
