@@ -48,7 +48,7 @@ namespace TORBENIX.Function
         /// <summary>
         /// CutBase muss evtl. selbst instanziert werden
         /// </summary>
-        protected CutBase _cutBase;
+        protected internal CutBase _cutBase;
 
         protected DeviceHandling _handling;
 

@@ -161,6 +161,35 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
+        public void AScanLeavesTheSelectionMadeWhileItRuns()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var tracks = ProjectManager.AddVideoTracks(new[] { folder.Recording("a.ts"), folder.Recording("b.ts"), folder.Recording("c.ts") });
+                var scan = new SelectingScan { Selection = new VideoTrackList(tracks.Skip(1)) };
+
+                Assert.Equal("OK", VideoTrackFormCheckExtension.Run(tracks[0], scan));
+                Assert.Equal(new[] { tracks[0] }, scan.Scanned);
+                Assert.Same(scan.Selection, Context.SelectedRecordings);
+            }
+        }
+
+        /// <summary>A scan during which the user selects other recordings in the list.</summary>
+        private sealed class SelectingScan : TORBENIX.Function.FunctionBase
+        {
+            public VideoTrackList Selection;
+            public readonly List<VideoTrack> Scanned = new List<VideoTrack>();
+
+            protected override bool TrackRun(VideoTrack track)
+            {
+                Scanned.Add(track);
+                Context.SelectedRecordings = Selection;
+                return true;
+            }
+        }
+
+        [Fact]
         public void DefinitionsSetChaptersDeleteAreasTurnErrorsIntoCutsAndPreviewThem()
         {
             using (var folder = new ProjectFolder())

@@ -41,18 +41,13 @@ namespace TORBENIX.ProcessForm
         /// Runs the function on the track alone and waits for it; its status text ("OK" when it
         /// succeeded).
         /// </summary>
-        public static string Run(VideoTrack track, ITorbenixProcess function, params object[] parameters)
+        public static string Run(VideoTrack track, FunctionBase function, params object[] parameters)
         {
-            VideoTrackList selected = Context.SelectedRecordings;
-            Context.SelectedRecordings = new VideoTrackList(track);
-            try
-            {
-                TaskManager.Start(function.GetType().Name, function, SchedulerPrio.CUSTOM_MID1, parameters).Wait(Timeout.Infinite);
-            }
-            finally
-            {
-                Context.SelectedRecordings = selected;
-            }
+            // the track is given in a cut base of the function's own: the selection stays the user's
+            function._cutBase = new CutBase();
+            function._cutBase.VideoTracks.Clear();
+            function._cutBase.VideoTracks.Add(track);
+            TaskManager.Start(function.GetType().Name, function, SchedulerPrio.CUSTOM_MID1, parameters).Wait(Timeout.Infinite);
             return function.StatusMsg();
         }
 
