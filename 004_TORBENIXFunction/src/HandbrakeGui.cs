@@ -53,7 +53,7 @@ namespace TORBENIX.Function
             {
                 var frame = new Handbrake.StaticPreview
                 {
-                    File = Path.Combine(Path.GetTempPath(), "TORBENIX-preview-" + Guid.NewGuid().ToString("N") + ".png"),
+                    File = Path.Combine(TORBENIX.Conversion.Settings.WorkFolder(new TORBENIX.Basics.ProgramPreferences().TempFolder), "TORBENIX-preview-" + Guid.NewGuid().ToString("N") + ".png"),
                     Position = position + TimeSpan.FromSeconds(i)
                 };
                 Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -frames:v 1 -vf {2} \"{3}\"", frame.Position.TotalSeconds, source, filters, frame.File));

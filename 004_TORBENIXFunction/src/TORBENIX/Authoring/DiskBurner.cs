@@ -119,7 +119,7 @@ namespace TORBENIX.Authoring
         {
             status = "OK";
             ActiveExportSettings = null;
-            WorkFolder = Path.Combine(Settings.OutputFolder, "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
+            WorkFolder = Path.Combine(Settings.WorkFolder(new ProgramPreferences().AuthoringFolder, Settings.OutputFolder), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
             try
             {
                 if (ExportSettings.Any(s => s.UsesRecordings) && (ProjectManager.Current == null || ProjectManager.Current.VideoTracks.Count == 0))
@@ -155,7 +155,7 @@ namespace TORBENIX.Authoring
         /// </summary>
         internal void Cut(ExportSettings step, ITorbenixProcess cut, ExportFormats format, string folder, bool cutApart, string name, params object[] more)
         {
-            string work = Path.Combine(Path.GetTempPath(), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
+            string work = Path.Combine(Settings.WorkFolder(new ProgramPreferences().TempAuthoringFolder), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
             bool compress = step.CompressSize > 0 && folder != null;
             string output = compress ? Path.Combine(work, "compress") : folder;
             string cutFolder = cutApart ? work : output;

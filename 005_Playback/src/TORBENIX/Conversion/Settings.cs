@@ -24,6 +24,15 @@ namespace TORBENIX.Conversion
         }
 
         /// <summary>
+        /// The folder that the preference (temp, authoring) names, made when missing; else the
+        /// folder given, the temp folder when none is.
+        /// </summary>
+        public static string WorkFolder(string preference, string otherwise = null)
+        {
+            return string.IsNullOrEmpty(preference) ? otherwise ?? System.IO.Path.GetTempPath() : System.IO.Directory.CreateDirectory(preference).FullName;
+        }
+
+        /// <summary>
         /// Largest part of a cut TS or M2TS file, in bytes.
         /// </summary>
         public static long SplitLimit { get; set; } = 4L * 1024 * 1024 * 1024 - 1;

@@ -17,7 +17,7 @@ namespace TORBENIX.Conversion
 
         public RecordingSource demux(string file)
         {
-            string ts = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ts");
+            string ts = Path.Combine(Settings.WorkFolder(new TORBENIX.Basics.ProgramPreferences().TempFolder), Path.GetRandomFileName() + ".ts");
             mGraphBuilder.Add(ts);
             Ffmpeg.Run(string.Format("-i \"{0}\" -map 0 -c copy -f mpegts \"{1}\"", file, ts));
             Directory.CreateDirectory(Settings.OutputFolder);
