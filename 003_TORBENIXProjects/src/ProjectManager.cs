@@ -145,7 +145,7 @@ namespace TORBENIX.Projects {
             {
                 if (!FixedData.AllowBackupFolders && projectName != AutosaveName)
                 {
-                    throw e;
+                    p = new Project { Name = projectName }; // listed by its name: opening it fails and offers its deletion
                 }
             }
             return p;
@@ -188,6 +188,7 @@ namespace TORBENIX.Projects {
             using (StreamReader strm = new StreamReader(name))
             {
                 Current = (Project)xs.Deserialize(XmlReader.Create(strm));
+                FormatConfig.Instance.ProposedFormat = Current.ProposedFormat;
                 Current.VideoTracks.Clear();
                 Current.DiskMenus.Clear();
             }
@@ -249,6 +250,8 @@ namespace TORBENIX.Projects {
             {
                 IO.DeleteAll(dir);
 
+                // the copy is written under the autosave's name; the open project stays as it is
+                var open = new { Current.Name, Current.Recording, Current.VideoTracks, Current.DiskMenus };
                 Current.Name = AutosaveName;
 
                 if (Current.Recording != null)
@@ -299,13 +302,10 @@ namespace TORBENIX.Projects {
                 Current.DiskMenus = new MenuList(newDiskMenus);
 
                 SaveInternal(dir);
+                Current.Name = open.Name; Current.Recording = open.Recording; Current.VideoTracks = open.VideoTracks; Current.DiskMenus = open.DiskMenus;
             }
-            else
-            {
-                MessageBoxResult result = MessageBox.Show(ml.errProject.SaveFailedBody(dir), ml.errProject.SaveFailed, MessageBoxButton.YesNo, MessageBoxImage.Error);
-                if (result == MessageBoxResult.Yes)
-                    DoAutosave();
-            }
+            else if (NotificationDialog.ShowAffirmation(ml.errProject.SaveFailed, ml.errProject.SaveFailedBody(dir)) == NotificationDialog.DialogResult.YES)
+                DoAutosave();
         }
 
         public static bool CheckForAutosave()
@@ -450,15 +450,16 @@ namespace TORBENIX.Projects {
                 Context.SelectedRecordings.AddRange(result);
             }
 
-            // add tracks to current project
-            Current.VideoTracks.AddRange(result);
+            // the parts take the recording's place in the current project
+            Current.VideoTracks.InsertRange(Current.VideoTracks.IndexOf(track) + 1, result);
+            if (result.Count > 0)
+                Current.VideoTracks.Remove(track);
 
             return result;
         }
 
         public static VideoTrack DoMergeRecodings(VideoTrackList tracks)
         {
-            SortRecordings(tracks);
             FilterRecordings(tracks);
 
             var track = Ffmpeg.MergeTracks(tracks);
@@ -515,6 +516,7 @@ namespace TORBENIX.Projects {
 
                 if (result != NotificationDialog.DialogResult.NO)
                 {
+                    SortRecordings(tracks);
                     var mergeTrack = DoMergeRecodings(tracks);
                     Context.SelectedRecordings.Remove(tracks);
                     if (result != NotificationDialog.DialogResult.NEVER)
@@ -527,21 +529,37 @@ namespace TORBENIX.Projects {
             return false;
         }
         
+        /// <summary>
+        /// Each recording of the folder made of chunks ("name#n#id#.ts", n from 1), with its chunks
+        /// in their order; other files are left out.
+        /// </summary>
+        public static IEnumerable<string[]> GetChunkedRecordings(string folder)
+        {
+            return Directory.GetFiles(folder, "*.ts")
+                .Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
+                .Where(f => f.Length > 3 && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
+                .GroupBy(f => f[0] + MetadataConst.Separator + f[2])
+                .Select(g => g.OrderBy(f => int.Parse(f[1])).Select(f => Path.Combine(folder, string.Join(MetadataConst.Separator, f))).ToArray());
+        }
+
+        /// <summary>
+        /// The file; a chunk of a recording gives its chunks, which are consecutive pieces of one
+        /// TS, joined into one file beside them whose chunk number is 0 (no chunk).
+        /// </summary>
         private static string[] FindCorrespondingRecordingFiles(string file)
         {
-            string[] f = file.Split(MetadataConst.SeparatorD);
-            if ((f.Length < 3) || (f[0].Length <= 4) || (f[1] == "0"))
-            {
+            string[] chunks = GetChunkedRecordings(Path.GetDirectoryName(Path.GetFullPath(file)))
+                .FirstOrDefault(c => c.Contains(Path.GetFullPath(file), StringComparer.OrdinalIgnoreCase));
+            if (chunks == null || chunks.Length == 1)
                 return new string[] { file };
-            }
-            DirectoryInfo directory = new DirectoryInfo(Path.GetDirectoryName(file));
-            string startWith = f[0] + MetadataConst.Separator;
-            string contains = MetadataConst.Separator + f[2] + MetadataConst.Separator;
-            return (from thisFile in directory.GetFiles()
-                    where thisFile.FullName.StartsWith(startWith, StringComparison.OrdinalIgnoreCase)
-                        && thisFile.FullName.IndexOf(contains) >= 4
-                    orderby int.Parse(thisFile.Name.Split(new string[] { MetadataConst.Separator }, StringSplitOptions.None)[1])
-                    select thisFile.FullName).ToArray<string>();
+            string[] f = Path.GetFileName(chunks[0]).Split(MetadataConst.SeparatorD);
+            f[1] = "0";
+            string joined = Path.Combine(Path.GetDirectoryName(chunks[0]), string.Join(MetadataConst.Separator, f));
+            using (var target = File.Create(joined))
+                foreach (string chunk in chunks)
+                    using (var source = File.OpenRead(chunk))
+                        source.CopyTo(target);
+            return new string[] { joined };
         }
 
         internal static VideoTrack CreateVideoTrack(string filename)
@@ -571,7 +589,7 @@ namespace TORBENIX.Projects {
             else
             {
                 track.Format = new Format();
-                var mediaInfo = new MediaInfo(filename);
+                var mediaInfo = new MediaInfo(track.FileSegments[track.Index]);
 
                 track.FileSize = mediaInfo.FileSize;
                 track.Duration = mediaInfo.Duration;
@@ -600,7 +618,7 @@ namespace TORBENIX.Projects {
             {
                 var tempList = (from track in tracks select track.FileSegments[0]).ToList<string>();
                 var s = tempList.Where(a => a != tempList.Last<string>()).FirstOrDefault<string>();
-                if (MessageBox.Show(ml.MenuMainWindow.FirstTransmission + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergepARTProgrammsExtension, ml.MenuMainWindow.TitleMerge, MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.OK)
+                if (NotificationDialog.ShowError(ml.MenuMainWindow.TitleMerge, ml.MenuMainWindow.FirstTransmission + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergepARTProgrammsExtension))
                 {
                     var firstFile = new FileInfo(tempList[0]);
                     var list2 = tempList.FindAll(delegate(string a)

@@ -54,8 +54,20 @@ namespace TORBENIX.Tests.Gui
                     ProjectActions.createProject("HD1080x60i", "Show");
                     Assert.Equal(FramesPerSecond.FPS_NTSC, FormatConfig.Instance.ProposedFormat);
                     Assert.Equal(new[] { "Krimi", "Show" }, ProjectActions.getProjects().Select(p => p.Name));
+                    Assert.True(ProjectActions.enterProject("Krimi"));
+                    Assert.Equal(FramesPerSecond.FPS_PAL, FormatConfig.Instance.ProposedFormat);
                 }
                 finally { FormatConfig.Instance.ProposedFormat = FramesPerSecond.FPS_PAL; }
+            }
+        }
+
+        [Fact]
+        public void ANewProjectIsListedWithAnEmptyDescription()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectActions.createProject("HD1080x50i", "New");
+                Assert.Equal("", ProjectActions.getProjects().Single().Description);
             }
         }
 
@@ -75,6 +87,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
 
                 File.WriteAllText(Path.Combine(folder.Projects, "Other", "Project.xml"), "not a project");
+                Assert.Equal(new[] { "Holiday", "Other" }, ProjectActions.getProjects().Select(p => p.Name));
                 Assert.False(ProjectActions.enterProject("Other"));
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
                 ProjectActions.deleteProject("Other");

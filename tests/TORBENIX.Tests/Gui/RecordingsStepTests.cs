@@ -36,12 +36,17 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void ImportAddsEachRecordingOnceAndAChunkedOneAsOneRecording()
+        public void ImportJoinsTheChunksOfARecordingAndTakesAFileThatIsNoChunkAsOne()
         {
             using (var folder = new ProjectFolder())
             {
                 ProjectManager.New("P", Project.ProjectType.File);
-                string second = folder.Recording("Film#2#77#.ts"), first = folder.Recording("Film#1#77#.ts");
+                byte[] whole = File.ReadAllBytes(folder.Recording("whole.ts"));
+                string first = Path.Combine(folder.Recordings, "Film#1#77#.ts"), second = Path.Combine(folder.Recordings, "Film#2#77#.ts");
+                File.WriteAllBytes(first, whole.Take(188 * 26).ToArray());
+                File.WriteAllBytes(second, whole.Skip(188 * 26).ToArray());
+                File.WriteAllText(first + ".analyse", "");
+                folder.Recording("Film#x#77#.ts");
                 folder.Recording("Other#0#5#.ts");
                 File.WriteAllText(Path.Combine(folder.Recordings, "notes#1#2#.txt"), "not a recording");
 
@@ -50,9 +55,12 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(new[] { first, second }, chunked.RecFiles);
 
                 var track = ProjectManager.AddVideoTracks(chunked.RecFiles.Take(1).ToArray()).Single();
-                Assert.Equal(new[] { first, second }, track.FileSegments);
-                Assert.Same(track, ProjectManager.Current.VideoTracks.Single());
-                Assert.Equal("Film#1#77#", track.MetaTitle);
+                Assert.Equal(whole, File.ReadAllBytes(track.FileSegments.Single()));
+                Assert.Equal(whole.Length, track.FileSize);
+                Assert.Equal(10, Math.Round(track.Duration.ToTimeSpan().TotalSeconds));
+                Assert.Equal("Film#0#77#", track.MetaTitle);
+                string doku = folder.Recording("Doku#Teil#1.ts");
+                Assert.Equal(new[] { doku }, ProjectManager.AddVideoTracks(doku).Single().FileSegments);
             }
         }
 
@@ -87,6 +95,7 @@ namespace TORBENIX.Tests.Gui
                 var merged = Ffmpeg.MergeTracks(parts);
                 merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
                 merged.MergedTracks = parts.ToList();
+                ProjectManager.Current.VideoTracks.Insert(0, merged);
 
                 HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
                 Assert.Empty(merged.CutAreas);
@@ -94,6 +103,26 @@ namespace TORBENIX.Tests.Gui
 
                 var split = ProjectManager.DoSplitRecording(merged);
                 Assert.Equal(new[] { 2, 3 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
+                Assert.Equal(split.Concat(parts), ProjectManager.Current.VideoTracks);
+            }
+        }
+
+        [Fact]
+        public void AMergeJoinsTheRecordingsInTheOrderOfTheList()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                ProjectManager.AddVideoTracks(new[] { TrackEditTests.Encoded(folder, "a.ts", 2), TrackEditTests.Encoded(folder, "b.ts", 3) });
+                ProjectManager.Current.MoveVideoTrackInVideoTrackList(1, Project.MoveDirection.UP);
+                var listed = ProjectManager.Current.VideoTracks.ToList();
+
+                var merged = ProjectManager.DoMergeRecodings(new VideoTrackList(listed));
+                merged.MergedTracks = listed;
+                HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
+
+                Assert.Equal(Path.Combine(folder.Recordings, "b_merged.ts"), merged.VideoFilename);
+                Assert.Equal(new[] { "b", "a" }, merged.Chapters.Select(c => c.Name));
             }
         }
 
@@ -128,6 +157,35 @@ namespace TORBENIX.Tests.Gui
                 finally { TSParser.DemuxOnFormatCheck = false; }
                 Assert.Equal(Path.Combine(folder.Recordings, "other.ts"), again.VideoFilename);
                 Assert.NotEmpty(Directory.GetFiles(folder.Output));
+            }
+        }
+
+        [Fact]
+        public void AScanLeavesTheSelectionMadeWhileItRuns()
+        {
+            using (var folder = new ProjectFolder())
+            {
+                ProjectManager.New("P", Project.ProjectType.File);
+                var tracks = ProjectManager.AddVideoTracks(new[] { folder.Recording("a.ts"), folder.Recording("b.ts"), folder.Recording("c.ts") });
+                var scan = new SelectingScan { Selection = new VideoTrackList(tracks.Skip(1)) };
+
+                Assert.Equal("OK", VideoTrackFormCheckExtension.Run(tracks[0], scan));
+                Assert.Equal(new[] { tracks[0] }, scan.Scanned);
+                Assert.Same(scan.Selection, Context.SelectedRecordings);
+            }
+        }
+
+        /// <summary>A scan during which the user selects other recordings in the list.</summary>
+        private sealed class SelectingScan : TORBENIX.Function.FunctionBase
+        {
+            public VideoTrackList Selection;
+            public readonly List<VideoTrack> Scanned = new List<VideoTrack>();
+
+            protected override bool TrackRun(VideoTrack track)
+            {
+                Scanned.Add(track);
+                Context.SelectedRecordings = Selection;
+                return true;
             }
         }
 
