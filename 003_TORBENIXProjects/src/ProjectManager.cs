@@ -450,10 +450,10 @@ namespace TORBENIX.Projects {
                 Context.SelectedRecordings.AddRange(result);
             }
 
-            // the parts take the recording's place in the current project
+            // add tracks to current project
             Current.VideoTracks.InsertRange(Current.VideoTracks.IndexOf(track) + 1, result);
             if (result.Count > 0)
-                Current.VideoTracks.Remove(track);
+                Current.VideoTracks.Remove(track); // the parts take the recording's place
 
             return result;
         }
