@@ -184,6 +184,7 @@ namespace TORBENIX.Projects
                 _videoTracks[fromIndex] = _videoTracks[toIndex];
                 _videoTracks[toIndex] = t;
             }
+            ProjectMenu.UpdateLinks();
         }
 
         public void MoveAudioTrack(int fromIndex, MoveDirection direction)

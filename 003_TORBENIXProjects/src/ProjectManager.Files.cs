@@ -75,7 +75,8 @@ namespace TORBENIX.Projects
 
         /// <summary>
         /// Writes the frame of the video file at the seconds into the project's folder, as its
-        /// next screenshot (a PNG, which GetScreenshotFiles counts); ffmpeg takes the frame.
+        /// next screenshot (a PNG, which GetScreenshotFiles counts); ffmpeg takes the frame,
+        /// decoding from a second before it, so the last frames of the file give theirs too.
         /// </summary>
         public static string SaveScreenshot(Project project, string videoFile, double seconds)
         {
@@ -85,7 +86,8 @@ namespace TORBENIX.Projects
             do
                 target = Path.Combine(dir, string.Format("Screenshot{0:000}.png", ++number));
             while (File.Exists(target));
-            Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -frames:v 1 \"{2}\"", seconds, videoFile, target));
+            double before = Math.Max(0, seconds - 1);
+            Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -ss {2} -frames:v 1 \"{3}\"", before, videoFile, seconds - before, target));
             if (!File.Exists(target))
                 throw new ApplicationException("ffmpeg: no picture at " + seconds.ToString(CultureInfo.InvariantCulture) + " s of " + videoFile);
             return target;
@@ -93,7 +95,7 @@ namespace TORBENIX.Projects
 
         private static VideoTrackList CreateVideoTracks(string[] fileNames)
         {
-            return new VideoTrackList(fileNames.Select(CreateVideoTrack));
+            return new VideoTrackList(fileNames.Select(CreateVideoTrack).Where(t => t != null));
         }
 
         /// <summary>

@@ -250,9 +250,10 @@ namespace TORBENIX.Projects {
             {
                 IO.DeleteAll(dir);
 
-                // the copy is written under the autosave's name; the open project stays as it is
+                // the copy is written under the autosave's name; the open project takes it, and the
+                // copies, only while the copy is written
                 var open = new { Current.Name, Current.Recording, Current.VideoTracks, Current.DiskMenus };
-                Current.Name = AutosaveName;
+                VideoTrack recording = open.Recording;
 
                 if (Current.Recording != null)
                 {
@@ -262,7 +263,7 @@ namespace TORBENIX.Projects {
                         File.Copy(Current.Recording.FileSegments[0], recFile);
                         VideoTrack recTrack = (VideoTrack)Current.Recording.Clone();
                         recTrack.FileSegments[0] = recFile;
-                        Current.Recording = recTrack;
+                        recording = recTrack;
                     }
                     catch (Exception ex) { ProjectMessages.Add(ml.errProject.CopyRecording, ex); }
                 }
@@ -280,7 +281,6 @@ namespace TORBENIX.Projects {
                     }
                     catch (Exception ex) { ProjectMessages.Add(ml.errProject.CopyTrack, ex); }
                 }
-                Current.VideoTracks = newVideoTracks;
 
                 List<DiskMenu> newDiskMenus = new List<DiskMenu>();
                 foreach (var dm in Current.DiskMenus)
@@ -299,10 +299,22 @@ namespace TORBENIX.Projects {
                     }
                     newDiskMenus.Add(newDiskMenu);
                 }
-                Current.DiskMenus = new MenuList(newDiskMenus);
 
-                SaveInternal(dir);
-                Current.Name = open.Name; Current.Recording = open.Recording; Current.VideoTracks = open.VideoTracks; Current.DiskMenus = open.DiskMenus;
+                Current.Name = AutosaveName;
+                Current.Recording = recording;
+                Current.VideoTracks = newVideoTracks;
+                Current.DiskMenus = new MenuList(newDiskMenus);
+                try
+                {
+                    SaveInternal(dir);
+                }
+                finally
+                {
+                    Current.Name = open.Name;
+                    Current.Recording = open.Recording;
+                    Current.VideoTracks = open.VideoTracks;
+                    Current.DiskMenus = open.DiskMenus;
+                }
             }
             else if (NotificationDialog.ShowAffirmation(ml.errProject.SaveFailed, ml.errProject.SaveFailedBody(dir)) == NotificationDialog.DialogResult.YES)
                 DoAutosave();
@@ -367,6 +379,8 @@ namespace TORBENIX.Projects {
         public static VideoTrackList AddVideoTracks(string fileName)
         {
             VideoTrack track = CreateVideoTrack(fileName);
+            if (track == null)
+                return new VideoTrackList();
             var result = new VideoTrackList(track);
 
             AddVideoTracks(result);
@@ -454,6 +468,7 @@ namespace TORBENIX.Projects {
             Current.VideoTracks.InsertRange(Current.VideoTracks.IndexOf(track) + 1, result);
             if (result.Count > 0)
                 Current.VideoTracks.Remove(track); // the parts take the recording's place
+            DiskMenu.InitMenuSceneHighlightMatrix();
 
             return result;
         }
@@ -530,21 +545,22 @@ namespace TORBENIX.Projects {
         }
         
         /// <summary>
-        /// Each recording of the folder made of chunks ("name#n#id#.ts", n from 1), with its chunks
-        /// in their order; other files are left out.
+        /// Each recording of the folder made of chunks ("name#n#id#.ts", n from 1: the name ends at
+        /// the id), with its chunks in their order; other files are left out.
         /// </summary>
         public static IEnumerable<string[]> GetChunkedRecordings(string folder)
         {
             return Directory.GetFiles(folder, "*.ts")
                 .Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
-                .Where(f => f.Length > 3 && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
+                .Where(f => f.Length == 4 && f[3].Equals(".ts", StringComparison.OrdinalIgnoreCase) && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
                 .GroupBy(f => f[0] + MetadataConst.Separator + f[2])
                 .Select(g => g.OrderBy(f => int.Parse(f[1])).Select(f => Path.Combine(folder, string.Join(MetadataConst.Separator, f))).ToArray());
         }
 
         /// <summary>
         /// The file; a chunk of a recording gives its chunks, which are consecutive pieces of one
-        /// TS, joined into one file beside them whose chunk number is 0 (no chunk).
+        /// TS, joined into one file beside them whose chunk number is 0 (no chunk); null, and the
+        /// user is told why, when that file cannot be written.
         /// </summary>
         private static string[] FindCorrespondingRecordingFiles(string file)
         {
@@ -555,10 +571,18 @@ namespace TORBENIX.Projects {
             string[] f = Path.GetFileName(chunks[0]).Split(MetadataConst.SeparatorD);
             f[1] = "0";
             string joined = Path.Combine(Path.GetDirectoryName(chunks[0]), string.Join(MetadataConst.Separator, f));
-            using (var target = File.Create(joined))
-                foreach (string chunk in chunks)
-                    using (var source = File.OpenRead(chunk))
-                        source.CopyTo(target);
+            try
+            {
+                using (var target = File.Create(joined))
+                    foreach (string chunk in chunks)
+                        using (var source = File.OpenRead(chunk))
+                            source.CopyTo(target);
+            }
+            catch (Exception ex)
+            {
+                NotificationDialog.ShowError(ml.errProject.JoinChunks, ml.errProject.JoinChunksBody(joined, ex.Message));
+                return null;
+            }
             return new string[] { joined };
         }
 
@@ -574,6 +598,9 @@ namespace TORBENIX.Projects {
                 filename = IO.Instance.renameVCDName(filename);
             }
             track.FileSegments = FindCorrespondingRecordingFiles(filename);
+            if (track.FileSegments == null)
+                return null;
+            filename = track.FileSegments[track.Index];
             track.RecordingMetadata = new RecordingMetadata(track);
 
             if (track.RecordingMetadata.LoadedFromSourceFile)
@@ -589,7 +616,7 @@ namespace TORBENIX.Projects {
             else
             {
                 track.Format = new Format();
-                var mediaInfo = new MediaInfo(track.FileSegments[track.Index]);
+                var mediaInfo = new MediaInfo(filename);
 
                 track.FileSize = mediaInfo.FileSize;
                 track.Duration = mediaInfo.Duration;

@@ -235,7 +235,10 @@ namespace TORBENIX.Gui._1Projects
                 MessageBoxResult mbr = MessageBox.Show(TORBENIX.Properties.Resources.PBox_deleteInvalid, "Invalid Project", MessageBoxButton.YesNo, MessageBoxImage.Question);
 
                 if (mbr == MessageBoxResult.Yes)
+                {
                     ProjectActions.deleteProject(obj.ToString());
+                    RefreshProjectList();
+                }
 
                 // Restores the saved action before leaving the failure path.
                 ActionController.actionType = ActionController.savActionType;

@@ -16,6 +16,7 @@ using TORBENIX.Basics;
 using TORBENIX.Gui._0BaseGuis;
 using TORBENIX.GuiBasics;
 using TORBENIX.Projects;
+using TORBENIX.Projects.DiskMenus;
 using TORBENIX.Function;
 using TORBENIX.Services;
 using TORBENIX.ProcessVideo;
@@ -464,6 +465,7 @@ namespace TORBENIX.Gui._2Recordings
             {
                 Context.Project.VideoTracks.Remove(vt);
             }
+            DiskMenu.InitMenuSceneHighlightMatrix();
 
             ProjectManager.DoAutosave();
             UndoController.Dirty = true;
@@ -1265,6 +1267,7 @@ namespace TORBENIX.Gui._2Recordings
                 // tracks.
                 Context.Project.VideoTracks.Remove(vt);
                 Context.Project.VideoTracks.Insert(positions.First(), vt);
+                DiskMenu.InitMenuSceneHighlightMatrix();
                 RefreshRecList();
 	        }
         }

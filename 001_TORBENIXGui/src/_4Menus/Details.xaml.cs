@@ -74,10 +74,9 @@ namespace TORBENIX.Gui._4Menus {
         Title = "Select file..",
         Filter = Environment.Templates_GraphicsFilter
         };
-      // Despite the method name, this uses the graphics filter and requires the cover element to
-      // be a DiskMenuOverlayText.
+      // Despite the method name, this uses the graphics filter.
       if (ofdImage.ShowDialog () == true) {
-        ((DiskMenuOverlayText) MenuStructure.menuButtons.CurrentButton.CoverElement).UpdateImage (ofdImage.FileName);
+        MenuStructure.menuButtons.CurrentButton.CoverElement.UpdateImage (ofdImage.FileName);
         MenuStructure.menuButtons.CurrentButton.UpdateImageForCoverElement ();
         }
       }

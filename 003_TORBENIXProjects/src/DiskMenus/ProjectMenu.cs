@@ -133,7 +133,8 @@ namespace TORBENIX.Projects.DiskMenus
 
         /// <summary>
         /// After the recordings changed: each menu's buttons link to the recordings as they are
-        /// now; a button keeps the look it had at its place.
+        /// now; a button keeps the look of the button that showed the same (by its text, which is
+        /// made from what it shows).
         /// </summary>
         public void UpdateLinks()
         {
@@ -141,8 +142,12 @@ namespace TORBENIX.Projects.DiskMenus
             foreach (DiskMenu menu in Menus)
             {
                 List<MenuButton> buttons = CreateButtons(menu, presentation).ToList();
-                for (int i = 0; i < buttons.Count && i < menu.Buttons.Count; i++)
-                    buttons[i].CopyFrom(menu.Buttons[i]);
+                foreach (MenuButton button in buttons)
+                {
+                    MenuButton before = menu.Buttons.FirstOrDefault(b => b.Text == button.Text);
+                    if (before != null)
+                        button.CopyFrom(before);
+                }
                 menu.SetButtons(buttons);
             }
         }

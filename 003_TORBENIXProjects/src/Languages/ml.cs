@@ -15,10 +15,16 @@ namespace Languages
             public const string CopyMenuTemplate = "A menu background could not be copied.";
             public const string SaveFailed = "Save failed";
             public const string CreateFolder = "The folder could not be created.";
+            public const string JoinChunks = "Import";
 
             public static string SaveFailedBody(string dir)
             {
                 return "The project could not be saved to " + dir + ". Try again?";
+            }
+
+            public static string JoinChunksBody(string file, string reason)
+            {
+                return "The chunks of the recording could not be joined into " + file + ", so it is not imported: " + reason;
             }
         }
 

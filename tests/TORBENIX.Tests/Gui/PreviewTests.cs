@@ -89,11 +89,12 @@ namespace TORBENIX.Tests.Gui
             {
                 ProjectManager.New("P", Project.ProjectType.File);
                 var preview = new PreviewPlayer(new MediaUriPlayer());
-                preview.Load(Film(folder));
+                preview.Load(ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "film.ts", 12)).Single());
 
                 preview.Position = 1;
                 string first = preview.SaveScreenshot();
-                preview.Position = 3;
+                // the last part: a second's seek before the file's end finds no picture there
+                preview.Position = 11.9;
                 string second = preview.SaveScreenshot();
                 preview.Position = preview.Duration;
                 Assert.Throws<ApplicationException>(() => preview.SaveScreenshot());

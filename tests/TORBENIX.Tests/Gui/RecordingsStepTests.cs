@@ -47,6 +47,7 @@ namespace TORBENIX.Tests.Gui
                 File.WriteAllBytes(second, whole.Skip(188 * 26).ToArray());
                 File.WriteAllText(first + ".analyse", "");
                 folder.Recording("Film#x#77#.ts");
+                folder.Recording("Film#1#77#_01.ts");
                 folder.Recording("Other#0#5#.ts");
                 File.WriteAllText(Path.Combine(folder.Recordings, "notes#1#2#.txt"), "not a recording");
 
@@ -61,6 +62,15 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal("Film#0#77#", track.MetaTitle);
                 string doku = folder.Recording("Doku#Teil#1.ts");
                 Assert.Equal(new[] { doku }, ProjectManager.AddVideoTracks(doku).Single().FileSegments);
+
+                // chunks whose joined file cannot be written: the import tells why through its
+                // error box (here, under Mono, WPF's own assembly is what fails to load)
+                string cut = Path.Combine(folder.Recordings, "Cut#1#8#.ts");
+                File.WriteAllBytes(cut, whole.Take(188 * 26).ToArray());
+                File.WriteAllBytes(Path.Combine(folder.Recordings, "Cut#2#8#.ts"), whole.Skip(188 * 26).ToArray());
+                Directory.CreateDirectory(Path.Combine(folder.Recordings, "Cut#0#8#.ts"));
+                var error = Record.Exception(() => ProjectManager.AddVideoTracks(cut));
+                Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(error).Message);
             }
         }
 
@@ -230,8 +240,15 @@ namespace TORBENIX.Tests.Gui
                 Assert.True(defs.Areas.Errors.Single().IsConverted);
                 int damaged = (int)cut.CuttedStart;
                 Assert.Equal(data.Skip(damaged - 50 * 188).Take(50 * 188).Concat(data.Skip(damaged + 188).Take(50 * 188)), File.ReadAllBytes(defs.CreateCutPreview()));
+                // a cut apart from it, and one whose area overlaps that cut's
+                var apart = new CutArea { Begin = 188 * 500, CuttedStart = 188 * 520, CuttedEnd = 188 * 530, End = 188 * 550 };
+                var overlapping = new CutArea { Begin = 188 * 540, CuttedStart = 188 * 545, CuttedEnd = 188 * 546, End = 188 * 580 };
+                defs.Cuts.Add(overlapping);
+                defs.Cuts.Add(apart);
+                byte[] Bytes(params int[] packets) => Enumerable.Range(0, packets.Length / 2).SelectMany(i => data.Skip(188 * packets[2 * i]).Take(188 * (packets[2 * i + 1] - packets[2 * i]))).ToArray();
+                Assert.Equal(data.Skip(damaged - 50 * 188).Take(50 * 188).Concat(data.Skip(damaged + 188).Take(50 * 188)).Concat(Bytes(500, 520, 530, 545, 546, 580)), File.ReadAllBytes(defs.CreateCutPreview()));
 
-                defs.DeleteAreas(new List<BaseArea> { chapter, cut });
+                defs.DeleteAreas(new List<BaseArea> { chapter, cut, apart, overlapping });
                 Assert.Equal(2, defs.Areas.All.Count);
             }
         }

@@ -94,11 +94,16 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new[] { "Recordings" }, menus.Menus[1].Buttons.Select(b => b.LinkMenu.MenuName));
 
                 menus.AddMenuChapters();
+                ProjectManager.AddVideoTracks(folder.Recording("c.ts"));
+                DiskMenu.InitMenuSceneHighlightMatrix();
+                Assert.Equal(new[] { null, "b.png", null }, recordings.Buttons.Select(b => b.ImageFile));
                 ProjectManager.Current.VideoTracks.RemoveAt(0);
                 DiskMenu.InitMenuSceneHighlightMatrix();
+                ProjectManager.Current.MoveVideoTrackInVideoTrackList(0, Project.MoveDirection.DOWN);
 
-                Assert.Equal(new[] { "b" }, menus.Menus[0].Buttons.Select(b => b.Text));
-                Assert.Equal(0, menus.Menus[0].Buttons.Single().VideoRecord);
+                Assert.Equal(new[] { "c", "b" }, menus.Menus[0].Buttons.Select(b => b.Text));
+                Assert.Equal(new[] { 0, 1 }, menus.Menus[0].Buttons.Select(b => b.VideoRecord));
+                Assert.Equal(new[] { null, "b.png" }, menus.Menus[0].Buttons.Select(b => b.ImageFile));
                 Assert.Empty(menus.Menus[2].Buttons);
                 Assert.Equal(-1, menus.Menus[2].DefaultOut);
                 menus.DeleteMenu(recordings);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using TORBENIX.Projects;
@@ -104,6 +105,13 @@ namespace TORBENIX.Tests.Projects
                 Assert.Same(tracks[0], project.Recording);
                 Assert.Same(tracks[1], project.VideoTracks.Single());
                 Assert.Same(menus, project.DiskMenus);
+                // a write that fails
+                var metadata = tracks[1].RecordingMetadata;
+                tracks[1].RecordingMetadata = null;
+                Assert.Throws<NullReferenceException>(() => ProjectManager.DoAutosave());
+                Assert.Equal("Work", project.Name);
+                Assert.Same(tracks[1], project.VideoTracks.Single());
+                tracks[1].RecordingMetadata = metadata;
 
                 ProjectManager.Save();
                 ProjectManager.Load("Work");

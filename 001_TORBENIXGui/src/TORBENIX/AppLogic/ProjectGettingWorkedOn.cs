@@ -156,13 +156,15 @@ namespace TORBENIX.AppLogic
         }
 
         /// <summary>
-        /// The preview of the cuts (the preview cut function, from the first cut to the last);
-        /// null without cuts.
+        /// The preview of the cuts (the preview cut function of the one cut; of several, the areas
+        /// around them without their cut parts); null without cuts.
         /// </summary>
         public string CreateCutPreview()
         {
             if (Cuts.Count == 0)
                 return null;
+            if (Cuts.Count > 1)
+                return FunctionPreviewCut.CreatePreviewBackground(Recording, Cuts);
             return FunctionPreviewCut.CreatePreviewFile(Recording, new VideoFrameIndexer(Recording), Cuts.First(), Cuts.Last());
         }
 
