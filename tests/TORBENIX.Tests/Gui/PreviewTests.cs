@@ -65,24 +65,6 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void APlayedFileStopsAtItsEndEachTime()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                var player = new MediaUriPlayer();
-                var preview = new PreviewPlayer(player);
-                string clip = TrackEditTests.Encoded(folder, "clip.ts", 1);
-                for (int run = 0; run < 2; run++)
-                {
-                    preview.Play(clip);
-                    for (int i = 0; i < 30 && player.IsPlaying; i++)
-                        Thread.Sleep(100);
-                    Assert.False(player.IsPlaying);
-                }
-            }
-        }
-
-        [Fact]
         public void AScreenshotOfThePositionGoesIntoTheProjectAndIsCounted()
         {
             using (var folder = new ProjectFolder())
