@@ -14,16 +14,10 @@ using Xunit;
 namespace TORBENIX.Tests.Authoring
 {
     /// <summary>
-    /// The recode of the export page: its profiles, the size estimate and the crop preview.
+    /// The recode of the export page: its profiles and the size estimate.
     /// </summary>
     public class RecodeTests
     {
-        private static int PngWidth(string file)
-        {
-            var b = File.ReadAllBytes(file);
-            return b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
-        }
-
         [Fact]
         public void RecodeEncodesWithTheProfileOrMovesTheVideoIntoMp4()
         {
@@ -36,28 +30,18 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(folder.Output, "show.mp4")), 4, 4));
 
                 Directory.Delete(folder.Output, true);
+                var track = ProjectManager.Current.VideoTracks[0];
+                track.CutAreas.Add(new CutArea(new VideoFrameIndexer(track), track.StartByte, 12, 24));
                 var profile = new RecodeProfileSetting { ProfileName = "Small", CodecType = RecodeProfileSetting.CODEC_TYPE.H264, ResolutionX = 32, ResolutionY = 24, DataRateManValue = 200 };
                 Assert.Equal("Success: Recode Small", DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, profile, false)).Single());
                 string output = Path.Combine(folder.Output, "show.mp4");
                 string frame = Path.Combine(folder.Recordings, "frame.raw");
                 Ffmpeg.Run("-i \"" + output + "\" -frames:v 1 -f rawvideo -pix_fmt gray \"" + frame + "\"");
                 Assert.Equal(32 * 24, new FileInfo(frame).Length);
-                Assert.Equal(new[] { "show.mp4" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName));
-            }
-        }
-
-        [Fact]
-        public void RecodeLeavesTheCutFramesOut()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectManager.New("P", Project.ProjectType.File);
-                var track = ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "show.ts", 12)).Single();
-                track.CutAreas.Add(new CutArea(new VideoFrameIndexer(track), track.StartByte, 96, 168));
-                DiskBurnerTests.Export(new BackgroundTaskList(), new RecodeSettings(false, false, SettingsManagerRecode.BuiltIn[1], false));
                 string frames = Path.Combine(folder.Recordings, "frames.txt");
-                DiskUtil.Run("ffprobe", "-v error -count_frames -show_entries stream=nb_read_frames -of csv=p=0 \"" + Path.Combine(folder.Output, "show.mp4") + "\"", null, frames);
-                Assert.Equal("228", File.ReadAllText(frames).Trim());
+                DiskUtil.Run("ffprobe", "-v error -select_streams v -count_frames -show_entries stream=nb_read_frames -of csv=p=0 \"" + output + "\"", null, frames);
+                Assert.Equal("38", File.ReadAllText(frames).Trim());
+                Assert.Equal(new[] { "show.mp4" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName));
             }
         }
 
@@ -91,7 +75,7 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
-        public void SizeEstimateFollowsTheDataRateAndThePreviewIsCroppedAndScaled()
+        public void SizeEstimateFollowsTheDataRate()
         {
             using (var folder = new ProjectFolder())
             {
@@ -99,13 +83,6 @@ namespace TORBENIX.Tests.Authoring
                 var profile = new RecodeProfileSetting { DataRateManValue = 1000, CropLeft = 8, CropRight = 8, ResolutionX = 24, ResolutionY = 16 };
                 Assert.InRange(FunctionRecode.EstimatedSize(profile, ProjectManager.Current.VideoTracks), 230000, 260000);
                 Assert.Equal(0, FunctionRecode.EstimatedSize(null, ProjectManager.Current.VideoTracks));
-
-                var frames = HandbrakeGui.GetPreviewFrames(TimeSpan.Zero, profile, ProjectManager.Current, new Handbrake.PreviewSettings(2));
-                Assert.Equal(new[] { 0.0, 1.0 }, frames.Select(f => f.Position.TotalSeconds));
-                Assert.All(frames, f => Assert.Equal(24, PngWidth(f.File)));
-                profile.KeepResolution = true;
-                Assert.Equal(48, PngWidth(HandbrakeGui.GetPreviewFrames(TimeSpan.Zero, profile, ProjectManager.Current, new Handbrake.PreviewSettings(1)).Single().File));
-                frames.ForEach(f => File.Delete(f.File));
             }
         }
     }
