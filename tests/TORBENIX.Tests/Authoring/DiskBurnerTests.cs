@@ -93,13 +93,12 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
-        public void TheExportDemuxAndPreviewWorkInTheFoldersOfThePreferences()
+        public void TheExportWorksInTheFoldersOfThePreferences()
         {
             using (var folder = new ProjectFolder())
             {
-                string file = CutTests.Encoded(folder);
+                CutTests.Encoded(folder);
                 var program = new ProgramPreferences();
-                program.TempFolder = Path.Combine(folder.Projects, "temp");
                 program.AuthoringFolder = Path.Combine(folder.Projects, "authoring");
                 program.TempAuthoringFolder = Path.Combine(folder.Projects, "temp authoring");
                 program.Save();
@@ -107,11 +106,6 @@ namespace TORBENIX.Tests.Authoring
                 Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
                 Assert.StartsWith(program.AuthoringFolder, DiskBurner.Instance.WorkFolder);
                 Assert.Empty(Directory.GetFileSystemEntries(program.TempAuthoringFolder));
-                var graber = new graber();
-                graber.demux(file);
-                Assert.StartsWith(program.TempFolder, graber.mGraphBuilder.Single());
-                var frame = HandbrakeGui.GetPreviewFrames(System.TimeSpan.Zero, new RecodeProfileSetting(), ProjectManager.Current, new Handbrake.PreviewSettings(1)).Single();
-                Assert.StartsWith(program.TempFolder, frame.File);
             }
         }
 

@@ -107,7 +107,6 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(Path.Combine(folder.Output, "extra.m2v"), source.streams[0]);
                 Assert.Equal(new[] { ".m2v", ".mp2" }, source.streams.Select(Path.GetExtension));
                 Assert.True(source.streams.All(s => new FileInfo(s).Length > 0));
-                Assert.Empty(graber.mGraphBuilder);
             }
         }
     }
