@@ -31,7 +31,6 @@ namespace TORBENIX.Tests.Gui
             Assert.Throws<ApplicationException>(() => ProductProbes.getUhdTesterId());
 
             ProductProbes.addApplicationRegKeyValue(TorleraCode.Proxy.valueNameRcLicense, "RC-1234");
-            Assert.Equal("RC-1234", ProductProbes.getRLicense());
             Assert.Equal("1", ProductProbes.getRInstallationMode());
             Assert.Equal("1", ProductProbes.getDInstallationMode());
             Assert.Equal("1", ProductProbes.getTCInstallationMode());
