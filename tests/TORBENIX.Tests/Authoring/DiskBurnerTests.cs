@@ -53,6 +53,7 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal("Success: Export Ts", Export(new BackgroundTaskList(), Files(ExportType.Ts, 0, 188 * 20 + 100)).Single());
                 var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
                 Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
+                Assert.Equal(new long[] { 188 * 20, 188 * 20, 188 * 2 }, parts.Select(p => new FileInfo(p).Length));
                 Assert.Equal(kept, parts.SelectMany(File.ReadAllBytes));
 
                 Directory.Delete(folder.Output, true);

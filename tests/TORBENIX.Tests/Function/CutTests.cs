@@ -30,22 +30,6 @@ namespace TORBENIX.Tests.Function
         }
 
         [Fact]
-        public void CutTsLeavesOutTheCutAreasAndSplitsOnWholePackets()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                var track = Recording(folder, ExportFormats.TS);
-                Assert.Equal("OK", Functions.Run(new FunctionCutTs(), null, folder.Output, "film", 188L * 20 + 100));
-
-                var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
-                Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
-                Assert.Equal(new long[] { 188 * 20, 188 * 20, 188 * 2 }, parts.Select(p => new FileInfo(p).Length));
-                Assert.Equal(Kept(track), parts.SelectMany(File.ReadAllBytes));
-                Assert.Equal(parts[0], track.VideoFilename);
-            }
-        }
-
-        [Fact]
         public void SplitLimitIsGivenInMegabytes()
         {
             Assert.Equal(2L * 1024 * 1024, FunctionSplit.TrySetSplitMax(2, 1, 5L * 1024 * 1024));
