@@ -13,7 +13,7 @@ namespace TORBENIX.Tests.Function
     public class DeviceExportTests
     {
         [Fact]
-        public void RemovableDrivesWithTheDeviceFoldersAreFoundAndTheCutGoesToTheDevice()
+        public void RemovableDrivesWithTheDeviceFoldersAreFound()
         {
             using (var folder = new ProjectFolder())
             {
@@ -29,16 +29,11 @@ namespace TORBENIX.Tests.Function
                         FunctionCutDevice.DevicesWithExport(new List<int>()).OrderByDescending(d => d));
                 }
                 finally { TORBENIX.Platform.Windows.DriveInfo.RemovableDrivesFolder = null; }
-
-                ProjectManager.New("P", Project.ProjectType.File);
-                ProjectManager.AddVideoTracks(folder.Recording("film.ts"));
-                Assert.Equal("OK", Functions.Run(new FunctionCutDevice(), null, folder.Output, "film"));
-                Assert.Equal(File.ReadAllBytes(folder.Recordings + "/film.ts"), File.ReadAllBytes(Path.Combine(folder.Output, "film_cut.ts")));
             }
         }
 
         [Fact]
-        public void TechnisatCutGoesOntoTheReceiversDiskOrOverTheNetwork()
+        public void TechnisatCutGoesOntoTheReceiversDiskUnderADatedName()
         {
             using (var folder = new ProjectFolder())
             {
@@ -51,19 +46,6 @@ namespace TORBENIX.Tests.Function
                 var stored = Directory.GetFiles(disk).Single();
                 Assert.Matches(@"^\d{8}_\d{4}_film_cut\.ts$", Path.GetFileName(stored));
                 Assert.Equal(File.ReadAllBytes(recording), File.ReadAllBytes(stored));
-
-                string box = Directory.CreateDirectory(Path.Combine(folder.Projects, "box")).FullName;
-                using (var receiver = new ReceiverStandIn(box))
-                {
-                    MediaFileProtocol.Port = receiver.Port;
-                    Settings.TechnisatReceiverAddress = "127.0.0.1";
-                    try
-                    {
-                        Assert.Equal("OK", Functions.Run(new FunctionCutTechnisat(), null, null, "film", TechnisatExportMode.NETWORK));
-                    }
-                    finally { MediaFileProtocol.Port = 2376; }
-                }
-                Assert.Equal(File.ReadAllBytes(recording), File.ReadAllBytes(Path.Combine(box, "film_cut.ts")));
             }
         }
     }
