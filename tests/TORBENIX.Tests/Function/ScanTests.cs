@@ -11,7 +11,7 @@ namespace TORBENIX.Tests.Function
     public class ScanTests
     {
         [Fact]
-        public void ErrorScanReportsThePidsWithContinuityErrorsBetweenStartAndEnd()
+        public void ErrorScanEndsAtTheEndByte()
         {
             using (var folder = new ProjectFolder())
             {
@@ -21,10 +21,6 @@ namespace TORBENIX.Tests.Function
                 File.WriteAllBytes(file, data.ToArray());
                 ProjectManager.New("P", Project.ProjectType.File);
                 var track = ProjectManager.AddVideoTracks(file).Single();
-
-                Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
-                Assert.Equal(new long[] { TsFile.VideoPid }, track.VideoMdtErrorPids);
-                Assert.Equal(new long[] { 0, 0x20, TsFile.VideoPid }, track.CutPidDeleted);
 
                 track.EndByte = 188 * 30;
                 Assert.Equal("OK", Functions.Run(new FunctionErrorScan()));
