@@ -54,8 +54,10 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal("Film", chunked.Name);
                 Assert.Equal(new[] { first, second }, chunked.RecFiles);
 
+                folder.Recording("Film#1#78#.ts");
                 var track = ProjectManager.AddVideoTracks(chunked.RecFiles.Take(1).ToArray()).Single();
                 Assert.Equal(whole, File.ReadAllBytes(track.FileSegments.Single()));
+                Assert.Equal(whole, File.ReadAllBytes(ProjectManager.AddVideoTracks(second).Single().FileSegments.Single()));
                 Assert.Equal(whole.Length, track.FileSize);
                 Assert.Equal(10, Math.Round(track.Duration.ToTimeSpan().TotalSeconds));
                 Assert.Equal("Film#0#77#", track.MetaTitle);

@@ -50,22 +50,6 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
-        public void ChunksOfARecordingAreJoinedIntoOneTrackInTheirOrder()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectManager.New("P", Project.ProjectType.File);
-                string second = folder.Recording("Film#2#77#.ts"), first = folder.Recording("Film#1#77#.ts");
-                folder.Recording("Film#1#78#.ts");
-                string single = folder.Recording("Other#0#5#.ts");
-
-                string joined = ProjectManager.AddVideoTracks(second).Single().FileSegments.Single();
-                Assert.Equal(File.ReadAllBytes(first).Concat(File.ReadAllBytes(second)), File.ReadAllBytes(joined));
-                Assert.Equal(new[] { single }, ProjectManager.AddVideoTracks(single).Single().FileSegments);
-            }
-        }
-
-        [Fact]
         public void SeveralFilesGiveOneTrackEachAndAVideoTsFolderOne()
         {
             using (var folder = new ProjectFolder())
