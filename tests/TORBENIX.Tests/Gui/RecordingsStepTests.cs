@@ -86,31 +86,7 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void AMergedRecordingIsSplitAgainAtItsParts()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectManager.New("P", Project.ProjectType.File);
-                var parts = new VideoTrackList(new[] { 2, 3 }.Select(seconds =>
-                    ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "part" + seconds + ".ts", seconds)).Single()));
-                Assert.Empty(ProjectManager.DoSplitRecording(parts[0]));
-                var merged = Ffmpeg.MergeTracks(parts);
-                merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
-                merged.MergedTracks = parts.ToList();
-                ProjectManager.Current.VideoTracks.Insert(0, merged);
-
-                HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
-                Assert.Empty(merged.CutAreas);
-                Assert.Equal(new[] { "part2", "part3" }, merged.Chapters.Select(c => c.Name));
-
-                var split = ProjectManager.DoSplitRecording(merged);
-                Assert.Equal(new[] { 2, 3 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
-                Assert.Equal(split.Concat(parts), ProjectManager.Current.VideoTracks);
-            }
-        }
-
-        [Fact]
-        public void AMergeJoinsTheRecordingsInTheOrderOfTheList()
+        public void AMergeJoinsTheRecordingsInTheOrderOfTheListAndItsSplitTakesItsPlace()
         {
             using (var folder = new ProjectFolder())
             {
@@ -121,10 +97,21 @@ namespace TORBENIX.Tests.Gui
 
                 var merged = ProjectManager.DoMergeRecodings(new VideoTrackList(listed));
                 merged.MergedTracks = listed;
+                merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
                 HandlingRecXmlFiles.UpdateCutListAndChapters(merged);
 
                 Assert.Equal(Path.Combine(folder.Recordings, "b_merged.ts"), merged.VideoFilename);
                 Assert.Equal(new[] { "b", "a" }, merged.Chapters.Select(c => c.Name));
+                Assert.Empty(merged.CutAreas);
+
+                var other = ProjectManager.AddVideoTracks(folder.Recording("c.ts")).Single();
+                Assert.Empty(ProjectManager.DoSplitRecording(other));
+                Context.SelectedRecordings = new VideoTrackList(merged);
+                var split = ProjectManager.DoSplitRecording(merged);
+                Assert.Equal(new[] { 3, 2 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
+                Assert.All(split, p => Assert.True(p.IsChapter && p.FileSize > 0));
+                Assert.Equal(split.Concat(new[] { other }), ProjectManager.Current.VideoTracks);
+                Assert.Equal(split, Context.SelectedRecordings);
             }
         }
 

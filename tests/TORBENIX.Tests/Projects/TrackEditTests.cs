@@ -20,29 +20,6 @@ namespace TORBENIX.Tests.Projects
         }
 
         [Fact]
-        public void SplitMakesOneRecordingPerChapterAndMergeJoinsThem()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectManager.New("P", Project.ProjectType.File);
-                var track = ProjectManager.AddVideoTracks(Encoded(folder, "film.ts", 4)).Single();
-                track.Chapters.Add(new Chapter(0, 2));
-                track.Chapters.Add(new Chapter(2, 4));
-
-                var parts = ProjectManager.DoSplitRecording(track);
-
-                Assert.Equal(2, parts.Count);
-                Assert.All(parts, p => Assert.True(p.IsChapter && p.FileSize > 0));
-                Assert.Equal(parts, ProjectManager.Current.VideoTracks);
-                Assert.Equal(parts, Context.SelectedRecordings);
-
-                var merged = Ffmpeg.MergeTracks(parts);
-                Assert.Equal(Path.Combine(folder.Recordings, "film_01_merged.ts"), merged.FileSegments[0]);
-                Assert.InRange(merged.Duration.Seconds, 3, 4);
-            }
-        }
-
-        [Fact]
         public void RecordingsAreSortedByPathAndMovedInTheirLists()
         {
             using (var folder = new ProjectFolder())
