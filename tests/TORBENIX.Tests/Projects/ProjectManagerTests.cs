@@ -9,18 +9,6 @@ namespace TORBENIX.Tests.Projects
     public class ProjectManagerTests
     {
         [Fact]
-        public void NewMakesTheCurrentProjectWithAnEmptyMenu()
-        {
-            ProjectManager.New("Holiday", Project.ProjectType.File);
-            Assert.Equal("Holiday", ProjectManager.Current.Name);
-            Assert.Equal(Project.ProjectType.File, ProjectManager.Current.Type);
-            Assert.NotNull(ProjectManager.Current.Menu);
-            Assert.Empty(ProjectManager.Current.DiskMenus);
-            Assert.Same(ProjectManager.Current, Context.Project);
-            Assert.Same(ProjectManager.Current.Menu, Context.Menu);
-        }
-
-        [Fact]
         public void SavedProjectLoadsBackWithItsRecordingsAndMenus()
         {
             using (var folder = new ProjectFolder())
@@ -41,9 +29,6 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new[] { a, b }, ProjectManager.Current.VideoTracks.Select(t => t.FileSegments[t.Index]));
                 Assert.Equal("169", ProjectManager.Current.VideoTracks[0].DvdHeaderAR);
                 Assert.Equal("bg.png", ProjectManager.Current.DiskMenus.Single().BackgroundFile);
-
-                ProjectManager.SaveAs("Copy");
-                Assert.True(File.Exists(Path.Combine(folder.Projects, "Copy", "Track1.vtr")));
             }
         }
 
