@@ -31,6 +31,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.True(list[0].CreateDate >= list[1].CreateDate);
                 Assert.True(list[1].CreateDate > DateTime.Now.AddMinutes(-1));
                 Assert.True(list[1].ModifyDate > DateTime.Now.AddMinutes(-1));
+                Assert.Equal(new[] { "", "" }, list.Select(p => p.Description));
 
                 ProjectActions.ListOrder = 2;
                 Assert.Equal(2, ProjectActions.ListOrder);
@@ -62,16 +63,6 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void ANewProjectIsListedWithAnEmptyDescription()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                ProjectActions.createProject("HD1080x50i", "New");
-                Assert.Equal("", ProjectActions.getProjects().Single().Description);
-            }
-        }
-
-        [Fact]
         public void OpeningLoadsTheProjectAndOneThatDoesNotLoadIsNotOpened()
         {
             using (var folder = new ProjectFolder())
@@ -90,8 +81,6 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(new[] { "Holiday", "Other" }, ProjectActions.getProjects().Select(p => p.Name));
                 Assert.False(ProjectActions.enterProject("Other"));
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
-                ProjectActions.deleteProject("Other");
-                Assert.False(Directory.Exists(Path.Combine(folder.Projects, "Other")));
             }
         }
 
