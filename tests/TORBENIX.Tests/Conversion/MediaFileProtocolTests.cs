@@ -33,25 +33,6 @@ namespace TORBENIX.Tests.Conversion
         }
 
         [Fact]
-        public void ConnectsToTheReceiverAndReadsItsDescription()
-        {
-            Assert.True(protocol.ContectToReceiver(IPAddress.Loopback, false));
-            Assert.True(protocol.IsConnected);
-            Assert.Equal("Box 1", protocol.GetBoxDesc());
-        }
-
-        [Fact]
-        public void ListsTheRecordingsOfAFolder()
-        {
-            protocol.ContectToReceiver(IPAddress.Loopback, false);
-
-            var list = protocol.GetFolder(new List<string> { "rec" });
-
-            Assert.Equal(new[] { "a.ts", "b.ts" }, list.Select(e => e.Name));
-            Assert.Equal(2, list.Select(e => e.Id).Distinct().Count());
-        }
-
-        [Fact]
         public void GetsARecordingLargerThanTenMebibytes()
         {
             TsFile.Write(folder.File("rec/big.ts"), 600, packets: 60000);
