@@ -59,6 +59,8 @@ namespace TORBENIX.Tests.Authoring
                 Directory.Delete(folder.Output, true);
                 Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
                 Assert.Equal(42 * 192, new FileInfo(Path.Combine(folder.Output, "film_cut.m2ts")).Length);
+                Assert.Equal(Path.Combine(folder.Recordings, "film.ts"), ProjectManager.Current.VideoTracks[0].VideoFilename);
+                Assert.Equal(ExportFormats.TS, ProjectManager.Current.VideoTracks[0].ExportFormat);
             }
         }
 
@@ -77,19 +79,6 @@ namespace TORBENIX.Tests.Authoring
                 ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
                 Export(new BackgroundTaskList(), Files(ExportType.Ts));
                 Assert.Equal(new[] { "a_cut.ts", "b_cut.ts" }, Directory.GetFiles(folder.Output).Select(Path.GetFileName).OrderBy(n => n));
-            }
-        }
-
-        [Fact]
-        public void ExportLeavesTheProjectsRecordingsAsTheyWere()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                var track = CutTests.Recording(folder, ExportFormats.TS);
-                string file = track.VideoFilename;
-                Export(new BackgroundTaskList(), Files(ExportType.M2TS));
-                Assert.Equal(file, track.VideoFilename);
-                Assert.Equal(ExportFormats.TS, track.ExportFormat);
             }
         }
 
@@ -183,7 +172,7 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
-        public void MonitorShowsEachStepsProgressAndResultAndAStoppedExportEnds()
+        public void MonitorShowsEachStepsProgressAndResult()
         {
             using (var folder = new ProjectFolder())
             {
@@ -195,15 +184,6 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(new[] { true, true, false }, steps.Select(s => s.Visible));
                 Assert.Equal(new[] { false, false, true }, steps.Select(s => s.Active));
                 Assert.False(DiskBurner.Instance.IsExporting);
-
-                Directory.Delete(folder.Output, true);
-                DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
-                DiskBurner.Instance.Ticket.Pause();
-                DiskBurner.Instance.Stop();
-                Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
-                Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
-                Assert.False(DiskBurner.Instance.IsExporting);
-                Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
             }
         }
 
@@ -227,6 +207,8 @@ namespace TORBENIX.Tests.Authoring
                 finally { ExternDevices.Event -= hold; gate.Set(); }
                 Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
                 Assert.False(DiskBurner.Instance.IsExporting);
+                Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
+                Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
             }
         }
     }
