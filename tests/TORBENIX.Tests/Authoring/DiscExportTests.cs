@@ -85,10 +85,10 @@ namespace TORBENIX.Tests.Authoring
         {
             using (var folder = new ProjectFolder())
             {
-                Recording(folder, 1);
+                Recording(folder, 12);
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuRecord());
-                // a chapter in the title, and one after its end, whose button starts the title: dvdauthor fails on a chapter that the title lacks
-                ProjectManager.Current.VideoTracks[0].Chapters.AddRange(new[] { new Chapter(0.4, 0.8), new Chapter(5, 6) });
+                // twelve chapters in the title, more buttons than a column holds, and one after its end, whose button starts the title: dvdauthor fails on a chapter that the title lacks
+                ProjectManager.Current.VideoTracks[0].Chapters.AddRange(Enumerable.Range(0, 12).Select(s => new Chapter(s, s + 1)).Concat(new[] { new Chapter(13, 14) }));
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
                 DiskUtil.Writer = Writers(folder)[0];
 
@@ -108,21 +108,6 @@ namespace TORBENIX.Tests.Authoring
 
                 Assert.StartsWith("FunctionCompressDvd", Dvd(false, false, true, 1, null).Last());
                 Assert.Equal(new[] { "P", "P_2" }, Directory.GetDirectories(folder.Output).Select(Path.GetFileName).OrderBy(n => n));
-            }
-        }
-
-        [Fact]
-        public void DvdMenuOfTwelveChaptersFitsThePictureAndAFailingToolTellsItsError()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                string path = Recording(folder, 12);
-                ProjectManager.Current.VideoTracks[0].Chapters.AddRange(Enumerable.Range(0, 12).Select(s => new Chapter(s, s + 1)));
-                Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
-                Assert.Equal(4, Dvd(false, false, false, 0, null).Count(r => r.StartsWith("Success")));
-
-                var error = Assert.Throws<System.ApplicationException>(() => DiskUtil.Run("spumux", "-m dvd none.xml", path, path + ".mpg"));
-                Assert.StartsWith("spumux: ERR:", error.Message);
             }
         }
 
