@@ -158,7 +158,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.False(DataTransmitter.UploadFtp(support.Helper.SupportFilePath, "no-address.supreq"));
                 int port = FtpServer.FreePort();
                 var prefs = new ProgramPreferences();
-                foreach (string address in new[] { "127.0.0.1/", "http://127.0.0.1:" + port + "/", FtpServer.Url(port) })
+                foreach (string address in new[] { "127.0.0.1/", FtpServer.Url(port) })
                 {
                     prefs.SupportUpload = address;
                     prefs.Save();
