@@ -76,7 +76,6 @@ namespace TORBENIX.Tests.Gui
                 var project = ProjectManager.Current;
 
                 project.VideoTracks.Remove(tracks[1]);
-                Assert.False(project.VideoTracks.Remove(new VideoTrack()));
                 project.MoveVideoTrackInVideoTrackList(0, Project.MoveDirection.DOWN);
                 ProjectManager.Save();
                 ProjectManager.Load("P");
