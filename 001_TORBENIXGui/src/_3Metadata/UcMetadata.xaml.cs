@@ -111,8 +111,14 @@ namespace TORBENIX.Gui._3Metadata
 					if (mSource.fileName == files[i]) found = true;
 				}
 				if (found) continue;
-				try { selRecording.Recording.addSource(mGraber.demux(files[i])); }
-				catch (ApplicationException) { } // ffmpeg could not read it: no recording, left out
+				try
+				{
+					selRecording.Recording.addSource(mGraber.demux(files[i]));
+				}
+				catch (ApplicationException)
+				{
+					// ffmpeg could not read it: no recording, left out
+				}
 			}
 			selRecording.displayImg();
 			recordingsList.selectForced();
