@@ -25,7 +25,8 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     private void Preview_Click (object sender, RoutedEventArgs e) {
-      MenuButton button = (e.OriginalSource as FrameworkElement)?.DataContext as MenuButton;
+      FrameworkElement item = e.OriginalSource as FrameworkElement;
+      MenuButton button = item != null ? item.DataContext as MenuButton : null;
       string selectedVideoFile = button != null && button.VideoRecord >= 0 ? TORBENIXApp.Project.ProjectPresentation.TitleList.Videos[button.VideoRecord].VideoFileIn : null;
       if (selectedVideoFile != null && File.Exists (selectedVideoFile))
         VideoPlayer.Play (selectedVideoFile);
