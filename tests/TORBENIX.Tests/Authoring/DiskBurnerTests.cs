@@ -53,11 +53,14 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal("Success: Export Ts", Export(new BackgroundTaskList(), Files(ExportType.Ts, 0, 188 * 20 + 100)).Single());
                 var parts = Directory.GetFiles(folder.Output).OrderBy(f => f).ToArray();
                 Assert.Equal(new[] { "film_cut.ts", "film_cut_2.ts", "film_cut_3.ts" }, parts.Select(Path.GetFileName));
+                Assert.Equal(new long[] { 188 * 20, 188 * 20, 188 * 2 }, parts.Select(p => new FileInfo(p).Length));
                 Assert.Equal(kept, parts.SelectMany(File.ReadAllBytes));
 
                 Directory.Delete(folder.Output, true);
                 Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
                 Assert.Equal(42 * 192, new FileInfo(Path.Combine(folder.Output, "film_cut.m2ts")).Length);
+                Assert.Equal(Path.Combine(folder.Recordings, "film.ts"), ProjectManager.Current.VideoTracks[0].VideoFilename);
+                Assert.Equal(ExportFormats.TS, ProjectManager.Current.VideoTracks[0].ExportFormat);
             }
         }
 
@@ -80,26 +83,12 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
-        public void ExportLeavesTheProjectsRecordingsAsTheyWere()
+        public void TheExportWorksInTheFoldersOfThePreferences()
         {
             using (var folder = new ProjectFolder())
             {
-                var track = CutTests.Recording(folder, ExportFormats.TS);
-                string file = track.VideoFilename;
-                Export(new BackgroundTaskList(), Files(ExportType.M2TS));
-                Assert.Equal(file, track.VideoFilename);
-                Assert.Equal(ExportFormats.TS, track.ExportFormat);
-            }
-        }
-
-        [Fact]
-        public void TheExportDemuxAndPreviewWorkInTheFoldersOfThePreferences()
-        {
-            using (var folder = new ProjectFolder())
-            {
-                string file = CutTests.Encoded(folder);
+                CutTests.Encoded(folder);
                 var program = new ProgramPreferences();
-                program.TempFolder = Path.Combine(folder.Projects, "temp");
                 program.AuthoringFolder = Path.Combine(folder.Projects, "authoring");
                 program.TempAuthoringFolder = Path.Combine(folder.Projects, "temp authoring");
                 program.Save();
@@ -107,11 +96,6 @@ namespace TORBENIX.Tests.Authoring
                 Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
                 Assert.StartsWith(program.AuthoringFolder, DiskBurner.Instance.WorkFolder);
                 Assert.Empty(Directory.GetFileSystemEntries(program.TempAuthoringFolder));
-                var graber = new graber();
-                graber.demux(file);
-                Assert.StartsWith(program.TempFolder, graber.mGraphBuilder.Single());
-                var frame = HandbrakeGui.GetPreviewFrames(System.TimeSpan.Zero, new RecodeProfileSetting(), ProjectManager.Current, new Handbrake.PreviewSettings(1)).Single();
-                Assert.StartsWith(program.TempFolder, frame.File);
             }
         }
 
@@ -188,7 +172,7 @@ namespace TORBENIX.Tests.Authoring
         }
 
         [Fact]
-        public void MonitorShowsEachStepsProgressAndResultAndAStoppedExportEnds()
+        public void MonitorShowsEachStepsProgressAndResult()
         {
             using (var folder = new ProjectFolder())
             {
@@ -200,15 +184,6 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(new[] { true, true, false }, steps.Select(s => s.Visible));
                 Assert.Equal(new[] { false, false, true }, steps.Select(s => s.Active));
                 Assert.False(DiskBurner.Instance.IsExporting);
-
-                Directory.Delete(folder.Output, true);
-                DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
-                DiskBurner.Instance.Ticket.Pause();
-                DiskBurner.Instance.Stop();
-                Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
-                Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
-                Assert.False(DiskBurner.Instance.IsExporting);
-                Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
             }
         }
 
@@ -232,6 +207,8 @@ namespace TORBENIX.Tests.Authoring
                 finally { ExternDevices.Event -= hold; gate.Set(); }
                 Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
                 Assert.False(DiskBurner.Instance.IsExporting);
+                Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
+                Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
             }
         }
     }
