@@ -116,11 +116,13 @@ namespace TORBENIX.Tests.Gui
                 var other = ProjectManager.AddVideoTracks(folder.Recording("c.ts")).Single();
                 Assert.Empty(ProjectManager.DoSplitRecording(other));
                 Context.SelectedRecordings = new VideoTrackList(merged);
+                ProjectManager.Current.ProjectMenu.AddMenuRecord();
                 var split = ProjectManager.DoSplitRecording(merged);
                 Assert.Equal(new[] { 3, 2 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
                 Assert.All(split, p => Assert.True(p.IsChapter && p.FileSize > 0));
                 Assert.Equal(split.Concat(new[] { other }), ProjectManager.Current.VideoTracks);
                 Assert.Equal(split, Context.SelectedRecordings);
+                Assert.Equal(ProjectManager.Current.VideoTracks.Select(t => Path.GetFileNameWithoutExtension(t.VideoFilename)), ProjectManager.Current.DiskMenus[0].Buttons.Select(b => b.Text));
             }
         }
 
