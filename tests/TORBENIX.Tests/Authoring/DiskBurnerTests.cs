@@ -112,6 +112,11 @@ namespace TORBENIX.Tests.Authoring
                 Assert.StartsWith(program.TempFolder, graber.mGraphBuilder.Single());
                 var frame = HandbrakeGui.GetPreviewFrames(System.TimeSpan.Zero, new RecodeProfileSetting(), ProjectManager.Current, new Handbrake.PreviewSettings(1)).Single();
                 Assert.StartsWith(program.TempFolder, frame.File);
+
+                // an authoring folder that is a file: the export tells it
+                program.AuthoringFolder = file;
+                program.Save();
+                Assert.DoesNotContain("Success", Export(new BackgroundTaskList(), Files(ExportType.M2TS)).Single());
             }
         }
 

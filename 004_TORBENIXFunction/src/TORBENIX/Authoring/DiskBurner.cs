@@ -119,9 +119,9 @@ namespace TORBENIX.Authoring
         {
             status = "OK";
             ActiveExportSettings = null;
-            WorkFolder = Path.Combine(Settings.WorkFolder(new ProgramPreferences().AuthoringFolder, Settings.OutputFolder), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
             try
             {
+                WorkFolder = Path.Combine(Settings.WorkFolder(new ProgramPreferences().AuthoringFolder, Settings.OutputFolder), "TORBENIX-export-" + Guid.NewGuid().ToString("N"));
                 if (ExportSettings.Any(s => s.UsesRecordings) && (ProjectManager.Current == null || ProjectManager.Current.VideoTracks.Count == 0))
                     throw new ApplicationException("There is nothing to export: open a project with recordings first.");
                 if (string.IsNullOrEmpty(new ProgramPreferences().OutputFolder))

@@ -123,7 +123,7 @@ namespace TORBENIX.Authoring
             string name = Path.Combine(outputFolder, ProjectManager.Current.Name);
             for (int n = 2; Directory.Exists(name) || File.Exists(name + ".iso"); n++)
                 name = Path.Combine(outputFolder, ProjectManager.Current.Name + "_" + n);
-            Directory.Move(disc, name);
+            Microsoft.VisualBasic.FileIO.FileSystem.MoveDirectory(disc, name);
             if (iso)
                 MakeIso(name, name + ".iso", dvdVideo);
             if (writer != null)
