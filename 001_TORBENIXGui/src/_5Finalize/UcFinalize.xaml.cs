@@ -311,7 +311,8 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				ExportFunctionStartBtn.Content = Strings.UcFinalize_btnStop;
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStop;
-				ExportFunctionStartBtn_RewriteClear.IsEnabled = ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
+				ExportFunctionStartBtn_RewriteClear.IsEnabled = false;
+				ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 			}
 			else
 			{
@@ -1072,7 +1073,8 @@ namespace TORBENIX.Gui._5Finalize
 			this.BTN_rewrite_selectSource.IsEnabled = false;
 			this.TB_rewrite_sourcePath.IsEnabled = false;
 			this.ExportFunctionStartBtn_Rewrite.IsEnabled = false;
-			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 
 			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, true, false));
 		}
@@ -1087,7 +1089,8 @@ namespace TORBENIX.Gui._5Finalize
 			this.BTN_rewrite_selectSource.IsEnabled = false;
 			this.TB_rewrite_sourcePath.IsEnabled = false;
 			this.ExportFunctionStartBtn_Rewrite.IsEnabled = false;
-			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = false;
+			this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 
 			// A full clear uses the current project file path as its source instead of the path
 			// text box.

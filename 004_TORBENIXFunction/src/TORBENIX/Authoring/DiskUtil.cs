@@ -76,6 +76,7 @@ namespace TORBENIX.Authoring
                             process.StandardOutput.BaseStream.CopyTo(target);
                 });
                 if (input != null)
+                {
                     try
                     {
                         using (var source = File.OpenRead(input))
@@ -86,6 +87,7 @@ namespace TORBENIX.Authoring
                     {
                         // the program stopped reading its input: its exit code and error tell why
                     }
+                }
                 copy.Wait();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
