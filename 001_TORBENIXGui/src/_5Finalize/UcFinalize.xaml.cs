@@ -313,6 +313,7 @@ namespace TORBENIX.Gui._5Finalize
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStop;
 				ExportFunctionStartBtn_RewriteClear.IsEnabled = false;
 				ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
+				ExportFunctionStartBtn_Rewrite.IsEnabled = false;
 			}
 			else
 			{
