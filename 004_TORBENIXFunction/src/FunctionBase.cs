@@ -222,6 +222,9 @@ namespace TORBENIX.Function
                     return false;
 
                 this._currentTrackNumber++;
+                this._process = this._currentTrackNumber * this.ProgressRate();
+                if (this._progessInterface != null)
+                    this._progessInterface.Progress = this._process;
             }
 
             return true;

@@ -214,6 +214,13 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);
                 Assert.False(DiskBurner.Instance.IsExporting);
                 Assert.False(File.Exists(Path.Combine(folder.Output, "film_cut.m2ts")));
+
+                // the step's progress after the first of two recordings, the second being gone
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
+                File.Delete(Path.Combine(folder.Recordings, "b.ts"));
+                var step = Files(ExportType.Ts);
+                Assert.DoesNotContain("Success", Export(new BackgroundTaskList(), step).Single());
+                Assert.Equal(50, step.ProgressPercent.GetCurrentPercentOfTotalPercentArea(false));
             }
         }
 
