@@ -34,11 +34,11 @@ namespace TORBENIX.Function
             // ActiveJobs. Always returns null.
             LogoLightBarController.ReportFunction evt = new LogoLightBarController.ReportFunction((arg) =>
             {
-                // The lock is held across the synchronous Invoke, so ActiveJobs cannot change
-                // while the UI thread enumerates it.
-                lock (BinaryReaderWorkerThread.ActiveJobs)
+                // The lock is taken on the window's thread while it fills the list, so ActiveJobs
+                // cannot change meanwhile, and no thread holds it while it waits for that thread.
+                listBox1.Invoke(new MethodInvoker(() =>
                 {
-                    listBox1.Invoke(new MethodInvoker(() =>
+                    lock (BinaryReaderWorkerThread.ActiveJobs)
                     {
                         listBox1.Items.Clear();
                         // An empty job list shows the "OK" placeholder instead of an empty box.
@@ -53,8 +53,8 @@ namespace TORBENIX.Function
                                 this.listBox1.Items.Add(kvp.Key + ": " + kvp.Value);
                             }
                         }
-                    }));
-                }
+                    }
+                }));
 
                 return null;
             });

@@ -43,6 +43,16 @@ namespace TORBENIX.Tests.Function
                 var ticket = TaskManager.Start("Cut", process, SchedulerPrio.CUSTOM_LOW);
                 Assert.True(WinFormsPump.Until(() => Shown(form).SequenceEqual(new[] { "Cut: RUNNING" })));
 
+                // while a report of another thread waits for this, the window's, thread, a pause here takes the job list's lock (SetStatus)
+                var report = new Thread(() => ExternDevices.Report(ExternDevices.NewEvent)) { IsBackground = true };
+                report.Start();
+                Thread.Sleep(300);
+                bool free = Monitor.TryEnter(BinaryReaderWorkerThread.ActiveJobs, 1000);
+                if (free)
+                    Monitor.Exit(BinaryReaderWorkerThread.ActiveJobs);
+                Assert.True(WinFormsPump.Until(() => report.Join(0)));
+                Assert.True(free);
+
                 ticket.Pause();
                 Assert.Equal(new[] { "Cut: PAUSED" }, Shown(form));
                 ticket.Resume();
