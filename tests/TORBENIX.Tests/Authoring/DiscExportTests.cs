@@ -127,6 +127,12 @@ namespace TORBENIX.Tests.Authoring
                 string path = Recording(folder, 12);
                 ProjectManager.Current.VideoTracks[0].Chapters.AddRange(Enumerable.Range(0, 12).Select(s => new Chapter(s, s + 1)));
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
+                // names of 30 characters stay inside their buttons: the black between the columns (356-363) and right of them stays black
+                ProjectManager.Current.ProjectMenu.Menus.Single().Buttons.ForEach(b => b.Text = "Tatort: Der Fall Holdt, Teil 1");
+                string menus = Path.Combine(folder.Projects, "menus");
+                DvdAuthoring.DrawMenus(ProjectManager.Current, menus);
+                using (var picture = new System.Drawing.Bitmap(Path.Combine(menus, "menu01.png")))
+                    Assert.All(Enumerable.Range(356, 8).Concat(Enumerable.Range(640, 80)), x => Assert.All(Enumerable.Range(0, 576), y => Assert.Equal(System.Drawing.Color.Black.ToArgb(), picture.GetPixel(x, y).ToArgb())));
                 Assert.Equal(4, Dvd(false, false, false, 0, null).Count(r => r.StartsWith("Success")));
 
                 var error = Assert.Throws<System.ApplicationException>(() => DiskUtil.Run("spumux", "-m dvd none.xml", path, path + ".mpg"));

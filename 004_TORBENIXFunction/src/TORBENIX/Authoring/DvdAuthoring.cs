@@ -75,6 +75,7 @@ namespace TORBENIX.Authoring
                 using (var picture = new Bitmap(720, 576))
                 using (var graphics = Graphics.FromImage(picture))
                 using (var font = new Font(FontFamily.GenericSansSerif, 24, GraphicsUnit.Pixel))
+                using (var oneLine = new StringFormat(StringFormatFlags.NoWrap) { Trimming = StringTrimming.EllipsisCharacter })
                 {
                     graphics.Clear(Color.Black);
                     string background = BackgroundImage(menus[m]);
@@ -89,7 +90,7 @@ namespace TORBENIX.Authoring
                             using (var image = Image.FromFile(button.ImageFile))
                                 graphics.DrawImage(image, area.X, area.Y, image.Width * area.Height / image.Height, area.Height);
                         if (button.Text != null && MenuStructure.menuTemplates.DrawText)
-                            graphics.DrawString(button.Text, font, Brushes.White, area.X, area.Y + 8);
+                            graphics.DrawString(button.Text, font, Brushes.White, new RectangleF(area.X, area.Y + 8, area.Width, area.Height - 8), oneLine);
                     }
                     picture.Save(Menu(folder, m, ".png"), ImageFormat.Png);
                 }
