@@ -19,6 +19,16 @@ namespace TORBENIX.Tests.Projects
             return path;
         }
 
+        /// <summary>The video frames of the recording, as ffprobe counts them.</summary>
+        private static int Frames(string file)
+        {
+            var process = Process.Start(new ProcessStartInfo("ffprobe", "-v error -select_streams v:0 -count_packets -show_entries stream=nb_read_packets -of default=nw=1:nk=1 \"" + file + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            string frames = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return int.Parse(frames.Split('\n')[0]);
+        }
+
         [Fact]
         public void SplitMakesOneRecordingPerChapterAndMergeJoinsThem()
         {
@@ -33,6 +43,8 @@ namespace TORBENIX.Tests.Projects
 
                 Assert.Equal(2, parts.Count);
                 Assert.All(parts, p => Assert.True(p.IsChapter && p.FileSize > 0));
+                // the parts meet at a key frame: each frame of the recording is in one part
+                Assert.Equal(Frames(Path.Combine(folder.Recordings, "film.ts")), parts.Sum(p => Frames(p.FileSegments[0])));
                 Assert.Equal(parts, ProjectManager.Current.VideoTracks);
                 Assert.Equal(parts, Context.SelectedRecordings);
 

@@ -22,13 +22,17 @@ namespace TORBENIX.Player
         {
             var result = new VideoTrackList();
             string source = track.FileSegments[track.Index];
+            // One run cuts at the starts of the chapters after the first (a single chapter's time lies
+            // past any end), so the parts meet at a key frame and hold each frame of the recording once.
+            if (track.Chapters.Count > 0)
+                Run(string.Format("-i \"{0}\" -map 0 -c copy -f segment -segment_times {1} -segment_start_number 1 -reset_timestamps 1 \"{2}\"", source,
+                    string.Join(",", track.Chapters.Skip(1).Select(c => c.LowerLimit.ToString(CultureInfo.InvariantCulture)).DefaultIfEmpty(int.MaxValue.ToString())),
+                    Path.Combine(Path.GetDirectoryName(source), track.FileNameWithoutExtension).Replace("%", "%%") + "_%02d" + track.FileExtension));
             int number = 0;
             foreach (var chapter in track.Chapters)
             {
                 string target = Path.Combine(Path.GetDirectoryName(source),
                     string.Format("{0}_{1:00}{2}", track.FileNameWithoutExtension, ++number, track.FileExtension));
-                Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -to {1} -i \"{2}\" -map 0 -c copy \"{3}\"",
-                    chapter.LowerLimit, chapter.UpperLimit, source, target));
                 var part = ProjectManager.CreateVideoTrack(target);
                 part.IsChapter = true;
                 result.Add(part);
