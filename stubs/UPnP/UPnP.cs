@@ -18,7 +18,8 @@ namespace OpenSource.UPnP
         public delegate void DeviceHandler(UPnPSmartControlPoint sender, UPnPDevice device);
 
         /// <summary>
-        /// Reads each description on a thread of its own and reports each device that answers.
+        /// Reads each description on a thread of its own and reports each device that answers; an
+        /// entry that cannot be read as a device description (a dead address, a web page) finds none.
         /// </summary>
         public UPnPSmartControlPoint(DeviceHandler onAddedDevice, IEnumerable<string> descriptionUrls)
         {
@@ -27,7 +28,7 @@ namespace OpenSource.UPnP
                 {
                     UPnPDevice device;
                     try { device = UPnPDevice.Read(new Uri(url)); }
-                    catch (Exception ex) when (ex is WebException || ex is UriFormatException) { return; }
+                    catch (Exception) { return; }
                     onAddedDevice(this, device);
                 }) { IsBackground = true }.Start();
         }

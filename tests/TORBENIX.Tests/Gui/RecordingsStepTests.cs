@@ -275,6 +275,10 @@ namespace TORBENIX.Tests.Gui
                 server.Recording = File.ReadAllBytes(file);
                 var preferences = new ProgramPreferences();
                 preferences.UpnpDevices = "http://127.0.0.1:1/none.xml;" + server.Url + "description.xml";
+                // entries answering with a web page or with other XML find no device, as a dead address does
+                File.WriteAllText(Path.Combine(folder.Recordings, "page.html"), "<html><body>Not found<br></body></html>");
+                File.WriteAllText(Path.Combine(folder.Recordings, "other.xml"), "<answer/>");
+                preferences.UpnpDevices += ";" + new Uri(Path.Combine(folder.Recordings, "page.html")) + ";" + new Uri(Path.Combine(folder.Recordings, "other.xml"));
                 preferences.Save();
 
                 var devices = new List<UPnPDevice>();
