@@ -90,6 +90,12 @@ namespace TORBENIX.Tests.Authoring
                 // twelve chapters in the title, more buttons than a column holds, and one after its end, whose button starts the title: dvdauthor fails on a chapter that the title lacks
                 ProjectManager.Current.VideoTracks[0].Chapters.AddRange(Enumerable.Range(0, 12).Select(s => new Chapter(s, s + 1)).Concat(new[] { new Chapter(13, 14) }));
                 Assert.True(ProjectManager.Current.ProjectMenu.AddMenuChapters());
+                // names of 30 characters stay inside their buttons: the black between the columns (356-363) and right of them stays black
+                ProjectManager.Current.ProjectMenu.Menus[1].Buttons.ForEach(b => b.Text = "Tatort: Der Fall Holdt, Teil 1");
+                string menus = Path.Combine(folder.Projects, "menus");
+                DvdAuthoring.DrawMenus(ProjectManager.Current, menus);
+                using (var picture = new System.Drawing.Bitmap(Path.Combine(menus, "menu02.png")))
+                    Assert.All(Enumerable.Range(356, 8).Concat(Enumerable.Range(640, 80)), x => Assert.All(Enumerable.Range(0, 576), y => Assert.Equal(System.Drawing.Color.Black.ToArgb(), picture.GetPixel(x, y).ToArgb())));
                 DiskUtil.Writer = Writers(folder)[0];
 
                 Assert.Equal(4, Dvd(true, true, false, DiskUtil.CompressSizesMb[0], null).Count(r => r.StartsWith("Success")));

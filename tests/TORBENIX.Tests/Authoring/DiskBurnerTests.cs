@@ -87,7 +87,7 @@ namespace TORBENIX.Tests.Authoring
         {
             using (var folder = new ProjectFolder())
             {
-                CutTests.Encoded(folder);
+                string file = CutTests.Encoded(folder);
                 var program = new ProgramPreferences();
                 program.AuthoringFolder = Path.Combine(folder.Projects, "authoring");
                 program.TempAuthoringFolder = Path.Combine(folder.Projects, "temp authoring");
@@ -96,6 +96,11 @@ namespace TORBENIX.Tests.Authoring
                 Export(new BackgroundTaskList(), Files(ExportType.M2TS, 1));
                 Assert.StartsWith(program.AuthoringFolder, DiskBurner.Instance.WorkFolder);
                 Assert.Empty(Directory.GetFileSystemEntries(program.TempAuthoringFolder));
+
+                // an authoring folder that is a file: the export tells it
+                program.AuthoringFolder = file;
+                program.Save();
+                Assert.DoesNotContain("Success", Export(new BackgroundTaskList(), Files(ExportType.M2TS)).Single());
             }
         }
 
@@ -184,6 +189,13 @@ namespace TORBENIX.Tests.Authoring
                 Assert.Equal(new[] { true, true, false }, steps.Select(s => s.Visible));
                 Assert.Equal(new[] { false, false, true }, steps.Select(s => s.Active));
                 Assert.False(DiskBurner.Instance.IsExporting);
+
+                // the step's progress after the first of two recordings, the second being gone
+                ProjectManager.AddVideoTracks(folder.Recording("b.ts", 1));
+                File.Delete(Path.Combine(folder.Recordings, "b.ts"));
+                var step = Files(ExportType.Ts);
+                Assert.DoesNotContain("Success", Export(new BackgroundTaskList(), step).Single());
+                Assert.Equal(50, step.ProgressPercent.GetCurrentPercentOfTotalPercentArea(false));
             }
         }
 

@@ -120,6 +120,8 @@ namespace TORBENIX.Tests.Gui
                 var split = ProjectManager.DoSplitRecording(merged);
                 Assert.Equal(new[] { 3, 2 }, split.Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
                 Assert.All(split, p => Assert.True(p.IsChapter && p.FileSize > 0));
+                // the parts meet at a key frame: each frame of the recording is in one part
+                Assert.Equal(TrackEditTests.Frames(merged.VideoFilename), split.Sum(p => TrackEditTests.Frames(p.FileSegments[0])));
                 Assert.Equal(split.Concat(new[] { other }), ProjectManager.Current.VideoTracks);
                 Assert.Equal(split, Context.SelectedRecordings);
                 Assert.Equal(ProjectManager.Current.VideoTracks.Select(t => Path.GetFileNameWithoutExtension(t.VideoFilename)), ProjectManager.Current.DiskMenus[0].Buttons.Select(b => b.Text));

@@ -19,6 +19,16 @@ namespace TORBENIX.Tests.Projects
             return path;
         }
 
+        /// <summary>The video frames of the recording, as ffprobe counts them.</summary>
+        internal static int Frames(string file)
+        {
+            var process = Process.Start(new ProcessStartInfo("ffprobe", "-v error -select_streams v:0 -count_packets -show_entries stream=nb_read_packets -of default=nw=1:nk=1 \"" + file + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            string frames = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return int.Parse(frames.Split('\n')[0]);
+        }
+
         [Fact]
         public void RecordingsAreSortedByPathAndMovedInTheirLists()
         {

@@ -76,6 +76,7 @@ namespace TORBENIX.Authoring
                             process.StandardOutput.BaseStream.CopyTo(target);
                 });
                 if (input != null)
+                {
                     try
                     {
                         using (var source = File.OpenRead(input))
@@ -86,6 +87,7 @@ namespace TORBENIX.Authoring
                     {
                         // the program stopped reading its input: its exit code and error tell why
                     }
+                }
                 copy.Wait();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
@@ -123,7 +125,7 @@ namespace TORBENIX.Authoring
             string name = Path.Combine(outputFolder, ProjectManager.Current.Name);
             for (int n = 2; Directory.Exists(name) || File.Exists(name + ".iso"); n++)
                 name = Path.Combine(outputFolder, ProjectManager.Current.Name + "_" + n);
-            Directory.Move(disc, name);
+            Microsoft.VisualBasic.FileIO.FileSystem.MoveDirectory(disc, name);
             if (iso)
                 MakeIso(name, name + ".iso", dvdVideo);
             if (writer != null)
