@@ -134,7 +134,7 @@ namespace TORBENIX.Projects.DiskMenus
         /// <summary>
         /// After the recordings changed: each menu's buttons link to the recordings as they are
         /// now; a button keeps the look of the button that showed the same (by its text, which is
-        /// made from what it shows).
+        /// made from what it shows), each old button's look going to one new button at most.
         /// </summary>
         public void UpdateLinks()
         {
@@ -142,11 +142,15 @@ namespace TORBENIX.Projects.DiskMenus
             foreach (DiskMenu menu in Menus)
             {
                 List<MenuButton> buttons = CreateButtons(menu, presentation).ToList();
+                List<MenuButton> unused = menu.Buttons.ToList();
                 foreach (MenuButton button in buttons)
                 {
-                    MenuButton before = menu.Buttons.FirstOrDefault(b => b.Text == button.Text);
+                    MenuButton before = unused.FirstOrDefault(b => b.Text == button.Text);
                     if (before != null)
+                    {
                         button.CopyFrom(before);
+                        unused.Remove(before);
+                    }
                 }
                 menu.SetButtons(buttons);
             }

@@ -108,6 +108,22 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(-1, menus.Menus[2].DefaultOut);
                 menus.DeleteMenu(recordings);
                 Assert.Null(menus.Menus[0].DefaultLink);
+
+                // buttons of one text (two recordings named b, two German streams, an own menu's image buttons): each look goes to one button
+                Directory.CreateDirectory(Path.Combine(folder.Recordings, "other"));
+                VideoTrack twin = ProjectManager.AddVideoTracks(folder.Recording(Path.Combine("other", "b.ts"))).Single();
+                twin.Tracks.AudioTracks.AddRange(new[] { new AudioTrack { Position = 0x101, Description = "German" }, new AudioTrack { Position = 0x102, Description = "German" } });
+                menus.AddMenuRecord();
+                menus.AddMenuAudio();
+                menus.AddMenuEmptyMenu();
+                menus.CurrentMenu = menus.Menus.Last();
+                MenuStructure.menuButtons.Load(new[] { folder.Recording("x.png"), folder.Recording("y.png") }, true);
+                var looks = menus.Menus.Skip(2).SelectMany(m => m.Buttons).ToList();
+                for (int i = 0; i < looks.Count; i++)
+                    looks[i].ImageFile = i + ".png";
+                ProjectManager.Current.VideoTracks.RemoveAt(0);
+                DiskMenu.InitMenuSceneHighlightMatrix();
+                Assert.Equal(new[] { "1.png", "2.png", "3.png", "4.png", "5.png", "6.png" }, menus.Menus.Skip(2).SelectMany(m => m.Buttons).Select(b => b.ImageFile));
             }
         }
 
