@@ -30,7 +30,7 @@ namespace TORBENIX.Function
         /// </summary>
         public static string CreatePreviewBackground(VideoTrack videotrack, IEnumerable<CutArea> cuts)
         {
-            List<CutArea> sorted = cuts.OrderBy(c => c.Begin).ToList();
+            List<CutArea> sorted = cuts.OrderBy(c => c.Begin).ThenBy(c => c.GetCuttedStart()).ToList();
             var pieces = new List<CutArea>();
             long begin = sorted[0].Begin;
             for (int i = 0; i < sorted.Count; i++)

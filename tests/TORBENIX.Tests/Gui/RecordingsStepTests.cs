@@ -242,6 +242,10 @@ namespace TORBENIX.Tests.Gui
 
                 defs.DeleteAreas(new List<BaseArea> { chapter, cut, apart, overlapping });
                 Assert.Equal(2, defs.Areas.All.Count);
+                // the cuts of two errors in the first frames begin at the start; listed later one first
+                defs.Cuts.Add(new CutArea { Begin = 0, CuttedStart = 188 * 20, CuttedEnd = 188 * 21, End = 188 * 70 });
+                defs.Cuts.Add(new CutArea { Begin = 0, CuttedStart = 188 * 10, CuttedEnd = 188 * 11, End = 188 * 60 });
+                Assert.Equal(Bytes(0, 10, 11, 20, 21, 70), File.ReadAllBytes(defs.CreateCutPreview()));
             }
         }
 
