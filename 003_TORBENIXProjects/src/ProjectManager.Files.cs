@@ -76,7 +76,8 @@ namespace TORBENIX.Projects
         /// <summary>
         /// Writes the frame of the video file at the seconds into the project's folder, as its
         /// next screenshot (a PNG, which GetScreenshotFiles counts); ffmpeg takes the frame,
-        /// decoding from a second before it, so the last frames of the file give theirs too.
+        /// decoding from a second before it, so the last frames of the file give theirs too;
+        /// within the last frame, where no frame starts at or after the seconds, that frame.
         /// </summary>
         public static string SaveScreenshot(Project project, string videoFile, double seconds)
         {
@@ -87,7 +88,10 @@ namespace TORBENIX.Projects
                 target = Path.Combine(dir, string.Format("Screenshot{0:000}.png", ++number));
             while (File.Exists(target));
             double before = Math.Max(0, seconds - 1);
-            Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\" -ss {2} -frames:v 1 \"{3}\"", before, videoFile, seconds - before, target));
+            string input = string.Format(CultureInfo.InvariantCulture, "-ss {0} -i \"{1}\"", before, videoFile);
+            Ffmpeg.Run(string.Format(CultureInfo.InvariantCulture, "{0} -ss {1} -frames:v 1 \"{2}\"", input, seconds - before, target));
+            if (!File.Exists(target))
+                Ffmpeg.Run(input + " -update 1 \"" + target + "\"");
             if (!File.Exists(target))
                 throw new ApplicationException("ffmpeg: no picture at " + seconds.ToString(CultureInfo.InvariantCulture) + " s of " + videoFile);
             return target;

@@ -78,13 +78,16 @@ namespace TORBENIX.Tests.Gui
                 // the last part: a second's seek before the file's end finds no picture there
                 preview.Position = 11.9;
                 string second = preview.SaveScreenshot();
+                // at the end, where the player stands after playing, the last frame
                 preview.Position = preview.Duration;
-                Assert.Throws<ApplicationException>(() => preview.SaveScreenshot());
+                string last = preview.SaveScreenshot();
+                Assert.Throws<ApplicationException>(() => ProjectManager.SaveScreenshot(ProjectManager.Current, preview.File, preview.Duration + 2));
 
-                Assert.Equal(new[] { first, second }, ProjectManager.Current.ScreenshotFiles.OrderBy(f => f));
-                Assert.Equal("2", ProjectManager.Current.GuiAmountScreenshots);
+                Assert.Equal(new[] { first, second, last }, ProjectManager.Current.ScreenshotFiles.OrderBy(f => f));
+                Assert.Equal("3", ProjectManager.Current.GuiAmountScreenshots);
                 Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(first).Take(4));
                 Assert.NotEqual(File.ReadAllBytes(first), File.ReadAllBytes(second));
+                Assert.NotEqual(File.ReadAllBytes(second), File.ReadAllBytes(last));
             }
         }
     }
