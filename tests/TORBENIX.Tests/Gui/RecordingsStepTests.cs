@@ -125,6 +125,13 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(split.Concat(new[] { other }), ProjectManager.Current.VideoTracks);
                 Assert.Equal(split, Context.SelectedRecordings);
                 Assert.Equal(ProjectManager.Current.VideoTracks.Select(t => Path.GetFileNameWithoutExtension(t.VideoFilename)), ProjectManager.Current.DiskMenus[0].Buttons.Select(b => b.Text));
+
+                // the last chapter starts after the last key frame: it stays in the part before; a part file left from before is not taken
+                var twelve = ProjectManager.AddVideoTracks(TrackEditTests.Encoded(folder, "d.ts", 12)).Single();
+                twelve.Chapters.AddRange(new[] { new Chapter(0, 6), new Chapter(6, 11.8), new Chapter(11.8, 12) });
+                string left = folder.Recording("d_03.ts");
+                Assert.Equal(new[] { 6, 6 }, ProjectManager.DoSplitRecording(twelve).Select(t => (int)Math.Round(t.Duration.ToTimeSpan().TotalSeconds)));
+                Assert.False(File.Exists(left));
             }
         }
 
