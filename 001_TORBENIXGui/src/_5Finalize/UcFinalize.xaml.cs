@@ -366,11 +366,13 @@ namespace TORBENIX.Gui._5Finalize
 		/// <summary>
 		/// The timer runs only while the page is visible, so progress is not redrawn in the
 		/// background.
+		/// The page shows the export's state as soon as it is shown, not a second later.
 		/// </summary>
 		public void VisibilityChanged(Visibility v)
 		{
 			if (v == Visibility.Visible)
 			{
+				_writerTimer_Tick(_writerTimer, EventArgs.Empty);
 				_writerTimer.Start();
 			}
 			else
