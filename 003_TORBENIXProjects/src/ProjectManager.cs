@@ -227,6 +227,9 @@ namespace TORBENIX.Projects {
                     catch (Exception ex) { ProjectMessages.Add(ml.errProject.MenuLoadFail, ex); }
                 }
             }
+            // a recording left out: the menus take their links from the recordings loaded
+            if (Current.VideoTracks.Count < Current.VideoTrackFiles.Length)
+                DiskMenu.InitMenuSceneHighlightMatrix();
         }
 
         public static void DeleteAutosave()

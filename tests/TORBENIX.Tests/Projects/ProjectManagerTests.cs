@@ -17,7 +17,8 @@ namespace TORBENIX.Tests.Projects
                 string a = folder.Recording("a.ts"), b = folder.Recording("b.ts");
                 ProjectManager.New("Holiday", Project.ProjectType.File);
                 ProjectManager.AddVideoTracks(new[] { a, b });
-                ProjectManager.Current.DiskMenus.Add(new DiskMenu { BackgroundFile = "bg.png" });
+                ProjectManager.Current.ProjectMenu.AddMenuRecord();
+                ProjectManager.Current.DiskMenus[0].BackgroundFile = "bg.png";
                 ProjectManager.Save();
 
                 string dir = Path.Combine(folder.Projects, "Holiday");
@@ -30,6 +31,12 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new[] { a, b }, ProjectManager.Current.VideoTracks.Select(t => t.FileSegments[t.Index]));
                 Assert.Equal("169", ProjectManager.Current.VideoTracks[0].DvdHeaderAR);
                 Assert.Equal("bg.png", ProjectManager.Current.DiskMenus.Single().BackgroundFile);
+
+                // without its first recording, whose file is damaged, the menu links to the one loaded
+                File.WriteAllText(Path.Combine(dir, "Track0.vtr"), "damaged");
+                ProjectManager.Load("Holiday");
+                Assert.Equal(new[] { b }, ProjectManager.Current.VideoTracks.Select(t => t.FileSegments[t.Index]));
+                Assert.Equal(new[] { 0 }, ProjectManager.Current.DiskMenus.Single().Buttons.Select(x => x.VideoRecord));
             }
         }
 
