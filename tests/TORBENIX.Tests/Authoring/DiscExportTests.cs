@@ -60,6 +60,14 @@ namespace TORBENIX.Tests.Authoring
                 try { DiskBurnerTests.Export(new BackgroundTaskList(), new BDOnDiskExportSettings(false, false, false, false), new BDOnDiskExportSettings(false, false, true, false)); }
                 finally { Settings.SplitLimit = limit; }
                 Assert.Equal(42 * 192, Directory.GetFiles(Path.Combine(folder.Output, "P_2", "BDMV", "STREAM")).Sum(f => new FileInfo(f).Length));
+
+                // the authoring folder on another file system (tmpfs) than the output folder
+                var program = new ProgramPreferences();
+                program.AuthoringFolder = "/dev/shm/" + Path.GetFileName(Path.GetDirectoryName(folder.Output));
+                program.Save();
+                try { Assert.Equal("Success: Blu-ray", DiskBurnerTests.Export(new BackgroundTaskList(), new BDOnDiskExportSettings(false, false, false, false), new BDOnDiskExportSettings(false, false, true, false)).Last()); }
+                finally { Directory.Delete(program.AuthoringFolder, true); }
+                Assert.Equal(42 * 192, new FileInfo(Path.Combine(folder.Output, "P_3", "BDMV", "STREAM", "00000.m2ts")).Length);
             }
         }
 
