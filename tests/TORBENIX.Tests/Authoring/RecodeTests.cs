@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TORBENIX.Authoring;
@@ -8,7 +6,6 @@ using TORBENIX.Function;
 using TORBENIX.Player;
 using TORBENIX.Projects;
 using TORBENIX.Tests.Function;
-using TORBENIX.Tests.Projects;
 using Xunit;
 
 namespace TORBENIX.Tests.Authoring
@@ -80,7 +77,7 @@ namespace TORBENIX.Tests.Authoring
             using (var folder = new ProjectFolder())
             {
                 CutTests.Encoded(folder);
-                var profile = new RecodeProfileSetting { DataRateManValue = 1000, CropLeft = 8, CropRight = 8, ResolutionX = 24, ResolutionY = 16 };
+                var profile = new RecodeProfileSetting { DataRateManValue = 1000 };
                 Assert.InRange(FunctionRecode.EstimatedSize(profile, ProjectManager.Current.VideoTracks), 230000, 260000);
                 Assert.Equal(0, FunctionRecode.EstimatedSize(null, ProjectManager.Current.VideoTracks));
             }

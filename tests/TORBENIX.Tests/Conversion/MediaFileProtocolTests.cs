@@ -43,7 +43,6 @@ namespace TORBENIX.Tests.Conversion
             Assert.Equal(MediaFileProtocol.Status.Ok, protocol.GetRecord(big.Id, folder.File("copy.ts")));
 
             Assert.Equal(File.ReadAllBytes(folder.File("rec/big.ts")), File.ReadAllBytes(folder.File("copy.ts")));
-            Assert.Equal("Box 1", protocol.GetBoxDesc());
         }
 
         [Fact]

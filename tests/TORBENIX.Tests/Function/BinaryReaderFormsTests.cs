@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows.Forms;
 using TORBENIX.AppLogic;
 using TORBENIX.Function;
-using TORBENIX.TS.Authoring.Database;
 using Xunit;
 
 namespace TORBENIX.Tests.Function

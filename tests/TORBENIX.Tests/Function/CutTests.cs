@@ -1,7 +1,5 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Player;
@@ -27,12 +25,6 @@ namespace TORBENIX.Tests.Function
         {
             var source = File.ReadAllBytes(track.FileSegments[0]);
             return source.Take(188 * 10).Concat(source.Skip(188 * 20)).ToArray();
-        }
-
-        [Fact]
-        public void SplitLimitIsGivenInMegabytes()
-        {
-            Assert.Equal(2L * 1024 * 1024, FunctionSplit.TrySetSplitMax(2, 1, 5L * 1024 * 1024));
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using StandIns.Receiver;
-using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Projects;

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using TORBENIX.Conversion;
 using TORBENIX.Editor;
 using TORBENIX.Function;
 using TORBENIX.Projects;

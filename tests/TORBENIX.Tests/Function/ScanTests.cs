@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Projects;

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using TORBENIX.AppLogic;
-using TORBENIX.Basics;
 using TORBENIX.Function;
 using TORBENIX.Player;
 using TORBENIX.Projects;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using TORBENIX.AppLogic;
 using TORBENIX.Gui._2Recordings;
 using TORBENIX.Projects;

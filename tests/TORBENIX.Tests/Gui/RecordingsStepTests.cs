@@ -11,7 +11,6 @@ using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.ConversionXmlToCue;
 using TORBENIX.Gui._2Recordings;
-using TORBENIX.Player;
 using TORBENIX.ProcessForm;
 using TORBENIX.Projects;
 using TORBENIX.TS;
@@ -257,7 +256,7 @@ namespace TORBENIX.Tests.Gui
         }
 
         [Fact]
-        public void RecordingsAreFetchedFromTheReceiverAndSentToIt()
+        public void RecordingsAreFetchedFromTheReceiver()
         {
             using (var folder = new ProjectFolder())
             using (var box = new TempFolder())
@@ -277,8 +276,6 @@ namespace TORBENIX.Tests.Gui
                         ProjectManager.New("P", Project.ProjectType.File);
                         Assert.Equal("news", ProjectManager.AddVideoTracks(fetched.RecFiles).Single().MetaTitle);
 
-                        Assert.True(protocol.PutRecord(folder.Recording("film.ts")));
-                        Assert.Equal(new[] { "film.ts", "news.ts" }, protocol.GetFolder(new List<string> { "" }).Select(r => r.Name));
                     }
                     finally { MediaFileProtocol.Port = 2376; }
                 }

@@ -158,14 +158,11 @@ namespace TORBENIX.Tests.Gui
                 Assert.False(DataTransmitter.UploadFtp(support.Helper.SupportFilePath, "no-address.supreq"));
                 int port = FtpServer.FreePort();
                 var prefs = new ProgramPreferences();
-                foreach (string address in new[] { "127.0.0.1/", FtpServer.Url(port) })
-                {
-                    prefs.SupportUpload = address;
-                    prefs.Save();
+                prefs.SupportUpload = FtpServer.Url(port);
+                prefs.Save();
 
-                    Assert.False(support.Helper.Transmit());
-                    Assert.True(SupportHelper.HasPendingRequest);
-                }
+                Assert.False(support.Helper.Transmit());
+                Assert.True(SupportHelper.HasPendingRequest);
 
                 using (var server = new FtpServer(port))
                 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using TORBENIX.Projects;
-using TORBENIX.Projects.DiskMenus;
 using Xunit;
 
 namespace TORBENIX.Tests.Projects
