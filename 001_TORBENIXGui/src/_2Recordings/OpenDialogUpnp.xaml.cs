@@ -156,7 +156,8 @@ namespace TORBENIX.Gui._2Recordings {
         }
 
         void tvResults_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e) {
-            var rec = (e.NewValue as TreeViewItem)?.Tag as UpnpRecInfo;
+            var item = e.NewValue as TreeViewItem;
+            var rec = item != null ? item.Tag as UpnpRecInfo : null;
             if (rec != null)
                 txtRecordingTitle.Text = recordingTitleLast = rec.Name;
         }
@@ -166,7 +167,8 @@ namespace TORBENIX.Gui._2Recordings {
         /// once it is in, the dialog closes with it in RecList.
         /// </summary>
         void DownloadRecBtn_Click(object sender, RoutedEventArgs e) {
-            var rec = (tvResults.SelectedItem as TreeViewItem)?.Tag as UpnpRecInfo;
+            var item = tvResults.SelectedItem as TreeViewItem;
+            var rec = item != null ? item.Tag as UpnpRecInfo : null;
             if (rec == null || txtRecordingTitle.Text.Trim() == "") {
                 txtStatus.Text = "Choose a recording.";
                 return;

@@ -1043,14 +1043,14 @@ namespace TORBENIX.Gui._5Finalize
 				if (this.RB_rewrite_source_folder.IsChecked == true)
 				{
 					// Without a writer in the list, the export reports that none is selected.
-					DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, false, false));
+					DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer == null ? null : _writer.Letter, false, false, false));
 				}
 				else
 				{
 					// Action-Stack
 
-					DiskBurner.Instance.Start(new BackgroundTaskList(new Burn()), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, false, true),
-					                          new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, true, false, true));
+					DiskBurner.Instance.Start(new BackgroundTaskList(new Burn()), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer == null ? null : _writer.Letter, false, false, true),
+					                          new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer == null ? null : _writer.Letter, true, false, true));
 				}
 			}
 			else
@@ -1079,7 +1079,7 @@ namespace TORBENIX.Gui._5Finalize
 			this.ExportFunctionStartBtn_RewriteClear.IsEnabled = false;
 			this.ExportFunctionStartBtn_RewriteClearTotal.IsEnabled = false;
 
-			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer?.Letter, false, true, false));
+			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(this.TB_rewrite_sourcePath.Text, _writer == null ? null : _writer.Letter, false, true, false));
 		}
 
 		#endregion
@@ -1097,7 +1097,7 @@ namespace TORBENIX.Gui._5Finalize
 
 			// A full clear uses the current project file path as its source instead of the path
 			// text box.
-			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(Session.Instance.CurrentProject.ProjectFilePath, _writer?.Letter, false, true, false, true));
+			DiskBurner.Instance.Start(new BackgroundTaskList(), new RewriteExportSettings(Session.Instance.CurrentProject.ProjectFilePath, _writer == null ? null : _writer.Letter, false, true, false, true));
 		}
 
 

@@ -215,13 +215,15 @@ namespace TORBENIX.AppLogic
         public static int OpenProcessUserControl(SchedulerTicket ticket)
         {
             StaticProgress.ThreadId = SchedulerTicket.GetScheduler().Add(ticket);
-            ProcessUserControlOpened?.Invoke(StaticProgress.ThreadId);
+            if (ProcessUserControlOpened != null)
+                ProcessUserControlOpened(StaticProgress.ThreadId);
             return StaticProgress.ThreadId;
         }
 
         public static void CloseProcessUserControl(int id)
         {
-            ProcessUserControlClosed?.Invoke(id);
+            if (ProcessUserControlClosed != null)
+                ProcessUserControlClosed(id);
         }
 
         public static void CancelProcess(int id)
