@@ -22,16 +22,16 @@ namespace TORBENIX.Player
         {
             var result = new VideoTrackList();
             string source = track.FileSegments[track.Index];
+            string stem = Path.Combine(Path.GetDirectoryName(source), track.FileNameWithoutExtension);
             // The parts are the files this run writes: files of their names are removed before it.
-            var targets = track.Chapters.Select((c, i) => Path.Combine(Path.GetDirectoryName(source),
-                string.Format("{0}_{1:00}{2}", track.FileNameWithoutExtension, i + 1, track.FileExtension))).ToList();
+            var targets = track.Chapters.Select((c, i) => string.Format("{0}_{1:00}{2}", stem, i + 1, track.FileExtension)).ToList();
             targets.ForEach(File.Delete);
             // One run cuts at the starts of the chapters after the first (a single chapter's time lies
             // past any end), so the parts meet at a key frame and hold each frame of the recording once.
             if (track.Chapters.Count > 0)
                 Run(string.Format("-i \"{0}\" -map 0 -c copy -f segment -segment_times {1} -segment_start_number 1 -reset_timestamps 1 \"{2}\"", source,
                     string.Join(",", track.Chapters.Skip(1).Select(c => c.LowerLimit.ToString(CultureInfo.InvariantCulture)).DefaultIfEmpty(int.MaxValue.ToString())),
-                    Path.Combine(Path.GetDirectoryName(source), track.FileNameWithoutExtension).Replace("%", "%%") + "_%02d" + track.FileExtension));
+                    stem.Replace("%", "%%") + "_%02d" + track.FileExtension));
             // A chapter that starts after the last key frame gets no file: it stays in the part before it.
             foreach (string target in targets.Where(File.Exists))
             {
