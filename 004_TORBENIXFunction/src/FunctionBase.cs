@@ -76,8 +76,8 @@ namespace TORBENIX.Function
             // The steps run in this order: create a cut base if none exists, load the PID list,
             // read parameters, set up the console, then TracksSetup, TracksRun and TracksDone.
             // TracksSetup's result is ignored. A false from ReadParameter or TracksRun, and any
-            // other exception, ends as the status text instead of propagating; "OK" is set only
-            // after every step succeeds.
+            // other exception, ends as the status text and the status Failed instead of
+            // propagating; "OK" and Finished are set only after every step succeeds.
             try
             {
                 if (this._cutBase == null)
@@ -124,11 +124,13 @@ namespace TORBENIX.Function
                 this.TracksDone(this._cutBase.VideoTracks);
 
                 this.SetStatusMsg("OK");
+                this._status = TorbenixProcessStatus.Finished;
             }
             catch (Exception e1)
             {
 
                 this.SetStatusMsg(e1.ToString());
+                this._status = TorbenixProcessStatus.Failed;
             }
         }
 

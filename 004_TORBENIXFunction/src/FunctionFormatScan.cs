@@ -93,7 +93,7 @@ namespace TORBENIX.Function
                     LogFile.WriteLineVerbose("HasFormatChanges(): FrameRate=" + videoTrack.FormatMpegInfos.FrameRate);
 
                     // The user doesn't want to ignore it?
-                    if (!(bool)SettingsFunction.LoadValue(SettingsFunction.SaveTags.FORMAT_CHANCHEGDETECTIONNOTIGNORE, false))
+                    if ((bool)SettingsFunction.LoadValue(SettingsFunction.SaveTags.FORMAT_CHANCHEGDETECTIONNOTIGNORE, false))
                         return false;
                 }
             }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using TORBENIX.Basics;
 using TORBENIX.Conversion;
 using TORBENIX.Function;
 using TORBENIX.Projects;
@@ -68,11 +69,22 @@ namespace TORBENIX.Tests.Function
                 Assert.True(track.FormatIsFormatAllowed);
                 Assert.Equal(ColorSpace.CS_1_0_3_TSD, track.FormatColorSpace);
 
+                // a change is marked; it stops the scan only when the user wants changes not ignored
                 track.StartByte = 188 * 52;
-                Assert.NotEqual("OK", Functions.Run(new FunctionFormatScan(), false));
+                var scan = new FunctionFormatScan();
+                Assert.Equal("OK", Functions.Run(scan, false));
+                Assert.Equal(TorbenixProcessStatus.Finished, scan.Status());
                 Assert.False(track.FormatIsFormatAllowed);
                 Assert.Equal(2, track.FormatMpegInfos.AspectRatio);
                 Assert.Equal(3, track.FormatMainMpegAspectRatio);
+                SettingsFunction.SaveValue(SettingsFunction.SaveTags.FORMAT_CHANCHEGDETECTIONNOTIGNORE, true);
+                try
+                {
+                    scan = new FunctionFormatScan();
+                    Assert.NotEqual("OK", Functions.Run(scan, false));
+                    Assert.Equal(TorbenixProcessStatus.Failed, scan.Status());
+                }
+                finally { SettingsFunction.SaveValue(SettingsFunction.SaveTags.FORMAT_CHANCHEGDETECTIONNOTIGNORE, false); }
 
                 string full = Path.Combine(folder.Recordings, "full.ts");
                 TsFile.Write(full, 2, 3, 50, 3);
