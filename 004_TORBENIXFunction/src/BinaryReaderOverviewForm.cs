@@ -17,6 +17,7 @@ namespace TORBENIX.Function
 		private IContainer components;
 		private ListBox listBox1;
 		public static BinaryReaderOverviewForm last_window;
+		private LogoLightBarController.ReportFunction evt;
 		
 		public static void ShowWindow()
 		{
@@ -32,7 +33,7 @@ namespace TORBENIX.Function
 
             // Runs on every ExternDevices event, whatever its argument, and rebuilds the list from
             // ActiveJobs. Always returns null.
-            LogoLightBarController.ReportFunction evt = new LogoLightBarController.ReportFunction((arg) =>
+            evt = new LogoLightBarController.ReportFunction((arg) =>
             {
                 // The lock is taken on the window's thread while it fills the list, so ActiveJobs
                 // cannot change meanwhile, and no thread holds it while it waits for that thread.
@@ -68,6 +69,7 @@ namespace TORBENIX.Function
 		protected override void Dispose(bool disposing)
 		{
 			WindowPositionKeeper.SavePosition(this);
+			ExternDevices.Event -= evt;
             
 			if (disposing && (this.components != null))
 			{

@@ -67,7 +67,7 @@ namespace TORBENIX.Function
             string mergedFilename = FunctionMergeCamcorderRecordingsHelper.ExecuteMerge(tracks[0]);
 
             // A failed merge keeps the previous LastMergedFilename.
-            if (!string.IsNullOrEmpty(mergedFilename))
+            if (!string.IsNullOrEmpty(mergedFilename) && System.IO.File.Exists(mergedFilename))
                 FunctionMergeCamcorderRecordingsHelper.LastMergedFilename = mergedFilename;
 
             // On failure the clones taken before the merge are restored. On success only the first

@@ -87,6 +87,7 @@ namespace TORBENIX.Function
             // Modal. The dialog's CreateNewVideoTrackPreview flag decides between a new preview
             // track and the background preview.
             window.ShowDialog();
+            window.Dispose();
 
             if (!window.CreateNewVideoTrackPreview)
                 return FunctionPreviewCut.CreatePreviewBackground(videotrack, cutOne, cutTwo);
