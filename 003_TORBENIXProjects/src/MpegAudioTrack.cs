@@ -71,7 +71,7 @@ namespace TORBENIX.Projects
 
         public override int CompareTo(object obj)
         {
-            var v = obj as MpegAudioTrack;
+            var v = obj as AudioTrack;
 
             return Position.CompareTo(v.Position);
         }

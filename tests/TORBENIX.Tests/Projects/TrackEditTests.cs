@@ -45,7 +45,7 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new[] { a, b }, project.VideoTracks.Select(t => t.FileSegments[0]));
 
                 project.Recording = project.VideoTracks[0];
-                project.Recording.Tracks.AudioTracks.AddRange(new[] { new AudioTrack { Position = 0x101, Description = "de" }, new AudioTrack { Position = 0x102, Description = "en" } });
+                project.Recording.Tracks.AudioTracks.AddRange(new AudioTrack[] { new MpegAudioTrack { Position = 0x101, Description = "de" }, new AudioTrack { Position = 0x102, Description = "en" } });
                 project.Recording.Tracks.OtherTracks.AddRange(new[] { new OtherTrack { PID = 0x200 }, new OtherTrack { PID = 0x201 } });
                 project.MoveAudioTrack(1, Project.MoveDirection.UP);
                 project.MoveOtherTrack(0, Project.MoveDirection.DOWN);
