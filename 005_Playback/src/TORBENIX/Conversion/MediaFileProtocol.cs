@@ -74,6 +74,8 @@ namespace TORBENIX.Conversion {
 
 
             IPAddress local = LocalIPAddress();
+            if (local == null)
+                return IpListLocal;
             string subNet = local.ToString().Substring(0, local.ToString().LastIndexOf('.') + 1);
             String devDesc;
             IPAddress testAddress;
@@ -93,7 +95,7 @@ namespace TORBENIX.Conversion {
                     return IpListLocal;
 
                 OperationsOverActiveConnection(tc.GetStream());
-                devDesc = GetBoxDesc();
+                devDesc = GetBoxDesc(tc);
                 OperationsOverActiveConnection(tc.GetStream());
                 OperationsOverActiveConnection(tc.GetStream());
                 tc.Close();
@@ -113,6 +115,8 @@ namespace TORBENIX.Conversion {
             if (IpListLocal.Count == 0)
             {
                 IPAddress local = LocalIPAddress();
+                if (local == null)
+                    return (ReceiverIpList = IpListLocal).Count > 0;
                 string subNet = local.ToString().Substring(0, local.ToString().LastIndexOf('.') + 1);
                 String devDesc;
                 IPAddress testAddress;
@@ -171,7 +175,7 @@ namespace TORBENIX.Conversion {
                                 break;
 
                             OperationsOverActiveConnection(tc.GetStream());
-                            devDesc = GetBoxDesc();
+                            devDesc = GetBoxDesc(tc);
                             OperationsOverActiveConnection(tc.GetStream());
                             OperationsOverActiveConnection(tc.GetStream());
                             tc.Close();
@@ -336,9 +340,12 @@ namespace TORBENIX.Conversion {
             }
         }
 
-        public String GetBoxDesc()
+        /// <summary>
+        /// The description that the box of the connection (client, else the receiver's) sends.
+        /// </summary>
+        public String GetBoxDesc(TcpClient client = null)
         {
-            NetworkStream nStream = tcpClient.GetStream();
+            NetworkStream nStream = (client != null ? client : tcpClient).GetStream();
             OperationsOverActiveConnection(nStream);
 
             StringBuilder sb = new StringBuilder();
@@ -346,7 +353,7 @@ namespace TORBENIX.Conversion {
             int i = nStream.Read(b, 0, 1);
 
             if (i == 0)
-                return "erneut versuchen (fehler)"; // Keine Daten vorhanden?!?! Parallel sendung?!?
+                return ""; // Keine Daten vorhanden?!?! Parallel sendung?!?
 
             for (; 0 < i && (b[0] == CON_CHAR[0] || b[0] == 0x14 || b[0] == 0x1b);)
                 i = nStream.Read(b, 0, 1);
@@ -442,10 +449,10 @@ namespace TORBENIX.Conversion {
 
 		public Status GetRecord(Int32 id, String destPath)
 		{
-			LastDownloadedTsFile = destPath;
-
 			if (Path.GetExtension(destPath).ToLower() != ".ts")
 				destPath = Path.ChangeExtension(destPath, "ts");
+
+			LastDownloadedTsFile = destPath;
 
 			NetworkStream nStream = tcpClient.GetStream();
 			OperationsOverActiveConnection(nStream);
@@ -485,7 +492,10 @@ namespace TORBENIX.Conversion {
 						else
 							delete = true;
 						if (delete)
+						{
+							fi.Delete();
 							continue;
+						}
 					}
 					else
 						Thread.Sleep(5000);
@@ -505,7 +515,7 @@ namespace TORBENIX.Conversion {
 						i++;
 					else if (i > 0 && c == CON_CHAR[2])
 						i++;
-					else if (i > 0 && c == ' ' || c == '\t')
+					else if (i > 0 && (c == ' ' || c == '\t'))
 						i++;
 					else if (i > 0 && (c != ' ' || c != '\t'))
 						i = 1;
