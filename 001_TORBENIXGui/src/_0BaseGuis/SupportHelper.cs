@@ -147,7 +147,9 @@ namespace TORBENIX.Gui._0BaseGuis
 				try
 				{
 					stream = new FileStream(SupportFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-					reader = new StreamReader(stream);
+					// The request file is the archive that Open writes; the request's data is its
+					// entry that CollectSupportInfo adds.
+					reader = new StreamReader(new System.IO.Compression.ZipArchive(stream).GetEntry("SupportInfo.sreq").Open());
 					XmlReaderSettings settings = new XmlReaderSettings();
 					// DTDs are prohibited and external resolution is disabled while reading a
 					// request file from the temp folder.
@@ -219,10 +221,12 @@ namespace TORBENIX.Gui._0BaseGuis
 			{
                 // The virtual screen spans every monitor; its left and top can be negative when a
                 // monitor sits left of or above the primary one.
-                int left = (int)System.Windows.SystemParameters.VirtualScreenLeft;
-                int top = (int)System.Windows.SystemParameters.VirtualScreenTop;
-                int width = (int)System.Windows.SystemParameters.VirtualScreenWidth;
-                int height = (int)System.Windows.SystemParameters.VirtualScreenHeight;
+                // It is taken in pixels, which the copy of the screen takes, at any display scaling.
+                Rectangle screen = System.Windows.Forms.SystemInformation.VirtualScreen;
+                int left = screen.Left;
+                int top = screen.Top;
+                int width = screen.Width;
+                int height = screen.Height;
                 // Create a new Bitmap object.
                 Bitmap captureBitmap = new Bitmap(width, height);
                 // Create a new Graphics object
@@ -380,13 +384,11 @@ namespace TORBENIX.Gui._0BaseGuis
 				{
 					fr.Seek(0, System.IO.SeekOrigin.Begin);
 
-					// The buffer always has the full sample size. If the file is shorter, the
-					// unread tail stays zero and is still written out.
+					// The buffer has the full sample size; only the bytes read are written out, so a
+					// shorter file gives a shorter sample.
 					byte[] _buffer = new byte[_sampleSize];
-					// A single Read may return fewer bytes than requested; its return value is not
-					// checked, so the buffer is written whole regardless.
-					fr.Read(_buffer, 0, (int)_sampleSize);
-					using (MemoryStream memory = new MemoryStream(_buffer))
+					int _read = fr.Read(_buffer, 0, (int)_sampleSize);
+					using (MemoryStream memory = new MemoryStream(_buffer, 0, _read))
 					{
 						FileStream fw;
                         _tempFile = Path.GetTempPath() + position.ToString();
@@ -441,8 +443,8 @@ namespace TORBENIX.Gui._0BaseGuis
 					fr.Seek(0, System.IO.SeekOrigin.Begin);
 
 					byte[] _buffer = new byte[_sampleSize];
-					fr.Read(_buffer, 0, (int)_sampleSize);
-					using (MemoryStream memory = new MemoryStream(_buffer))
+					int _read = fr.Read(_buffer, 0, (int)_sampleSize);
+					using (MemoryStream memory = new MemoryStream(_buffer, 0, _read))
 					{
 						FileStream fw;
                         // The temporary copy keeps the source file name, so two sources with the
@@ -505,27 +507,26 @@ namespace TORBENIX.Gui._0BaseGuis
 				// the footer is taken from the following segment file
 				long _sampleSize = (new FileInfo(filePath + footerFileName)).Length;
                 List<string> _muxExtensions = TORBENIX.Function.FileHelper.MuxExtensions;
-				// The default cuts just the last character. When a mux extension matches, the cut
-				// length becomes that extension's length, which keeps the leading characters
-				// rather than removing the suffix.
+				// The segment's number is its name after the leading separator, less a mux
+				// extension where one ends it.
 				long length = footerFileName.Length - 1;
                 foreach (string item in _muxExtensions)
                 {
                     if (footerFileName.EndsWith(item))
                     {
-                        length = item.Length;
+                        length = footerFileName.Length - 1 - item.Length;
                     }
                 }
-				string footerFileNamePartial = footerFileName.Substring(0, (int)length);
+				string footerFileNamePartial = footerFileName.Substring(1, (int)length);
 				long l;
-				// TryParse leaves l at 0 when the prefix is not numeric, so the next segment is
+				// TryParse leaves l at 0 when the name is not numeric, so the next segment is
 				// then looked up under the name 1048576000.
 				long.TryParse(footerFileNamePartial, out l);
 				// The next segment is expected 1000 MiB further on. For example 0 becomes
 				// 1048576000 and 1048576000 becomes 2097152000.
 				l = l + 1000 * 1024 * 1024;
-				// The footer file is looked up at the drive root of filePath, not in its folder.
-				footerFileName = Path.GetPathRoot(filePath) + l.ToString();
+				// The footer file is looked up in the segment's folder.
+				footerFileName = Path.Combine(filePath, l.ToString());
 
                 // A footer is returned only when the current segment is larger than 1 MiB and the
                 // next segment file exists.
@@ -553,8 +554,10 @@ namespace TORBENIX.Gui._0BaseGuis
 
 			try
 			{
+				bool found = false;
 				foreach (string _directory in _directories)
 				{
+					if (found) break;
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
 					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFile = _directory;
@@ -562,13 +565,13 @@ namespace TORBENIX.Gui._0BaseGuis
 					{
 						_locTopDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_folder));
 						_locTopDirectoryFile = _folder;
-						// The third test is implied by the second for a positive size. The break
-						// only leaves the inner loop, so the outer loop goes on and the last
-						// visited folders win.
+						// The third test is implied by the second for a positive size. The first
+						// folders that meet it end both loops; without them the last visited win.
 						if (_locBaseDirectoryFileSize >= 1024 * 1024 * size ||
 							_locTopDirectoryFileSize >= 1024 * 1024 * size ||
                             _locTopDirectoryFileSize >= 1024 * 1024 * 2 * size)
 						{
+							found = true;
 							break;
 						}
 					}
@@ -627,8 +630,10 @@ namespace TORBENIX.Gui._0BaseGuis
 
 			try
 			{
+				bool found = false;
 				foreach (string _directory in _directories)
 				{
+					if (found) break;
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
 					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFilePath = _directory;
@@ -640,6 +645,7 @@ namespace TORBENIX.Gui._0BaseGuis
 							_locTopDirectoryFileSize >= 1024 * 1024 * size ||
                             _locTopDirectoryFileSize >= 1024 * 1024 * 2 * size)
 						{
+							found = true;
 							break;
 						}
 					}
@@ -669,8 +675,10 @@ namespace TORBENIX.Gui._0BaseGuis
 
 			try
 			{
+				bool found = false;
 				foreach (string _directory in _directories)
 				{
+					if (found) break;
 					string[] _newFolder = System.IO.Directory.GetDirectories(_directory);
 					_locBaseDirectoryFileSize = TORBENIX.Function.Calculator.GetDirectorySize(new DirectoryInfo(_directory));
 					_locBaseDirectoryFilePath = _directory;
@@ -682,6 +690,7 @@ namespace TORBENIX.Gui._0BaseGuis
 							_locTopDirectoryFileSize >= 1024 * 1024 * size ||
                             _locTopDirectoryFileSize >= 1024 * 1024 * 2 * size)
 						{
+							found = true;
 							break;
 						}
 					}

@@ -85,6 +85,7 @@ namespace TORBENIX.Tests.Gui
                         Assert.StartsWith(SupportHelper.SystemInformation + " left out: ", info.Attachments[2]);
                     }
                 }
+                Assert.Equal("Receiver", support.Helper.Load().InfoDevice.DeviceName);
                 Assert.Equal("Max_TORBENIX_1.supreq", Path.GetFileName(support.Helper.SupportFilePath));
             }
         }
