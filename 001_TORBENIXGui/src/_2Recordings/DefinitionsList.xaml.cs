@@ -529,13 +529,16 @@ namespace TORBENIX.Gui._2Recordings
                 case Key.OemPlus:
                     // Plus and minus move through the list only while the chapter filter is
                     // visible; otherwise plus adds a manual chapter inside the exception viewer.
+                    // The row after the last is the last; an empty list has none.
                     if (DefinitionRadioChapter != null && DefinitionRadioChapter.Visibility==Visibility.Visible)
                         if (ListBox.Items.Count > 0 && GetSelectedBaseAreas().Count > 0)
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Min(ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1, ListBox.Items.Count - 1)]);
                         else
                         {
+                            if (ListBox.Items.Count == 0)
+                                break;
                             ListBox.SelectedIndex = 0;
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Min(ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1, ListBox.Items.Count - 1)]);
                         }
                     else
                         this.ExceptionViewer((e1) =>
@@ -550,13 +553,15 @@ namespace TORBENIX.Gui._2Recordings
                 case Key.OemMinus:
                     if (DefinitionRadioChapter != null && DefinitionRadioChapter.Visibility == Visibility.Visible)
                         if (ListBox.Items.Count > 0 && GetSelectedBaseAreas().Count > 0)
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) - 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Max(ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) - 1, 0)]);
                         else
                         {
                             // Without a selection minus selects the last row and scrolls to the
-                            // row above it.
+                            // row above it (the first row above none).
+                            if (ListBox.Items.Count == 0)
+                                break;
                             ListBox.SelectedIndex = ListBox.Items.Count - 1;
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.SelectedIndex - 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Max(ListBox.SelectedIndex - 1, 0)]);
                         }
                     break;
                 default:
@@ -576,12 +581,14 @@ namespace TORBENIX.Gui._2Recordings
                     if (DefinitionRadioChapter != null && DefinitionRadioChapter.Visibility == Visibility.Visible)
                         if (ListBox.Items.Count > 0 && GetSelectedBaseAreas().Count > 0)
                         {
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Min(ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) + 1, ListBox.Items.Count - 1)]);
                         }
                         else
                         {
+                            if (ListBox.Items.Count == 0)
+                                break;
                             ListBox.SelectedIndex = 0;
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.SelectedIndex + 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Min(ListBox.SelectedIndex + 1, ListBox.Items.Count - 1)]);
                         }
                     else
                         this.ExceptionViewer((e1) =>
@@ -596,11 +603,13 @@ namespace TORBENIX.Gui._2Recordings
                 case Key.OemMinus:
                     if (DefinitionRadioChapter != null && DefinitionRadioChapter.Visibility == Visibility.Visible)
                         if (ListBox.Items.Count > 0 && GetSelectedBaseAreas().Count > 0)
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) - 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Max(ListBox.Items.IndexOf(GetSelectedBaseAreas()[0]) - 1, 0)]);
                         else
                         {
+                            if (ListBox.Items.Count == 0)
+                                break;
                             ListBox.SelectedIndex = ListBox.Items.Count - 1;
-                            ListBox.ScrollIntoView(ListBox.Items[ListBox.SelectedIndex - 1]);
+                            ListBox.ScrollIntoView(ListBox.Items[Math.Max(ListBox.SelectedIndex - 1, 0)]);
                         }
                     break;
                 default:

@@ -550,8 +550,7 @@ namespace TORBENIX.Gui._2Recordings
             Context.StatusBar.Visibility = Visibility.Visible;
 
             List<VideoTrack> Tracks = ProjectManager.AddVideoTracks(tracksToLoad.Select(t => t.VideoFilename).ToArray());
-            // If no metadata came back, the status bar is left showing progress, and nothing
-            // further here hides it.
+            // If no metadata came back, the status bar's progress is hidden again.
             if (Tracks != null && Tracks.Count > 0)
             {
                 if (loading == null)
@@ -570,6 +569,11 @@ namespace TORBENIX.Gui._2Recordings
                 RefreshRecList();
 
                 GetMetaInformation();
+            }
+            else
+            {
+                Context.StatusBar.IsEnableAnimatedProgress = false;
+                Context.StatusBar.Visibility = Visibility.Hidden;
             }
         }
 
@@ -896,14 +900,14 @@ namespace TORBENIX.Gui._2Recordings
             finally
             {
                 // The active form is always cleared and its player closed, even when the analysis
-                // fails. Any exception is then rethrown with its message only, and the original
-                // stack trace is lost.
+                // fails. A failure is then logged with its message only: thrown on this thread, it
+                // would end the program.
                 TimelineFormBase tf = TimelineFormBase.ActiveTimelineForm;
                 TimelineFormBase.ActiveTimelineForm = null;
                 if (tf != null)
                     tf.ClosePlayer();
                 if (formAnalyseEx != null)
-                    throw new Exception("Exception in Timeline Analyse! Exception: " + formAnalyseEx.Message);
+                    Logger.dlogError("Exception in Timeline Analyse! Exception: " + formAnalyseEx.Message);
             }
         }
 
@@ -967,7 +971,7 @@ namespace TORBENIX.Gui._2Recordings
             Dispatcher.BeginInvoke((Action)(() => SetProgress(0)), DispatcherPriority.Normal);
             Thread.Sleep(10);
             DoThreadForErrorScan();
-            Dispatcher.BeginInvoke((Action)(() => SetProgress(curTrackAnalyse.AnalyseInformation.ErrorScanProgress)), DispatcherPriority.Normal);
+            Dispatcher.BeginInvoke((Action)(() => SetProgress(curTrackAnalyse == null ? 0 : curTrackAnalyse.AnalyseInformation.ErrorScanProgress)), DispatcherPriority.Normal);
 
             Dispatcher.BeginInvoke((Action)(() =>
             {
@@ -1136,9 +1140,9 @@ namespace TORBENIX.Gui._2Recordings
                     {
                         //alle Clone werden neu gestartet
                         bool toRemove = false;
-                        // ListBox.Items is only edited while the list is bound directly to the
-                        // project tracks; otherwise an error is logged.
-                        if (ListBox.ItemsSource == Context.Project.VideoTracks)
+                        // ListBox.Items is only edited while the list holds its items itself (a
+                        // bound list takes no edits); otherwise an error is logged.
+                        if (ListBox.ItemsSource == null)
                         {
                             // The clone list is copied before iterating, because entries are
                             // removed from it inside the loop.
@@ -1194,7 +1198,7 @@ namespace TORBENIX.Gui._2Recordings
                     }
                     else
                     {
-                        if (ListBox.ItemsSource == Context.Project.VideoTracks)
+                        if (ListBox.ItemsSource == null)
                         {
                             int index = Context.Project.VideoTracks.IndexOf(unscanedTrack);
                             if ((index != -1) && (index < ListBox.Items.Count))
@@ -1213,7 +1217,7 @@ namespace TORBENIX.Gui._2Recordings
                 // Mode 1 works through the clones recursively, depth first, and removes each clone
                 // from its parent before removing the track itself from the list.
                 case 1:
-                    if (ListBox.ItemsSource == Context.Project.VideoTracks)
+                    if (ListBox.ItemsSource == null)
                     {
                         if (unscanedTrack.UnscannedClonedTrack.Count > 0)
                         {
