@@ -45,8 +45,9 @@ namespace TORBENIX.Gui
 
         private void UserControl_Loaded(Object sender, RoutedEventArgs e)
         {
-            // Subscribed on every Loaded event, so repeated loads add extra handlers that each
-            // switch to the project step.
+            // Subscribed on the first Loaded event only: each further load would add a handler
+            // that switches to the project step once more.
+            this.Loaded -= UserControl_Loaded;
             this.GotFocus += (object GotFocus, RoutedEventArgs re) =>
             {
 

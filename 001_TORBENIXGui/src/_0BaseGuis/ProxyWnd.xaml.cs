@@ -30,9 +30,8 @@ namespace TORBENIX.Gui._0BaseGuis
                 this.SP_useProxy.Visibility = Visibility.Collapsed;
                 this.ED_Port.Text = "8080";
                 _sourceLoaded = true;
-                return;
             }
-
+            else
             try
             {
                 ProxyConfiguration proxyConfiguration = DaEn.XmlContentToObject(

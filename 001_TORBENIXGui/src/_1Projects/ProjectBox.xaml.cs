@@ -31,12 +31,12 @@ namespace TORBENIX.Gui._1Projects
                 string inputProjectName = this.NewProjectName.Text;
                 try
                 {
-                    // Any exception from creation is swallowed, so a failed create gives no
-                    // feedback here.
                     ProjectActions.createProject(selectedProjectType, inputProjectName);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A failed create is told with its reason.
+                    UserMsg.ShowError(ex.Message);
                 }
 
             }

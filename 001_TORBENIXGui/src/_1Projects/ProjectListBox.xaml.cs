@@ -52,8 +52,8 @@ namespace TORBENIX.Gui._1Projects
             try
             {
                 ListBoxLoading.Visibility = Visibility.Collapsed;
-                // A failed load gives a null result, and the exception is swallowed, so the
-                // loading indicator hides but the list keeps its old contents.
+                // A failed load is told; the list keeps its old contents, and the recordings
+                // show again as after a load.
                 DoRefreshProjectListInThreadResult(e.Result as List<Project>);
                 this.Dispatcher.Invoke((Action)delegate()
                 {
@@ -63,6 +63,9 @@ namespace TORBENIX.Gui._1Projects
             }
             catch (Exception exc)
             {
+                UserMsg.ShowError(e.Error != null ? e.Error.Message : exc.Message);
+                if (Session.Instance.GetGuiUControl().GetCurrentNav() == GuiUControl.UCNav.REC)
+                    Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Visible;
             }
         }
 

@@ -117,6 +117,7 @@ namespace TORBENIX.Gui._2Recordings
 			// The embedded cursor replaces the cursor across the whole application until
 			// OverrideCursor is cleared again.
 			Mouse.OverrideCursor = new System.Windows.Input.Cursor(cursorStream);
+			cursorStream.Dispose();
 		}
 		private void Window_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{

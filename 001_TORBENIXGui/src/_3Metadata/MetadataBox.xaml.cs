@@ -321,9 +321,8 @@ namespace TORBENIX.Gui._3Metadata
 		}
 
 		/// <summary>
-		/// Read-only boxes are not validated. Any non-digit resets the text to "0" with the caret
-		/// after it. Setting Text re-enters this handler, so only digit strings reach
-		/// Convert.ToInt32, but a digit string beyond int range throws OverflowException.
+		/// Read-only boxes are not validated. Any non-digit, or a number beyond int range, resets
+		/// the text to "0" with the caret after it. Setting Text re-enters this handler.
 		/// </summary>
 		private void TB_fsk_TextChanged(object sender, TextChangedEventArgs e)
 		{
@@ -340,7 +339,13 @@ namespace TORBENIX.Gui._3Metadata
 						TB_fsk.Select(1, 0);
 					}
 				}
-				Info.fSK = Convert.ToInt32(TB_fsk.Text);
+				int fsk;
+				if (!int.TryParse(TB_fsk.Text, out fsk))
+				{
+					TB_fsk.Text = "0";
+					TB_fsk.Select(1, 0);
+				}
+				Info.fSK = fsk;
 			}
 		}
 

@@ -19,9 +19,11 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
 
     void StyleCopy_Click (object sender, RoutedEventArgs e) {
-      // Stores a reference to the current button, not a copy, so later edits to that button also
-      // show up in what gets pasted.
-      Paste.MenuButtonStyle = MenuStructure.menuButtons.CurrentButton;
+      // Stores a copy of the current button's style, so later edits to that button do not show up
+      // in what gets pasted.
+      MenuButton current = MenuStructure.menuButtons.CurrentButton;
+      Paste.MenuButtonStyle = new MenuButton { CoverElement = current.CoverElement == null ? null : new CoverElement () };
+      Paste.MenuButtonStyle.CopyFrom (current);
       }
 
     //--------------------------------------------------------------------------------------------------------

@@ -76,7 +76,7 @@ namespace TORBENIX.Gui._4Menus {
 
     void menuEditor_Drop (object sender, DragEventArgs e) {
       string[] files = e.Data.GetData (DataFormats.FileDrop) as string[];
-      if (files != null && files.Length > 0 && ((MainWindow) TORBENIXApp.Current.MainWindow).ucMenus.IsEnabled == false)
+      if (files != null && files.Length > 0 && ((MainWindow) TORBENIXApp.Current.MainWindow).ucMenus.IsEnabled == true)
         ((MainWindow) TORBENIXApp.Current.MainWindow).DropFileAndFolder (new string[] {files[0]});
       }
     }

@@ -304,6 +304,10 @@ namespace TORBENIX.Gui._5Finalize
 					ErrStack.Children.Add(stackPanel);
 				}
 			}
+			else
+			{
+				PNL_ExportErr.Visibility = Visibility.Collapsed;
+			}
 
 			// The shared start button's label follows IsExporting on every tick, so the labels set
 			// in the click handlers hold for one second at most.
@@ -579,6 +583,7 @@ namespace TORBENIX.Gui._5Finalize
 
 				case ExportType.DeviceTechniport:
 					this.ExportFunctionDetailsPanel_DeviceTechniport.Visibility = Visibility.Visible;
+					this.InfoChooseExport.Content = Strings.UcFinalize_InfoExportTechnisat;
 					this.InfoChooseExport.Visibility = Visibility.Visible;
 					this.B_ExportPage.BorderBrush = this.Device_Technisat.BorderBrush;
 					break;
@@ -2118,13 +2123,13 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				// When the menu scale index is 1, 0.6 Mbit/s is added to the chosen target rate;
 				// otherwise 0.3 is added. A target of 5 gives 5.3 × 1,000,000 = 5,300,000 bit/s.
-				// This branch reads the quick export dialog's menu page and its selected rate, so
-				// both must be set.
+				// This branch reads the quick export dialog's menu page and its selected rate; without
+				// the page the estimate stays as it is.
 				if (((QuickExport)Quick).FromMenu != null && ((QuickExport)Quick).FromMenu.CB_MenuScale.SelectedIndex == 1)
 				{
 					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.6) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 				}
-				else
+				else if (((QuickExport)Quick).FromMenu != null)
 				{
 					calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)((((QuickExport)Quick).FromMenu.CB_onDiscDatarateTarget.SelectedItem.Number<Single>() + 0.3) * 1000000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 				}

@@ -203,7 +203,8 @@ namespace TORBENIX.Gui._6Process
             if (suppressReverseHighlight == false && e.reverseHighlight) { cc = Brushes.Red; }
             tb.Foreground = cc;
             if (e.indent) { tb.Padding = new Thickness(40, 0, 0, 0); }
-            if (LogScroll.ScrollableHeight > LogScroll.VerticalOffset - 0.05)
+            // The view follows new lines only while it stands at the end.
+            if (LogScroll.VerticalOffset > LogScroll.ScrollableHeight - 0.05)
             {
                 LogStack.Children.Add(tb);
                 LogScroll.ScrollToEnd();
