@@ -39,6 +39,7 @@ namespace TORBENIX.Tests.Conversion
             protocol.ContectToReceiver(IPAddress.Loopback, false);
             protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
             var big = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "big.ts");
+            File.WriteAllBytes(folder.File("copy.ts"), new byte[12 * 1024 * 1024]); // an earlier, longer file at the destination
 
             Assert.Equal(MediaFileProtocol.Status.Ok, protocol.GetRecord(big.Id, folder.File("copy.ts")));
 
