@@ -38,8 +38,8 @@ namespace TORBENIX.Gui._1Projects
         public void RefreshProjectList()
         {
             ListBoxLoading.Visibility = Visibility.Visible;
-            // Recordings stay hidden until the list load completes and show again, on a successful
-            // finish, when theirs is the step shown.
+            // Recordings stay hidden until the list load ends and show again, whether it failed or
+            // not, when theirs is the step shown.
             Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Collapsed;
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += new DoWorkEventHandler(worker_DoWork);
@@ -55,17 +55,18 @@ namespace TORBENIX.Gui._1Projects
                 // A failed load is told; the list keeps its old contents, and the recordings
                 // show again as after a load.
                 DoRefreshProjectListInThreadResult(e.Result as List<Project>);
+            }
+            catch (Exception exc)
+            {
+                UserMsg.ShowError(e.Error != null ? e.Error.Message : exc.Message);
+            }
+            finally
+            {
                 this.Dispatcher.Invoke((Action)delegate()
                 {
                     if (Session.Instance.GetGuiUControl().GetCurrentNav() == GuiUControl.UCNav.REC)
                         Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Visible;
                 });
-            }
-            catch (Exception exc)
-            {
-                UserMsg.ShowError(e.Error != null ? e.Error.Message : exc.Message);
-                if (Session.Instance.GetGuiUControl().GetCurrentNav() == GuiUControl.UCNav.REC)
-                    Session.Instance.GetMainWindow().UcRecordings.Visibility = Visibility.Visible;
             }
         }
 
