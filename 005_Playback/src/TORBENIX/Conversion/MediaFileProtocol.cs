@@ -100,7 +100,8 @@ namespace TORBENIX.Conversion {
                 OperationsOverActiveConnection(tc.GetStream());
                 tc.Close();
 
-                IpListLocal = new KeyValuePair<IPAddress, string>(testAddress, devDesc);
+                if (!String.IsNullOrEmpty(devDesc))
+                    IpListLocal = new KeyValuePair<IPAddress, string>(testAddress, devDesc);
                 
 
             }
@@ -467,7 +468,10 @@ namespace TORBENIX.Conversion {
 			while (true)
 			{
 				if (ReceiverIpList != null)
-					size = UInt32.Parse(GetBoxDesc());
+				{
+					String sizeDesc = GetBoxDesc(); // empty when the receiver sent no data
+					size = sizeDesc.Length == 0 ? 0 : UInt32.Parse(sizeDesc);
+				}
 				else
 					size = 0;
 
