@@ -32,8 +32,7 @@ namespace TORBENIX.GuiWinForms
             // The result stays in physical screen pixels, not WPF device-independent units. At
             // 150% scaling, a working area of 1920x1040 at (0, 0) stays 1920x1040, about 1280x693
             // WPF units, so a WPF window placed with it needs a DPI conversion first.
-            Rect result = new Rect(left, top, width, height);
-            return result;
+            return new Rect(left, top, width, height);
         } 
         #endregion
 
@@ -53,8 +52,7 @@ namespace TORBENIX.GuiWinForms
             // The pixel coordinates are copied into a WPF Point unchanged, so they are not in WPF
             // units when display scaling differs from 100%. On a secondary screen left of the
             // primary one, X is negative.
-            System.Windows.Point result = new System.Windows.Point (point.X , point.Y);
-            return result;
+            return new System.Windows.Point (point.X , point.Y);
         } 
         #endregion
 
