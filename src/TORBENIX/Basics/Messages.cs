@@ -18,7 +18,7 @@ namespace TORBENIX.Basics
         /// </summary>
         public static string LogFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TORBENIX", "TORBENIX.log");
 
-        private readonly object lockFile = new object();
+        private readonly object fileLock = new object();
 
         public static Logger Instance
         {
@@ -60,7 +60,7 @@ namespace TORBENIX.Basics
 
         internal void Write(string level, string message)
         {
-            lock (lockFile)
+            lock (fileLock)
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(LogFile));
                 File.AppendAllText(LogFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + level + " " + message + Environment.NewLine);
