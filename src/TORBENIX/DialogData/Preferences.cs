@@ -40,8 +40,7 @@ namespace TORBENIX.DialogData
         /// </summary>
         public void Save()
         {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(ConfigurationFile));
-            Directory.CreateDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(ConfigurationFile)));
             var now = new Preferences();
             foreach (string name in mainSectionGroup.Sections.Own)
             {
