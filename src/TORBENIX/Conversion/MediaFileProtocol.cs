@@ -68,7 +68,7 @@ namespace TORBENIX.Conversion {
 			return localIP;
 		}
 
-        public KeyValuePair<IPAddress, String> TroToDetectReceiver(int subIp)
+        public KeyValuePair<IPAddress, String> TryToDetectReceiver(int subIp)
         {
             var IpListLocal = new KeyValuePair<IPAddress, String>();
 

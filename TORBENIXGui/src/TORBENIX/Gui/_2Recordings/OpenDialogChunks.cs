@@ -333,7 +333,7 @@ namespace TORBENIX.Gui._2Recordings
 				pendingScans = 254;
 				Parallel.For(1, 255, i =>
 				{
-					KeyValuePair<IPAddress, string> found = cancelRequested ? new KeyValuePair<IPAddress, string>() : new MediaFileProtocol().TroToDetectReceiver(i);
+					KeyValuePair<IPAddress, string> found = cancelRequested ? new KeyValuePair<IPAddress, string>() : new MediaFileProtocol().TryToDetectReceiver(i);
 					if (found.Key != null)
 						foundAddresses.Add(found.Key);
 					System.Threading.Interlocked.Decrement(ref pendingScans);
