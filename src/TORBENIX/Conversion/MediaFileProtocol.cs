@@ -211,22 +211,22 @@ namespace TORBENIX.Conversion {
 			return TestConnection(ip, Port) || TestConnection(ip, 22);
 		}
 
-		public Boolean ContectToReceiver(string ip)
+		public Boolean ConnectToReceiver(string ip)
 		{
-			return ContectToReceiver(ip, true);
+			return ConnectToReceiver(ip, true);
 		}
-		public Boolean ContectToReceiver(string ip, Boolean noEx)
+		public Boolean ConnectToReceiver(string ip, Boolean noEx)
 		{
 			IPAddress ipAd;
 			if (!IPAddress.TryParse(ip, out ipAd))
 				throw new Exception("IP-Adresse konnte nicht gelesen werden! ");
-			return ContectToReceiver(ipAd, noEx);
+			return ConnectToReceiver(ipAd, noEx);
 		}
-		public Boolean ContectToReceiver(IPAddress ipAd)
+		public Boolean ConnectToReceiver(IPAddress ipAd)
 		{
-			return ContectToReceiver(ipAd, true);
+			return ConnectToReceiver(ipAd, true);
 		}
-		public Boolean ContectToReceiver(IPAddress ipAd, Boolean noEx)
+		public Boolean ConnectToReceiver(IPAddress ipAd, Boolean noEx)
 		{
 			lock (this)
 			{

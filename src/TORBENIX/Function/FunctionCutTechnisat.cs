@@ -66,7 +66,7 @@ namespace TORBENIX.Function
             if (this._mode == TechnisatExportMode.NETWORK)
             {
                 receiver = new MediaFileProtocol();
-                if (!receiver.ContectToReceiver(Settings.TechnisatReceiverAddress))
+                if (!receiver.ConnectToReceiver(Settings.TechnisatReceiverAddress))
                     throw new System.ApplicationException("No receiver at " + Settings.TechnisatReceiverAddress);
             }
             foreach (string file in this._exportedTsFiles)

@@ -36,7 +36,7 @@ namespace TORBENIX.Tests.Conversion
         public void GetsARecordingLargerThanTenMebibytes()
         {
             TsFile.Write(folder.File("rec/big.ts"), 600, packets: 60000);
-            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ConnectToReceiver(IPAddress.Loopback, false);
             protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
             var big = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "big.ts");
             File.WriteAllBytes(folder.File("copy.ts"), new byte[12 * 1024 * 1024]); // an earlier, longer file at the destination
@@ -49,7 +49,7 @@ namespace TORBENIX.Tests.Conversion
         [Fact]
         public void PutsARecordingIntoTheListedFolder()
         {
-            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ConnectToReceiver(IPAddress.Loopback, false);
             protocol.ReceiverIpList = new Dictionary<IPAddress, string> { { IPAddress.Loopback, "Box 1" } };
             TsFile.Write(folder.File("new.film.ts"), 4, packets: 120);
             protocol.GetFolder(new List<string> { "rec" });
@@ -64,7 +64,7 @@ namespace TORBENIX.Tests.Conversion
         [Fact]
         public void DeletesARecording()
         {
-            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ConnectToReceiver(IPAddress.Loopback, false);
             var a = protocol.GetFolder(new List<string> { "rec" }).Single(e => e.Name == "a.ts");
 
             Assert.True(protocol.DeleteRecord(a.Id));
@@ -75,7 +75,7 @@ namespace TORBENIX.Tests.Conversion
         [Fact]
         public void KeepsAliveEndsAndShutsTheReceiverDown()
         {
-            protocol.ContectToReceiver(IPAddress.Loopback, false);
+            protocol.ConnectToReceiver(IPAddress.Loopback, false);
             protocol.SendKeepAlive();
             Assert.Equal("Box 1", protocol.GetBoxDesc());
 
@@ -84,7 +84,7 @@ namespace TORBENIX.Tests.Conversion
 
             int port = receiver.Port;
             var second = new MediaFileProtocol();
-            Assert.True(second.ContectToReceiver(IPAddress.Loopback, false));
+            Assert.True(second.ConnectToReceiver(IPAddress.Loopback, false));
             second.ShutdownBox();
             Assert.True(Eventually(() => !MediaFileProtocol.TestConnection(IPAddress.Loopback, port)));
         }

@@ -134,7 +134,7 @@ namespace TORBENIX.Gui._2Recordings
 		{
 			IPAddress address;
 			var receiver = new MediaFileProtocol();
-			if (!IPAddress.TryParse(ip, out address) || !receiver.ContectToReceiver(address, false))
+			if (!IPAddress.TryParse(ip, out address) || !receiver.ConnectToReceiver(address, false))
 				return null;
 			receiver.ReceiverIpList = new Dictionary<IPAddress, string> { { address, receiver.GetBoxDesc() } };
 			return receiver;
