@@ -372,7 +372,7 @@ namespace TORBENIX.Conversion {
             }
             return sb.ToString();
         }
-        public List<MFP_FileSystemData> GetFolder(List<string> path)
+        public List<FileSystemData> GetFolder(List<string> path)
         {
             NetworkStream nStream = tcpClient.GetStream();
             OperationsOverActiveConnection(nStream);
@@ -385,7 +385,7 @@ namespace TORBENIX.Conversion {
                 nStream.Write(b, 0, b.Length);
             }
 
-            List<MFP_FileSystemData> returnList = new List<MFP_FileSystemData>();
+            List<FileSystemData> returnList = new List<FileSystemData>();
             {
                 while (true)
                 {
@@ -441,7 +441,7 @@ namespace TORBENIX.Conversion {
                         j = nStream.Read(b, 0, STRING_LENGTH); // string t
                         t.AddData(b, 0, j);
                     }
-                    returnList.Add(new MFP_FileSystemData(n, s.ToString(), t.ToString()));
+                    returnList.Add(new FileSystemData(n, s.ToString(), t.ToString()));
 
                 }
             }

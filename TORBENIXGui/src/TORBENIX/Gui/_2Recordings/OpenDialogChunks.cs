@@ -354,7 +354,7 @@ namespace TORBENIX.Gui._2Recordings
 				foreach (string file in selectedFiles)
 					if (!receiver.PutRecord(file))
 						throw new IOException("The receiver did not take " + file + ".");
-			List<MFP_FileSystemData> list = receiver.GetFolder(paths);
+			List<FileSystemData> list = receiver.GetFolder(paths);
 			names = list.Select(r => r.Name).ToList();
 			numbers = list.Select(r => r.Id).ToList();
 		}

@@ -3,9 +3,9 @@ using System;
 namespace TORBENIX.Conversion
 {
     /// <summary>One entry of a receiver folder as <see cref="MediaFileProtocol.GetFolder"/> lists it.</summary>
-    public class MFP_FileSystemData
+    public class FileSystemData
     {
-        public MFP_FileSystemData(Int32 id, String idText, String name)
+        public FileSystemData(Int32 id, String idText, String name)
         {
             Id = id;
             IdText = idText;
