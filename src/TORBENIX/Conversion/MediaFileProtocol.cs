@@ -396,7 +396,7 @@ namespace TORBENIX.Conversion {
                     if (i == 0) // a list ends with a nul
                         break;
                     const Int32 STRING_LENGTH = 256;
-                    MFP_TerminatedString s = new MFP_TerminatedString(i);
+                    TerminatedString s = new TerminatedString(i);
                     Byte[] b = new Byte[STRING_LENGTH];
 
                     Int32 j = nStream.Read(b, 0, STRING_LENGTH - 1);
@@ -405,9 +405,9 @@ namespace TORBENIX.Conversion {
                     int n = -1;
                     if (j + 1 != STRING_LENGTH || !int.TryParse(s.Data, out n))
                     {
-                        s = new MFP_TerminatedString(i);
+                        s = new TerminatedString(i);
                         s.AddData(b, 0, j);
-                        MFP_TerminatedString sn = new MFP_TerminatedString((int)nStream.ReadByte());
+                        TerminatedString sn = new TerminatedString((int)nStream.ReadByte());
                         sn.AddData(nStream.ReadByte());
 
                         b = new Byte[int.Parse(sn.Data) + 1];
@@ -422,15 +422,15 @@ namespace TORBENIX.Conversion {
                     }
 
                     i = nStream.ReadByte();
-                    MFP_TerminatedString t = new MFP_TerminatedString(i);
+                    TerminatedString t = new TerminatedString(i);
                     b = new Byte[STRING_LENGTH];
                     j = nStream.Read(b, 0, STRING_LENGTH - 1);
                     t.AddData(b, 0, j);
                     if (j + 1 != STRING_LENGTH) //long name?
                     {
-                        t = new MFP_TerminatedString(i);
+                        t = new TerminatedString(i);
                         t.AddData(b, 0, j);
-                        MFP_TerminatedString sn = new MFP_TerminatedString((int)nStream.ReadByte());
+                        TerminatedString sn = new TerminatedString((int)nStream.ReadByte());
                         sn.AddData(nStream.ReadByte());
 
                         b = new Byte[int.Parse(sn.Data) + 1];
@@ -527,7 +527,7 @@ namespace TORBENIX.Conversion {
 				if (UNLIMITED == c)
 					throw new Exception("Can't read from stream.");
 
-				var filename = new MFP_TerminatedString();
+				var filename = new TerminatedString();
 
 				Byte[] b = new Byte[1024 * 1024 * 10];
 				if (partially)

@@ -8,17 +8,17 @@ namespace TORBENIX.Conversion
     /// A string field of the receiver protocol (<see cref="MediaFileProtocol"/>): bytes as they
     /// come, the text ending at the first NUL; sent back as a field of 256 bytes.
     /// </summary>
-    public class MFP_TerminatedString
+    public class TerminatedString
     {
         public const Int32 FIELD_LENGTH = 256;
 
         private readonly List<Byte> _data = new List<Byte>();
 
-        public MFP_TerminatedString()
+        public TerminatedString()
         {
         }
 
-        public MFP_TerminatedString(Int32 firstByte)
+        public TerminatedString(Int32 firstByte)
         {
             AddData(firstByte);
         }
