@@ -122,10 +122,10 @@ namespace TORBENIX.Conversion {
                 String devDesc;
                 IPAddress testAddress;
 
-                dlgProgress dlgS = null;
+                ProgressDialog dlgS = null;
                 if (cancelFirstFound)
                 {
-                    dlgS = new dlgProgress();
+                    dlgS = new ProgressDialog();
                     dlgS.Show("Suche nach DVB-C Digitalboxen...");
                 }
                 try

@@ -6,12 +6,12 @@ namespace TORBENIX.Conversion
     /// <summary>
     /// A small window that shows what a long search is doing, with a button to cancel it.
     /// </summary>
-    public class dlgProgress : Form
+    public class ProgressDialog : Form
     {
         public Label label1;
         public Boolean _canceled;
 
-        public dlgProgress()
+        public ProgressDialog()
         {
             label1 = new Label { Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
             var cancel = new Button { Text = "Abbrechen", Dock = DockStyle.Bottom };
