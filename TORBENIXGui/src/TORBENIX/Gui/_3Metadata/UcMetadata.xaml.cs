@@ -102,7 +102,7 @@ namespace TORBENIX.Gui._3Metadata
 			string[] files = new string[mStringCollection.Count];
 			mStringCollection.CopyTo(files, 0);
 
-			graber mGraber = new graber();
+			Grabber mGraber = new Grabber();
 			for (int i = 0; i < files.Length; i ++)
 			{
 				bool found = false;

@@ -11,7 +11,7 @@ namespace TORBENIX.Conversion
     /// the temp folder, and the cut's demux (CutBase) writes its streams into the output folder.
     /// The graph (mGraphBuilder) holds the temporary files until GU.DsUtils.FreeAllFilters.
     /// </summary>
-    public class graber
+    public class Grabber
     {
         public List<string> mGraphBuilder = new List<string>();
 
