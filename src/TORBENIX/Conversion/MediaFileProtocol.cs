@@ -508,7 +508,7 @@ namespace TORBENIX.Conversion {
 
 
 				// Wait for "\a\a\a\GET "
-				const int UNLIMITED = -1;
+				const int END_OF_STREAM = -1;
 				Int32 c = 0;
 				Int32 i = 0;
 				while (i < 4 && (c = nStream.ReadByte()) != -1)
@@ -524,7 +524,7 @@ namespace TORBENIX.Conversion {
 					else if (i > 0 && (c != ' ' || c != '\t'))
 						i = 1;
 				}
-				if (UNLIMITED == c)
+				if (END_OF_STREAM == c)
 					throw new Exception("Can't read from stream.");
 
 				var filename = new TerminatedString();
