@@ -407,7 +407,7 @@ namespace TORBENIX.Conversion {
                     {
                         s = new TerminatedString(i);
                         s.AddData(b, 0, j);
-                        TerminatedString sn = new TerminatedString((int)nStream.ReadByte());
+                        TerminatedString sn = new TerminatedString(nStream.ReadByte());
                         sn.AddData(nStream.ReadByte());
 
                         b = new Byte[int.Parse(sn.Data) + 1];
@@ -430,7 +430,7 @@ namespace TORBENIX.Conversion {
                     {
                         t = new TerminatedString(i);
                         t.AddData(b, 0, j);
-                        TerminatedString sn = new TerminatedString((int)nStream.ReadByte());
+                        TerminatedString sn = new TerminatedString(nStream.ReadByte());
                         sn.AddData(nStream.ReadByte());
 
                         b = new Byte[int.Parse(sn.Data) + 1];
