@@ -561,7 +561,7 @@ namespace TORBENIX.Conversion {
 						" Speed: " + (float)(((float)f.Length / 1048576) / (d2 - d1)));
 				}
 
-				nStream.Write(filename.Bytes, 0, 256);
+				nStream.Write(filename.Bytes, 0, TerminatedString.FIELD_LENGTH);
 				return Status.Ok;
 			}
 		}
