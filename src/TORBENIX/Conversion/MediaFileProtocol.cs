@@ -602,8 +602,7 @@ namespace TORBENIX.Conversion {
 
 			//Sent  the so-called query to the receiver to obtain information about the necessary actions associated with[ storage on the device
 			b = new Byte[4];
-			string SC = "save" + "\0"; // required string with NUL
-			Byte[] sc = Encoding.ASCII.GetBytes(SC);
+			Byte[] sc = Encoding.ASCII.GetBytes("save" + "\0"); // required string with NUL
 			nStream.Write(sc, 0, sc.Length);
 			nStream.Write(b, 0, b.Length);
 
