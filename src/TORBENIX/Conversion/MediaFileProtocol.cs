@@ -70,12 +70,12 @@ namespace TORBENIX.Conversion {
 
         public KeyValuePair<IPAddress, String> TryToDetectReceiver(int subIp)
         {
-            var IpListLocal = new KeyValuePair<IPAddress, String>();
+            var found = new KeyValuePair<IPAddress, String>();
 
 
             IPAddress local = LocalIPAddress();
             if (local == null)
-                return IpListLocal;
+                return found;
             string subNet = local.ToString().Substring(0, local.ToString().LastIndexOf('.') + 1);
             String devDesc;
             IPAddress testAddress;
@@ -92,7 +92,7 @@ namespace TORBENIX.Conversion {
                         Thread.Sleep(100);
                 }
                 if (!tc.Connected)
-                    return IpListLocal;
+                    return found;
 
                 OperationsOverActiveConnection(tc.GetStream());
                 devDesc = GetBoxDesc(tc);
@@ -101,12 +101,12 @@ namespace TORBENIX.Conversion {
                 tc.Close();
 
                 if (!String.IsNullOrEmpty(devDesc))
-                    IpListLocal = new KeyValuePair<IPAddress, string>(testAddress, devDesc);
+                    found = new KeyValuePair<IPAddress, string>(testAddress, devDesc);
                 
 
             }
 
-            return IpListLocal;
+            return found;
         }
 
         public Boolean TryToDetectReceiver(bool cancelFirstFound)
