@@ -293,9 +293,9 @@ namespace TORBENIX.Conversion {
 
 
 
-        public static Boolean TestConnection(IPAddress ipAddress, Int32 Port = 2376)
+        public static Boolean TestConnection(IPAddress ipAddress, Int32 port = 2376)
         {
-            var ep = new IPEndPoint(ipAddress, Port);
+            var ep = new IPEndPoint(ipAddress, port);
             using (var s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
             {
                 var result = s.BeginConnect(ep, null, null);
