@@ -2,7 +2,7 @@ using System;
 
 namespace TORBENIX.AppLogic._0Basics._4Various
 {
-    public static class B
+    public static class BoolText
     {
         /// <summary>
         /// Whether the text says true, in any case.
