@@ -142,7 +142,7 @@ namespace TORBENIX.Gui._0BaseGuis
         private void BTN_accept_prx_Click(object sender, RoutedEventArgs e)
         {
             String modificationResultVal = "";
-            bool replaceInSubProcesses = BoolText.TrueIgnCase(TMStorage.appArg37);
+            bool replaceInSubProcesses = BoolText.TrueIgnCase(TMStorage.appArgReplaceInSubProcesses);
             String savePath = replaceInSubProcesses == false ? TMStorage.TorleraProxyConfigPathAndFileName : TORBENIX.AppLogic._0Basics._3Collections.VariousCollections.Def_AddParameterInIni(TMStorage.TorleraProxyConfigPathAndFileName);
 
             try

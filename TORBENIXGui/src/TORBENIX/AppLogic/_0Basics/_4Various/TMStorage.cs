@@ -38,7 +38,7 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         /// "true" when the program was started to save the proxy for its sub-processes; no start
         /// sets it.
         /// </summary>
-        public static string appArg37 = "";
+        public static string appArgReplaceInSubProcesses = "";
 
         /// <summary>
         /// Base path of a queued support request (without extension); the saved requests are kept
