@@ -38,7 +38,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
             ProxyConfiguration configuration;
             try
             {
-                configuration = (ProxyConfiguration)DaEn.XmlContentToObject(typeof(ProxyConfiguration), Service.RetreiveFileContentByFileName(path));
+                configuration = (ProxyConfiguration)XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetreiveFileContentByFileName(path));
             }
             catch (ApplicationException exAp)
             {

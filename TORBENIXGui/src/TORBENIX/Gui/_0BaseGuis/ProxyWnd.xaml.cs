@@ -34,7 +34,7 @@ namespace TORBENIX.Gui._0BaseGuis
             else
             try
             {
-                ProxyConfiguration proxyConfiguration = DaEn.XmlContentToObject(
+                ProxyConfiguration proxyConfiguration = XmlDeserializer.XmlContentToObject(
                     typeof(ProxyConfiguration),
                     Service.RetreiveFileContentByFileName(
                         TMStorage.TorleraProxyConfigPath + "/" + TMStorage.TorleraProxyFileName + "." + TMStorage.TorleraProxyFileExt
@@ -174,7 +174,7 @@ namespace TORBENIX.Gui._0BaseGuis
                 {
                     // modify configuration file
                     ProxyConfiguration proxyConfiguration = (ProxyConfiguration)
-                        DaEn.XmlContentToObject(
+                        XmlDeserializer.XmlContentToObject(
                             typeof(ProxyConfiguration),
                             Service.RetreiveFileContentByFileName(TMStorage.TorleraProxyConfigPathAndFileName)
                             );

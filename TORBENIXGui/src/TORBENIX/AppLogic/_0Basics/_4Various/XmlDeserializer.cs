@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace TORBENIX.AppLogic._0Basics._4Various
 {
-    public static class DaEn
+    public static class XmlDeserializer
     {
         /// <summary>
         /// The object of that type that the XML text holds. Throws an ArgumentNullException
