@@ -21,7 +21,7 @@ namespace TORBENIX.Tests.Gui
                 // the first save makes the file from the window's fields, a later one writes the object read from it
                 string xml = VariousCollections.Def_BuildSimpleXmlFile(TMStorage.TorleraProxyId, "isActivated", "proxyEntryPointDomain", "proxyDestPort");
                 Service.OverwriteFileContent(path, VariousCollections.Def_FillSimpleXmlFile(xml, new[] { "1", "127.0.0.1", "8080" }));
-                var read = (ProxyConfiguration)XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetreiveFileContentByFileName(path));
+                var read = (ProxyConfiguration)XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetrieveFileContentByFileName(path));
                 Assert.Equal(new[] { "1", "127.0.0.1", "8080" }, new[] { read.isActivated, read.proxyEntryPointDomain, read.proxyDestPort });
 
                 read.proxyDestPort = proxy.Port.ToString();
@@ -38,7 +38,7 @@ namespace TORBENIX.Tests.Gui
                 }
 
                 Service.OverwriteFileContent(path, "<ProxyConfiguration><isActivated>1");
-                Assert.Throws<ApplicationException>(() => XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetreiveFileContentByFileName(path)));
+                Assert.Throws<ApplicationException>(() => XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetrieveFileContentByFileName(path)));
             }
         }
     }

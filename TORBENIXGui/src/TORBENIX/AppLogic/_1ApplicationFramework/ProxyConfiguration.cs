@@ -38,7 +38,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
             ProxyConfiguration configuration;
             try
             {
-                configuration = (ProxyConfiguration)XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetreiveFileContentByFileName(path));
+                configuration = (ProxyConfiguration)XmlDeserializer.XmlContentToObject(typeof(ProxyConfiguration), Service.RetrieveFileContentByFileName(path));
             }
             catch (ApplicationException exAp)
             {

@@ -12,7 +12,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
     /// </summary>
     public static class Service
     {
-        public static string RetreiveFileContentByFileName(string path)
+        public static string RetrieveFileContentByFileName(string path)
         {
             return File.ReadAllText(path);
         }

@@ -24,7 +24,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
         {
             try
             {
-                return XmlDeserializer.XmlContentToObject(type, Service.RetreiveFileContentByFileName(path));
+                return XmlDeserializer.XmlContentToObject(type, Service.RetrieveFileContentByFileName(path));
             }
             catch (ApplicationException exAp)
             {

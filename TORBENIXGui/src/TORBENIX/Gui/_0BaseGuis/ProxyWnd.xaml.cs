@@ -36,7 +36,7 @@ namespace TORBENIX.Gui._0BaseGuis
             {
                 ProxyConfiguration proxyConfiguration = XmlDeserializer.XmlContentToObject(
                     typeof(ProxyConfiguration),
-                    Service.RetreiveFileContentByFileName(
+                    Service.RetrieveFileContentByFileName(
                         TMStorage.TorleraProxyConfigPath + "/" + TMStorage.TorleraProxyFileName + "." + TMStorage.TorleraProxyFileExt
                         )
                     ) as ProxyConfiguration;
@@ -176,7 +176,7 @@ namespace TORBENIX.Gui._0BaseGuis
                     ProxyConfiguration proxyConfiguration = (ProxyConfiguration)
                         XmlDeserializer.XmlContentToObject(
                             typeof(ProxyConfiguration),
-                            Service.RetreiveFileContentByFileName(TMStorage.TorleraProxyConfigPathAndFileName)
+                            Service.RetrieveFileContentByFileName(TMStorage.TorleraProxyConfigPathAndFileName)
                             );
 
                     if (CB_useProxy.IsChecked == true)
