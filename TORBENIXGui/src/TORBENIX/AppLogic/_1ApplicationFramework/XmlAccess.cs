@@ -13,7 +13,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
 
         public XmlAccess(string id)
         {
-            path = TMStorage.TorleraProxyConfigPath + "/" + id + bl.FileExtSep + TMStorage.TorleraProxyFileExt;
+            path = TMStorage.TorleraProxyConfigPath + "/" + id + FileNameParts.FileExtSep + TMStorage.TorleraProxyFileExt;
         }
 
         /// <summary>

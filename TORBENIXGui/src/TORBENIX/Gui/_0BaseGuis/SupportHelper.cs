@@ -106,7 +106,7 @@ namespace TORBENIX.Gui._0BaseGuis
 			[DebuggerStepThrough]
 			get
 			{
-				return TMStorage.TorleraSupportFolderPath + bl.FileExtSep + "snd";
+				return TMStorage.TorleraSupportFolderPath + FileNameParts.FileExtSep + "snd";
 			}
 		}
 		internal static string ScreenshotFilePath

@@ -31,7 +31,7 @@ namespace TORBENIX.AppLogic._0Basics._4Various
 
         public static string TorleraProxyConfigPathAndFileName
         {
-            get { return TorleraProxyConfigPath + "/" + TorleraProxyFileName + bl.FileExtSep + TorleraProxyFileExt; }
+            get { return TorleraProxyConfigPath + "/" + TorleraProxyFileName + FileNameParts.FileExtSep + TorleraProxyFileExt; }
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 namespace TORBENIX.AppLogic._0Basics._4Various
 {
-    public static class bl
+    public static class FileNameParts
     {
         /// <summary>
         /// Separates a file name from its extension.
