@@ -77,7 +77,7 @@ namespace TORBENIX.Gui._0BaseGuis
              
             if ((UInt32)Environment.OSVersion.Platform > 3) // Unix
             {
-                sendRequestThread = new Thread(dani.D_Mac_SendRequestThread);
+                sendRequestThread = new Thread(dani.UnixSendRequestThread);
                 try
                 {
                     sendRequestThread.SetApartmentState(System.Threading.ApartmentState.MTA);

@@ -31,7 +31,7 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         /// Send threads of a queued support request (LoadingWnd): they send it, then close the busy
         /// window. Both systems send it the same way.
         /// </summary>
-        public static void D_Mac_SendRequestThread()
+        public static void UnixSendRequestThread()
         {
             W_PC_SendRequestThread();
         }
