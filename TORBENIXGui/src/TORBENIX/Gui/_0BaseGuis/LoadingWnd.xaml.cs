@@ -89,7 +89,7 @@ namespace TORBENIX.Gui._0BaseGuis
             }
             else // Windows
             {
-                sendRequestThread = new Thread(dani.W_PC_SendRequestThread);
+                sendRequestThread = new Thread(dani.WindowsSendRequestThread);
                 try
                 {
                     sendRequestThread.SetApartmentState(System.Threading.ApartmentState.MTA);

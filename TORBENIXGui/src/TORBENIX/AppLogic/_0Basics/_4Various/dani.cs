@@ -33,10 +33,10 @@ namespace TORBENIX.AppLogic._0Basics._4Various
         /// </summary>
         public static void UnixSendRequestThread()
         {
-            W_PC_SendRequestThread();
+            WindowsSendRequestThread();
         }
 
-        public static void W_PC_SendRequestThread()
+        public static void WindowsSendRequestThread()
         {
             SupportHelper.TransmitPendingRequest();
             LoadingWnd.TransmissionDone();
