@@ -226,7 +226,7 @@ namespace TORBENIX.Tests.Gui
                 var chapter = defs.Chapters.Single();
 
                 defs.AddChapterAccordingToDefaults(new Chapter(-5, 5), true);
-                defs.ResetNQAandNVE();
+                defs.RenumberChapters();
                 Assert.Equal(new[] { 0.0, 5 }, new[] { defs.Chapters[0].LowerLimit, defs.Chapters[0].UpperLimit });
                 Assert.Equal(new[] { "Chapter 1", "Chapter 2" }, defs.Chapters.Select(c => c.Name));
 

@@ -113,7 +113,7 @@ namespace TORBENIX.AppLogic
         /// <summary>
         /// Numbers the chapters again in their order, after one was added or deleted.
         /// </summary>
-        public void ResetNQAandNVE()
+        public void RenumberChapters()
         {
             for (int i = 0; i < Chapters.Count; i++)
                 Chapters[i].Name = "Chapter " + (i + 1);
@@ -152,7 +152,7 @@ namespace TORBENIX.AppLogic
             double length = AutoChapterMinutes > 0 ? AutoChapterMinutes * 60.0 : AutoChapterAmount > 0 ? duration / AutoChapterAmount : 0;
             for (double start = 0; length > 0 && start < duration; start += length)
                 Chapters.Add(new Chapter(start, Math.Min(duration, start + length)) { Category = AL.Init.CurrentCategory });
-            ResetNQAandNVE();
+            RenumberChapters();
         }
 
         /// <summary>

@@ -294,7 +294,7 @@ namespace TORBENIX.Gui._2Recordings
 
             AL.Init.ProjectGettingWorkedOn.AddChapterAccordingToDefaults(ch, !edited);
 
-            AL.Init.ProjectGettingWorkedOn.ResetNQAandNVE();
+            AL.Init.ProjectGettingWorkedOn.RenumberChapters();
 
             // Marks are set again after the add because AddChapterAccordingToDefaults may have
             // changed the chapter's limits.
@@ -333,7 +333,7 @@ namespace TORBENIX.Gui._2Recordings
 
             Current.Gui.Recordings.List.DefinitionRadioChapter.MarkIfTrue();
 
-            AL.Init.ProjectGettingWorkedOn.ResetNQAandNVE();
+            AL.Init.ProjectGettingWorkedOn.RenumberChapters();
 
             RefreshDefinitions();
 
@@ -354,7 +354,7 @@ namespace TORBENIX.Gui._2Recordings
 
             AL.Init.ProjectGettingWorkedOn.DeleteAreas(GetSelectedBaseAreas());
 
-            AL.Init.ProjectGettingWorkedOn.ResetNQAandNVE();
+            AL.Init.ProjectGettingWorkedOn.RenumberChapters();
 
             Current.Init.RequestRefreshBorderInfos();
 
