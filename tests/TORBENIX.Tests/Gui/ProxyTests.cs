@@ -25,7 +25,7 @@ namespace TORBENIX.Tests.Gui
                 Assert.Equal(new[] { "1", "127.0.0.1", "8080" }, new[] { read.isActivated, read.proxyEntryPointDomain, read.proxyDestPort });
 
                 read.proxyDestPort = proxy.Port.ToString();
-                Assert.Equal(0u, Service.OverwriteObjectAsyncInFileByFileName(path, read));
+                Assert.Equal(0u, Service.OverwriteObjectInFileByFileName(path, read));
                 try
                 {
                     ProxyConfiguration.UseForWebRequests(path);

@@ -27,7 +27,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
         /// Writes the object as XML into the file: 0 when it is written, 1 when the file cannot
         /// be written.
         /// </summary>
-        public static uint OverwriteObjectAsyncInFileByFileName(string path, object value)
+        public static uint OverwriteObjectInFileByFileName(string path, object value)
         {
             try
             {

@@ -191,7 +191,7 @@ namespace TORBENIX.Gui._0BaseGuis
                         proxyConfiguration.proxyEntryPointDomain = "";
                         proxyConfiguration.proxyDestPort = "";
                     }
-                    uint oObSt = Service.OverwriteObjectAsyncInFileByFileName(savePath, proxyConfiguration);
+                    uint oObSt = Service.OverwriteObjectInFileByFileName(savePath, proxyConfiguration);
                     if (oObSt != 0)
                     {
                         modificationResultVal = "Object watching instrumentation. Timeout/API - dError " + oObSt.ToString();
