@@ -143,7 +143,7 @@ namespace TORBENIX.Gui._0BaseGuis
         {
             String modificationResultVal = "";
             bool replaceInSubProcesses = BoolText.TrueIgnCase(TMStorage.appArgReplaceInSubProcesses);
-            String savePath = replaceInSubProcesses == false ? TMStorage.TorleraProxyConfigPathAndFileName : TORBENIX.AppLogic._0Basics._3Collections.VariousCollections.Def_AddParameterInIni(TMStorage.TorleraProxyConfigPathAndFileName);
+            String savePath = replaceInSubProcesses == false ? TMStorage.TorleraProxyConfigPathAndFileName : TORBENIX.AppLogic._0Basics._3Collections.VariousCollections.Def_IniPathBeside(TMStorage.TorleraProxyConfigPathAndFileName);
 
             try
             {

@@ -33,7 +33,7 @@ namespace TORBENIX.AppLogic._0Basics._3Collections
         /// The ini file beside a settings file, which keeps the setting for the program's
         /// sub-processes.
         /// </summary>
-        public static string Def_AddParameterInIni(string path)
+        public static string Def_IniPathBeside(string path)
         {
             return Path.ChangeExtension(path, "ini");
         }
