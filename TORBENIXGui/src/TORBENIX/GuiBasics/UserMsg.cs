@@ -7,7 +7,7 @@ namespace TORBENIX.GuiBasics
     /// </summary>
     public static class ErrorHandling
     {
-        public const string NoMenusCreated = "The menus were made already and are to be made again after a menu is added. Add the menu?";
+        public const string MenusAlreadyCreated = "The menus were made already and are to be made again after a menu is added. Add the menu?";
         public const string MenuNotAdded = "The menu was not added: the project needs recordings, a chapter menu chapters and an audio menu audio streams.";
     }
 
