@@ -13,8 +13,6 @@ namespace TORBENIX.GuiBasics
 
     public static class UserMsg
     {
-        public const MessageBoxButton MsgBox_YesNo = MessageBoxButton.YesNo;
-
         public static MessageBoxResult ShowError(string error, MessageBoxButton buttons = MessageBoxButton.OK)
         {
             return MessageBox.Show(error, "TORBENIX", buttons, MessageBoxImage.Error);

@@ -141,7 +141,7 @@ namespace TORBENIX.Gui._4Menus {
     //--------------------------------------------------------------------------------------------------------
     public void AddMenuProject_Click (object sender, RoutedEventArgs e) {
       // If menus have already been generated, the user must confirm before another menu is added.
-      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, UserMsg.MsgBox_YesNo) == MessageBoxResult.Yes) {
+      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
         string path;
         string[] projFiles;
         // The outputs of the reset are unused; AddMenuProject receives the pattern directly.
@@ -156,7 +156,7 @@ namespace TORBENIX.Gui._4Menus {
 
     //--------------------------------------------------------------------------------------------------------
     public void AddMenuRecord_Click (object sender, RoutedEventArgs e) {
-      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, UserMsg.MsgBox_YesNo) == MessageBoxResult.Yes) {
+      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
         if (TORBENIXApp.Project.ProjectMenu.AddMenuRecord ())
           RefreshMenuList ();
         else
@@ -166,7 +166,7 @@ namespace TORBENIX.Gui._4Menus {
 
     //--------------------------------------------------------------------------------------------------------
     public void AddMenuChapter_Click (object sender, RoutedEventArgs e) {
-      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, UserMsg.MsgBox_YesNo) == MessageBoxResult.Yes) {
+      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
         if (TORBENIXApp.Project.ProjectMenu.AddMenuChapters ())
           RefreshMenuList ();
         else
@@ -176,7 +176,7 @@ namespace TORBENIX.Gui._4Menus {
 
     //--------------------------------------------------------------------------------------------------------
     public void AddMenuAudio_Click (object sender, RoutedEventArgs e) {
-      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, UserMsg.MsgBox_YesNo) == MessageBoxResult.Yes) {
+      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
         if (TORBENIXApp.Project.ProjectMenu.AddMenuAudio ())
           RefreshMenuList ();
         else
@@ -186,7 +186,7 @@ namespace TORBENIX.Gui._4Menus {
 
     //--------------------------------------------------------------------------------------------------------
     public void AddMenuEmpty_Click (object sender, RoutedEventArgs e) {
-      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, UserMsg.MsgBox_YesNo) == MessageBoxResult.Yes) {
+      if (TORBENIXApp.Project.ProjectMenu.AreMenuGenerated == false || UserMsg.ShowError (ErrorHandling.MenusAlreadyCreated, MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
         if (TORBENIXApp.Project.ProjectMenu.AddMenuEmptyMenu ())
           RefreshMenuList ();
         else
