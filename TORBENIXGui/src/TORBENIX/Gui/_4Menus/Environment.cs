@@ -48,8 +48,8 @@ namespace TORBENIX.Gui._4Menus
         public bool menuButtonColorize;
 
         public SystemType systemType = SystemType.PAL;
-        public TVFormats.Settings screenAspectRatioMode = TVFormats.Settings.R_16_9;
-        public TVFormats.Settings displayAspectRatioMode = TVFormats.Settings.R_16_9;
+        public TVFormats.AspectRatio screenAspectRatioMode = TVFormats.AspectRatio.R_16_9;
+        public TVFormats.AspectRatio displayAspectRatioMode = TVFormats.AspectRatio.R_16_9;
 
         /// <summary>
         /// Set when the menu list is to be made again.

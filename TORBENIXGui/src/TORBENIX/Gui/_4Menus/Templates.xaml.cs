@@ -54,7 +54,7 @@ namespace TORBENIX.Gui._4Menus {
             MenuStructure.menuButtons.Buttons[i].CoverElement, MenuStructure.menuButtons.Buttons[i].Thumbnail, 
             MenuStructure.menuButtons.Buttons[i].ThumbnailMask, 
             TORBENIXApp.Project.ProjectMenu.ShowInfo.ColorsInDisplayMenu || TORBENIXApp.Environment.menuButtonColorize ? new SolidColorBrush (ColorPicker.SelectedColor) : new SolidColorBrush (TORBENIXApp.Environment.menuButtonFillColor)
-            ) { Margin = new Thickness (0, 0, 0, PNL_ButtonStack.Children.Count == 0 ? 0 : 5), MinWidth = 190, MinHeight = (TORBENIXApp.Environment.screenAspectRatioMode != TVFormats.Settings.R_16_9 && TORBENIXApp.Environment.displayAspectRatioMode == TVFormats.Settings.R_16_9) ? 80 : 100});
+            ) { Margin = new Thickness (0, 0, 0, PNL_ButtonStack.Children.Count == 0 ? 0 : 5), MinWidth = 190, MinHeight = (TORBENIXApp.Environment.screenAspectRatioMode != TVFormats.AspectRatio.R_16_9 && TORBENIXApp.Environment.displayAspectRatioMode == TVFormats.AspectRatio.R_16_9) ? 80 : 100});
       }
 
     //--------------------------------------------------------------------------------------------------------

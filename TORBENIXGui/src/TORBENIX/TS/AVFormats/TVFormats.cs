@@ -5,6 +5,6 @@ namespace TORBENIX.TS.AVFormats
     /// </summary>
     public static class TVFormats
     {
-        public enum Settings { R_4_3, R_16_9 }
+        public enum AspectRatio { R_4_3, R_16_9 }
     }
 }
