@@ -40,7 +40,7 @@ namespace TORBENIX.GuiBasics
     /// <summary>
     /// The owner of a background save.
     /// </summary>
-    public class BaseWindow2 : IDisposable
+    public class BackgroundSaveOwner : IDisposable
     {
         public void Dispose()
         {

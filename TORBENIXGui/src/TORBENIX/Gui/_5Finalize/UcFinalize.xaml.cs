@@ -1649,7 +1649,7 @@ namespace TORBENIX.Gui._5Finalize
 					refreshRecodeQualityChooser();
 
 					// Selecting a profile also writes all recode settings to file.
-					using (TORBENIX.GuiBasics.BaseWindow2 wind = new TORBENIX.GuiBasics.BaseWindow2())
+					using (TORBENIX.GuiBasics.BackgroundSaveOwner wind = new TORBENIX.GuiBasics.BackgroundSaveOwner())
 					{
 						TORBENIX.Function.SettingsManagerRecode.SaveRecodeSettingsToFile(wind);
 					}
