@@ -20,7 +20,7 @@ namespace TORBENIX.AppLogic._1ApplicationFramework
         /// The object of that type that the file holds, or null when it holds none; showError
         /// tells the owner so.
         /// </summary>
-        public object Database_GetData(Type type, Window owner, bool showError)
+        public object GetData(Type type, Window owner, bool showError)
         {
             try
             {

@@ -100,7 +100,7 @@ namespace TORBENIX.Gui._0BaseGuis
             XmlAccess xAc = new XmlAccess(TMStorage.TorleraProxyId);
             if (File.Exists(TMStorage.TorleraProxyConfigPathAndFileName) == true)
             {
-                proxyConfiguration = (ProxyConfiguration) xAc.Database_GetData(
+                proxyConfiguration = (ProxyConfiguration) xAc.GetData(
                     typeof(ProxyConfiguration),
                     System.Windows.Application.Current.MainWindow, false);
                 if (proxyConfiguration == null)
