@@ -92,9 +92,9 @@ namespace TORBENIX.AppLogic
         public class CutsParts
         {
             public readonly Button BtnCut = new Button();
-            public readonly UIElement Skript = new TextBlock();
+            public readonly UIElement Script = new TextBlock();
             public readonly UIElement TabControlLeft = new TabControl();
-            public bool ShowSkript;
+            public bool ShowScript;
             public UIElement Code;
 
             public void CodeGen()

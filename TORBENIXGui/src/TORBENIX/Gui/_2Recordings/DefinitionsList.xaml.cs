@@ -446,13 +446,13 @@ namespace TORBENIX.Gui._2Recordings
                     }
                     Current.Main.Recordings.Cuts.TabControlLeft.IsEnabled = true;
                     Current.Main.Recordings.Cuts.BtnCut.IsEnabled = true;
-                    if (Current.Main.Recordings.Cuts.ShowSkript)
+                    if (Current.Main.Recordings.Cuts.ShowScript)
                     {
                         Current.Main.Recordings.Cuts.Code.Visibility = Visibility.Visible;
                     }
                     else
                     {
-                        Current.Main.Recordings.Cuts.Skript.Visibility = Visibility.Visible;
+                        Current.Main.Recordings.Cuts.Script.Visibility = Visibility.Visible;
                     }
                     break;
                 case AL.Init.CutModes.frst:
