@@ -425,7 +425,7 @@ namespace TORBENIX.Projects {
             track.DvdHeaderAR = ml.VideoTrack.Header16_9;
             track.RecordingMetadata = new RecordingMetadata { DvdHeader = new DvdHeader { AR_Str = "16:9" } };
             track.Format = new Format();
-            track.Format.Plutostyle = trackRequest.Plutosmellvalues;
+            track.Format.Plutostyle = trackRequest.Identifier;
 
             track.Duration = new DateTimeSpan { Hours = 5 };
             track.FileSize = -1;

@@ -15,13 +15,13 @@ namespace TORBENIX.Generator.CFParser
             this.file = file;
         }
 
-        public string Plutosmellvalues { get; private set; }
+        public string Identifier { get; private set; }
 
         public void Parse()
         {
             var id = new byte[12];
             using (var stream = File.OpenRead(file))
-                Plutosmellvalues = Encoding.ASCII.GetString(id, 0, stream.Read(id, 0, id.Length));
+                Identifier = Encoding.ASCII.GetString(id, 0, stream.Read(id, 0, id.Length));
         }
     }
 }
