@@ -29,8 +29,8 @@ namespace TORBENIX.Projects
         private static object lockPosition = new Object();
         public static IndexerPos CurrentPosition
         {
-            get { lock(lockPosition) {return FramePosition.m.Current != null ? FramePosition.m.Current.Clone() as IndexerPos : null;} }
-            set { lock(lockPosition) {FramePosition.m.Current = value.Clone() as IndexerPos;} }
+            get { lock(lockPosition) {return FramePosition.Instance.Current != null ? FramePosition.Instance.Current.Clone() as IndexerPos : null;} }
+            set { lock(lockPosition) {FramePosition.Instance.Current = value.Clone() as IndexerPos;} }
         }
 
 

@@ -17,11 +17,11 @@ namespace TORBENIX.Projects
     }
 
     /// <summary>
-    /// The player's current frame (m.Current).
+    /// The player's current frame (Instance.Current).
     /// </summary>
     public class FramePosition
     {
-        public static readonly FramePosition m = new FramePosition();
+        public static readonly FramePosition Instance = new FramePosition();
 
         public IndexerPos Current { get; set; }
     }
