@@ -287,7 +287,7 @@ namespace TORBENIX.Projects
             {
                 if (_session != null)
                     return _session;
-                var session = new ProjectSession { ProjectName = Name, ProjectDescription = Description, DiedVersion = Version };
+                var session = new ProjectSession { ProjectName = Name, ProjectDescription = Description, ProjectVersion = Version };
                 session.Titles.AddRange(VideoTracks.Select(t => new Title(t)));
                 return session;
             }

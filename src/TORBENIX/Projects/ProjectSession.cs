@@ -19,7 +19,7 @@ namespace TORBENIX.Projects
         public object image_category;
         public object Dot_images;
         public object CachedFolders;
-        public string DiedVersion;
+        public string ProjectVersion;
         public string ProjectName;
         public string ProjectDescription;
 

@@ -94,7 +94,7 @@ namespace TORBENIX.Gui._1Projects
                 diED.panel_category_array = project.Session.panel_category_array;
                 diED.image_category = project.Session.image_category;
                 diED.Dot_images = project.Session.Dot_images;
-                diED.DiedVersion = project.Session.DiedVersion;
+                diED.ProjectVersion = project.Session.ProjectVersion;
                 diED.ProjectName = project.Session.ProjectName;
                 diED.CachedFolders = project.Session.CachedFolders;
 
