@@ -476,7 +476,7 @@ namespace TORBENIX.Projects {
             return result;
         }
 
-        public static VideoTrack DoMergeRecodings(VideoTrackList tracks)
+        public static VideoTrack DoMergeRecordings(VideoTrackList tracks)
         {
             FilterRecordings(tracks);
 
@@ -535,7 +535,7 @@ namespace TORBENIX.Projects {
                 if (result != NotificationDialog.DialogResult.NO)
                 {
                     SortRecordings(tracks);
-                    var mergeTrack = DoMergeRecodings(tracks);
+                    var mergeTrack = DoMergeRecordings(tracks);
                     Context.SelectedRecordings.Remove(tracks);
                     if (result != NotificationDialog.DialogResult.NEVER)
                         Context.SelectedRecordings.Add(mergeTrack);

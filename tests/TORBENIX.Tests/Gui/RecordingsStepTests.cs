@@ -103,7 +103,7 @@ namespace TORBENIX.Tests.Gui
                 ProjectManager.Current.MoveVideoTrackInVideoTrackList(1, Project.MoveDirection.UP);
                 var listed = ProjectManager.Current.VideoTracks.ToList();
 
-                var merged = ProjectManager.DoMergeRecodings(new VideoTrackList(listed));
+                var merged = ProjectManager.DoMergeRecordings(new VideoTrackList(listed));
                 merged.MergedTracks = listed;
                 merged.CutAreas.Add(new CutArea { Begin = 0, End = 188 });
                 HandlingRecXmlFiles.UpdateCutListAndChapters(merged);

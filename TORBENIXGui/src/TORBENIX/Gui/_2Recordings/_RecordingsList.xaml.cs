@@ -1255,7 +1255,7 @@ namespace TORBENIX.Gui._2Recordings
                 List<VideoTrack> sortedVideoTracks = ListBox.SelectedItems.Cast<VideoTrack>().OrderBy(x => Context.Project.VideoTracks.IndexOf(x)).ToList();
 
                 // The project manager joins the recordings into one file, in place of them.
-                VideoTrack vt = ProjectManager.DoMergeRecodings(new VideoTrackList(sortedVideoTracks));
+                VideoTrack vt = ProjectManager.DoMergeRecordings(new VideoTrackList(sortedVideoTracks));
                 vt.AnalyseInformation.IsMergedTrack = true;
                 vt.MergedTracks = sortedVideoTracks.ToList();
 
