@@ -229,7 +229,7 @@ namespace TORBENIX.Projects {
             }
             // a recording left out: the menus take their links from the recordings loaded
             if (Current.VideoTracks.Count < Current.VideoTrackFiles.Length)
-                DiskMenu.InitMenuSceneHighlightMatrix();
+                DiskMenu.UpdateMenuLinks();
         }
 
         public static void DeleteAutosave()
@@ -471,7 +471,7 @@ namespace TORBENIX.Projects {
             Current.VideoTracks.InsertRange(Current.VideoTracks.IndexOf(track) + 1, result);
             if (result.Count > 0)
                 Current.VideoTracks.Remove(track); // the parts take the recording's place
-            DiskMenu.InitMenuSceneHighlightMatrix();
+            DiskMenu.UpdateMenuLinks();
 
             return result;
         }
@@ -539,7 +539,7 @@ namespace TORBENIX.Projects {
                     Context.SelectedRecordings.Remove(tracks);
                     if (result != NotificationDialog.DialogResult.NEVER)
                         Context.SelectedRecordings.Add(mergeTrack);
-                    DiskMenu.InitMenuSceneHighlightMatrix();
+                    DiskMenu.UpdateMenuLinks();
                     return true;
                 }
 

@@ -95,10 +95,10 @@ namespace TORBENIX.Tests.Projects
 
                 menus.AddMenuChapters();
                 ProjectManager.AddVideoTracks(folder.Recording("c.ts"));
-                DiskMenu.InitMenuSceneHighlightMatrix();
+                DiskMenu.UpdateMenuLinks();
                 Assert.Equal(new[] { null, "b.png", null }, recordings.Buttons.Select(b => b.ImageFile));
                 ProjectManager.Current.VideoTracks.RemoveAt(0);
-                DiskMenu.InitMenuSceneHighlightMatrix();
+                DiskMenu.UpdateMenuLinks();
                 ProjectManager.Current.MoveVideoTrackInVideoTrackList(0, Project.MoveDirection.DOWN);
 
                 Assert.Equal(new[] { "c", "b" }, menus.Menus[0].Buttons.Select(b => b.Text));
@@ -122,7 +122,7 @@ namespace TORBENIX.Tests.Projects
                 for (int i = 0; i < looks.Count; i++)
                     looks[i].ImageFile = i + ".png";
                 ProjectManager.Current.VideoTracks.RemoveAt(0);
-                DiskMenu.InitMenuSceneHighlightMatrix();
+                DiskMenu.UpdateMenuLinks();
                 Assert.Equal(new[] { "1.png", "2.png", "3.png", "4.png", "5.png", "6.png" }, menus.Menus.Skip(2).SelectMany(m => m.Buttons).Select(b => b.ImageFile));
             }
         }

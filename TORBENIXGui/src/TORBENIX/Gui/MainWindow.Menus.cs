@@ -42,7 +42,7 @@ namespace TORBENIX.Gui
             if (ProjectManager.Current == null || files.Length == 0)
                 return;
             ProjectManager.AddVideoTracks(files);
-            DiskMenu.InitMenuSceneHighlightMatrix();
+            DiskMenu.UpdateMenuLinks();
             UpdateMenuList(false);
         }
     }

@@ -107,7 +107,7 @@ namespace TORBENIX.Projects.DiskMenus
         /// Called when the recordings change: the menus of the open project take their links from
         /// the recordings again.
         /// </summary>
-        public static void InitMenuSceneHighlightMatrix()
+        public static void UpdateMenuLinks()
         {
             if (ProjectManager.Current != null)
                 ProjectManager.Current.ProjectMenu.UpdateLinks();

@@ -465,7 +465,7 @@ namespace TORBENIX.Gui._2Recordings
             {
                 Context.Project.VideoTracks.Remove(vt);
             }
-            DiskMenu.InitMenuSceneHighlightMatrix();
+            DiskMenu.UpdateMenuLinks();
 
             ProjectManager.DoAutosave();
             UndoController.Dirty = true;
@@ -1271,7 +1271,7 @@ namespace TORBENIX.Gui._2Recordings
                 // tracks.
                 Context.Project.VideoTracks.Remove(vt);
                 Context.Project.VideoTracks.Insert(positions.First(), vt);
-                DiskMenu.InitMenuSceneHighlightMatrix();
+                DiskMenu.UpdateMenuLinks();
                 RefreshRecList();
 	        }
         }
