@@ -51,7 +51,7 @@ namespace TORBENIX.Tests.Projects
                 Assert.Equal(new[] { "a.ts 1", "End" }, menus.Menus[1].Buttons.Select(b => ProjectManager.Current.ProjectPresentation.ChapterList[b.VideoChapter].Chapter.Title));
                 Assert.Equal("a.ts: German", ProjectManager.Current.ProjectPresentation.TitleList.AudioStreams[menus.Menus[2].Buttons.Single().AudioIn].Source);
                 Assert.Equal(Consts.newMenuProject, menus.Menus[3].VideoFile);
-                Assert.Equal(0, menus.Menus[3].ButDefault);
+                Assert.Equal(0, menus.Menus[3].ButtonCount);
                 Assert.Equal(-1, menus.Menus[3].DefaultIn);
                 DiskMenu project = menus.Menus[5];
                 Assert.Equal("Recordings", project.DefaultLink.MenuName);

@@ -57,7 +57,7 @@ namespace TORBENIX.Projects.DiskMenus
         /// The number of selectable buttons.
         /// </summary>
         [XmlIgnore]
-        public int ButDefault
+        public int ButtonCount
         {
             get { return Buttons.Count; }
         }

@@ -113,7 +113,7 @@ namespace TORBENIX.Gui._4Menus {
         ListBox.Items.Add (new ListBoxItemMenu {
           Menu = menu,
           RecName = menu.DefaultLink == null ? TORBENIXApp.Project.ProjectMenu.FirstMenu == menu ? menu.MenuName + " (first start)" : menu.MenuName : "VMGM menu: " + menu.MenuName,
-          Description = !IsMenuValid (menu) ? (menu.ButDefault == 0 ? "-no selectable buttons-" : "-no button assigned-") : "",
+          Description = !IsMenuValid (menu) ? (menu.ButtonCount == 0 ? "-no selectable buttons-" : "-no button assigned-") : "",
           IconSource = !IsMenuValid (menu) ? ListBoxItemMenu.ICON_ERROR : ""
           });
         }
