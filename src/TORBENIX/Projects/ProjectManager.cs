@@ -499,8 +499,8 @@ namespace TORBENIX.Projects {
         {
             var extTorbenixMs = track.FileExtension.Equals(".torbenix-ms");
             var extMp4 = track.FileExtension.Equals(".mp4");
-            var startWithXXXX = track.FileNameWithoutExtension.ToLower().StartsWith("movie");
-            var isCamcorderRecording = extTorbenixMs && startWithXXXX || (extMp4 && startWithXXXX && sourceTrackList.Count > 1);
+            var startsWithMovie = track.FileNameWithoutExtension.ToLower().StartsWith("movie");
+            var isCamcorderRecording = extTorbenixMs && startsWithMovie || (extMp4 && startsWithMovie && sourceTrackList.Count > 1);
 
             return isCamcorderRecording;
         }
