@@ -437,9 +437,9 @@ namespace TORBENIX.Projects {
 
         private static void ShowTranscodingInfo(VideoTrackList result)
         {
-            var trancodingExt = new[] { ".svcd", ".vcd", ".torbenix-ms", ".vob", ".evo", ".mpeg", ".mpg" };
+            var transcodingExt = new[] { ".svcd", ".vcd", ".torbenix-ms", ".vob", ".evo", ".mpeg", ".mpg" };
 
-            if (result.Any(v => trancodingExt.Contains(v.FileExtension.ToLower())))
+            if (result.Any(v => transcodingExt.Contains(v.FileExtension.ToLower())))
             {
                 if (ShowTranscodeRecodeInfo != null)
                     ShowTranscodeRecodeInfo();
