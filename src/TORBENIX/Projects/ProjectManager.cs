@@ -651,26 +651,26 @@ namespace TORBENIX.Projects {
                 if (NotificationDialog.ShowError(ml.MenuMainWindow.TitleMerge, ml.MenuMainWindow.FirstTransmission + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergepARTProgrammsExtension))
                 {
                     var firstFile = new FileInfo(tempList[0]);
-                    var list2 = tempList.FindAll(delegate(string a)
+                    var sameSizeFiles = tempList.FindAll(delegate(string a)
                     {
                         return new FileInfo(a).Length == firstFile.Length;
                     });
-                    foreach (var file in list2)
+                    foreach (var file in sameSizeFiles)
                     {
                         tempList.Remove(file);
                     }
-                    var list3 = new List<VideoTrack>();
+                    var removedTracks = new List<VideoTrack>();
                     if (tracks.Count != tempList.Count)
                     {
                         foreach (var track in tracks)
                         {
                             if (!tempList.Contains(track.FileSegments[track.Index]))
                             {
-                                list3.Add(track);
+                                removedTracks.Add(track);
                             }
                         }
                     }
-                    foreach (var track in list3)
+                    foreach (var track in removedTracks)
                     {
                         tracks.Remove(track);
                     }
