@@ -457,7 +457,7 @@ namespace TORBENIX.Projects {
                     if (RunAnalyserQuickStep != null)
                         RunAnalyserQuickStep(t);
 
-                    var videoChapterMetadata = VideoChapterMetadata.CreateNew(t);
+                    VideoChapterMetadata.CreateNew(t);
                 });
 
             // appends result to recordings
@@ -484,7 +484,7 @@ namespace TORBENIX.Projects {
 
             if (RunAnalyserQuickStep != null)
                 RunAnalyserQuickStep(track);
-            var metadata = VideoTrackMetadata.CreateNew(track);
+            VideoTrackMetadata.CreateNew(track);
 
             // remove old recordings
             Current.VideoTracks.RemoveAll(v => tracks.Contains(v));
