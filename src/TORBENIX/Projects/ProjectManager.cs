@@ -635,8 +635,8 @@ namespace TORBENIX.Projects {
         public static void SortRecordings(VideoTrackList tracks)
         {
             var sortedTracks = (tracks.All(t => t.RecordingMetadata != null && t.RecordingMetadata.LoadedFromSourceFile)
-                ? tracks.OrderBy(t => (object)Path.GetFileNameWithoutExtension(t.FileSegments[0]))
-                : tracks.OrderBy(t => (object)t.FileSegments[0])).ToList();
+                ? tracks.OrderBy(t => Path.GetFileNameWithoutExtension(t.FileSegments[0]))
+                : tracks.OrderBy(t => t.FileSegments[0])).ToList();
             tracks.Clear();
             tracks.AddRange(sortedTracks);
         }
