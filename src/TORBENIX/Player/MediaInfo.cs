@@ -67,25 +67,25 @@ namespace TORBENIX.Player
             using (var reader = new TSreader(filename, 0, ScanBytes))
                 while (reader.Next())
                 {
-                    var p = reader.Packet;
-                    int s = reader.PayloadStart + 1 + (reader.PayloadStart < TSreader.PacketSize ? p[reader.PayloadStart] : TSreader.PacketSize);
-                    if (!reader.UnitStart || s + 16 > TSreader.PacketSize)
+                    var packet = reader.Packet;
+                    int section = reader.PayloadStart + 1 + (reader.PayloadStart < TSreader.PacketSize ? packet[reader.PayloadStart] : TSreader.PacketSize);
+                    if (!reader.UnitStart || section + 16 > TSreader.PacketSize)
                         continue;
-                    int end = System.Math.Min(TSreader.PacketSize, s + 3 + ((p[s + 1] & 0x0F) << 8 | p[s + 2])) - 4;
-                    for (int i = s + 8; reader.Pid == 0 && p[s] == 0 && pmt < 0 && i + 4 <= end; i += 4)
-                        pmt = (p[i] | p[i + 1]) == 0 ? -1 : (p[i + 2] & 0x1F) << 8 | p[i + 3];
-                    if (reader.Pid != pmt || p[s] != 2)
+                    int end = System.Math.Min(TSreader.PacketSize, section + 3 + ((packet[section + 1] & 0x0F) << 8 | packet[section + 2])) - 4;
+                    for (int i = section + 8; reader.Pid == 0 && packet[section] == 0 && pmt < 0 && i + 4 <= end; i += 4)
+                        pmt = (packet[i] | packet[i + 1]) == 0 ? -1 : (packet[i + 2] & 0x1F) << 8 | packet[i + 3];
+                    if (reader.Pid != pmt || packet[section] != 2)
                         continue;
-                    for (int i = s + 12 + ((p[s + 10] & 0x0F) << 8 | p[s + 11]), info = 0; i + 5 <= end; i += 5 + info)
+                    for (int i = section + 12 + ((packet[section + 10] & 0x0F) << 8 | packet[section + 11]), info = 0; i + 5 <= end; i += 5 + info)
                     {
-                        info = (p[i + 3] & 0x0F) << 8 | p[i + 4];
-                        var track = new AudioTrack { Position = (p[i + 1] & 0x1F) << 8 | p[i + 2] };
-                        bool audio = p[i] == 3 || p[i] == 4 || p[i] == 0x0F || p[i] == 0x11 || p[i] == 0x81;
-                        for (int d = i + 5; d + 2 <= System.Math.Min(end, i + 5 + info); d += 2 + p[d + 1])
+                        info = (packet[i + 3] & 0x0F) << 8 | packet[i + 4];
+                        var track = new AudioTrack { Position = (packet[i + 1] & 0x1F) << 8 | packet[i + 2] };
+                        bool audio = packet[i] == 3 || packet[i] == 4 || packet[i] == 0x0F || packet[i] == 0x11 || packet[i] == 0x81;
+                        for (int d = i + 5; d + 2 <= System.Math.Min(end, i + 5 + info); d += 2 + packet[d + 1])
                         {
-                            audio |= p[i] == 6 && (p[d] == 0x6A || p[d] == 0x7A);
-                            if (p[d] == 0x0A && d + 5 <= end)
-                                track.Description = System.Text.Encoding.ASCII.GetString(p, d + 2, 3);
+                            audio |= packet[i] == 6 && (packet[d] == 0x6A || packet[d] == 0x7A);
+                            if (packet[d] == 0x0A && d + 5 <= end)
+                                track.Description = System.Text.Encoding.ASCII.GetString(packet, d + 2, 3);
                         }
                         if (audio)
                             tracks.Add(track);
