@@ -146,15 +146,15 @@ namespace TORBENIX.Projects
     }
 
     /// <summary>
-    /// A damaged place as the timeline marks it: shown at Event (milliseconds) by ShowHide and
-    /// hidden by HideHide.
+    /// A damaged place as the timeline marks it: shown at Event (milliseconds) by ShowAction and
+    /// hidden by HideAction.
     /// </summary>
     public class BadRectangle
     {
         public long Stop;
         public uint Event;
-        public Action ShowHide;
-        public Action HideHide;
+        public Action ShowAction;
+        public Action HideAction;
         public Visibility Visibility { get; set; }
     }
 

@@ -792,8 +792,8 @@ namespace TORBENIX.Gui._2Recordings
                                     // The hide event is scheduled BadFrameDurationMs after that,
                                     // so each bad sector shows for that long.
                                     uint.TryParse(br.Stop.ToString(), out br.Event);
-                                    br.ShowHide = showEvent;
-                                    br.HideHide = hideEvent;
+                                    br.ShowAction = showEvent;
+                                    br.HideAction = hideEvent;
                                     EventMgrAdd(br.Event, vt.Chapters.RenderEventName, showEvent);
                                     EventMgrAdd(br.Event + curTrackPrepare.BadFrameDurationMs, vt.Chapters.RenderEventName, hideEvent);
                                 }
