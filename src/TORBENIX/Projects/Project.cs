@@ -432,25 +432,25 @@ namespace TORBENIX.Projects
         public void InitProjectListBaseInfos()
         {
             DirectoryInfo di = new DirectoryInfo(Path.Combine(ProjectManager.ProjectDirectory, Name));
-            ProjectListInfo vi = new ProjectListInfo();
+            ProjectListInfo info = new ProjectListInfo();
             XmlSerializer xs = new XmlSerializer(typeof(Project));
-            vi.FullName = Path.Combine(di.FullName, ProjectManager.FilenameStart + ProjectManager.FilenameExt);
+            info.FullName = Path.Combine(di.FullName, ProjectManager.FilenameStart + ProjectManager.FilenameExt);
 
             try
             {
-                using (var strm = new StreamReader(vi.FullName))
+                using (var strm = new StreamReader(info.FullName))
                 {
                     Project p = (Project)xs.Deserialize(XmlReader.Create(strm));
-                    vi.Type = p.Type;
-                    vi.DisplayName = p.RealName;
-                    vi.CreationTime = new DateTime(p.TimestampSaved).ToString();
-                    vi.Size = ProjectManager.ToMb(p.ProjectFileSize) + " Mb";
+                    info.Type = p.Type;
+                    info.DisplayName = p.RealName;
+                    info.CreationTime = new DateTime(p.TimestampSaved).ToString();
+                    info.Size = ProjectManager.ToMb(p.ProjectFileSize) + " Mb";
                 }
             }
             catch (Exception)
             {
             }
-            ListInfo = vi;
+            ListInfo = info;
         }
 
         [XmlIgnore]
