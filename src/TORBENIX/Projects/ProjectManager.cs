@@ -194,13 +194,13 @@ namespace TORBENIX.Projects {
             }
 
             FileInfo fi = null;
-            string p;
+            string path;
             foreach (string s in Current.VideoTrackFiles)
             {
                 try
                 {
-                    p = Path.Combine(di.FullName, s);
-                    fi = new FileInfo(p);
+                    path = Path.Combine(di.FullName, s);
+                    fi = new FileInfo(path);
                     using (FileStream fs = fi.OpenRead())
                     {
                         VideoTrack track = (VideoTrack)new BinaryFormatter().Deserialize(fs);
@@ -212,8 +212,8 @@ namespace TORBENIX.Projects {
 
             foreach (string s in Current.MenuFiles)
             {
-                p = Path.Combine(di.FullName, s);
-                fi = new FileInfo(p);
+                path = Path.Combine(di.FullName, s);
+                fi = new FileInfo(path);
                 if (!fi.Exists)
                     continue;
 
