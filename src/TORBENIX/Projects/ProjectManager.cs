@@ -554,7 +554,7 @@ namespace TORBENIX.Projects {
         public static IEnumerable<string[]> GetChunkedRecordings(string folder)
         {
             return Directory.GetFiles(folder, "*.ts")
-                .Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorD))
+                .Select(f => Path.GetFileName(f).Split(MetadataConst.SeparatorChars))
                 .Where(f => f.Length == 4 && f[3].Equals(".ts", StringComparison.OrdinalIgnoreCase) && f[1] != "0" && f[1].Length > 0 && f[1].All(char.IsDigit))
                 .GroupBy(f => f[0] + MetadataConst.Separator + f[2])
                 .Select(g => g.OrderBy(f => int.Parse(f[1])).Select(f => Path.Combine(folder, string.Join(MetadataConst.Separator, f))).ToArray());
@@ -571,7 +571,7 @@ namespace TORBENIX.Projects {
                 .FirstOrDefault(c => c.Contains(Path.GetFullPath(file), StringComparer.OrdinalIgnoreCase));
             if (chunks == null || chunks.Length == 1)
                 return new string[] { file };
-            string[] f = Path.GetFileName(chunks[0]).Split(MetadataConst.SeparatorD);
+            string[] f = Path.GetFileName(chunks[0]).Split(MetadataConst.SeparatorChars);
             f[1] = "0";
             string joined = Path.Combine(Path.GetDirectoryName(chunks[0]), string.Join(MetadataConst.Separator, f));
             try

@@ -8,7 +8,7 @@ namespace TORBENIX.Generator.CFParser
     public static class MetadataConst
     {
         public const string Separator = "#";
-        public static readonly char[] SeparatorD = { '#' };
+        public static readonly char[] SeparatorChars = { '#' };
         public const string MetadataExtension = ".xml";
 
         public static string MetadataFilename(string recording)

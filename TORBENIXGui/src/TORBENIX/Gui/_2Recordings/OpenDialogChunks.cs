@@ -122,7 +122,7 @@ namespace TORBENIX.Gui._2Recordings
 		public static List<RecInfo> GetChunkedRecordings(string folder)
 		{
 			return TORBENIX.Projects.ProjectManager.GetChunkedRecordings(folder)
-				.Select(files => new RecInfo { Name = Path.GetFileName(files[0]).Split(MetadataConst.SeparatorD)[0], RecFiles = files })
+				.Select(files => new RecInfo { Name = Path.GetFileName(files[0]).Split(MetadataConst.SeparatorChars)[0], RecFiles = files })
 				.ToList();
 		}
 
