@@ -38,7 +38,7 @@ namespace Languages
             public const string MergeDialog_Match = "Merge recordings";
             public const string FirstTransmission = "The recording ";
             public const string ICantBeMerged = " can't be merged with the others";
-            public const string MergepARTProgrammsExtension = ": only recordings of one file type can be merged.";
+            public const string MergeOneFileTypeOnly = ": only recordings of one file type can be merged.";
             public const string TitleMerge = "Merge";
 
             public static string MergeDialog_CamcorderRecordings(int count)
