@@ -37,7 +37,7 @@ namespace Languages
         {
             public const string MergeDialog_Match = "Merge recordings";
             public const string TheRecording = "The recording ";
-            public const string ICantBeMerged = " can't be merged with the others";
+            public const string CantBeMerged = " can't be merged with the others";
             public const string MergeOneFileTypeOnly = ": only recordings of one file type can be merged.";
             public const string TitleMerge = "Merge";
 

@@ -648,7 +648,7 @@ namespace TORBENIX.Projects {
             {
                 var tempList = (from track in tracks select track.FileSegments[0]).ToList<string>();
                 var s = tempList.Where(a => a != tempList.Last<string>()).FirstOrDefault<string>();
-                if (NotificationDialog.ShowError(ml.MenuMainWindow.TitleMerge, ml.MenuMainWindow.TheRecording + s + ml.MenuMainWindow.ICantBeMerged + ml.MenuMainWindow.MergeOneFileTypeOnly))
+                if (NotificationDialog.ShowError(ml.MenuMainWindow.TitleMerge, ml.MenuMainWindow.TheRecording + s + ml.MenuMainWindow.CantBeMerged + ml.MenuMainWindow.MergeOneFileTypeOnly))
                 {
                     var firstFile = new FileInfo(tempList[0]);
                     var sameSizeFiles = tempList.FindAll(delegate(string a)
