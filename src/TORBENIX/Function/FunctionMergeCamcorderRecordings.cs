@@ -15,7 +15,7 @@ namespace TORBENIX.Function
         /// </summary>
         public static string ExecuteMerge(VideoTrack track)
         {
-            SplitterInputSony sony = new SplitterInputSony(track.DeviceType, track.HandlingThisTrackBelongesTo(), track.VideoFilename);
+            SplitterInputSony sony = new SplitterInputSony(track.DeviceType, track.HandlingThisTrackBelongsTo(), track.VideoFilename);
 
             return sony.MergeTracks();
         }

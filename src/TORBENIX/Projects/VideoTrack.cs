@@ -149,7 +149,7 @@ namespace TORBENIX.Projects
             return new DeviceHandling(DeviceType, Path.GetDirectoryName(FileSegments[Index]), null);
         }
 
-        public DeviceHandling HandlingThisTrackBelongesTo()
+        public DeviceHandling HandlingThisTrackBelongsTo()
         {
             return GetDeviceHandling();
         }
