@@ -79,7 +79,7 @@ namespace TORBENIX.Projects.DiskMenus
         internal void UpdateGraphics()
         {
             if (CoverElement == null)
-                CoverElement = Text == null ? (CoverElement)new DiskMenuOverlayImage() : new DiskMenuOverlayText { Text = Text };
+                CoverElement = Text == null ? new DiskMenuOverlayImage() : new DiskMenuOverlayText { Text = Text };
             CoverElement.ImageFile = ImageFile;
             UpdateControlsForCoverElement(CoverElement);
         }
