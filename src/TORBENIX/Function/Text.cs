@@ -8,6 +8,6 @@ namespace TORBENIX.Function
         /// <summary>
         /// Title and text of the warning when a project command finds no project selected.
         /// </summary>
-        public const string DVD_ITALIAN = "No project selected";
+        public const string NO_PROJECT_SELECTED = "No project selected";
     }
 }

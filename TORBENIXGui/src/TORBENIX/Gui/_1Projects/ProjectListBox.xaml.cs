@@ -150,7 +150,7 @@ namespace TORBENIX.Gui._1Projects
             {
                 Session.Instance.GetMainWindow().UcProjects.projectListBox.IsEnabled = false;
                 // Shown when Delete is pressed with no selection.
-                GuiBasics.Dialog.ShowDialog(Function.Text.DVD_ITALIAN, Function.Text.DVD_ITALIAN, Dialog.Icon.WARNING, Dialog.ButtonType.OK);
+                GuiBasics.Dialog.ShowDialog(Function.Text.NO_PROJECT_SELECTED, Function.Text.NO_PROJECT_SELECTED, Dialog.Icon.WARNING, Dialog.ButtonType.OK);
                 Session.Instance.GetMainWindow().UcProjects.projectListBox.IsEnabled = true;
                 return;
             }
