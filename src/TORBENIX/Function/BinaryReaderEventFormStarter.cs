@@ -13,10 +13,10 @@ namespace TORBENIX.Function
         /// </summary>
         public static void DebugWindow2()
         {
-            if (BinaryReaderEventForm.last_window == null || BinaryReaderEventForm.last_window.IsDisposed || !BinaryReaderEventForm.last_window.Visible)
-                BinaryReaderEventForm.ShowWindow();
+            if (JobEventsForm.last_window == null || JobEventsForm.last_window.IsDisposed || !JobEventsForm.last_window.Visible)
+                JobEventsForm.ShowWindow();
             else
-                BinaryReaderEventForm.last_window.Close();
+                JobEventsForm.last_window.Close();
         }
 	}
 }

@@ -17,7 +17,7 @@ namespace TORBENIX.Tests.Function
         public void StarterOpensTheEventWindowWhichListsEachReportedEventAndClosesIt()
         {
             BinaryReaderEventFormStarter.DebugWindow2();
-            var form = BinaryReaderEventForm.last_window;
+            var form = JobEventsForm.last_window;
             Assert.True(form.Visible);
             ExternDevices.Report("something else");
             ExternDevices.Report(ExternDevices.NewEvent);
@@ -34,12 +34,12 @@ namespace TORBENIX.Tests.Function
         public void EventWindowComesBackWhereItWasClosed()
         {
             BinaryReaderEventFormStarter.DebugWindow2();
-            var first = BinaryReaderEventForm.last_window;
+            var first = JobEventsForm.last_window;
             first.Location = new System.Drawing.Point(120, 90);
             BinaryReaderEventFormStarter.DebugWindow2();
 
             BinaryReaderEventFormStarter.DebugWindow2();
-            var second = BinaryReaderEventForm.last_window;
+            var second = JobEventsForm.last_window;
             Assert.NotSame(first, second);
             Assert.Equal(new System.Drawing.Point(120, 90), second.Location);
             second.Close();

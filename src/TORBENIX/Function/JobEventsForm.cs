@@ -12,7 +12,7 @@ using TORBENIX.AppLogic;
 
 namespace TORBENIX.Function
 {
-	public partial class BinaryReaderEventForm : Form
+	public partial class JobEventsForm : Form
 	{
 		private List<string> _newEntry;
 		private static Object _lock;
@@ -20,7 +20,7 @@ namespace TORBENIX.Function
 		private IContainer components;
 		private ListBox listBox1;
 		private Label label1;
-		public static BinaryReaderEventForm last_window;
+		public static JobEventsForm last_window;
 		
 		/// <summary>
 		/// Each call opens a new window and replaces last_window, which the starter uses to decide
@@ -28,11 +28,11 @@ namespace TORBENIX.Function
 		/// </summary>
 		public static void ShowWindow()
 		{
-			last_window = new BinaryReaderEventForm();
+			last_window = new JobEventsForm();
 			last_window.Show();
 		}
 
-        public BinaryReaderEventForm()
+        public JobEventsForm()
         {
             this._newEntry = new List<string>();
             this.InitializeComponent();
@@ -105,17 +105,17 @@ namespace TORBENIX.Function
             this.label1.Size = new System.Drawing.Size(95, 13);
             this.label1.TabIndex = 1;
             this.label1.Text = "Incoming messages:";
-            // BinaryReaderEventForm
+            // JobEventsForm
             this.ClientSize = new System.Drawing.Size(205, 62);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.listBox1);
-            this.Name = "BinaryReaderEventForm";
+            this.Name = "JobEventsForm";
             this.ResumeLayout(false);
             this.PerformLayout();
 
 		}
 		
-		static BinaryReaderEventForm()
+		static JobEventsForm()
 		{
 			_lock = new Object();
 		}
