@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace TORBENIX.Function
 {
-	public class BinaryReaderEventFormStarter
+	public class JobEventsFormStarter
 	{
         /// <summary>
         /// Toggles the window. It opens a new one when none exists, the last was disposed or it is
