@@ -11,7 +11,7 @@ namespace TORBENIX.Function
         /// Toggles the window. It opens a new one when none exists, the last was disposed or it is
         /// hidden; otherwise it closes the visible one.
         /// </summary>
-        public static void DebugWindow2()
+        public static void ToggleWindow()
         {
             if (JobEventsForm.last_window == null || JobEventsForm.last_window.IsDisposed || !JobEventsForm.last_window.Visible)
                 JobEventsForm.ShowWindow();

@@ -16,7 +16,7 @@ namespace TORBENIX.Tests.Function
         [Fact]
         public void StarterOpensTheEventWindowWhichListsEachReportedEventAndClosesIt()
         {
-            JobEventsFormStarter.DebugWindow2();
+            JobEventsFormStarter.ToggleWindow();
             var form = JobEventsForm.last_window;
             Assert.True(form.Visible);
             ExternDevices.Report("something else");
@@ -26,19 +26,19 @@ namespace TORBENIX.Tests.Function
             Assert.True(WinFormsPump.Until(() => List(form).Items.Count == 2, 2000));
             Assert.Equal("new incoming message", List(form).Items[0]);
 
-            JobEventsFormStarter.DebugWindow2();
+            JobEventsFormStarter.ToggleWindow();
             Assert.False(form.Visible);
         }
 
         [Fact]
         public void EventWindowComesBackWhereItWasClosed()
         {
-            JobEventsFormStarter.DebugWindow2();
+            JobEventsFormStarter.ToggleWindow();
             var first = JobEventsForm.last_window;
             first.Location = new System.Drawing.Point(120, 90);
-            JobEventsFormStarter.DebugWindow2();
+            JobEventsFormStarter.ToggleWindow();
 
-            JobEventsFormStarter.DebugWindow2();
+            JobEventsFormStarter.ToggleWindow();
             var second = JobEventsForm.last_window;
             Assert.NotSame(first, second);
             Assert.Equal(new System.Drawing.Point(120, 90), second.Location);
