@@ -35,8 +35,8 @@ namespace TORBENIX.Tests.Function
         [Fact]
         public void OverviewShowsEachStateOfAJobUntilItEnds()
         {
-            BinaryReaderOverviewForm.ShowWindow();
-            var form = BinaryReaderOverviewForm.last_window;
+            JobOverviewForm.ShowWindow();
+            var form = JobOverviewForm.last_window;
             try
             {
                 var process = new Blocking();

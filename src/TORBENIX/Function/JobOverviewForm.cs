@@ -11,21 +11,21 @@ using TORBENIX.AppLogic;
 
 namespace TORBENIX.Function
 {
-	public partial class BinaryReaderOverviewForm : Form
+	public partial class JobOverviewForm : Form
 	{
 		private Timer _timer;
 		private IContainer components;
 		private ListBox listBox1;
-		public static BinaryReaderOverviewForm last_window;
+		public static JobOverviewForm last_window;
 		private LogoLightBarController.ReportFunction evt;
 		
 		public static void ShowWindow()
 		{
-			last_window = new BinaryReaderOverviewForm();
+			last_window = new JobOverviewForm();
 			last_window.Show();
 		}
 
-        public BinaryReaderOverviewForm()
+        public JobOverviewForm()
         {
             this.InitializeComponent();
             // "OK" is what the handler below also shows when no jobs are active.
@@ -92,11 +92,11 @@ namespace TORBENIX.Function
             this.listBox1.Size = new System.Drawing.Size(220, 169);
             this.listBox1.TabIndex = 0;
             
-            // BinaryReaderOverviewForm
+            // JobOverviewForm
             this.ClientSize = new System.Drawing.Size(245, 213);
             this.Controls.Add(this.listBox1);
             
-            this.Name = "BinaryReaderOverviewForm";
+            this.Name = "JobOverviewForm";
             this.ResumeLayout(false);
             this.PerformLayout();
         }
