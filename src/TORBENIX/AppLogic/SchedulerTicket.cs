@@ -16,7 +16,7 @@ namespace TORBENIX.AppLogic
 
     /// <summary>
     /// One background function run on a thread of its own: it can be paused, resumed and
-    /// cancelled. While it runs, it stands in BinaryReaderWorkerThread.ActiveJobs under its name
+    /// cancelled. While it runs, it stands in BackgroundJobs.ActiveJobs under its name
     /// with its state, and each change of state is reported through ExternDevices.
     /// </summary>
     public class SchedulerTicket
@@ -129,16 +129,16 @@ namespace TORBENIX.AppLogic
             Log.Write(Status == TorbenixProcessStatus.Finished ? LogMessageType.Highlight
                 : Status == TorbenixProcessStatus.CANCELED ? LogMessageType.Hinweis : LogMessageType.Error,
                 Name + ": " + Status + " " + Process.StatusMsg());
-            lock (BinaryReaderWorkerThread.ActiveJobs)
-                BinaryReaderWorkerThread.ActiveJobs.Remove(Name);
+            lock (BackgroundJobs.ActiveJobs)
+                BackgroundJobs.ActiveJobs.Remove(Name);
             ExternDevices.Report(ExternDevices.NewEvent);
         }
 
         private void SetStatus(TorbenixProcessStatus status)
         {
             Status = status;
-            lock (BinaryReaderWorkerThread.ActiveJobs)
-                BinaryReaderWorkerThread.ActiveJobs[Name] = status.ToString();
+            lock (BackgroundJobs.ActiveJobs)
+                BackgroundJobs.ActiveJobs[Name] = status.ToString();
             ExternDevices.Report(ExternDevices.NewEvent);
         }
 

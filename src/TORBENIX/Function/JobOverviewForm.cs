@@ -39,17 +39,17 @@ namespace TORBENIX.Function
                 // cannot change meanwhile, and no thread holds it while it waits for that thread.
                 listBox1.Invoke(new MethodInvoker(() =>
                 {
-                    lock (BinaryReaderWorkerThread.ActiveJobs)
+                    lock (BackgroundJobs.ActiveJobs)
                     {
                         listBox1.Items.Clear();
                         // An empty job list shows the "OK" placeholder instead of an empty box.
-                        if (BinaryReaderWorkerThread.ActiveJobs.Count == 0)
+                        if (BackgroundJobs.ActiveJobs.Count == 0)
                         {
                             this.listBox1.Items.Add("OK");
                         }
                         else
                         {
-                            foreach (var kvp in BinaryReaderWorkerThread.ActiveJobs)
+                            foreach (var kvp in BackgroundJobs.ActiveJobs)
                             {
                                 this.listBox1.Items.Add(kvp.Key + ": " + kvp.Value);
                             }

@@ -47,9 +47,9 @@ namespace TORBENIX.Tests.Function
                 var report = new Thread(() => ExternDevices.Report(ExternDevices.NewEvent)) { IsBackground = true };
                 report.Start();
                 Thread.Sleep(300);
-                bool free = Monitor.TryEnter(BinaryReaderWorkerThread.ActiveJobs, 1000);
+                bool free = Monitor.TryEnter(BackgroundJobs.ActiveJobs, 1000);
                 if (free)
-                    Monitor.Exit(BinaryReaderWorkerThread.ActiveJobs);
+                    Monitor.Exit(BackgroundJobs.ActiveJobs);
                 Assert.True(WinFormsPump.Until(() => report.Join(0)));
                 Assert.True(free);
 
@@ -78,8 +78,8 @@ namespace TORBENIX.Tests.Function
             Assert.True(ticket.Wait(5000));
             Assert.Equal(1, process.Cancels);
             Assert.Equal(TorbenixProcessStatus.CANCELED, ticket.Status);
-            lock (BinaryReaderWorkerThread.ActiveJobs)
-                Assert.False(BinaryReaderWorkerThread.ActiveJobs.ContainsKey("Scan"));
+            lock (BackgroundJobs.ActiveJobs)
+                Assert.False(BackgroundJobs.ActiveJobs.ContainsKey("Scan"));
         }
 
         [Fact]

@@ -49,14 +49,14 @@ namespace TORBENIX.Gui._3Metadata
     }
 
     /// <summary>
-    /// The program's background work: I names a running job (BinaryReaderWorkerThread), null
+    /// The program's background work: I names a running job (BackgroundJobs), null
     /// while none runs.
     /// </summary>
     public static class bgWorker
     {
         public static string I
         {
-            get { lock (BinaryReaderWorkerThread.ActiveJobs) return BinaryReaderWorkerThread.ActiveJobs.Keys.FirstOrDefault(); }
+            get { lock (BackgroundJobs.ActiveJobs) return BackgroundJobs.ActiveJobs.Keys.FirstOrDefault(); }
         }
     }
 }

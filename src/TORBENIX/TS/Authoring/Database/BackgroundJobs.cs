@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace TORBENIX.TS.Authoring.Database
 {
-    public static class BinaryReaderWorkerThread
+    public static class BackgroundJobs
     {
         /// <summary>
         /// The running jobs: name and state. Lock it while reading or changing it.
