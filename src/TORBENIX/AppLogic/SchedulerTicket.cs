@@ -17,7 +17,7 @@ namespace TORBENIX.AppLogic
     /// <summary>
     /// One background function run on a thread of its own: it can be paused, resumed and
     /// cancelled. While it runs, it stands in BackgroundJobs.ActiveJobs under its name
-    /// with its state, and each change of state is reported through ExternDevices.
+    /// with its state, and each change of state is reported through JobEvents.
     /// </summary>
     public class SchedulerTicket
     {
@@ -131,7 +131,7 @@ namespace TORBENIX.AppLogic
                 Name + ": " + Status + " " + Process.StatusMsg());
             lock (BackgroundJobs.ActiveJobs)
                 BackgroundJobs.ActiveJobs.Remove(Name);
-            ExternDevices.Report(ExternDevices.NewEvent);
+            JobEvents.Report(JobEvents.NewEvent);
         }
 
         private void SetStatus(TorbenixProcessStatus status)
@@ -139,7 +139,7 @@ namespace TORBENIX.AppLogic
             Status = status;
             lock (BackgroundJobs.ActiveJobs)
                 BackgroundJobs.ActiveJobs[Name] = status.ToString();
-            ExternDevices.Report(ExternDevices.NewEvent);
+            JobEvents.Report(JobEvents.NewEvent);
         }
 
         private static ThreadPriority ToThreadPriority(SchedulerPrio prio)

@@ -46,7 +46,7 @@ namespace TORBENIX.Function
             this._timer.Enabled = true;
 
             WindowPositionKeeper.SetAndRestorePosition(this);
-            ExternDevices.Event += this.newEvent;
+            JobEvents.Event += this.newEvent;
         }
 
 		private void _timer_Tick(object sender, EventArgs e)
@@ -74,7 +74,7 @@ namespace TORBENIX.Function
 		protected override void Dispose(bool disposing)
 		{
 			WindowPositionKeeper.SavePosition(this);
-			ExternDevices.Event -= this.newEvent;
+			JobEvents.Event -= this.newEvent;
 
 			// Stops the timer before the components are disposed, so no Tick reaches a disposed
 			// list box.

@@ -31,7 +31,7 @@ namespace TORBENIX.Function
             // "OK" is what the handler below also shows when no jobs are active.
             this.listBox1.Items.Add("OK");
 
-            // Runs on every ExternDevices event, whatever its argument, and rebuilds the list from
+            // Runs on every JobEvents event, whatever its argument, and rebuilds the list from
             // ActiveJobs. Always returns null.
             evt = new LogoLightBarController.ReportFunction((arg) =>
             {
@@ -59,7 +59,7 @@ namespace TORBENIX.Function
 
                 return null;
             });
-            ExternDevices.Event += evt;
+            JobEvents.Event += evt;
         }
 
 		private void _timer_Tick(object sender, EventArgs e)
@@ -69,7 +69,7 @@ namespace TORBENIX.Function
 		protected override void Dispose(bool disposing)
 		{
 			WindowPositionKeeper.SavePosition(this);
-			ExternDevices.Event -= evt;
+			JobEvents.Event -= evt;
             
 			if (disposing && (this.components != null))
 			{

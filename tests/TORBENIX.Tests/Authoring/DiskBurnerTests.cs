@@ -208,7 +208,7 @@ namespace TORBENIX.Tests.Authoring
                 Project(folder);
                 // holds the export's thread at its first report
                 LogoLightBarController.ReportFunction hold = _ => { if (Thread.CurrentThread.Name == "Export") gate.WaitOne(); return null; };
-                ExternDevices.Event += hold;
+                JobEvents.Event += hold;
                 try
                 {
                     DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.M2TS));
@@ -216,7 +216,7 @@ namespace TORBENIX.Tests.Authoring
                     Assert.True(DiskBurner.Instance.IsExporting);
                     Assert.Throws<InvalidOperationException>(() => DiskBurner.Instance.Start(new BackgroundTaskList(), Files(ExportType.Ts)));
                 }
-                finally { ExternDevices.Event -= hold; gate.Set(); }
+                finally { JobEvents.Event -= hold; gate.Set(); }
                 Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
                 Assert.False(DiskBurner.Instance.IsExporting);
                 Assert.Equal(TorbenixProcessStatus.CANCELED, DiskBurner.Instance.Ticket.Status);

@@ -19,9 +19,9 @@ namespace TORBENIX.Tests.Function
             JobEventsFormStarter.ToggleWindow();
             var form = JobEventsForm.last_window;
             Assert.True(form.Visible);
-            ExternDevices.Report("something else");
-            ExternDevices.Report(ExternDevices.NewEvent);
-            ExternDevices.Report(ExternDevices.NewEvent);
+            JobEvents.Report("something else");
+            JobEvents.Report(JobEvents.NewEvent);
+            JobEvents.Report(JobEvents.NewEvent);
 
             Assert.True(WinFormsPump.Until(() => List(form).Items.Count == 2, 2000));
             Assert.Equal("new incoming message", List(form).Items[0]);

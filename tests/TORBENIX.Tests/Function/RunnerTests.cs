@@ -44,7 +44,7 @@ namespace TORBENIX.Tests.Function
                 Assert.True(WinFormsPump.Until(() => Shown(form).SequenceEqual(new[] { "Cut: RUNNING" })));
 
                 // while a report of another thread waits for this, the window's, thread, a pause here takes the job list's lock (SetStatus)
-                var report = new Thread(() => ExternDevices.Report(ExternDevices.NewEvent)) { IsBackground = true };
+                var report = new Thread(() => JobEvents.Report(JobEvents.NewEvent)) { IsBackground = true };
                 report.Start();
                 Thread.Sleep(300);
                 bool free = Monitor.TryEnter(BackgroundJobs.ActiveJobs, 1000);

@@ -5,7 +5,7 @@ namespace TORBENIX.AppLogic
     /// <summary>
     /// Reports of the program's background jobs to the windows that listen.
     /// </summary>
-    public static class ExternDevices
+    public static class JobEvents
     {
         public const string NewEvent = "NEW-EVENT";
 
