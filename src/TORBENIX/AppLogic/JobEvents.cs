@@ -9,14 +9,14 @@ namespace TORBENIX.AppLogic
     {
         public const string NewEvent = "NEW-EVENT";
 
-        public static event LogoLightBarController.ReportFunction Event;
+        public static event JobEventListener.ReportFunction Event;
 
         public static void Report(string arg)
         {
             var handlers = Event;
             if (handlers == null)
                 return;
-            foreach (LogoLightBarController.ReportFunction handler in handlers.GetInvocationList())
+            foreach (JobEventListener.ReportFunction handler in handlers.GetInvocationList())
             {
                 try { handler(arg); }
                 catch (ObjectDisposedException) { Event -= handler; }

@@ -17,7 +17,7 @@ namespace TORBENIX.Function
 		private IContainer components;
 		private ListBox listBox1;
 		public static JobOverviewForm last_window;
-		private LogoLightBarController.ReportFunction evt;
+		private JobEventListener.ReportFunction evt;
 		
 		public static void ShowWindow()
 		{
@@ -33,7 +33,7 @@ namespace TORBENIX.Function
 
             // Runs on every JobEvents event, whatever its argument, and rebuilds the list from
             // ActiveJobs. Always returns null.
-            evt = new LogoLightBarController.ReportFunction((arg) =>
+            evt = new JobEventListener.ReportFunction((arg) =>
             {
                 // The lock is taken on the window's thread while it fills the list, so ActiveJobs
                 // cannot change meanwhile, and no thread holds it while it waits for that thread.

@@ -207,7 +207,7 @@ namespace TORBENIX.Tests.Authoring
             {
                 Project(folder);
                 // holds the export's thread at its first report
-                LogoLightBarController.ReportFunction hold = _ => { if (Thread.CurrentThread.Name == "Export") gate.WaitOne(); return null; };
+                JobEventListener.ReportFunction hold = _ => { if (Thread.CurrentThread.Name == "Export") gate.WaitOne(); return null; };
                 JobEvents.Event += hold;
                 try
                 {

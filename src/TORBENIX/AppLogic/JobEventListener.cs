@@ -1,6 +1,6 @@
 namespace TORBENIX.AppLogic
 {
-    public static class LogoLightBarController
+    public static class JobEventListener
     {
         /// <summary>
         /// Receives a report such as "NEW-EVENT"; the answer is unused by the callers.
