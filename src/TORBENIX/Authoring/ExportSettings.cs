@@ -81,7 +81,7 @@ namespace TORBENIX.Authoring
     /// <summary>
     /// The exports as the export page logs their errors.
     /// </summary>
-    public static class DVD_m2tso_optsProcess
+    public static class ExportErrorLog
     {
         public enum ExportType { Dvd, Device, DeviceTechniport, Recode, SplitM2TS }
     }

@@ -343,7 +343,7 @@ namespace TORBENIX.Gui._5Finalize
 			DiskBurner.Instance.Stop();
 		}
 
-		private void ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType type, Exception ex)
+		private void ShowAndLogExport_Exception(ExportErrorLog.ExportType type, Exception ex)
 		{
 			Util.Debug("Export " + this.selectedExportType + " (" + type + ")", ex.ToString());
 			MessageBox.Show(ex.Message, "Export", MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -714,7 +714,7 @@ namespace TORBENIX.Gui._5Finalize
 			{
 				ExportFunctionStartBtn.Content = Strings.UcFinalize_btnStart;
 				ExportFunctionStartBtn.ToolTip = Strings.UcFinalize_btnStart;
-				ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.Dvd, ex);
+				ShowAndLogExport_Exception(ExportErrorLog.ExportType.Dvd, ex);
 			}
 		}
 
@@ -761,7 +761,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.Dvd, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.Dvd, ex);
 				}
 			}
 			else
@@ -792,7 +792,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.Device, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.Device, ex);
 				}
 			}
 			else
@@ -856,7 +856,7 @@ namespace TORBENIX.Gui._5Finalize
 				catch (Exception ex)
 				{
 					this.ExportFunctionStartBtn_DeviceTechniport.IsEnabled = true;
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.DeviceTechniport, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.DeviceTechniport, ex);
 				}
 			}
 			else
@@ -885,7 +885,7 @@ namespace TORBENIX.Gui._5Finalize
 				catch (Exception ex)
 				{
 					this.ExportFunctionStartBtn_Recode.IsEnabled = true;
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.Recode, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.Recode, ex);
 				}
 			}
 			else
@@ -910,7 +910,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.SplitM2TS, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.SplitM2TS, ex);
 				}
 			}
 			else
@@ -936,7 +936,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.SplitM2TS, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.SplitM2TS, ex);
 				}
 			}
 			else
@@ -962,7 +962,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.SplitM2TS, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.SplitM2TS, ex);
 				}
 			}
 			else
@@ -989,7 +989,7 @@ namespace TORBENIX.Gui._5Finalize
 				}
 				catch (Exception ex)
 				{
-					ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.SplitM2TS, ex);
+					ShowAndLogExport_Exception(ExportErrorLog.ExportType.SplitM2TS, ex);
 				}
 			}
 			else
@@ -1391,7 +1391,7 @@ namespace TORBENIX.Gui._5Finalize
 						}
 						catch (Exception ex)
 						{
-							ShowAndLogExport_Exception(DVD_m2tso_optsProcess.ExportType.DeviceTechniport, ex);
+							ShowAndLogExport_Exception(ExportErrorLog.ExportType.DeviceTechniport, ex);
 						}
 					}
 					else
