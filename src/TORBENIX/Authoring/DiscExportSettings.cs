@@ -138,9 +138,9 @@ namespace TORBENIX.Authoring
         /// <summary>
         /// Draws the project's disc menus into pictures, as the menu template lays them out.
         /// </summary>
-        public class _777MenuStart : ExportSettings
+        public class MenuPictures : ExportSettings
         {
-            public _777MenuStart()
+            public MenuPictures()
             {
                 InfoText = "Menus";
             }
