@@ -155,9 +155,9 @@ namespace TORBENIX.Authoring
         /// <summary>
         /// Makes the menus' pictures into the menu videos of the DVD, with their buttons.
         /// </summary>
-        public class _MenuStart : ExportSettings
+        public class MenuVideos : ExportSettings
         {
-            public _MenuStart()
+            public MenuVideos()
             {
                 InfoText = "Menu videos";
             }

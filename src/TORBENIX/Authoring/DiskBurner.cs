@@ -96,7 +96,7 @@ namespace TORBENIX.Authoring
                         new BDOnDiskExportSettings(quick.CreateIso, quick.WriteDisk, true, compress));
                     break;
                 case ExportType.SdDisk:
-                    Start(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools._MenuStart()),
+                    Start(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools.MenuVideos()),
                         new DvdOnDiskExportSettings(false, false, false, quick.UseTrueCover, size, profile, false, type),
                         new DvdOnDiskExportSettings(quick.CreateIso, quick.WriteDisk, true, quick.UseTrueCover, size, profile, true, type));
                     break;

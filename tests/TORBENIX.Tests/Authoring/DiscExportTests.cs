@@ -73,7 +73,7 @@ namespace TORBENIX.Tests.Authoring
 
         private static List<string> Dvd(bool iso, bool write, bool noMenus, int size, RecodeProfileSetting recode)
         {
-            return DiskBurnerTests.Export(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools._MenuStart()),
+            return DiskBurnerTests.Export(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools.MenuVideos()),
                 new DvdOnDiskExportSettings(false, false, false, noMenus, size, recode, false, ExportType.SdDisk),
                 new DvdOnDiskExportSettings(iso, write, true, noMenus, size, recode, true, ExportType.SdDisk));
         }

@@ -755,7 +755,7 @@ namespace TORBENIX.Gui._5Finalize
 					// and export type, and differ in their final flag (false, then true). The two
 					// background tasks are passed with them.
 					DiskBurner.Instance.Start
-						(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools._MenuStart()),
+						(new BackgroundTaskList(new ProTools.MenuPictures(), new ProTools.MenuVideos()),
 						 new DvdOnDiskExportSettings(false, false, false, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_useCompress.IsChecked == true ? this.CB_sddisk_sizeCompress.SelectedIndex : 4), recode, false, this.selectedExportType),
 						 new DvdOnDiskExportSettings((bool)this.CB_sddisk_iso.IsChecked, (bool)this.CB_sddisk_write.IsChecked, burnOnDisk, (bool)this.CB_sddisk_useTrueCover.IsChecked, this.GetCompressSize(this.CB_sddisk_useCompress.IsChecked == true ? this.CB_sddisk_sizeCompress.SelectedIndex : 4), recode, true, this.selectedExportType));
 				}
