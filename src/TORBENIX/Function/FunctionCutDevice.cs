@@ -131,7 +131,7 @@ namespace TORBENIX.Function
                     }
                 }
 
-                DebugEx.WriteLine(String.Format(Resources.CheckForThis1, removableBaseFolder, driveId));
+                DebugEx.WriteLine(String.Format(Resources.CheckingDeviceFolder, removableBaseFolder, driveId));
 
                 // Checks...
                 if (!driveInfo.IsReady || !driveInfo.IsDir(removableBaseFolder))

@@ -5,7 +5,7 @@ namespace TORBENIX.Function.Properties
     /// </summary>
     internal static class Resources
     {
-        internal const string CheckForThis1 = "Checking folder {0} of device {1}";
+        internal const string CheckingDeviceFolder = "Checking folder {0} of device {1}";
         internal const string CheckForTheseDirs1 = "Checking the folders in {0}";
     }
 }
