@@ -149,7 +149,7 @@ namespace TORBENIX.Function
                     case DeviceTypes.DEVICE_BACKUPS:
                     case DeviceTypes.DEVICE_PLUSTV:
 
-                        DebugEx.WriteLine(String.Format(Resources.CheckForTheseDirs1, removableBaseFolder));
+                        DebugEx.WriteLine(String.Format(Resources.CheckingFoldersIn, removableBaseFolder));
 
                         string tempCheckDir = String.Format("{0}\\{1}", removableBaseFolder, Consts.TRACKING_DIR_NAME);
 

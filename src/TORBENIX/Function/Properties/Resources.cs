@@ -6,6 +6,6 @@ namespace TORBENIX.Function.Properties
     internal static class Resources
     {
         internal const string CheckingDeviceFolder = "Checking folder {0} of device {1}";
-        internal const string CheckForTheseDirs1 = "Checking the folders in {0}";
+        internal const string CheckingFoldersIn = "Checking the folders in {0}";
     }
 }
