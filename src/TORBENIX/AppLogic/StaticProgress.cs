@@ -10,7 +10,7 @@ namespace TORBENIX.AppLogic
     public static class StaticProgress
     {
         public static int ThreadId { get; set; }
-        public static DateTime OndiStartTime { get; set; }
+        public static DateTime ShownTime { get; set; }
         public static Sound Sound { get; set; }
     }
 }

@@ -166,7 +166,7 @@ namespace TORBENIX.Gui._6Process
             VisibilityChanged(this.IsVisible ? Visibility.Visible : Visibility.Collapsed);
             if (!this.IsVisible) { return; }
             // Reset every time the control becomes visible, not only the first time.
-            StaticProgress.OndiStartTime = DateTime.Now;
+            StaticProgress.ShownTime = DateTime.Now;
         }
         delegate void dOnLog_ShowMessage(LogMessageEventArgs e);
         /// <summary>
