@@ -50,7 +50,7 @@ namespace TORBENIX.Function
         /// Last continuity counter per PID, used to detect missing packets in the downloaded
         /// stream.
         /// </summary>
-        protected Dictionary<long, short> _pidOrginalCountineCounter;
+        protected Dictionary<long, short> _pidContinuityCounter;
         protected Dictionary<long, PesErrorCheck> _pesErrorCheck;
         protected Dictionary<long, AudioCheckSilence> audioCheckSilence;
         protected Timestamp firstAudioPts;
@@ -101,7 +101,7 @@ namespace TORBENIX.Function
                 this._status = TorbenixProcessStatus.RUNNING;
 
                 this.TsPaketSize = 188;
-                this._pidOrginalCountineCounter = new Dictionary<long, short>();
+                this._pidContinuityCounter = new Dictionary<long, short>();
                 this._pesErrorCheck = new Dictionary<long, PesErrorCheck>();
                 this.audioCheckSilence = new Dictionary<long, AudioCheckSilence>();
                 this.errorScan = new ErrorScan();
@@ -179,9 +179,9 @@ namespace TORBENIX.Function
 
             short counter = (short)(packet[3] & 0x0F);
             short last;
-            if (_pidOrginalCountineCounter.TryGetValue(pid, out last) && counter != ((last + 1) & 0x0F))
+            if (_pidContinuityCounter.TryGetValue(pid, out last) && counter != ((last + 1) & 0x0F))
                 errorScan.Add(position, pid);
-            _pidOrginalCountineCounter[pid] = counter;
+            _pidContinuityCounter[pid] = counter;
 
             if (pid == 0 && (packet[1] & 0x40) != 0)
                 ReadPat(packet, payloadStart);
