@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TORBENIX.TS;
 
 namespace TORBENIX.ControlLogic
 {
@@ -14,7 +15,7 @@ namespace TORBENIX.ControlLogic
         public bool Check(byte[] packet, int payloadStart)
         {
             bool unitStart = (packet[1] & 0x40) != 0;
-            if (!unitStart || payloadStart + 3 > 188)
+            if (!unitStart || payloadStart + 3 > TSreader.PacketSize)
                 return true;
             if (packet[payloadStart] == 0 && packet[payloadStart + 1] == 0 && packet[payloadStart + 2] == 1)
                 return true;
@@ -39,12 +40,12 @@ namespace TORBENIX.ControlLogic
         public void Check(byte[] packet, int payloadStart)
         {
             int start = payloadStart;
-            if ((packet[1] & 0x40) != 0 && start + 9 < 188 && packet[start] == 0 && packet[start + 1] == 0 && packet[start + 2] == 1)
+            if ((packet[1] & 0x40) != 0 && start + 9 < TSreader.PacketSize && packet[start] == 0 && packet[start + 1] == 0 && packet[start + 2] == 1)
                 start += 9 + packet[start + 8];
-            if (start >= 188)
+            if (start >= TSreader.PacketSize)
                 return;
             Packets++;
-            for (int i = start; i < 188; i++)
+            for (int i = start; i < TSreader.PacketSize; i++)
                 if (packet[i] != 0)
                     return;
             SilentPackets++;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using TORBENIX.Conversion;
 using TORBENIX.Projects;
+using TORBENIX.TS;
 
 namespace TORBENIX.Editor
 {
@@ -59,7 +60,7 @@ namespace TORBENIX.Editor
         {
             string target = tracks[0].CutList[0].VideoFilename;
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            var buffer = new byte[188 * 1024];
+            var buffer = new byte[TSreader.PacketSize * 1024];
             using (var output = File.Create(target))
                 foreach (var track in tracks)
                     using (var input = File.OpenRead(track.Source))

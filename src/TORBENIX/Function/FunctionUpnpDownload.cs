@@ -7,6 +7,7 @@ using System.Threading;
 using TORBENIX.Basics;
 using TORBENIX.ControlLogic;
 using TORBENIX.Conversion;
+using TORBENIX.TS;
 using System.Runtime.CompilerServices;
 
 namespace TORBENIX.Function
@@ -21,7 +22,7 @@ namespace TORBENIX.Function
         /// Whole number of 188-byte TS packets (902,400 bytes), so a read never ends partway
         /// through a packet.
         /// </summary>
-        private const int bufferMaxSize = 188 * 4800;
+        private const int bufferMaxSize = TSreader.PacketSize * 4800;
         
         private TorbenixProcessStatus _status;
         private string _statusMsg;
@@ -100,7 +101,7 @@ namespace TORBENIX.Function
                 this._targetSize = (long)parameter[3];
                 this._status = TorbenixProcessStatus.RUNNING;
 
-                this.TsPaketSize = 188;
+                this.TsPaketSize = TSreader.PacketSize;
                 this._pidContinuityCounter = new Dictionary<long, short>();
                 this._pesErrorCheck = new Dictionary<long, PesErrorCheck>();
                 this.audioCheckSilence = new Dictionary<long, AudioCheckSilence>();
