@@ -164,7 +164,7 @@ namespace TORBENIX.Function
         /// </summary>
         public double ProgressRate()
         {
-            return 1.0 / Convert.ToDouble(this._numberOfTracks);
+            return 1.0 / this._numberOfTracks;
         }
 
         public TorbenixProcessStatus Status()

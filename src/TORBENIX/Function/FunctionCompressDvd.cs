@@ -74,7 +74,7 @@ namespace TORBENIX.Function
 
                     DvdCompressor compressor = new DvdCompressor(this._handling, this._srcFolder, this._destFolder);
 
-                    this._compressResult = compressor.CompressFolderTo(Convert.ToInt32(this._compressSize));
+                    this._compressResult = compressor.CompressFolderTo(this._compressSize);
 
                     // Technisat-Konstante zurücksetzen
                     SplitterInputTechnisatDmFiles._checkArea = 64;

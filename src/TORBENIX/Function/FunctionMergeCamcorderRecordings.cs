@@ -61,7 +61,7 @@ namespace TORBENIX.Function
             // The tracking file name is set before cloning, so the clones carry it too.
             mainTrack.VideoFilename = mainTrack.VideoTrackingFilename;
 
-            tracks.ForEach(a => tempList.Add(((Track)a).Clone() as VideoTrack));
+            tracks.ForEach(a => tempList.Add(a.Clone() as VideoTrack));
 
             // Merge....
             string mergedFilename = FunctionMergeCamcorderRecordingsHelper.ExecuteMerge(tracks[0]);
