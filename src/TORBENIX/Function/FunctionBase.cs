@@ -31,7 +31,7 @@ namespace TORBENIX.Function
         /// <summary>
         /// Gesamtstatus des Processes
         /// </summary>
-        double _process;
+        double _progress;
 
         /// <summary>
         /// Thread wird abgebrochen, wenn dieses Flag gesetzt wird
@@ -155,7 +155,7 @@ namespace TORBENIX.Function
 
         public double Progress()
         {
-            return this._process;
+            return this._progress;
         }
 
         /// <summary>
@@ -224,9 +224,9 @@ namespace TORBENIX.Function
                     return false;
 
                 this._currentTrackNumber++;
-                this._process = this._currentTrackNumber * this.ProgressRate();
+                this._progress = this._currentTrackNumber * this.ProgressRate();
                 if (this._progessInterface != null)
-                    this._progessInterface.Progress = this._process;
+                    this._progessInterface.Progress = this._progress;
             }
 
             return true;
