@@ -26,7 +26,7 @@ namespace TORBENIX.Function
         
         private TorbenixProcessStatus _status;
         private string _statusMsg;
-        private double _process;
+        private double _progress;
 
         protected bool _canceled;
 
@@ -126,9 +126,9 @@ namespace TORBENIX.Function
                         this.writer.Write(this.buffer, 0, read);
                         this.CheckData(this.buffer, read);
                         done += read;
-                        this._process = this._targetSize > 0 ? Math.Min(1.0, (double)done / this._targetSize) : 0;
+                        this._progress = this._targetSize > 0 ? Math.Min(1.0, (double)done / this._targetSize) : 0;
                         if (this._progessInterface != null)
-                            this._progessInterface.Progress = this._process;
+                            this._progessInterface.Progress = this._progress;
                     }
                 }
                 if (!this._canceled && done < this._targetSize)
@@ -235,7 +235,7 @@ namespace TORBENIX.Function
 
         public double Progress()
         {
-            return this._process;
+            return this._progress;
         }
 
         public double ProgressRate()
