@@ -94,7 +94,7 @@ namespace TORBENIX.AppLogic
         /// </summary>
         public static bool WaitIfPaused()
         {
-            var ticket = TaskManager.TaskToCall;
+            var ticket = TaskManager.CurrentTicket;
             if (ticket == null)
                 return true;
             ticket.gate.WaitOne();
@@ -112,7 +112,7 @@ namespace TORBENIX.AppLogic
 
         private void Run()
         {
-            TaskManager.TaskToCall = this;
+            TaskManager.CurrentTicket = this;
             if (Status == TorbenixProcessStatus.WAITING)
                 SetStatus(TorbenixProcessStatus.RUNNING);
             if (WaitIfPaused())
@@ -165,7 +165,7 @@ namespace TORBENIX.AppLogic
 
         internal int NewId()
         {
-            return Add(TaskManager.TaskToCall);
+            return Add(TaskManager.CurrentTicket);
         }
 
         private int Add(SchedulerTicket ticket)
@@ -283,7 +283,7 @@ namespace TORBENIX.AppLogic
         /// The ticket of the function running on this thread.
         /// </summary>
         [ThreadStatic]
-        public static SchedulerTicket TaskToCall;
+        public static SchedulerTicket CurrentTicket;
 
         public static SchedulerTicket Start(string name, ITorbenixProcess process, SchedulerPrio prio, params object[] parameters)
         {

@@ -26,7 +26,7 @@ namespace TORBENIX.Function
             this._curChildProcessId = TorbenixMsSdk.GetNewSchedId();
             this.schedularId = this._curChildProcessId;
             
-            ThreadExceptionHandler.Register(TaskManager.TaskToCall.ThreadException);
+            ThreadExceptionHandler.Register(TaskManager.CurrentTicket.ThreadException);
 
             // Wenn das Speichermedium überlaufen soll (FAT)
             if (Settings.SplitFatLimit > 0 && 1073741824 > Settings.SplitFatLimit)
