@@ -244,7 +244,7 @@ namespace TORBENIX.AppLogic
     /// <summary>
     /// Ids for the child runs of the functions.
     /// </summary>
-    public static class TorbenixMsSdk
+    public static class ChildRunIds
     {
         public static int GetNewSchedId()
         {

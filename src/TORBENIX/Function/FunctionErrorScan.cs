@@ -23,7 +23,7 @@ namespace TORBENIX.Function
         protected override bool TrackRun(VideoTrack videoTrack)
         {
             // Propagte new id for thread
-            this._curChildProcessId = TorbenixMsSdk.GetNewSchedId();
+            this._curChildProcessId = ChildRunIds.GetNewSchedId();
             this.schedularId = this._curChildProcessId;
             
             ThreadExceptionHandler.Register(TaskManager.CurrentTicket.ThreadException);
