@@ -8,7 +8,7 @@ namespace TORBENIX.Function
 {
     internal class FunctionErrorScan : FunctionBase
     {
-        private int schedularId;
+        private int schedulerId;
 
         protected override bool TracksSetup(VideoTrackList tracks)
         {
@@ -24,7 +24,7 @@ namespace TORBENIX.Function
         {
             // Propagte new id for thread
             this._curChildProcessId = ChildRunIds.GetNewSchedId();
-            this.schedularId = this._curChildProcessId;
+            this.schedulerId = this._curChildProcessId;
             
             ThreadExceptionHandler.Register(TaskManager.CurrentTicket.ThreadException);
 
@@ -57,12 +57,12 @@ namespace TORBENIX.Function
         protected override void ChildTryToPause()
         {
             // Before the first TrackRun the id is 0.
-            SchedulerTicket.GetScheduler().Pause(this.schedularId);
+            SchedulerTicket.GetScheduler().Pause(this.schedulerId);
         }
 
         protected override void ChildTryToResume()
         {
-            SchedulerTicket.GetScheduler().Continue(this.schedularId);
+            SchedulerTicket.GetScheduler().Continue(this.schedulerId);
         }
     }
 }
