@@ -9,7 +9,7 @@ namespace TORBENIX.AppLogic
     /// </summary>
     public static class StaticProgress
     {
-        public static int ThreadId { get; set; }
+        public static int JobId { get; set; }
         public static DateTime ShownTime { get; set; }
         public static Sound Sound { get; set; }
     }

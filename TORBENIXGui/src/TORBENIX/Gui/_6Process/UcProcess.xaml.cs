@@ -154,11 +154,11 @@ namespace TORBENIX.Gui._6Process
         }
         void ButCancel_Click(object sender, RoutedEventArgs e)
         {
-            Scheduler.CancelProcess(StaticProgress.ThreadId);
+            Scheduler.CancelProcess(StaticProgress.JobId);
         }
         void ButDone_Click(object sender, RoutedEventArgs e)
         {
-            Scheduler.CloseProcessUserControl(StaticProgress.ThreadId);
+            Scheduler.CloseProcessUserControl(StaticProgress.JobId);
         }
 
         void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -267,7 +267,7 @@ namespace TORBENIX.Gui._6Process
             // or failed.
             if (ProductInfo.IsDemo && _currentToggleViewIsLog)
             {
-                if (Scheduler.GetProcessStatus(StaticProgress.ThreadId) == TorbenixProcessStatus.Finished || Scheduler.GetProcessStatus(StaticProgress.ThreadId) == TorbenixProcessStatus.Failed)
+                if (Scheduler.GetProcessStatus(StaticProgress.JobId) == TorbenixProcessStatus.Finished || Scheduler.GetProcessStatus(StaticProgress.JobId) == TorbenixProcessStatus.Failed)
                 {
                     ToggleView.IsChecked = false;
                     ToggleView_Click(null, null);
