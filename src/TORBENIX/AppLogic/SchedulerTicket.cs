@@ -206,7 +206,7 @@ namespace TORBENIX.AppLogic
         }
 
         /// <summary>
-        /// The process page: it shows the job of the id StaticProgress.JobId, opened for the job
+        /// The process page: it shows the job of the id ProcessPage.JobId, opened for the job
         /// that was started for it, and is closed when the user is done with it.
         /// </summary>
         public static event Action<int> ProcessUserControlOpened;
@@ -214,10 +214,10 @@ namespace TORBENIX.AppLogic
 
         public static int OpenProcessUserControl(SchedulerTicket ticket)
         {
-            StaticProgress.JobId = SchedulerTicket.GetScheduler().Add(ticket);
+            ProcessPage.JobId = SchedulerTicket.GetScheduler().Add(ticket);
             if (ProcessUserControlOpened != null)
-                ProcessUserControlOpened(StaticProgress.JobId);
-            return StaticProgress.JobId;
+                ProcessUserControlOpened(ProcessPage.JobId);
+            return ProcessPage.JobId;
         }
 
         public static void CloseProcessUserControl(int id)

@@ -43,12 +43,12 @@ namespace TORBENIX.Tests.Function
                     {
                         DiskBurner.Instance.Start(new BackgroundTaskList(), new M2tsExportSettings(false, false, 0, AuthoringSmoothnessFactor.SmoothnessFactor, false, ExportType.M2TS, 0));
                         DiskBurner.Instance.Ticket.Pause();
-                        Assert.Equal(new[] { StaticProgress.JobId }, opened);
+                        Assert.Equal(new[] { ProcessPage.JobId }, opened);
 
-                        Scheduler.CancelProcess(StaticProgress.JobId);
+                        Scheduler.CancelProcess(ProcessPage.JobId);
                         Assert.True(DiskBurner.Instance.Ticket.Wait(60000));
-                        Assert.Equal(TorbenixProcessStatus.CANCELED, Scheduler.GetProcessStatus(StaticProgress.JobId));
-                        Scheduler.CloseProcessUserControl(StaticProgress.JobId);
+                        Assert.Equal(TorbenixProcessStatus.CANCELED, Scheduler.GetProcessStatus(ProcessPage.JobId));
+                        Scheduler.CloseProcessUserControl(ProcessPage.JobId);
                         Assert.Equal(opened, closed);
                     });
                     Assert.Contains(logged, e => e.messageType == LogMessageType.Hinweis && e.longmessage.StartsWith("Export: CANCELED"));

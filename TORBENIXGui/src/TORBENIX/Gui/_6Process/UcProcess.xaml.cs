@@ -154,11 +154,11 @@ namespace TORBENIX.Gui._6Process
         }
         void ButCancel_Click(object sender, RoutedEventArgs e)
         {
-            Scheduler.CancelProcess(StaticProgress.JobId);
+            Scheduler.CancelProcess(ProcessPage.JobId);
         }
         void ButDone_Click(object sender, RoutedEventArgs e)
         {
-            Scheduler.CloseProcessUserControl(StaticProgress.JobId);
+            Scheduler.CloseProcessUserControl(ProcessPage.JobId);
         }
 
         void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -166,7 +166,7 @@ namespace TORBENIX.Gui._6Process
             VisibilityChanged(this.IsVisible ? Visibility.Visible : Visibility.Collapsed);
             if (!this.IsVisible) { return; }
             // Reset every time the control becomes visible, not only the first time.
-            StaticProgress.ShownTime = DateTime.Now;
+            ProcessPage.ShownTime = DateTime.Now;
         }
         delegate void dOnLog_ShowMessage(LogMessageEventArgs e);
         /// <summary>
@@ -231,9 +231,9 @@ namespace TORBENIX.Gui._6Process
             if (ToggleSound.IsChecked == true)
             {
                 // Releases the previous sound before it is replaced.
-                if (StaticProgress.Sound != null) { StaticProgress.Sound.ClearMemory(); }
-                StaticProgress.Sound = new Sound(Basics.Paths.AssemblyDirectory + @"FolderConversion/data/export_schon_fertig.wav");
-                bool ret = StaticProgress.Sound.PlayAsync(false);
+                if (ProcessPage.Sound != null) { ProcessPage.Sound.ClearMemory(); }
+                ProcessPage.Sound = new Sound(Basics.Paths.AssemblyDirectory + @"FolderConversion/data/export_schon_fertig.wav");
+                bool ret = ProcessPage.Sound.PlayAsync(false);
                 // PlayAsync reports failure through its return value; only the file name goes to
                 // the log.
                 if (ret == false)
@@ -241,10 +241,10 @@ namespace TORBENIX.Gui._6Process
                     Basics.Log.Write(LogMessageType.Error, "ToggleSound_Click error start sound: " + Path.GetFileName(Basics.Paths.AssemblyDirectory + @"FolderConversion/data/export_schon_fertig.wav"));
                 }
             }
-            if (ToggleSound.IsChecked == false && StaticProgress.Sound != null)
+            if (ToggleSound.IsChecked == false && ProcessPage.Sound != null)
             {
-                StaticProgress.Sound.StopPlaying();
-                StaticProgress.Sound.ClearMemory();
+                ProcessPage.Sound.StopPlaying();
+                ProcessPage.Sound.ClearMemory();
             }
         }
 
@@ -267,7 +267,7 @@ namespace TORBENIX.Gui._6Process
             // or failed.
             if (ProductInfo.IsDemo && _currentToggleViewIsLog)
             {
-                if (Scheduler.GetProcessStatus(StaticProgress.JobId) == TorbenixProcessStatus.Finished || Scheduler.GetProcessStatus(StaticProgress.JobId) == TorbenixProcessStatus.Failed)
+                if (Scheduler.GetProcessStatus(ProcessPage.JobId) == TorbenixProcessStatus.Finished || Scheduler.GetProcessStatus(ProcessPage.JobId) == TorbenixProcessStatus.Failed)
                 {
                     ToggleView.IsChecked = false;
                     ToggleView_Click(null, null);

@@ -7,7 +7,7 @@ namespace TORBENIX.AppLogic
     /// The job that the process page shows: its id in the Scheduler, when the page was shown, and
     /// the finish sound that the page started.
     /// </summary>
-    public static class StaticProgress
+    public static class ProcessPage
     {
         public static int JobId { get; set; }
         public static DateTime ShownTime { get; set; }
