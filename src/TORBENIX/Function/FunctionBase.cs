@@ -43,7 +43,7 @@ namespace TORBENIX.Function
         /// <summary>
         /// Zugriff auf Status-Eigenschaften (Dialogbox muss sein;)
         /// </summary>
-        protected IProgress _progessInterface;
+        protected IProgress _progressInterface;
 
         /// <summary>
         /// CutBase muss evtl. selbst instanziert werden
@@ -225,8 +225,8 @@ namespace TORBENIX.Function
 
                 this._currentTrackNumber++;
                 this._progress = this._currentTrackNumber * this.ProgressRate();
-                if (this._progessInterface != null)
-                    this._progessInterface.Progress = this._progress;
+                if (this._progressInterface != null)
+                    this._progressInterface.Progress = this._progress;
             }
 
             return true;

@@ -27,7 +27,7 @@ namespace TORBENIX.Function
         {
             // Parameter einlesen
             // 0 == VideoTrackInterface
-            this._progessInterface = parameter[0] as IProgress;
+            this._progressInterface = parameter[0] as IProgress;
             // 1 == _outputFolder
             this._outputBaseFolder = (string)parameter[1];
 
@@ -55,7 +55,7 @@ namespace TORBENIX.Function
             {
                 DirectoryEx.TryDirectoryCreate(this._outputBaseFolder);
 
-                this._progessInterface.UpdateLinkToFolder(this._outputBaseFolder);
+                this._progressInterface.UpdateLinkToFolder(this._outputBaseFolder);
             }
 
             // Ends every run through Cancel, which also cancels the current child scheduler

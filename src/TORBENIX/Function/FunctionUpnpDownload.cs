@@ -35,7 +35,7 @@ namespace TORBENIX.Function
         protected long _targetSize;
 
         // Progess
-        protected IProgress _progessInterface;
+        protected IProgress _progressInterface;
 
         protected WebClient _webClient;
 
@@ -95,7 +95,7 @@ namespace TORBENIX.Function
         {
             try
             {
-                this._progessInterface = parameter[0] as IProgress;
+                this._progressInterface = parameter[0] as IProgress;
                 this._downloadUrl = (string)parameter[1];
                 this._destFilename = (string)parameter[2];
                 this._targetSize = (long)parameter[3];
@@ -127,8 +127,8 @@ namespace TORBENIX.Function
                         this.CheckData(this.buffer, read);
                         done += read;
                         this._progress = this._targetSize > 0 ? Math.Min(1.0, (double)done / this._targetSize) : 0;
-                        if (this._progessInterface != null)
-                            this._progessInterface.Progress = this._progress;
+                        if (this._progressInterface != null)
+                            this._progressInterface.Progress = this._progress;
                     }
                 }
                 if (!this._canceled && done < this._targetSize)
