@@ -74,18 +74,18 @@ namespace TORBENIX.Function
         /// </summary>
         protected void RenameOutputFile(VideoTrack track)
         {
-            string videoCutToastet = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, System.IO.Path.GetExtension(track.VideoFilename), null);
+            string outputFilename = FileEx.GetOutputFilename(track, this._outputBaseFolder, this._filename, null, System.IO.Path.GetExtension(track.VideoFilename), null);
 
-            if (null == videoCutToastet)
+            if (null == outputFilename)
                 return;
 
             // File.Move does not overwrite, so an existing target is deleted first.
-            if (System.IO.File.Exists(videoCutToastet))
-                System.IO.File.Delete(videoCutToastet);
+            if (System.IO.File.Exists(outputFilename))
+                System.IO.File.Delete(outputFilename);
 
-            System.IO.File.Move(track.VideoFilename, videoCutToastet);
+            System.IO.File.Move(track.VideoFilename, outputFilename);
 
-            track.VideoFilename = videoCutToastet;
+            track.VideoFilename = outputFilename;
 
             // The toast name is cleared before it is recomputed, so the second call works on the
             // moved track without its previous value.
