@@ -21,7 +21,7 @@ namespace TORBENIX.Function
 
         private VideoTrackList _tracks;
 
-        private bool _recodeFilename;
+        private bool _exportTimeFirst;
 
         /// <summary>
         /// [3] the export mode; [4] true to name the exported files with the export time first.
@@ -30,7 +30,7 @@ namespace TORBENIX.Function
         {
             base.ReadParameter(parameter);
             this._mode = (TechnisatExportMode)parameter[3];
-            this._recodeFilename = parameter.Length > 4 && (bool)parameter[4];
+            this._exportTimeFirst = parameter.Length > 4 && (bool)parameter[4];
             return true;
         }
 
@@ -71,7 +71,7 @@ namespace TORBENIX.Function
             }
             foreach (string file in this._exportedTsFiles)
             {
-                string name = (this._recodeFilename ? Util.GenerateTechnisatExportTimestamp() : "") + Path.GetFileName(file);
+                string name = (this._exportTimeFirst ? Util.GenerateTechnisatExportTimestamp() : "") + Path.GetFileName(file);
                 this._curMfpFile = Path.Combine(Path.GetDirectoryName(file), name);
                 if (this._curMfpFile != file)
                     File.Move(file, this._curMfpFile);
