@@ -93,7 +93,7 @@ namespace TORBENIX.Function
         {
             // Devices List
             // Alle Geraete falls mehrere formatiert werden
-            List<DriveInfo> driveInfoList = DriveInfo.GetRemovableDrives();
+            List<RemovableDrive> driveInfoList = RemovableDrive.GetRemovableDrives();
 
             if (driveInfoList == null || driveInfoList.Count == 0)
                 return null;
@@ -102,7 +102,7 @@ namespace TORBENIX.Function
             List<int> readyDevicesWithExport = new List<int>();
 
             // List of all drives with important folders for devs
-            foreach (DriveInfo driveInfo in driveInfoList)
+            foreach (RemovableDrive driveInfo in driveInfoList)
             {
                 string driveName = driveInfo.VolumeLabel;
 
@@ -112,7 +112,7 @@ namespace TORBENIX.Function
                     continue;
 
                 // Other checks...
-                string removableBaseFolder = DriveInfo.GetBaseFolderFromDrive(driveId);
+                string removableBaseFolder = RemovableDrive.GetBaseFolderFromDrive(driveId);
                 
                 // Correction of formatting for windows 7
                 if (Environment.OSVersion.Version.Major >= 6)
@@ -125,7 +125,7 @@ namespace TORBENIX.Function
                             if (driveInfo.DriveType != System.IO.DriveType.Fixed)
                             {
                                 // Correct cluster size if needed...
-                                removableBaseFolder = DriveInfo.ChangeClusterSizeInFormatProcess(removableBaseFolder);
+                                removableBaseFolder = RemovableDrive.ChangeClusterSizeInFormatProcess(removableBaseFolder);
                             }
                             break;
                     }

@@ -20,13 +20,13 @@ namespace TORBENIX.Tests.Function
                 Directory.CreateDirectory(Path.Combine(drives, "BACKUPS", "BACKUPS"));
                 Directory.CreateDirectory(Path.Combine(drives, "DEVICE_PLUSTV", "PLUSTV", "TRACKING"));
                 Directory.CreateDirectory(Path.Combine(drives, "USBSTICK", "RECORDINGS"));
-                TORBENIX.Platform.Windows.DriveInfo.RemovableDrivesFolder = drives;
+                TORBENIX.Platform.Windows.RemovableDrive.RemovableDrivesFolder = drives;
                 try
                 {
                     Assert.Equal(new[] { DeviceTypes.DEVICE_PLUSTV, DeviceTypes.FOLDER },
                         FunctionCutDevice.DevicesWithExport(new List<int>()).OrderByDescending(d => d));
                 }
-                finally { TORBENIX.Platform.Windows.DriveInfo.RemovableDrivesFolder = null; }
+                finally { TORBENIX.Platform.Windows.RemovableDrive.RemovableDrivesFolder = null; }
             }
         }
 

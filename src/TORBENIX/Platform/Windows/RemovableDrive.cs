@@ -10,13 +10,13 @@ namespace TORBENIX.Platform.Windows
     /// A removable drive. The drives come from the framework; when RemovableDrivesFolder is set,
     /// each folder in it is taken as a removable drive whose volume label is the folder's name.
     /// </summary>
-    public class DriveInfo
+    public class RemovableDrive
     {
         public static string RemovableDrivesFolder;
 
         private readonly string root;
 
-        private DriveInfo(string root, string volumeLabel, System.IO.DriveType driveType, bool isReady)
+        private RemovableDrive(string root, string volumeLabel, System.IO.DriveType driveType, bool isReady)
         {
             this.root = root;
             VolumeLabel = volumeLabel;
@@ -28,13 +28,13 @@ namespace TORBENIX.Platform.Windows
         public System.IO.DriveType DriveType { get; private set; }
         public bool IsReady { get; private set; }
 
-        public static List<DriveInfo> GetRemovableDrives()
+        public static List<RemovableDrive> GetRemovableDrives()
         {
             if (!string.IsNullOrEmpty(RemovableDrivesFolder))
                 return Directory.GetDirectories(RemovableDrivesFolder)
-                    .Select(d => new DriveInfo(d, Path.GetFileName(d), System.IO.DriveType.Removable, true)).ToList();
+                    .Select(d => new RemovableDrive(d, Path.GetFileName(d), System.IO.DriveType.Removable, true)).ToList();
             return System.IO.DriveInfo.GetDrives().Where(d => d.DriveType == System.IO.DriveType.Removable)
-                .Select(d => new DriveInfo(d.RootDirectory.FullName, d.IsReady ? d.VolumeLabel : "", d.DriveType, d.IsReady)).ToList();
+                .Select(d => new RemovableDrive(d.RootDirectory.FullName, d.IsReady ? d.VolumeLabel : "", d.DriveType, d.IsReady)).ToList();
         }
 
         /// <summary>
