@@ -41,7 +41,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// The open project: ProjectManager's.
         /// </summary>
-        public Project ActiveDieversion
+        public Project ActiveProject
         {
             get { return ProjectManager.Current; }
         }
@@ -51,7 +51,7 @@ namespace TORBENIX.Gui
         /// </summary>
         public override List<Title> Titles
         {
-            get { return isProgramSession ? ActiveDieversion.Session.Titles : base.Titles; }
+            get { return isProgramSession ? ActiveProject.Session.Titles : base.Titles; }
         }
 
         public Project CurrentProject

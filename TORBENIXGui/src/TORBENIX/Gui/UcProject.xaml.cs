@@ -25,7 +25,7 @@ namespace TORBENIX.Gui
             // active.
             if (v == System.Windows.Visibility.Collapsed)
                 Session.Instance.GetMainWindow().RefreshProjectBox(CreateDecision.UCPROJECTS_VISIBILITY_COLLAPSED);
-            else if (v == System.Windows.Visibility.Visible && Session.Instance.ActiveDieversion == null)
+            else if (v == System.Windows.Visibility.Visible && Session.Instance.ActiveProject == null)
                 Session.Instance.GetMainWindow().RefreshProjectBox(CreateDecision.PROJECT_STATUS_IS_NULL);
         }
 
@@ -35,7 +35,7 @@ namespace TORBENIX.Gui
         internal void ProjectBoxDecition()
         {
             // if the active project is null... clearly the projectBoxCur is useless in this context.
-            if (Session.Instance.ActiveDieversion == null)
+            if (Session.Instance.ActiveProject == null)
                 Session.Instance.GetMainWindow().ucProjectBoxCur.Visibility = System.Windows.Visibility.Collapsed;
             else
                 Session.Instance.GetMainWindow().ucProjectBoxCur.Visibility = System.Windows.Visibility.Visible;

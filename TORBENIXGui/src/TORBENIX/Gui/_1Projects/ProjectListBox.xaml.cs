@@ -302,7 +302,7 @@ namespace TORBENIX.Gui._1Projects
                 // Only opens the selection when it differs from the active project, so reselecting
                 // the active project does not reload it; there only a changed description is
                 // stored.
-                if (Session.Instance.ActiveDieversion == null || projectList.ElementAt(ListBox.SelectedIndex).Name != Session.Instance.ActiveDieversion.Session.ProjectName)
+                if (Session.Instance.ActiveProject == null || projectList.ElementAt(ListBox.SelectedIndex).Name != Session.Instance.ActiveProject.Session.ProjectName)
                 {
                     Alerts.debugTrace("selected element is NOT active project and will be opened now.");
                     this.OpenProject(e.AddedItems[0].ToString());
@@ -310,7 +310,7 @@ namespace TORBENIX.Gui._1Projects
                 else
                 {
                     Alerts.debugTrace("selected element is active project - not loading again.");
-                    if (!description.Equals(Session.Instance.ActiveDieversion.Session.ProjectDescription))
+                    if (!description.Equals(Session.Instance.ActiveProject.Session.ProjectDescription))
                     {
                         ProjectActions.setDescription(ProjectActions.currentAuthor, description);
                     }
