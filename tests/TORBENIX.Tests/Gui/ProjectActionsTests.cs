@@ -73,8 +73,8 @@ namespace TORBENIX.Tests.Gui
                 ProjectActions.createProject("HD1080x50i", "Other");
 
                 Assert.True(ProjectActions.enterProject("Holiday"));
-                Assert.Equal("Holiday", GlobalPublics.activeDieversion.Session.ProjectName);
-                Assert.Single(GlobalPublics.activeDieversion.Session.Titles);
+                Assert.Equal("Holiday", GlobalPublics.activeProject.Session.ProjectName);
+                Assert.Single(GlobalPublics.activeProject.Session.Titles);
                 Assert.Equal("Holiday", new ProjectPreferences().LastProject);
 
                 File.WriteAllText(Path.Combine(folder.Projects, "Other", "Project.xml"), "not a project");
@@ -129,7 +129,7 @@ namespace TORBENIX.Tests.Gui
 
                     ProjectManager.Current.Description = "Winter";
                     ProjectActions.closeProject(ProjectActions.currentAuthor, true);
-                    Assert.Null(GlobalPublics.activeDieversion);
+                    Assert.Null(GlobalPublics.activeProject);
                     Assert.Equal(3, changes);
 
                     Assert.True(ProjectActions.enterProject("Work"));

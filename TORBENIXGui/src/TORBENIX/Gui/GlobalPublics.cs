@@ -52,7 +52,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// The open project: ProjectManager's.
         /// </summary>
-        public static Project activeDieversion
+        public static Project activeProject
         {
             get { return ProjectManager.Current; }
             set { ProjectManager.Current = value; }

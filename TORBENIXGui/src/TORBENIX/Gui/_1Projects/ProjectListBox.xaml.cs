@@ -233,7 +233,7 @@ namespace TORBENIX.Gui._1Projects
             if (obj != null)
             {
                 GuiBasics.Dialog.Show(Dialog.DialogType.INVALID_PROJECT);
-                GlobalPublics.activeDieversion = null;
+                GlobalPublics.activeProject = null;
                 GlobalPublics.current_selected_dvdTitle = null;
 
                 MessageBoxResult mbr = MessageBox.Show(TORBENIX.Properties.Resources.PBox_deleteInvalid, "Invalid Project", MessageBoxButton.YesNo, MessageBoxImage.Question);
