@@ -10,15 +10,15 @@ namespace TORBENIX.Gui
     /// <summary>
     /// A progress bar of a running step.
     /// </summary>
-    public class PrecentBar : ProgressBar
+    public class PercentBar : ProgressBar
     {
-        public PrecentBar()
+        public PercentBar()
         {
             Width = 120;
             Height = 12;
         }
 
-        public void SetPrecent(int percent)
+        public void SetPercent(int percent)
         {
             Value = percent;
         }

@@ -219,10 +219,10 @@ namespace TORBENIX.Gui._5Finalize
 					// A progress bar appears only for entries that are visible but not active.
 					if ((DiskBurner.Instance.ExportSettings[i].Visible) & (!DiskBurner.Instance.ExportSettings[i].Active))
 					{
-						PrecentBar precentBar = new PrecentBar();
-						precentBar.SetPrecent(DiskBurner.Instance.ExportSettings[i].ProgressPercent.GetCurrentPercentOfTotalPercentArea(false));
+						PercentBar percentBar = new PercentBar();
+						percentBar.SetPercent(DiskBurner.Instance.ExportSettings[i].ProgressPercent.GetCurrentPercentOfTotalPercentArea(false));
 
-						stackPanel.Children.Add(precentBar);
+						stackPanel.Children.Add(percentBar);
 					}
 
 					InfoStack.Children.Add(stackPanel);
