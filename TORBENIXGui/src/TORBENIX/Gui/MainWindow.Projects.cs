@@ -40,7 +40,7 @@ namespace TORBENIX.Gui
         /// </summary>
         public void RefreshProjectBox(CreateDecision decision)
         {
-            UcProjects.ProjectBoxDecition();
+            UcProjects.ProjectBoxDecision();
             if (ProjectManager.Current != null)
                 ucProjectBoxCur.TB_projectTitle_extra.Text = " " + ProjectManager.Current.Name;
             if (decision == CreateDecision.PROJECT_STATUS_IS_NULL)

@@ -32,7 +32,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// Checks the Project Selection to decide the correct box to draw!
         /// </summary>
-        internal void ProjectBoxDecition()
+        internal void ProjectBoxDecision()
         {
             // if the active project is null... clearly the projectBoxCur is useless in this context.
             if (Session.Instance.ActiveProject == null)
