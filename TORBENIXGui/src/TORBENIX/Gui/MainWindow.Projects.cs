@@ -50,7 +50,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// Ends the opening of a project: the steps can be chosen again.
         /// </summary>
-        public void EndProgessSimulate()
+        public void EndProgressSimulate()
         {
             Session.Instance.GetGuiUControl().ReEnableNav();
         }

@@ -250,7 +250,7 @@ namespace TORBENIX.Gui._1Projects
 
             }
 
-            Session.Instance.GetMainWindow().EndProgessSimulate();
+            Session.Instance.GetMainWindow().EndProgressSimulate();
             Session.Instance.GetMainWindow().IntelliStart();
             Session.Instance.GetMainWindow().ucProjectBoxCur.Visibility = System.Windows.Visibility.Visible;
 
