@@ -85,30 +85,30 @@ namespace TORBENIX.Gui._1Projects
             {
                 // Each project gets a fresh session and cloned titles so the list does not share
                 // title objects with the worker's results. Other fields are copied by reference.
-                Session diED = new Session(false);
-                diED.CachingSession = project.Session.CachingSession;
-                diED.ScreenSetting = project.Session.ScreenSetting;
-                diED.IconAssignment_dialog = project.Session.IconAssignment_dialog;
-                diED.IconAssignment_menu = project.Session.IconAssignment_menu;
-                diED.Content_orginal_menu_id_list = project.Session.Content_orginal_menu_id_list;
-                diED.panel_category_array = project.Session.panel_category_array;
-                diED.image_category = project.Session.image_category;
-                diED.Dot_images = project.Session.Dot_images;
-                diED.ProjectVersion = project.Session.ProjectVersion;
-                diED.ProjectName = project.Session.ProjectName;
-                diED.CachedFolders = project.Session.CachedFolders;
+                Session session = new Session(false);
+                session.CachingSession = project.Session.CachingSession;
+                session.ScreenSetting = project.Session.ScreenSetting;
+                session.IconAssignment_dialog = project.Session.IconAssignment_dialog;
+                session.IconAssignment_menu = project.Session.IconAssignment_menu;
+                session.Content_orginal_menu_id_list = project.Session.Content_orginal_menu_id_list;
+                session.panel_category_array = project.Session.panel_category_array;
+                session.image_category = project.Session.image_category;
+                session.Dot_images = project.Session.Dot_images;
+                session.ProjectVersion = project.Session.ProjectVersion;
+                session.ProjectName = project.Session.ProjectName;
+                session.CachedFolders = project.Session.CachedFolders;
 
                 foreach (Title t in project.Session.Titles)
                 {
                     Title title = t.Clone();
-                    diED.Titles.Add(title);
+                    session.Titles.Add(title);
                 }
 
                 // Rebuilt after titles are added, since the menu list depends on them.
-                diED.InitializeMenuList();
+                session.InitializeMenuList();
 
                 // The project object itself is reused; only its session is replaced.
-                project.Session = diED;
+                project.Session = session;
 
                 this.projectList.Add(project);
             }
