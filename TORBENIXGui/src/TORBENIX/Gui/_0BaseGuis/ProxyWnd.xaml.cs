@@ -97,10 +97,10 @@ namespace TORBENIX.Gui._0BaseGuis
             }
 
             ProxyConfiguration proxyConfiguration =  new ProxyConfiguration("", "");
-            XmlAccess xAc = new XmlAccess(TMStorage.TorleraProxyId);
+            XmlAccess xmlAccess = new XmlAccess(TMStorage.TorleraProxyId);
             if (File.Exists(TMStorage.TorleraProxyConfigPathAndFileName) == true)
             {
-                proxyConfiguration = (ProxyConfiguration) xAc.GetData(
+                proxyConfiguration = (ProxyConfiguration) xmlAccess.GetData(
                     typeof(ProxyConfiguration),
                     System.Windows.Application.Current.MainWindow, false);
                 if (proxyConfiguration == null)
