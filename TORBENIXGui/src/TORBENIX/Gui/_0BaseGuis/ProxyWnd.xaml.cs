@@ -191,11 +191,11 @@ namespace TORBENIX.Gui._0BaseGuis
                         proxyConfiguration.proxyEntryPointDomain = "";
                         proxyConfiguration.proxyDestPort = "";
                     }
-                    uint oObSt = Service.OverwriteObjectInFileByFileName(savePath, proxyConfiguration);
-                    if (oObSt != 0)
+                    uint overwriteStatus = Service.OverwriteObjectInFileByFileName(savePath, proxyConfiguration);
+                    if (overwriteStatus != 0)
                     {
-                        modificationResultVal = "Object watching instrumentation. Timeout/API - dError " + oObSt.ToString();
-                        tlr.Log("Object watching instrumentation. Timeout/API - dError " + oObSt.ToString(), 3);
+                        modificationResultVal = "Object watching instrumentation. Timeout/API - dError " + overwriteStatus.ToString();
+                        tlr.Log("Object watching instrumentation. Timeout/API - dError " + overwriteStatus.ToString(), 3);
                     }
 
                     tlr.Log("modified " + TMStorage.TorleraProxyFileName + ".ini to store user request intentions", 1000);
