@@ -322,7 +322,7 @@ namespace TORBENIX.Gui._0BaseGuis
             AddFile(ZipStorer.Compression.Deflate, _tempFile, "Support Information");
         }
 
-		private long GetSampleFileSize(string filename)
+		private long GetSegmentNumber(string filename)
 		{
 			try
 			{
@@ -367,11 +367,11 @@ namespace TORBENIX.Gui._0BaseGuis
 		{
 			// The segment number is parsed twice, here as a guard and again below, so both calls
 			// read the same track path.
-			if (track == null || GetSampleFileSize(track.VideoFilename) == DesignHelper.FileLength) return;
+			if (track == null || GetSegmentNumber(track.VideoFilename) == DesignHelper.FileLength) return;
 			// Integer division by 2 runs before the scaling, so an odd size loses its half: size 5
 			// gives 2 * 1024 * 1024 = 2097152 bytes, and size 1 gives 0 bytes.
 			long _sampleSize = size / 2 * 1024 * 1024;
-			long _secondSegmentPosition = GetSampleFileSize(track.VideoFilename) + position;
+			long _secondSegmentPosition = GetSegmentNumber(track.VideoFilename) + position;
 			string _tempFile;
 			try
 			{
