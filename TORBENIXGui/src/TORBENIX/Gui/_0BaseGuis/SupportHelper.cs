@@ -351,8 +351,7 @@ namespace TORBENIX.Gui._0BaseGuis
 				// 123.
 				long length = filename.Length - follow;
 				string wo = filename.Substring(0, (int)length);
-				long l = long.Parse(wo);
-				return l;
+				return long.Parse(wo);
 			}
 			catch (Exception)
 			{
