@@ -350,8 +350,8 @@ namespace TORBENIX.Gui._0BaseGuis
 				// "123.mkv" has 7 characters, so 7 - 4 = 3 leaves "123" and the method returns
 				// 123.
 				long length = filename.Length - follow;
-				string wo = filename.Substring(0, (int)length);
-				return long.Parse(wo);
+				string number = filename.Substring(0, (int)length);
+				return long.Parse(number);
 			}
 			catch (Exception)
 			{
