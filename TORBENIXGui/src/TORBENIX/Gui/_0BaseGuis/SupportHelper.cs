@@ -1051,7 +1051,7 @@ namespace TORBENIX.Gui._0BaseGuis
         private string _filePosition;
         private string _timeStamp;
         private int _sampleSize;
-        private SupportInfoDevice _supInfo;
+        private SupportInfoDevice _infoDevice;
         private bool _verifiedByCustomer;
         [XmlElement]
         public int UserID
@@ -1266,11 +1266,11 @@ namespace TORBENIX.Gui._0BaseGuis
         {
             get
             {
-                return this._supInfo;
+                return this._infoDevice;
             }
             set
             {
-                this._supInfo = value;
+                this._infoDevice = value;
             }
         }
         public bool VerifiedByCustomer
