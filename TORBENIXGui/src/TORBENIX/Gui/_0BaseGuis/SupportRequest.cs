@@ -520,7 +520,7 @@ namespace TORBENIX.Gui._0BaseGuis {
 			CalcSupReqSize();
 		}
 
-		public delegate void CollectInputCollectDelegateInterim(int prorgess, int max);
+		public delegate void CollectInputCollectDelegateInterim(int progress, int max);
 		/// <summary>
 		/// Progress callback for collection. It clears Collected, so a run that is still in
 		/// progress never counts as collected. Example: progress 3 of max 10 shows "Fortschritt
@@ -592,7 +592,7 @@ namespace TORBENIX.Gui._0BaseGuis {
 		#region sendMail
 		public delegate void TransmitDelegateDone(bool done);
 
-		public delegate void TransmitDelegateInterim(int prorgess);
+		public delegate void TransmitDelegateInterim(int progress);
 		/// <summary>
 		/// The denominator is fixed, so progress 5 shows "5/8". Values reported above 8 are
 		/// displayed as they are.

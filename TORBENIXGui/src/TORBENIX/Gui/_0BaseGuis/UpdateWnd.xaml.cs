@@ -34,7 +34,7 @@ namespace TORBENIX.Gui._0BaseGuis
         /// Raised repeatedly while downloading with the bytes so far and the total, suited to a
         /// progress bar's Value and Maximum.
         /// </summary>
-        public delegate void DownloadDataDelegateInterim(int prorgess, int max);
+        public delegate void DownloadDataDelegateInterim(int progress, int max);
         private Window browserWnd;
         private DispatcherTimer checkTimer, progressTimer;
 
