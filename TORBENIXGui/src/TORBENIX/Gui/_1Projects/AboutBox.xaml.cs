@@ -113,9 +113,9 @@ namespace TORBENIX.Gui._1Projects
             myBitmapImage.BeginInit();
             myBitmapImage.UriSource = new Uri(System.IO.Path.Combine(GuiFolder, "Resources", "aboutbox-bg-bright-border.png"));
             myBitmapImage.EndInit();
-            ImageBrush mbIb = new ImageBrush();
-            mbIb.ImageSource = myBitmapImage;
-            PNL_oem.OpacityMask = mbIb;
+            ImageBrush opacityMask = new ImageBrush();
+            opacityMask.ImageSource = myBitmapImage;
+            PNL_oem.OpacityMask = opacityMask;
 
             // Each refresh adds three more subscriptions of the same handler; it has no body, so
             // repeats only cost calls.
