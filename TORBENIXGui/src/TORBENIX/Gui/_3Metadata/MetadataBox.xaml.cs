@@ -407,7 +407,7 @@ namespace TORBENIX.Gui._3Metadata
 			mRecording.updateRecordingMetaData(TB_epgTitle.Text, TB_Desc123.Text,
 			Info.fSK, TB_episode.Text, TB_season.Text,
 			DP_PublishedDate.SelectedDate, TB_Comment.Text, highestCheckedRank(), genreListBoxData, actorsListBoxData, directorsListBoxData);
-			st.save_recordingColumnWidths();
+			MetadataLayout.save_recordingColumnWidths();
 			RecordingServiceProvider.recManager.recordingsMetadataUpdated();
 			TB_ExportName.Tag = TB_ExportName.Text;
 		}

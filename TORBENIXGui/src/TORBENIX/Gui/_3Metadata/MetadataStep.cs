@@ -35,7 +35,7 @@ namespace TORBENIX.Gui._3Metadata
     /// <summary>
     /// The layout of the metadata step in the program's settings.
     /// </summary>
-    public static class st
+    public static class MetadataLayout
     {
         /// <summary>
         /// Keeps the width of the recordings column, which the step takes again when it is made.
