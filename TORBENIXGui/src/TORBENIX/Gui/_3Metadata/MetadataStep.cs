@@ -49,12 +49,12 @@ namespace TORBENIX.Gui._3Metadata
     }
 
     /// <summary>
-    /// The program's background work: I names a running job (BackgroundJobs), null
+    /// The program's background work: RunningJob names a running job (BackgroundJobs), null
     /// while none runs.
     /// </summary>
     public static class bgWorker
     {
-        public static string I
+        public static string RunningJob
         {
             get { lock (BackgroundJobs.ActiveJobs) return BackgroundJobs.ActiveJobs.Keys.FirstOrDefault(); }
         }

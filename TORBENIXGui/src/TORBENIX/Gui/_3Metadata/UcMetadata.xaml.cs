@@ -49,12 +49,12 @@ namespace TORBENIX.Gui._3Metadata
 		}
 
 		/// <summary>
-		/// Once bgWorker.I is set, the timer is stopped and dropped; otherwise the timer is
+		/// Once bgWorker.RunningJob is set, the timer is stopped and dropped; otherwise the timer is
 		/// re-armed.
 		/// </summary>
 		private void UpdateRecListByTimer(object sender, EventArgs e)
 		{
-			if (bgWorker.I != null)
+			if (bgWorker.RunningJob != null)
 			{
 				timer.Stop();											// stoper timer
 				timer = null;
