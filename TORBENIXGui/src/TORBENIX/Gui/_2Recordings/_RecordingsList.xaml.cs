@@ -44,12 +44,12 @@ namespace TORBENIX.Gui._2Recordings
         /// Last vertical offset of the plain list, kept in a static field so it survives rebuilding
         /// the ItemsSource and is shared by every instance of this control.
         /// </summary>
-        private static double recListUcRecSrollPos;
+        private static double recListUcRecScrollPos;
         /// <summary>
         /// Last vertical offset of the detailed view; it is kept apart from the plain offset so
         /// that switching views restores each view to its own position.
         /// </summary>
-        private static double recListUcMetaSrollPos;
+        private static double recListUcMetaScrollPos;
 
         /// <summary>
         /// One entry per XmlParser.eFormat description, in enum order, with a null entry where no
@@ -110,7 +110,7 @@ namespace TORBENIX.Gui._2Recordings
                 // Example: ActualHeight 300 and SelectedIndex 10 give (300 + 20) * 10 = 3200.
                 // RestoreScrollPos later treats this value as an item index and clamps it to the
                 // last item.
-                recListUcRecSrollPos = (ListBox.ActualHeight + 20) * ListBox.SelectedIndex;
+                recListUcRecScrollPos = (ListBox.ActualHeight + 20) * ListBox.SelectedIndex;
             }
         }
         /// <summary>
@@ -151,9 +151,9 @@ namespace TORBENIX.Gui._2Recordings
         private void ListBox_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             if (!RecListUc.DetailedView)
-                recListUcRecSrollPos = e.VerticalOffset;
+                recListUcRecScrollPos = e.VerticalOffset;
             else
-                recListUcMetaSrollPos = e.VerticalOffset;
+                recListUcMetaScrollPos = e.VerticalOffset;
         }
 
         private void StoreScrollPos()
@@ -165,9 +165,9 @@ namespace TORBENIX.Gui._2Recordings
             if (scrollViewer == null) return;
 
             if (!RecListUc.DetailedView)
-                recListUcRecSrollPos = scrollViewer.VerticalOffset;
+                recListUcRecScrollPos = scrollViewer.VerticalOffset;
             else
-                recListUcMetaSrollPos = scrollViewer.VerticalOffset;
+                recListUcMetaScrollPos = scrollViewer.VerticalOffset;
         }
 
         public void RestoreScrollPos()
@@ -176,9 +176,9 @@ namespace TORBENIX.Gui._2Recordings
             if (ListBox.Items.Count == 0) return;
 
             if (!RecListUc.DetailedView)
-                ListBox.ScrollIntoView(ListBox.Items[Math.Min(Math.Max((int)recListUcRecSrollPos, 0), ListBox.Items.Count - 1)]);
+                ListBox.ScrollIntoView(ListBox.Items[Math.Min(Math.Max((int)recListUcRecScrollPos, 0), ListBox.Items.Count - 1)]);
             else
-                ListBox.ScrollIntoView(ListBox.Items[Math.Min(Math.Max((int)recListUcMetaSrollPos, 0), ListBox.Items.Count - 1)]);
+                ListBox.ScrollIntoView(ListBox.Items[Math.Min(Math.Max((int)recListUcMetaScrollPos, 0), ListBox.Items.Count - 1)]);
         }
 
         private static void LoadIcons()
