@@ -78,8 +78,8 @@ namespace TORBENIX.Gui._2Recordings
         private long _lastUIUpdate;
         private Point curPt;
         private Point lastPt;
-        private double minWidth;
-        private double maxWidth;
+        private double minHeight;
+        private double maxHeight;
         private System.Windows.Threading.DispatcherTimer timerForResize;
 
         #endregion Fields
@@ -1305,18 +1305,18 @@ namespace TORBENIX.Gui._2Recordings
             curPt = Mouse.GetPosition(InfoBoxText);
             // The drag height is clamped between the handle's MinHeight and ActualHeight minus
             // 170. Example: ActualHeight 500 allows 6..330.
-            if (minWidth >= curPt.Y)
-                curPt.Y = minWidth;
-            else if (maxWidth <= curPt.Y)
-                curPt.Y = maxWidth;
+            if (minHeight >= curPt.Y)
+                curPt.Y = minHeight;
+            else if (maxHeight <= curPt.Y)
+                curPt.Y = maxHeight;
 
             RowInfoBox.Height = new GridLength(curPt.Y);
         }
 
         private void startTimerForResize()
         {
-            minWidth = Resize.MinHeight;
-            maxWidth = ActualHeight - 170;
+            minHeight = Resize.MinHeight;
+            maxHeight = ActualHeight - 170;
 
             // A new timer is created on every press. The previous one is only stopped, never
             // detached.
