@@ -1001,9 +1001,9 @@ namespace TORBENIX.Gui._2Recordings
                 {
                     curTrackUpnpDownload.AnalyseInformation.ImportProgress = 0;
 
-                    VideoTrackFormCheckExtension vtex = new VideoTrackFormCheckExtension();
+                    VideoTrackFormCheckExtension formCheck = new VideoTrackFormCheckExtension();
 
-                    vtex.UpnpDownloadInfo(new VideoTrackFormCheckExtension.UpnpDownloadInfoFunc(delegate(long totalRead, long totalLength)
+                    formCheck.UpnpDownloadInfo(new VideoTrackFormCheckExtension.UpnpDownloadInfoFunc(delegate(long totalRead, long totalLength)
                     {
                         // Example: 512 of 1024 bytes read gives Ceiling(50.0) = 50. A total length
                         // of 0 produces a non-finite double before the cast to int.
