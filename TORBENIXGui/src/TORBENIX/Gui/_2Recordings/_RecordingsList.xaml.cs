@@ -1065,7 +1065,7 @@ namespace TORBENIX.Gui._2Recordings
         /// The percentage is not used. Any call just rebuilds the list, and when made from another
         /// thread it blocks until the dispatcher has run the refresh.
         /// </summary>
-        private void SetProgress(int p)
+        private void SetProgress(int percent)
         {
             if (!Dispatcher.CheckAccess())
             {
