@@ -265,7 +265,7 @@ namespace TORBENIX.Gui._5Finalize
 					{
 						System.Windows.Shapes.Path warningImage = new System.Windows.Shapes.Path();
 
-						Geometry geometry = (Geometry)Geometry.Parse(Strings.InfoIcon);
+						Geometry geometry = Geometry.Parse(Strings.InfoIcon);
 						warningImage.Data = geometry;
 						warningImage.Width = 16;
 						warningImage.Fill = new SolidColorBrush(TORBENIX.GuiBasics.Theme.WarningEndColor);
@@ -277,7 +277,7 @@ namespace TORBENIX.Gui._5Finalize
 					{
 						System.Windows.Shapes.Path okImage = new System.Windows.Shapes.Path();
 
-						Geometry geometry = (Geometry)Geometry.Parse(Strings.OkIcon);
+						Geometry geometry = Geometry.Parse(Strings.OkIcon);
 						okImage.Data = geometry;
 						okImage.Width = 16;
 						okImage.Fill = new SolidColorBrush(TORBENIX.GuiBasics.Theme.SuccessEndColor);
@@ -287,7 +287,7 @@ namespace TORBENIX.Gui._5Finalize
 					{
 						System.Windows.Shapes.Path warningImage = new System.Windows.Shapes.Path();
 
-						Geometry geometry = (Geometry)Geometry.Parse(Strings.WarnIcon);
+						Geometry geometry = Geometry.Parse(Strings.WarnIcon);
 						warningImage.Data = geometry;
 						warningImage.Width = 16;
 						warningImage.Fill = new SolidColorBrush(TORBENIX.GuiBasics.Theme.WarningEndColor);
@@ -1643,7 +1643,7 @@ namespace TORBENIX.Gui._5Finalize
 						this.RB_codingModeQuality.IsChecked = true;
 					}
 
-					this.SL_recode_profileCalculationDepth.Value = (double)rps.CalculationDepth;
+					this.SL_recode_profileCalculationDepth.Value = rps.CalculationDepth;
 
 					refreshRecodeDatarateMode();
 					refreshRecodeQualityChooser();
@@ -2033,7 +2033,7 @@ namespace TORBENIX.Gui._5Finalize
 			wnd.ShowInTaskbar = false;
 
 			// SelectedValue must be set, or ToString throws.
-			System.Windows.Controls.UserControl uiper = (System.Windows.Controls.UserControl)new TORBENIX.Authoring.Authoring_write.UI_Export_Presentation(this.GetRecodeSettingsOrTemporaryProfile(true, this.CB_recode_profile.SelectedValue.ToString()));
+			System.Windows.Controls.UserControl uiper = new TORBENIX.Authoring.Authoring_write.UI_Export_Presentation(this.GetRecodeSettingsOrTemporaryProfile(true, this.CB_recode_profile.SelectedValue.ToString()));
 			uiper.Focusable = false;
 
 			wnd.Content = uiper;
@@ -2105,7 +2105,7 @@ namespace TORBENIX.Gui._5Finalize
 			// appears.
 			ulong sizeMax = DiskUtil.DVDSize.TotalSizeDvd4700;
 
-			long calcSize = (long)0;
+			long calcSize = 0;
 
 			if (recode != null)
 			{
