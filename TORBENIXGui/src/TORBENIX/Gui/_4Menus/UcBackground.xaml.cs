@@ -37,7 +37,7 @@ namespace TORBENIX.Gui._4Menus {
 			brush.AlignmentY = AlignmentY.Center;
 			this.PictureBox.BorderBrush = brush;
 
-			((DoubleAnimation) (bgSbSmaller = (Storyboard) this.Resources["material2"]).Children[0]).Duration = (Duration) (Duration) Application.Current.Resources["standardDuration"];
+			((DoubleAnimation) (bgSbSmaller = (Storyboard) this.Resources["material2"]).Children[0]).Duration = (Duration) Application.Current.Resources["standardDuration"];
 			((ThicknessAnimation) bgSbSmaller.Children[1]).Duration = (Duration) Application.Current.Resources["standardDuration"];
 			// Target margins are read from the storyboards' To values; each storyboard has a
 			// double animation first and a thickness animation second.

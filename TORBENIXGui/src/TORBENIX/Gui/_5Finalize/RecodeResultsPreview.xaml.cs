@@ -17,7 +17,7 @@ namespace TORBENIX.Gui._5Finalize {
 
     void Window_SizeChanged (object sender, RoutedEventArgs e) {
       // Output aspect ratio, e.g. 720/576 = 1.25.
-      double ratio = (double) recodeProfileSetting.ResolutionX / (double) recodeProfileSetting.ResolutionY;
+      double ratio = (double) recodeProfileSetting.ResolutionX / recodeProfileSetting.ResolutionY;
       // Wide layout applies only when the window is landscape and the output is even wider than
       // the window.
       bool horiz = (ActualWidth > ActualHeight) && (ratio > ActualWidth / ActualHeight);
