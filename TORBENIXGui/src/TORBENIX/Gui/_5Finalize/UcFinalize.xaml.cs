@@ -1382,12 +1382,12 @@ namespace TORBENIX.Gui._5Finalize
 								Util.Debug("ERROR: Technisat Structure", "Could not write HOINDEX.TKD");
 							}
 
-							TechnisatM2tsExportSettings tmeses = new TechnisatM2tsExportSettings(false, false, rootPath, movieName,
+							TechnisatM2tsExportSettings technisatSettings = new TechnisatM2tsExportSettings(false, false, rootPath, movieName,
 								this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false);
 
 							// The plain transport stream settings come first and the
 							// receiver-specific settings second. Both use the same compress size.
-							DiskBurner.Instance.Start(new BackgroundTaskList(m2tso, tmeses));
+							DiskBurner.Instance.Start(new BackgroundTaskList(m2tso, technisatSettings));
 						}
 						catch (Exception ex)
 						{
