@@ -2033,10 +2033,10 @@ namespace TORBENIX.Gui._5Finalize
 			wnd.ShowInTaskbar = false;
 
 			// SelectedValue must be set, or ToString throws.
-			System.Windows.Controls.UserControl uiper = new TORBENIX.Authoring.Authoring_write.UI_Export_Presentation(this.GetRecodeSettingsOrTemporaryProfile(true, this.CB_recode_profile.SelectedValue.ToString()));
-			uiper.Focusable = false;
+			System.Windows.Controls.UserControl presentation = new TORBENIX.Authoring.Authoring_write.UI_Export_Presentation(this.GetRecodeSettingsOrTemporaryProfile(true, this.CB_recode_profile.SelectedValue.ToString()));
+			presentation.Focusable = false;
 
-			wnd.Content = uiper;
+			wnd.Content = presentation;
 			wnd.ShowDialog();
 		}
 
