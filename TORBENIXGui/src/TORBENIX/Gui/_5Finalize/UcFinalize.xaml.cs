@@ -2098,7 +2098,7 @@ namespace TORBENIX.Gui._5Finalize
 			}
 		}
 
-		private void CheckSDDVDAuthoringExportSize(DiskExportOption compress, DiskExportOption recode, DiskExportOption brunOnDisk)
+		private void CheckSDDVDAuthoringExportSize(DiskExportOption compress, DiskExportOption recode, DiskExportOption burnOnDisk)
 		{
 			// Each later block overwrites calcSize, so burn-on-disc wins over compress, and
 			// compress wins over recode. With none of them set, calcSize stays 0 and no warning
@@ -2119,7 +2119,7 @@ namespace TORBENIX.Gui._5Finalize
 				calcSize = TORBENIX.CalculateBitrateToSize.GetSize((long)(compress.TotalBandwidthKbs * 1000), Session.Instance.CurrentProject.Duration.TotalMilliseconds * 1000);
 			}
 
-			if (brunOnDisk != null)
+			if (burnOnDisk != null)
 			{
 				// When the menu scale index is 1, 0.6 Mbit/s is added to the chosen target rate;
 				// otherwise 0.3 is added. A target of 5 gives 5.3 × 1,000,000 = 5,300,000 bit/s.
