@@ -834,9 +834,9 @@ namespace TORBENIX.Gui._5Finalize
 					// The open project's recordings are the timeline. An active music track blocks
 					// this export and shows a message instead. With no recordings at all, the
 					// first recording's name throws, and the catch below reports it.
-					List<AudioTrack> atl = Session.Instance.CurrentProject.VideoTracks.SelectMany(v => v.Tracks.AudioTracks).ToList();
+					List<AudioTrack> audioTracks = Session.Instance.CurrentProject.VideoTracks.SelectMany(v => v.Tracks.AudioTracks).ToList();
 
-					if (atl.Exists(a => a.Active && a.TrackType == TrackType.Music) == false)
+					if (audioTracks.Exists(a => a.Active && a.TrackType == TrackType.Music) == false)
 					{
 						// The remembered file name is a timestamp prefix followed by the first
 						// recording's file name. It is shared by the fields that read
