@@ -1358,15 +1358,15 @@ namespace TORBENIX.Gui._5Finalize
 							if (RB_deviceTechniport_exportTypeLocal.IsChecked == true)
 							{
 
-								string p = TORBENIX.TS.TechnisatDeviceManager.SaveFolderPath
+								string deviceFolder = TORBENIX.TS.TechnisatDeviceManager.SaveFolderPath
 							+ this.CB_TechnisatDevice.SelectedItem + @"\";
 
 								// If the user kept the suggested MOVIE\TORBENIX-STUDIO subfolder,
 								// output goes to the device folder itself, which is where the
 								// index file below is written.
-								if (rootPath.Equals(p + @"MOVIE\TORBENIX-STUDIO"))
+								if (rootPath.Equals(deviceFolder + @"MOVIE\TORBENIX-STUDIO"))
 								{
-									rootPath = p;
+									rootPath = deviceFolder;
 								}
 							}
 
