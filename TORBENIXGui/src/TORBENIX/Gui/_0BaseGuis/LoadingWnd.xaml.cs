@@ -82,9 +82,9 @@ namespace TORBENIX.Gui._0BaseGuis
                 {
                     sendRequestThread.SetApartmentState(System.Threading.ApartmentState.MTA);
                 }
-                catch (ArgumentOutOfRangeException exWpfInvOp)
+                catch (ArgumentOutOfRangeException exArgRange)
                 {
-                    tlr.Log(exWpfInvOp.ToString() + "\r\n" + exWpfInvOp.StackTrace, 5);
+                    tlr.Log(exArgRange.ToString() + "\r\n" + exArgRange.StackTrace, 5);
                 }
             }
             else // Windows
@@ -94,9 +94,9 @@ namespace TORBENIX.Gui._0BaseGuis
                 {
                     sendRequestThread.SetApartmentState(System.Threading.ApartmentState.MTA);
                 }
-                catch (ArgumentOutOfRangeException exWpfInvOp)
+                catch (ArgumentOutOfRangeException exArgRange)
                 {
-                    tlr.Log(exWpfInvOp.ToString() + "\r\n" + exWpfInvOp.StackTrace, 5);
+                    tlr.Log(exArgRange.ToString() + "\r\n" + exArgRange.StackTrace, 5);
                 }
             }
              
