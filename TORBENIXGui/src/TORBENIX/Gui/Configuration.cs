@@ -30,7 +30,7 @@ namespace TORBENIX.Gui
         /// <summary>
         /// The program's configuration file.
         /// </summary>
-        public static string ProcessorFilePath
+        public static string ConfigurationFilePath
         {
             get { return Preferences.ConfigurationFile; }
         }

@@ -305,9 +305,9 @@ namespace TORBENIX.Gui._0BaseGuis
 			Configuration.Save();
 
             _tempFile = Path.GetTempPath() + "User.config";
-            File.Copy(Configuration.ProcessorFilePath, _tempFile, true);
+            File.Copy(Configuration.ConfigurationFilePath, _tempFile, true);
             AddFile(ZipStorer.Compression.Deflate, _tempFile, "Configuration File");
-            AddFile(ZipStorer.Compression.Deflate, Configuration.ProcessorFilePath, "Configuration File");
+            AddFile(ZipStorer.Compression.Deflate, Configuration.ConfigurationFilePath, "Configuration File");
 		}
         internal void CollectSupportInfo()
         {
