@@ -240,7 +240,7 @@ namespace TORBENIX.Gui._3Metadata
 		private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
 			if ((sender as UserControl).IsVisible == true)
-				LoadMetaFromCurRecoding();
+				LoadMetaFromCurRecording();
 			else
 			{
 				Logger.dbgLog((bool)e.NewValue == false && (string)TB_ExportName.Tag != TB_ExportName.Text ? "# Metadata-Tab verlassen und es gab ungespeicherte Änderungen: speichern ###" : "# Metadata-Tab verlassen ###", true);
@@ -417,7 +417,7 @@ namespace TORBENIX.Gui._3Metadata
         /// none is selected, the fields stay as they are. Missing metadata is replaced with an
         /// empty set, so info is never null below.
         /// </summary>
-        public void LoadMetaFromCurRecoding()
+        public void LoadMetaFromCurRecording()
         {
             if (mRecording != Context.Recording)
             {
@@ -490,7 +490,7 @@ namespace TORBENIX.Gui._3Metadata
 		{
 			if (mRecording == null) return;
 			mRecording.Initialize();
-			LoadMetaFromCurRecoding();
+			LoadMetaFromCurRecording();
 			TB_ExportName.Text = "";
 			TB_ExportName.Tag = "";
 		}
@@ -563,7 +563,7 @@ namespace TORBENIX.Gui._3Metadata
 			if (index < 0 || index >= metaAlternatives.Count) return;
 			var alternative = metaAlternatives[index];
 			mRecording.RecordingMetadata.Info = alternative._recordingMetadata.Info;
-			LoadMetaFromCurRecoding();
+			LoadMetaFromCurRecording();
 			TB_ExportName.Text = alternative._exportName;
 			ExtDataIndex.Text = (index + 1).ToString();
 		}

@@ -28,7 +28,7 @@ namespace TORBENIX.Gui._3Metadata
 			recordingsList.ListBox.SelectionChanged += (sender, e) =>
 			{
 				metadataBox.SaveMetaToRecording();
-				metadataBox.LoadMetaFromCurRecoding();
+				metadataBox.LoadMetaFromCurRecording();
 				DoUpdateRecListByTimer();
 			};
 			double width = new ProgramPreferences().RecordingColumnWidth;
