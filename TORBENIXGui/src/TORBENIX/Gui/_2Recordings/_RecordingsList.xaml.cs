@@ -1276,7 +1276,7 @@ namespace TORBENIX.Gui._2Recordings
 	        }
         }
 
-        private void SplittRec(object sender, RoutedEventArgs e)
+        private void SplitRec(object sender, RoutedEventArgs e)
         {
             VideoTrack vt = ((VideoTrack)ListBox.SelectedItem);
 
