@@ -1198,9 +1198,9 @@ namespace TORBENIX.Gui._5Finalize
 		#endregion
 
 		// MPEG-Datei - List-Selected
-		#region private void ExortList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		#region private void ExportList_SelectionChanged(object sender, SelectionChangedEventArgs e)
 
-		private void ExortList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		private void ExportList_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			ListBox listBox = sender as ListBox;
 
