@@ -183,25 +183,25 @@ namespace TORBENIX.Gui._6Process
         void OnLog_ShowMessageDispatcher(LogMessageEventArgs e)
         {
             TextBlock tb = new TextBlock() { Text = e.longmessage, TextWrapping = TextWrapping.Wrap };
-            SolidColorBrush cc = Brushes.White;
+            SolidColorBrush foreground = Brushes.White;
             bool suppressReverseHighlight = false;
             switch (e.messageType)
             {
-                case LogMessageType.Error: { cc = Brushes.Red; suppressReverseHighlight = true; break; }
-                case LogMessageType.FatalError: { cc = Brushes.Red; suppressReverseHighlight = true; break; }
-                case LogMessageType.GeneralError: { cc = Brushes.Red; suppressReverseHighlight = true; break; }
-                case LogMessageType.Highlight: { cc = new SolidColorBrush(Color.FromArgb(255, 1, 153, 50)); break; }
-                case LogMessageType.Data: { cc = Brushes.White; break; }
-                case LogMessageType.Debug: { cc = Brushes.Gray; break; }
-                case LogMessageType.Trace: { cc = Brushes.Gray; break; }
-                case LogMessageType.Taskmessage: { cc = Brushes.LightGray; break; }
-                case LogMessageType.Hinweis: { cc = Brushes.YellowGreen; break; }
-                default:  { cc = Brushes.LightGray; break; }
+                case LogMessageType.Error: { foreground = Brushes.Red; suppressReverseHighlight = true; break; }
+                case LogMessageType.FatalError: { foreground = Brushes.Red; suppressReverseHighlight = true; break; }
+                case LogMessageType.GeneralError: { foreground = Brushes.Red; suppressReverseHighlight = true; break; }
+                case LogMessageType.Highlight: { foreground = new SolidColorBrush(Color.FromArgb(255, 1, 153, 50)); break; }
+                case LogMessageType.Data: { foreground = Brushes.White; break; }
+                case LogMessageType.Debug: { foreground = Brushes.Gray; break; }
+                case LogMessageType.Trace: { foreground = Brushes.Gray; break; }
+                case LogMessageType.Taskmessage: { foreground = Brushes.LightGray; break; }
+                case LogMessageType.Hinweis: { foreground = Brushes.YellowGreen; break; }
+                default:  { foreground = Brushes.LightGray; break; }
             }
             // Error types are already red, so reverseHighlight only changes the colour of other
             // types.
-            if (suppressReverseHighlight == false && e.reverseHighlight) { cc = Brushes.Red; }
-            tb.Foreground = cc;
+            if (suppressReverseHighlight == false && e.reverseHighlight) { foreground = Brushes.Red; }
+            tb.Foreground = foreground;
             if (e.indent) { tb.Padding = new Thickness(40, 0, 0, 0); }
             // The view follows new lines only while it stands at the end.
             if (LogScroll.VerticalOffset > LogScroll.ScrollableHeight - 0.05)
