@@ -517,15 +517,15 @@ namespace TORBENIX.Gui._0BaseGuis
                     }
                 }
 				string footerFileNamePartial = footerFileName.Substring(1, (int)length);
-				long l;
-				// TryParse leaves l at 0 when the name is not numeric, so the next segment is
+				long segmentNumber;
+				// TryParse leaves segmentNumber at 0 when the name is not numeric, so the next segment is
 				// then looked up under the name 1048576000.
-				long.TryParse(footerFileNamePartial, out l);
+				long.TryParse(footerFileNamePartial, out segmentNumber);
 				// The next segment is expected 1000 MiB further on. For example 0 becomes
 				// 1048576000 and 1048576000 becomes 2097152000.
-				l = l + 1000 * 1024 * 1024;
+				segmentNumber = segmentNumber + 1000 * 1024 * 1024;
 				// The footer file is looked up in the segment's folder.
-				footerFileName = Path.Combine(filePath, l.ToString());
+				footerFileName = Path.Combine(filePath, segmentNumber.ToString());
 
                 // A footer is returned only when the current segment is larger than 1 MiB and the
                 // next segment file exists.
