@@ -504,7 +504,7 @@ namespace TORBENIX.Gui._0BaseGuis
 			try
 			{
 				// the footer is taken from the following segment file
-				long _sampleSize = (new FileInfo(filePath + footerFileName)).Length;
+				long _segmentSize = (new FileInfo(filePath + footerFileName)).Length;
                 List<string> _muxExtensions = TORBENIX.Function.FileHelper.MuxExtensions;
 				// The segment's number is its name after the leading separator, less a mux
 				// extension where one ends it.
@@ -529,7 +529,7 @@ namespace TORBENIX.Gui._0BaseGuis
 
                 // A footer is returned only when the current segment is larger than 1 MiB and the
                 // next segment file exists.
-                if (((_sampleSize - 1 * 1024 * 1024)) > 0 && File.Exists(footerFileName))
+                if (((_segmentSize - 1 * 1024 * 1024)) > 0 && File.Exists(footerFileName))
 				    return footerFileName;
                 else
                     return null;
