@@ -43,7 +43,7 @@ namespace TORBENIX.Gui._3Metadata
 			get { return metadataBox.Recording; }
 		}
 
-		private MetadataBox selRecording
+		private MetadataBox recordingBox
 		{
 			get { return metadataBox; }
 		}
@@ -94,7 +94,7 @@ namespace TORBENIX.Gui._3Metadata
 
 			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") state = true;
 
-			if (state == false || selRecording.Recording == null)
+			if (state == false || recordingBox.Recording == null)
 				return;
 
 			DataObject mDataObject = (DataObject)e.Data;
@@ -106,25 +106,25 @@ namespace TORBENIX.Gui._3Metadata
 			for (int i = 0; i < files.Length; i ++)
 			{
 				bool found = false;
-				foreach (RecordingSource mSource in selRecording.Recording.sources)
+				foreach (RecordingSource mSource in recordingBox.Recording.sources)
 				{
 					if (mSource.fileName == files[i]) found = true;
 				}
 				if (found) continue;
 				try
 				{
-					selRecording.Recording.addSource(mGraber.demux(files[i]));
+					recordingBox.Recording.addSource(mGraber.demux(files[i]));
 				}
 				catch (ApplicationException)
 				{
 					// ffmpeg could not read it: no recording, left out
 				}
 			}
-			selRecording.displayImg();
+			recordingBox.displayImg();
 			recordingsList.selectForced();
 
 			mRecording.tmdbLoadMetaData("film");
-            metadataBox.SrcFileList.SelectedIndex = selRecording.Recording.sources.Count - 1;
+            metadataBox.SrcFileList.SelectedIndex = recordingBox.Recording.sources.Count - 1;
 
 			// Dispose of the resources (if any) associated with graph.
 			GU.DsUtils.FreeAllFilters(mGraber.mGraphBuilder);
