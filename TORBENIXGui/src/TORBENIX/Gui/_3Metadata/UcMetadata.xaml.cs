@@ -90,11 +90,11 @@ namespace TORBENIX.Gui._3Metadata
 		/// </summary>
 		private void UserControl_Drop(object sender, DragEventArgs e)
 		{
-			bool state = false;
+			bool isFileDrop = false;
 
-			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") state = true;
+			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") isFileDrop = true;
 
-			if (state == false || recordingBox.Recording == null)
+			if (isFileDrop == false || recordingBox.Recording == null)
 				return;
 
 			DataObject mDataObject = (DataObject)e.Data;
