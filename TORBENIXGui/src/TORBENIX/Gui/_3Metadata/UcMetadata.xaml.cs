@@ -92,7 +92,7 @@ namespace TORBENIX.Gui._3Metadata
 		{
 			bool isFileDrop = false;
 
-			foreach (string mKey in e.Data.GetFormats()) if (mKey == "FileDrop") isFileDrop = true;
+			foreach (string mKey in e.Data.GetFormats()) if (mKey == DataFormats.FileDrop) isFileDrop = true;
 
 			if (isFileDrop == false || recordingBox.Recording == null)
 				return;
