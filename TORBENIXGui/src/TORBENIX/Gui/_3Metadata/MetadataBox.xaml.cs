@@ -316,7 +316,7 @@ namespace TORBENIX.Gui._3Metadata
 			}
 		}
 
-		private void TB_Desc123_Scroll(object sender, System.Windows.Controls.Primitives.ScrollEventArgs e)
+		private void TB_epgDescription_Scroll(object sender, System.Windows.Controls.Primitives.ScrollEventArgs e)
 		{
 		}
 
@@ -404,7 +404,7 @@ namespace TORBENIX.Gui._3Metadata
 		public void SaveMetaToRecording()
 		{
 			if (mRecording == null) return;
-			mRecording.updateRecordingMetaData(TB_epgTitle.Text, TB_Desc123.Text,
+			mRecording.updateRecordingMetaData(TB_epgTitle.Text, TB_epgDescription.Text,
 			Info.fSK, TB_episode.Text, TB_season.Text,
 			DP_PublishedDate.SelectedDate, TB_Comment.Text, highestCheckedRank(), genreListBoxData, actorsListBoxData, directorsListBoxData);
 			MetadataLayout.save_recordingColumnWidths();
@@ -455,7 +455,7 @@ namespace TORBENIX.Gui._3Metadata
 
 
             TB_epgTitle.Text = info.title;
-            TB_Desc123.Text = info.description;
+            TB_epgDescription.Text = info.description;
             TB_fsk.Text = info.fSK.ToString();
             TB_episode.Text = info.episode ?? string.Empty;
             TB_season.Text = info.season ?? string.Empty;
@@ -513,9 +513,9 @@ namespace TORBENIX.Gui._3Metadata
 			addDirectorBtn_Click(sender, e);
 		}
 
-		private void TB_Desc123_TextChanged(object sender, TextChangedEventArgs e)
+		private void TB_epgDescription_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			Info.description = TB_Desc123.Text;
+			Info.description = TB_epgDescription.Text;
 		}
 
 		private void DP_PublishedDate_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
