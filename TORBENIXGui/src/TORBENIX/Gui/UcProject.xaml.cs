@@ -48,7 +48,7 @@ namespace TORBENIX.Gui
             // Subscribed on the first Loaded event only: each further load would add a handler
             // that switches to the project step once more.
             this.Loaded -= UserControl_Loaded;
-            this.GotFocus += (object GotFocus, RoutedEventArgs re) =>
+            this.GotFocus += (object focusSender, RoutedEventArgs re) =>
             {
 
                 Alerts.trace("GotFocus on UserControl");
