@@ -13,8 +13,7 @@ namespace TORBENIX.Gui
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			Rect displayRect = (Rect)value;
-			Thickness result = new Thickness(displayRect.Left, displayRect.Top, 0, 0);
-			return result;
+			return new Thickness(displayRect.Left, displayRect.Top, 0, 0);
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
