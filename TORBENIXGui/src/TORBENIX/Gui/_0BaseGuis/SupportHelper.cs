@@ -36,8 +36,7 @@ namespace TORBENIX.Gui._0BaseGuis
 				// The next request gets one more than the stored id. The stored id is not updated
 				// here, so repeated reads return the same name.
 				int supportFileId = TORBENIX.Gui.Configuration.SupportFileId + 1;
-				string supportFilePattern = string.Format("TORBENIX_{0}", supportFileId);
-				return supportFilePattern;
+				return string.Format("TORBENIX_{0}", supportFileId);
 			}
 		}
 		public static string SupportFilePathTemp
