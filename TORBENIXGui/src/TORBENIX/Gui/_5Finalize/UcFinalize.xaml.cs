@@ -1350,7 +1350,7 @@ namespace TORBENIX.Gui._5Finalize
 					{
 						try
 						{
-							M2tsExportSettings m2tso = new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType);
+							M2tsExportSettings m2tsSettings = new M2tsExportSettings(false, false, this.GetCompressSize(this.CB_deviceTechniport_useCompress.IsChecked == true ? 0 : 4), AuthoringSmoothnessFactor.SmoothnessFactor, false, this.selectedExportType);
 
 							String rootPath = System.IO.Path.GetDirectoryName(dlg.FileName);
 							String movieName = System.IO.Path.GetFileName(dlg.FileName);
@@ -1387,7 +1387,7 @@ namespace TORBENIX.Gui._5Finalize
 
 							// The plain transport stream settings come first and the
 							// receiver-specific settings second. Both use the same compress size.
-							DiskBurner.Instance.Start(new BackgroundTaskList(m2tso, technisatSettings));
+							DiskBurner.Instance.Start(new BackgroundTaskList(m2tsSettings, technisatSettings));
 						}
 						catch (Exception ex)
 						{
