@@ -1438,10 +1438,10 @@ namespace TORBENIX.Gui._5Finalize
 				// PreviewFrameStart is treated as a percentage of the first recording's
 				// duration. A value of 50 starts the preview halfway through. Only a missing file
 				// is caught here.
-				List<Handbrake.StaticPreview> spl = HandbrakeGui.GetPreviewFrames(TimeSpan.FromSeconds((rps.PreviewFrameStart / 100) * Session.Instance.CurrentProject.VideoTracks[0].Duration.ToTimeSpan().TotalSeconds), rps, Session.Instance.CurrentProject, new Handbrake.PreviewSettings(5));
+				List<Handbrake.StaticPreview> previews = HandbrakeGui.GetPreviewFrames(TimeSpan.FromSeconds((rps.PreviewFrameStart / 100) * Session.Instance.CurrentProject.VideoTracks[0].Duration.ToTimeSpan().TotalSeconds), rps, Session.Instance.CurrentProject, new Handbrake.PreviewSettings(5));
 
 				RecodeResultsPreview preview = new RecodeResultsPreview(rps) { Owner = Session.Instance.MainWindow };
-				foreach (Handbrake.StaticPreview frame in spl)
+				foreach (Handbrake.StaticPreview frame in previews)
 					preview.PNL_Results.Children.Add(new Image { Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(frame.File)), ToolTip = frame.Position.ToString() });
 				preview.Show();
 			}
