@@ -98,9 +98,9 @@ namespace TORBENIX.Tests.Gui
                 string dropped = Path.Combine(folder.Recordings, "extra.mpg");
                 Ffmpeg.Run("-f lavfi -i testsrc=duration=1:size=64x48:rate=25 -f lavfi -i sine=duration=1 -c:v mpeg2video -c:a mp2 -f mpeg \"" + dropped + "\"");
 
-                var graber = new Grabber();
-                track.addSource(graber.demux(dropped));
-                GU.DsUtils.FreeAllFilters(graber.mGraphBuilder);
+                var grabber = new Grabber();
+                track.addSource(grabber.demux(dropped));
+                GU.DsUtils.FreeAllFilters(grabber.mGraphBuilder);
 
                 var source = track.sources.Single();
                 Assert.Equal(dropped, source.fileName);

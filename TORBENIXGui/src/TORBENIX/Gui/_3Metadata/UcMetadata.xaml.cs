@@ -102,7 +102,7 @@ namespace TORBENIX.Gui._3Metadata
 			string[] files = new string[mStringCollection.Count];
 			mStringCollection.CopyTo(files, 0);
 
-			Grabber mGraber = new Grabber();
+			Grabber mGrabber = new Grabber();
 			for (int i = 0; i < files.Length; i ++)
 			{
 				bool found = false;
@@ -113,7 +113,7 @@ namespace TORBENIX.Gui._3Metadata
 				if (found) continue;
 				try
 				{
-					recordingBox.Recording.addSource(mGraber.demux(files[i]));
+					recordingBox.Recording.addSource(mGrabber.demux(files[i]));
 				}
 				catch (ApplicationException)
 				{
@@ -127,7 +127,7 @@ namespace TORBENIX.Gui._3Metadata
             metadataBox.SrcFileList.SelectedIndex = recordingBox.Recording.sources.Count - 1;
 
 			// Dispose of the resources (if any) associated with graph.
-			GU.DsUtils.FreeAllFilters(mGraber.mGraphBuilder);
+			GU.DsUtils.FreeAllFilters(mGrabber.mGraphBuilder);
 			GC.Collect();
 		}
 
