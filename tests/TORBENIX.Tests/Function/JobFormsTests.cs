@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TORBENIX.Tests.Function
 {
-    public class BinaryReaderFormsTests
+    public class JobFormsTests
     {
         private static ListBox List(Form form)
         {
